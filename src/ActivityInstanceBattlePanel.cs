@@ -1,0 +1,85 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pre-battle screen showing the recommended fight ability and a reward preview for the currently
+/// selected side dungeon.
+/// </summary>
+public class ActivityInstanceBattlePanel : MonoBehaviour
+{
+    private OpenClosePanel _selfOpenClose;
+    public UIGrid _gridReward;
+    public UILabel recommendFightAbilityLbl;
+    private ItemIconInfo _rewardIcon;
+    private List<ItemIconInfo> _rewardList;
+
+    private void Awake()
+    {
+        if(null == _gridReward || null == recommendFightAbilityLbl)
+        {
+            if(Global.DEBUG)
+            {
+                Debug.LogError("ActivityInstanceBattlePanel component not bind!");
+            }
+            return;
+        }
+        _selfOpenClose = this.GetComponent<OpenClosePanel>();
+        _selfOpenClose.OnOpenStartEvent += OnOpenStart;
+
+        _rewardList = new List<ItemIconInfo>();
+        // Icons already placed under the grid form the pool; the first one is the template for any
+        // extra icons, so the grid needs at least one child.
+        _gridReward.GetComponentsInChildren<ItemIconInfo>(_rewardList);
+        for (int i = 0; i < _rewardList.Count; ++i)
+        {
+            _rewardList[i].gameObject.SetActive(false);
+        }
+        _rewardIcon = _rewardList[0];
+    }
+
+    private void OnOpenStart(object param)
+    {
+        RefreshUI();
+    }
+
+    private void RefreshUI()
+    {
+        ActivityInstanceData data = Singleton<GameManager>.Instance.ActivityInstanceMgr.GetCurData();
+        UpdateReward(data);
+        
+    }
+
+    private void UpdateReward(ActivityInstanceData data)
+    {
+        int[] rewardList = data.ActivityInstanceConfig.RewardPreview;
+        recommendFightAbilityLbl.text = string.Format(LanUtil.GetLanStr((int)LanType.LAN_TYPE_ACTIVITY_FIGHT_ABILITY),
+            data.ActivityInstanceConfig.RecommendFightAbility);
+        ItemIconInfo temp = null;
+        // The pool grows by cloning the template when the preview lists more rewards than icons
+        // exist; clones are kept for reuse. For 5 rewards and 3 icons, 2 are cloned.
+        for (int i = 0; i < rewardList.Length; ++i)
+        {
+            if(i<_rewardList.Count)
+            {
+                temp = _rewardList[i];
+            }
+            else
+            {
+                Transform t = _rewardIcon.transform;
+                temp = GameObject.Instantiate<ItemIconInfo>(_rewardIcon, t.position, t.rotation) as ItemIconInfo;
+                temp.transform.parent = t.parent;
+                temp.transform.localScale = t.localScale;
+                _rewardList.Add(temp);
+            }
+            temp.gameObject.SetActive(true);
+            temp.SetItem(rewardList[i], null);
+        }
+        // Surplus pooled icons are hidden rather than destroyed so later previews can reuse them.
+        for (int i = rewardList.Length; i < _rewardList.Count; ++i)
+        {
+            _rewardList[i].gameObject.SetActive(false);
+        }
+        // Runs after all activation changes so the grid lays out only the visible icons.
+        _gridReward.Reposition();
+    }
+}

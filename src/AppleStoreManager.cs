@@ -1,0 +1,7 @@
+using LitJson;
+using UnityEngine;
+
+public class AppleStoreManager : Singleton<AppleStoreManager> 
+{
+    public string rechargeCallbackUrl;
+}

@@ -1,0 +1,9 @@
+public enum AssistFightState
+{
+    /// <summary>
+    /// Selected is 0, so a default state reads as already selected.
+    /// </summary>
+    Selected,
+    CanSelect,
+    ForbidSelect
+}

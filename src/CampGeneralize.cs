@@ -1,0 +1,10 @@
+public enum CampGeneralize
+{
+    /// <summary>
+    /// HasReward is 0, so a default value reads as having a reward.
+    /// </summary>
+    HasReward,
+    NoReward,
+    System,
+    Rank,
+}

@@ -1,0 +1,10 @@
+public enum CampRewardState
+{
+    /// <summary>
+    /// NotReach is 0, so a default state reads as not reached.
+    /// </summary>
+    NotReach,
+    Reached,
+    Rewarded,
+    TimeNotReach
+}

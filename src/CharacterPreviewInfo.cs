@@ -1,0 +1,9 @@
+public struct CharacterPreviewInfo
+{
+    /// <summary>
+    /// skillId is an array and stays null until assigned.
+    /// </summary>
+    public int charId;
+    public int stage;
+    public int[] skillId;
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+using Table;
+
+[Serializable]
+public class CharacterQualityScore {
+	public int quality;
+	public int score;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ClipboardUtil
+{
+    /// <summary>
+    /// Intended to copy the given text to the clipboard.
+    /// </summary>
+    public static void CopyToClipboard(string input)
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public enum CloseGameServerResult
+{
+    /// <summary>
+    /// CloseServer is 0 and is therefore also the default reason.
+    /// </summary>
+    CloseServer,
+    AccountConflicting,
+    BannedAccount,
+    RestartClient
+}

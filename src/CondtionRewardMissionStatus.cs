@@ -1,0 +1,9 @@
+public enum CondtionRewardMissionStatus
+{
+    /// <summary>
+    /// NotFinish is fixed at 0; Finished 1 and Rewarded 2 follow.
+    /// </summary>
+    NotFinish = 0,
+    Finished,
+    Rewarded
+}

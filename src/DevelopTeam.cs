@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class DevelopTeam : MonoBehaviour
+{
+    /// <summary>
+    /// The first SetActive is overridden by the next call, so the entry always starts hidden here.
+    /// </summary>
+    void Start()
+    {
+        SystemUnlockMgr sysUnLockMgr = GameManager.Instance.SystemUnLockMgr;
+        bool show = sysUnLockMgr.IsSystemUnlock(SystemType.Reactor, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.DeathPower, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.SoulResonance, 0);
+        gameObject.SetActive(show);
+        gameObject.SetActive(false);
+    }
+    void OnDestroy()
+    {
+    }
+    /// <summary>
+    /// Unlocking any of the three systems shows the entry; a lock re-checks all three so it stays
+    /// visible while one remains unlocked.
+    /// </summary>
+    void OnSystemUnlockStateChanged(SystemType type, bool isUnlock, int offset)
+    {
+        if (type == SystemType.DeathPower || type == SystemType.Reactor || type == SystemType.SoulResonance)
+        {
+            if (isUnlock) gameObject.SetActive(true);
+            else
+            {
+                //show or dispear
+                SystemUnlockMgr sysUnLockMgr = GameManager.Instance.SystemUnLockMgr;
+                gameObject.SetActive((sysUnLockMgr.IsSystemUnlock(SystemType.Reactor, 0) ||
+                    sysUnLockMgr.IsSystemUnlock(SystemType.DeathPower, 0) ||
+                    sysUnLockMgr.IsSystemUnlock(SystemType.SoulResonance, 0)));
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+public enum EquipmentOperationType
+{
+    /// <summary>
+    /// LevelUp is the only member, with value 0.
+    /// </summary>
+    LevelUp
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Serializable id and count pair; a zero count is not rejected here.
+/// </summary>
+[Serializable]
+public struct FirstRevealItem
+{
+    public int id;
+    public int count;
+}

@@ -1,0 +1,93 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// One row of main-list red packets. Row realIndex shows entries realIndex × slotCount through the
+/// next slotCount.
+/// </summary>
+public class HongBaoMainRowItem : MonoBehaviour
+{
+  public OpenClosePanel mainTipsPanel;
+  public List<HongBaoMainSingle> itemList;
+  private int hongBaoID;
+  
+
+  public List<HongBaoMainSingle> ItemList
+  {
+    get
+    {
+      return itemList;
+    }
+  }
+  
+  void Awake()
+  {
+    
+    if (mainTipsPanel == null ||
+       itemList == null)
+    {
+      if (Global.DEBUG)
+      {
+        Debug.LogWarning("HongBaoMainRowItem bind error");
+      }
+    }
+
+    HongBaoMgr hongBaoMgr = Singleton<GameManager>.Instance.HongBaoMgr;
+    // Every row subscribes, but each opens the tips panel only for Main clicks, so with several
+    // rows the panel is opened once per row.
+    hongBaoMgr.OnOpenDetailEvent += OnOpenDetail;
+  }
+
+  void OnOpenDetail()
+  {
+    
+    HongBaoMgr hongBaoMgr = Singleton<GameManager>.Instance.HongBaoMgr;
+    if (hongBaoMgr.CurClickTpe == HongBaoClickType.Main)
+    {
+      HongBaoDetailParam temp;
+      temp = new HongBaoDetailParam();
+      // hongBaoID is never assigned here, so it stays at its default of 0.
+      temp.hongbaoId = hongBaoID;
+      temp.hongbaoClick = hongBaoMgr.CurClickTpe;
+      mainTipsPanel.Open(false,temp);
+    }
+    
+    
+  }
+  
+  public void UpdateItems(List<MainRedPacketInfo> itemInfoList, int realIndex)
+  {
+    int itemListCount = itemList.Count;
+    // For example, with 4 slots, row 2 shows entries 8 to 11. Slots past the end of the list are
+    // hidden.
+    int beginIndex = realIndex * itemListCount;
+    for (int i = 0; i < itemListCount; i++)
+    {
+      int entireIndex = beginIndex + i;
+      HongBaoMainSingle temp = itemList[i];
+      if (entireIndex >= itemInfoList.Count)
+      {
+        temp.gameObject.SetActive(false);
+        continue;
+      }
+      else
+      {
+        temp.gameObject.SetActive(true);
+
+      }
+      
+      MainRedPacketInfo rankInfo = itemInfoList[entireIndex];
+       temp.UpdateRankInfo(rankInfo);
+      
+    }
+  }
+
+
+  void OnDestroy()
+  {
+    HongBaoMgr hongBaoMgr = Singleton<GameManager>.Instance.HongBaoMgr;
+    hongBaoMgr.OnOpenDetailEvent -= OnOpenDetail;
+  }
+  
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Generic serializable pairing of an id with an integer value.
+/// </summary>
+[Serializable]
+public struct IdPair
+{
+    public int id;
+    public int value;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Simple is 0, so a default icon shows no count.
+/// </summary>
+public enum ItemIconType
+{
+    Simple = 0,
+    HasNum = 1,
+}

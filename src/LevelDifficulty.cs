@@ -1,0 +1,9 @@
+/// <summary>
+/// Normal is 0 and is the default difficulty.
+/// </summary>
+public enum LevelDifficulty
+{
+	Normal = 0,
+    Elite,
+    Bleach,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Left is 0, the default direction.
+/// </summary>
+public enum MoveDirection
+{
+    Left,
+    Right,
+}

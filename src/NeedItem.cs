@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Serializable item id and count pair; a zero count is not rejected here.
+/// </summary>
+[Serializable]
+public struct NeedItem
+{
+    public int itemId;
+    public int itemCount;
+}

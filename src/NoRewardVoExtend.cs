@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// 仙豆月卡专用
+/// </summary>
+public class NoRewardVoExtend : CampVoExtend
+{
+    public NoRewardVoExtend(CampInfoExtend data) : base(data)
+    {
+    }
+}

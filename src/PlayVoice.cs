@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[AddComponentMenu("Custom/Audio/Play Voice")]
+public class PlayVoice : MonoBehaviour
+{
+    /// <summary>
+    /// Picks the guide voice playlist instead of the regular voice playlist.
+    /// </summary>
+    public bool useGuideVoicePlaylist;
+    public string voice;
+
+    public void Play()
+    {
+    }
+}

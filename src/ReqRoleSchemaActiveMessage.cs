@@ -1,0 +1,40 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Activation request. Its whole body is the character id.
+/// </summary>
+public class ReqRoleSchemaActiveMessage : Message {
+    private int _charId;
+
+    public ReqRoleSchemaActiveMessage()
+    {
+    }
+
+    public override void Serialize(Stream stream)
+    {
+        SerializeUtils.WriteInt(stream, this._charId);
+    }
+
+    public override void Deserialize(Stream stream)
+    {
+        this._charId = SerializeUtils.ReadInt(stream);
+    }
+
+    public int charId
+    {
+        get
+        {
+            return this._charId;
+        }
+        set
+        {
+            this._charId = value;
+        }
+    }
+
+    public override int GetId()
+    {
+        return 831100;
+    }
+}

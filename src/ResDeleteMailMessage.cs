@@ -1,0 +1,44 @@
+using System.IO;
+
+/// <summary>
+/// 删除邮件返回
+/// </summary>
+public class ResDeleteMailMessage : Message{
+	private long _mailId;
+	private int _state;
+	
+	public ResDeleteMailMessage(){
+	}
+	 
+	/// <summary>
+	/// Mail id long first, then the state int. Swapping the order misreads both fields.
+	/// </summary>
+	public override void Serialize(Stream stream){		
+		SerializeUtils.WriteLong(stream, _mailId);		
+		SerializeUtils.WriteInt(stream, _state);		 
+	}
+	
+	public override void Deserialize(Stream stream){		
+		_mailId = SerializeUtils.ReadLong(stream);		
+		_state = SerializeUtils.ReadInt(stream);		 
+	}
+	
+	/// <summary>
+	/// 邮箱id
+	/// </summary>
+	public long MailId{
+		get{ return _mailId; }
+		set{ _mailId = value; }
+	}
+	/// <summary>
+	/// -1：没有这封邮件 0：失败 1：成功
+	/// </summary>
+	public int State{
+		get{ return _state; }
+		set{ _state = value; }
+	}
+	
+	public override int GetId(){
+		return 500104;   
+	}
+}

@@ -1,0 +1,6 @@
+//升级魂力加成种类
+public enum SoulPressChangeType
+{
+    Upgrade,
+    Breach,
+}

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One-shot countdown that runs OnTimeOutEvent after duration seconds; restarting cancels the
+/// pending timer.
+/// </summary>
+public class TimerTrigger : MonoBehaviour
+{
+    public float duration;
+    public bool timeScale = false;
+
+    private float _startTime;
+
+    private TimerEvent _timer;
+
+    public List<EventDelegate> OnTimeOutEvent;
+
+    private void OnDisable()
+    {
+        // Forced so the timer is cancelled even though the object is already inactive during
+        // OnDisable.
+        StopTiming(true);
+    }
+
+    public void StartTiming()
+    {
+        if (!NGUITools.GetActive(this))
+        {
+            return;
+        }
+
+        TimerEventMgr mgr = Singleton<TimerEventMgr>.Instance;
+        if (_timer != null)
+        {
+            mgr.Cancel(_timer);
+            _timer = null;
+        }
+
+        // timeScale true selects the unscaled clock, so the flag reads opposite to its name.
+        _timer = mgr.Add(duration, OnTimeOut, timeScale ? TimeType.Unscaled : TimeType.Scaled);
+    }
+
+    public void StopTiming(bool isForceStop = false)
+    {
+        if (!isForceStop && !NGUITools.GetActive(this))
+        {
+            return;
+        }
+
+        TimerEventMgr mgr = Singleton<TimerEventMgr>.Instance;
+        if (mgr != null)
+        {
+            if (_timer != null)
+            {
+                mgr.Cancel(_timer);
+                _timer = null;
+            }
+        }
+    }
+
+    private void OnTimeOut()
+    {
+        if (_timer != null)
+        {
+            Singleton<TimerEventMgr>.Instance.Cancel(_timer);
+            _timer = null;
+        }
+
+        EventDelegate.Execute(OnTimeOutEvent);
+    }
+}
