@@ -6,13 +6,15 @@ public enum AchievementChange {
     NewValue,
     NewFinish,
     NewReward,
+    Rewarded = NewReward,
 }
 
 public enum AchievementRewardCheck {
     None,
     NotFinish,
     Rewarded,
-    NotOpen
+    NotOpen,
+    CanReward
 }
 
 /// <summary>
@@ -314,10 +316,6 @@ public class AchievementMgr : GameSystem {
         }
     }
 
-    /// <summary>
-    /// None is returned both for an unknown id and for a claimable one, so callers must check the
-    /// id separately.
-    /// </summary>
     public AchievementRewardCheck CanReward(int id) {
         AchievementInfo info = GetAchievementInfo(id);
         if (info == null) {
@@ -332,7 +330,7 @@ public class AchievementMgr : GameSystem {
 
         // Any status that is neither NotFinish nor Rewarded is claimable only while it is shown.
         // Otherwise the result is NotOpen.
-        return CanShowAchievement(info) ? AchievementRewardCheck.None : AchievementRewardCheck.NotOpen;
+        return CanShowAchievement(info) ? AchievementRewardCheck.CanReward : AchievementRewardCheck.NotOpen;
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using LitJson;
 using UnityEngine;
 
 public class AppleStoreManager : Singleton<AppleStoreManager> 

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using LuaFramework;
-using Assets.Framework.Mgr;
 using UnityEngine;
 using System.Linq;
-using GameConfig;
-using Vexe.Runtime.Extensions;
-using Message = ProtocolMessage.Message;
 using Newtonsoft.Json;
 
 public sealed class ArenaMgr : GameSystem

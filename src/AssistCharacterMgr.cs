@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO.IsolatedStorage;
-using sy.common;
 
 public class AssistCharacter
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using ProtoBuf;
 
 public sealed class AssistSkillMgr : GameSystem {
 	List<AssistSkill> _assistSkillList;

@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Stacking attack or defence change. In Absolute mode it adds a flat amount. Otherwise the amount

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.Struct;
-using CSProtocol;
-using ProtoObject;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Random = UnityEngine.Random;

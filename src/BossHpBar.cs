@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoBuf;
 
 /// <summary>
 /// Boss health shown as hpBarCount stacked bars of equal size; each bar holds MaxHealth /

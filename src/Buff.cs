@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SG;
 
 public abstract class Buff : IDeepCloneable<Buff>
 {

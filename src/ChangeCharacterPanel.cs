@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoBuf;
 
 /// <summary>
 /// Offered when the player's character dies: pick another fighting character or leave the level.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Rename panel; both buttons are enabled only while the player holds enough of the rename item

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Table;
 
 [Serializable]
 public class CharacterQualityScore {

@@ -1,12 +1,5 @@
 using UnityEngine;
 using System;
-using Game.Data;
-using ProtoBuf;
-using com.game.Public.Message;
-using LitJson;
-using DataTable;
-using Game.ConstValue;
-using GamePlatform;
 
 /// <summary>
 /// Panel that sends world and gang chat; it reacts to the OpenClosePanel events on this object,

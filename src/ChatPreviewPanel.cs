@@ -1,7 +1,4 @@
 using UnityEngine;
-using Game.Data;
-using Game.ConstValue;
-using Game.Misc;
 
 /// <summary>
 /// Small chat preview; a click on its background opens the full ChatPanel.

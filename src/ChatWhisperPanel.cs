@@ -1,8 +1,4 @@
 using UnityEngine;
-using Game.Data;
-using Game.ConstValue;
-using Game.Misc;
-using GamePlatform;
 
 /// <summary>
 /// Private chat with the first player in the recent list; a _playerId of 0 means there is no

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DataTable;
-using DataCenter;
 
 public class ChrageActiveItem : MonoBehaviour {
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Common.Structs;
-using Common.Utils;
-using Table;
 
 public class ConfigObject : ScriptableObject, ISerializationCallbackReceiver {
 	public CharacterConfigs characterConfig;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Common.Structs;
-using Common.Utils;
-using Table;
 
 public class ConfigObject2 : ScriptableObject, ISerializationCallbackReceiver {
 	public SkillConfigs skillConfig;

@@ -1,8 +1,6 @@
-using Common.Utils;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
-using Table;
 public class ConversationConfigs {
 	private Dictionary<int, Conversation> _conversationDict;
     private int _asyncTaskId = 0;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LT.Framework;
 using ConfigTable;
 using Newtonsoft.Json;
 

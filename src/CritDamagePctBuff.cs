@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Critical-damage buff that stacks. Each stack adds one increment on top of the base value for the

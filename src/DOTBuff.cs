@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Gameplay;
 
 /// <summary>
 /// Periodic damage built from a flat part plus a share of the caster's attack. It is capped, then

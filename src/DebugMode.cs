@@ -1,4 +1,3 @@
-using Ionic.Zlib;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Enums;
-using DataTable;
 
 /// <summary>
 /// Drives the fate screen: keeps the difficulty and character sub-panels alternating, shows refresh

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Shows the expedition level name and a row of chest icons, opened ones unlocked.

@@ -1,7 +1,5 @@
 using UnityEngine;
-using DataTable;
 using System.Collections.Generic;
-using Enums;
 
 /// <summary>
 /// Drives the expedition screen: character selection, progress, the gate animation in the 3D scene

@@ -3,7 +3,6 @@ using System.Text;
 using System.Linq;
 using System.Collections.Generic;
 
-using DebugUtil;
 
 /// <summary>
 /// 寻宝角色选择

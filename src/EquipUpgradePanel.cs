@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using DebugUtil;
 
 /// <summary>
 /// 装备升级

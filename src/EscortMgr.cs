@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using Games.GlobeDefine;
-using GameDefine;
 
 #region 护送
 /// <summary>

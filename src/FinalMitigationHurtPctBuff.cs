@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Non-stacking buff that adds the same value to one or more of the actor's hurt-mitigation

@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Stacking buff that adds to the target actor's AdditionalFinalMitigationPct. Its level table is

@@ -1,8 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using PigeonCoopToolkit.Effects.Trails;
-using Assets.Scripts.Event;
-using Fenlaria.Common.GameConfig;
 /// <summary>
 /// Search tab of the friendship window: name search, apply-to-all and refresh of suggested players,
 /// each cooldown-limited button showing its remaining lock time in its label.

@@ -1,7 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using PigeonCoopToolkit.Effects.Trails;
-using Assets.Scripts.Event;
 /// <summary>
 /// One row in a relationship list; which widgets appear depends on the RelationshipType given to
 /// RereshUI.

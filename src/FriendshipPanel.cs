@@ -1,4 +1,3 @@
-using Emoji;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -685,20 +685,6 @@ public enum UnCompressState
     Done,
 }
 
-public enum UpgradeSoulAbilityResult
-{
-    Success,
-    NotActive,
-    WeaponNotEnough,
-    GoldNotEnough,
-    SkillPointNotEngough,
-    NoPriviligeCard,
-    /// <summary>
-    /// None is last (6), so a default value reads as Success.
-    /// </summary>
-    None,
-}
-
 public enum ValueChangeType
 {
     Absolute,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using PelneTo.Tutorial;
 
 /// <summary>
 /// List of guild boss challenges with shared open, enter, damage-rank and fighter-select buttons

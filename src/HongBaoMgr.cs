@@ -2,14 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using UI.Market;
-using UI.Race;
-using UI.Mail;
-using UI.GuildRank;
-using UI.Topup;
-using UI.Chat;
-using Message = MessageEvent.Message;
-using LITJson;
 
 
 public class HongBaoMgr : GameSystem

@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Gameplay;
 
 /// <summary>
 /// Periodic health change. A positive value heals and a negative value damages. In Relative mode it

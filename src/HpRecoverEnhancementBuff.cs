@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Stacking buff that raises the target actor's HpRecoverEnhancement, which HpBuff uses to scale

@@ -5,7 +5,6 @@ using System.Net;
 using System.IO;
 using System.Text;
 using SmartLib;
-using SmartLibForU3d;
 using System.Threading;
 using Callback = SmartLib.Callback;
 using Object = UnityEngine.Object;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DebugUtil;
 
 ///<summary>
 /// 图标icon显示控制脚本

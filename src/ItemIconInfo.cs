@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Ionic.Zlib;
-using ICSharpCode.SharpZipLib.Tar;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 /// <summary>
 /// One level button on the map: lock, passed and newly unlocked markers, earned stars and a click

@@ -1,4 +1,3 @@
-using SmartLib;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,3 @@
-using Hoshimi.Effect;
-using Hoshimi.Local;
 using System.Collections.Generic;
 using UnityEngine;
 

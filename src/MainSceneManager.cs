@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Fantasy;
 
 /// <summary>
 /// Drives the hub camera between the home area and numbered battle areas, and owns the spawned main
@@ -767,4 +766,5 @@ public enum ActorEffectUpdateMode
 { 
     Add,
     Remove,
+    BuffAndRemove = Add,
 }

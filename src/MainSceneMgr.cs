@@ -1,9 +1,3 @@
-using Deepleo.Utility;
-using EnumData;
-using GameCore;
-using CoreGame;
-using MessageProtocal;
-using net;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fantasy;
 using System;
 
 //主界面：主场景UI界面，场景与场景切换

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CoreGame.Resource;
 
 public class MemoryOptimizeManager : Singleton<MemoryOptimizeManager>
 {

@@ -1,4 +1,3 @@
-using GameDataConfig;
 using UnityEngine;
 
 // 我的助战角色信息面板

@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Deals its damage all at once on enable, scaled by the target's soul-press hurt factor. It cannot

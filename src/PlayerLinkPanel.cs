@@ -1,5 +1,4 @@
 using UnityEngine;
-using GamePlatform;
 
 /// <summary>
 /// Menu for a player name tapped in chat: view the player or block them.

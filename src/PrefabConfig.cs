@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SmartLib;
 
 /// <summary>
 /// Per-prefab preload counts, with an optional override table that takes priority.

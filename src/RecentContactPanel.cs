@@ -1,4 +1,3 @@
-using Emoji;
 using UnityEngine;
 
 /// <summary>

@@ -1,23 +1,4 @@
 using System.IO;
-using s2ctypes.rank;
-using s2ctypes.group;
-using s2ctypes.scene;
-using s2ctypes.bulletin;
-using s2ctypes.reddot;
-using s2ctypes.question;
-using s2ctypes.login;
-using s2ctypes.character;
-using s2ctypes.weaponab;
-using s2ctypes.group.callback;
-using s2ctypes.member.callback;
-using s2ctypes.rank.callback;
-using s2ctypes.alteration.callback;
-using s2ctypes.character.callback;
-using s2ctypes.alteration;
-using s2ctypes.dungeon;
-using s2ctypes.dungeon.callback;
-using s2ctypes.limittimechallenge.callback;
-using s2ctypes.limittimechallenge;
 
 /// <summary>
 /// Request to view a limited-time challenge. It carries the same single id as the reward request.

@@ -1,16 +1,5 @@
 using System.IO;
-using o.scene;
-using o.character;
-using s2ctypes.group;
 using System.Collections.Generic;
-using s2ctypes.character;
-using s2ctypes.level;
-using s2ctypes.levelreward;
-using s2ctypes.playerInforouting;
-using s2ctypes.clearanceinfo;
-using s2ctypes.scene;
-using s2ctypes.group.callback;
-using s2ctypes.level.callback;
 
 /// <summary>
 /// Reply to auto-clear, with a result int and one reward entry per clear.

@@ -1,10 +1,5 @@
 using System.IO;
-using o.scene;
-using o.character;
-using s2ctypes.group;
 using System.Collections.Generic;
-using s2ctypes.scene;
-using s2ctypes.limitArena.callback;
 
 /// <summary>
 /// Reply to the limited arena auto-clear, with a result and a list of rewards.

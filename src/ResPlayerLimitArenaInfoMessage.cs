@@ -1,9 +1,4 @@
 using System.IO;
-using o.scene;
-using o.character;
-using s2ctypes.group;
-using s2ctypes.scene;
-using s2ctypes.limitArena.callback;
 
 /// <summary>
 /// Reply carrying the player's limited arena info bean.

@@ -1,15 +1,4 @@
 using System.IO;
-using o.scene;
-using o.character;
-using s2ctypes.group;
-using s2ctypes.character;
-using s2ctypes.level;
-using s2ctypes.levelreward;
-using s2ctypes.playerInforouting;
-using s2ctypes.clearanceinfo;
-using s2ctypes.scene;
-using s2ctypes.group.callback;
-using s2ctypes.level.callback;
 
 /// <summary>
 /// Reply to a star reward claim. It echoes the request's three ids and then a state.

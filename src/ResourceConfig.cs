@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SmartLib;
 
 [ExecuteInEditMode]
 public class ResourceConfig : MonoBehaviour, ISerializationCallbackReceiver

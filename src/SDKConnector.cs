@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Text;
 using LitJson;
 using UnityEngine;
-using LanveRio.Script.Common;
 
 public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 {

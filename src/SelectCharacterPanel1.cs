@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ExcelConfig;
 using UnityEngine;
 
 /// <summary>

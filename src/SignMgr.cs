@@ -1,5 +1,4 @@
 using System;
-using ClientServerCommon;
 
 /// <summary>
 /// Tracks daily sign-in state from server messages and unlocks the sign system once the

@@ -1,4 +1,3 @@
-using ClientServerCommon;
 using System.Collections.Generic;
 using UnityEngine;
 

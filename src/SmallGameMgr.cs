@@ -1,4 +1,3 @@
-using ClientServerCommon;
 
 public class SmallGameMgr : GameSystem
 {

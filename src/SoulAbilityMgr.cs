@@ -8,13 +8,15 @@ public enum UpgradeSoulAbilityResult
     NotActive,
     None,
     NoPriviligeCard,
-    Success
+    Success,
+    Successful = Success
 }
 public enum BuySkillPointResult
 {
     ExceedMaxSkillPoint = 0,
     NoEnoughSoul,
-    Success
+    Success,
+    Successful = Success
 }
 
 public class SoulAbilityMgr : GameSystem

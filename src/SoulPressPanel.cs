@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ins;
 using UnityEngine;
 
 [RequireComponent(typeof(OpenClosePanel))]

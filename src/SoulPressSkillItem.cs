@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ins;
 
 /// <summary>
 /// Skill unlock icon for one soul press stage. It is greyed out with the stage label shown until

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// 继续采用隐式资源加载，不要显示的外部=》参数变化=》影响所有的脚本

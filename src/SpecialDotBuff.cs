@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Damage over time fired every Interval seconds and scaled by the soul-press hurt factor. It

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExcelConfig;
 
 /// <summary>
 /// Awake reads OpenClosePanel from this object, so the attribute keeps it present; ShowSkill closes

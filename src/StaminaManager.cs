@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DailyActivities;
 
 /// <summary>
 /// Tracks the claim state of each stamina reward by id and sends claim requests; it opens the

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DailyActivities;
 
 /// <summary>
 /// Manages blood upgrades: which characters can upgrade now, counts of total stars and full-stage

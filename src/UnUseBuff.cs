@@ -1,4 +1,3 @@
-using Gameplay;
 
 /// <summary>
 /// Placeholder buff that changes no stats. Enable and disable do nothing.

@@ -1,4 +1,3 @@
-using dataconfig;
 using UnityEngine;
 
 /// <summary>

@@ -1,12 +1,7 @@
 using UnityEngine;
-using GalviTia.Common;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using TableConfigs;
-using GameSystem;
-using TableColumn;
-using Tutorial;
 
 // 王者之证界面
 [RequireComponent(typeof(OpenClosePanel))]
