@@ -83,7 +83,7 @@ public static class StringBuilderExtension
     /// Smaller units are kept even when zero. For 3725, the hour, minute and second templates get
     /// 1, 2 and 5.
     /// </summary>
-    public static string FormatPassedTime1(int secend)
+    public static string FormatPassedTime1(this int secend)
     {
         int tmp = secend;
         var sec = tmp % 60;
@@ -151,7 +151,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// Gives "m:ss", and minutes do not wrap into hours: 3725 gives "62:05".
     /// </summary>
-    public static string TimeToString(float time)
+    public static string TimeToString(this float time)
     {
         var builder = Global.defaultStringBuilder;
         builder.Clear();
@@ -170,7 +170,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// Gives "hh:mm:ss", and hours do not wrap into days: 90000 gives "25:00:00".
     /// </summary>
-    public static string TimeToString2(float time)
+    public static string TimeToString2(this float time)
     {
         var builder = Global.defaultStringBuilder;
         builder.Clear();
@@ -230,7 +230,7 @@ public static class StringBuilderExtension
     /// The day template appears only from one full day. It is followed by the remainder as
     /// hh:mm:ss: 90061 gives day 1 then "01:01:01".
     /// </summary>
-    public static string TimeToString4(float time)
+    public static string TimeToString4(this float time)
     {
         int timeInt = MathUtil.RoundToInt(time);
         int day = timeInt / 86400;
@@ -256,7 +256,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// Seconds are truncated, not rounded: 3719 gives "01:01".
     /// </summary>
-    public static string TimeToString5(float time)
+    public static string TimeToString5(this float time)
     {
         int timeInt = MathUtil.RoundToInt(time);
         int hour = timeInt / 3600;
@@ -274,7 +274,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// Minutes do not wrap into hours: 3725 passes 62 and 5 to the two templates.
     /// </summary>
-    public static string TimeToString6(float time)
+    public static string TimeToString6(this float time)
     {
         var builder = Global.defaultStringBuilder;
         builder.Clear();
@@ -292,7 +292,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// Get Time string from time duration
     /// </summary>
-    public static string TimeToString7(long time, TimePrecision timePrecision)
+    public static string TimeToString7(this long time, TimePrecision timePrecision)
     {
         var builder = Global.defaultStringBuilder;
         builder.Clear();
@@ -397,7 +397,7 @@ public static class StringBuilderExtension
         return str;
     }
 
-    public static string GetTimeFormat(int time)
+    public static string GetTimeFormat(this int time)
     {
         System.DateTime newTime = System.DateTime.MinValue;
 
@@ -407,7 +407,7 @@ public static class StringBuilderExtension
         return string.Format(LanUtil.GetLanStr(129500), newTime.Month, newTime.Day);
     }
 
-    public static string GetTimeFormat1(int time)
+    public static string GetTimeFormat1(this int time)
     {
         System.DateTime newTime = System.DateTime.MinValue;
 
@@ -419,7 +419,7 @@ public static class StringBuilderExtension
         return string.Format(LanUtil.GetLanStr(129501), newTime.Month, newTime.Day, timeH, timeM);
     }
 
-    public static string GetTimeFormat2(long time)
+    public static string GetTimeFormat2(this long time)
     {
         System.DateTime newTime = System.DateTime.MinValue;
 
