@@ -1,0 +1,17 @@
+// Stand-in of the Unity engine (not the engine): Behaviour (a component that can be enabled and disabled).
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { if (m_Enabled == value) return; m_Enabled = value; OnEnabledChanged(); }
+        }
+        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+
+        internal virtual void OnEnabledChanged() { }
+    }
+}

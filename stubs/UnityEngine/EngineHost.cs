@@ -1,0 +1,53 @@
+// Stand-in of the Unity engine (not the engine): EngineHost, the host's entry that drives the player loop (frames, quit, reset).
+using System.Threading;
+
+namespace UnityEngine
+{
+    public static partial class EngineHost
+    {
+        /// <summary>Seconds per frame when above 0 (repeatable runs); 0 means real time.</summary>
+        public static float FrameStep { get; set; }
+        public static bool QuitRequested { get; private set; }
+        /// <summary>The thread that runs the loop (the first to call Step).</summary>
+        public static Thread MainThread { get; private set; }
+
+        public static void RequestQuit() { QuitRequested = true; }
+
+        /// <summary>Runs the given number of frames on the calling thread.</summary>
+        public static void Step(int frames = 1)
+        {
+            if (MainThread == null) MainThread = Thread.CurrentThread;
+            for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
+        }
+
+        /// <summary>Runs frames until Application.Quit (then OnApplicationQuit is sent) or maxFrames (0: no limit); returns frames run.
+        /// In real time (FrameStep 0) frames are paced to 60 a second.</summary>
+        public static int RunUntilQuit(int maxFrames)
+        {
+            int frames = 0;
+            while (!QuitRequested && (maxFrames <= 0 || frames < maxFrames))
+            {
+                double start = PlayerLoop.s_Clock.Elapsed.TotalSeconds;
+                Step();
+                frames++;
+                if (FrameStep <= 0f)
+                {
+                    int rest = (int)((1.0 / 60 - (PlayerLoop.s_Clock.Elapsed.TotalSeconds - start)) * 1000);
+                    if (rest > 0) Thread.Sleep(rest);
+                }
+            }
+            if (QuitRequested)
+                foreach (MonoBehaviour mb in PlayerLoop.s_Behaviours.ToArray())
+                    if (mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, "OnApplicationQuit");
+            return frames;
+        }
+
+        /// <summary>Destroys every object, clears scenes, scheduled work and time, and the quit request (for tests).</summary>
+        public static void Reset()
+        {
+            PlayerLoop.Reset();
+            SceneManagement.SceneManager.Reset();
+            QuitRequested = false;
+        }
+    }
+}

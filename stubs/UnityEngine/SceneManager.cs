@@ -1,0 +1,64 @@
+// Stand-in of the Unity engine (not the engine): SceneManagement (scenes by name; the host fills a scene from sceneLoaded).
+using System;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal Scene(string name) { this.name = name; }
+        public string name { get; internal set; }
+        public bool isLoaded { get { return name != null; } }
+        public bool IsValid() { return name != null; }
+    }
+
+    public static class SceneManager
+    {
+        static Scene s_Active;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+
+        public static Scene GetActiveScene() { return s_Active; }
+
+        /// <summary>Loads at the end of this frame (at once outside the loop): Single unloads every root not kept by DontDestroyOnLoad.</summary>
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (PlayerLoop.s_InFrame) PlayerLoop.s_EndOfFrame.Add(() => Load(sceneName, mode));
+            else Load(sceneName, mode);
+        }
+
+        /// <summary>Reaches progress 0.9 in the next frame, then loads in a later frame once allowSceneActivation is true.</summary>
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            AsyncOperation op = new AsyncOperation();
+            int frame = Time.frameCount;
+            op.CompleteLater(() =>
+            {
+                if (op.m_Progress < 0.9f) { op.m_Progress = 0.9f; return false; }
+                return op.allowSceneActivation && Time.frameCount > frame + 1;
+            }, () => Load(sceneName, mode));
+            return op;
+        }
+
+        static void Load(string sceneName, LoadSceneMode mode)
+        {
+            Scene scene = new Scene(sceneName);
+            if (mode == LoadSceneMode.Single)
+            {
+                Scene old = s_Active;
+                foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
+                    if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) PlayerLoop.DestroyNow(go);
+                s_Active = scene;
+                if (old.IsValid())
+                    try { sceneUnloaded?.Invoke(old); } catch (Exception e) { Debug.LogException(e); }
+            }
+            try { sceneLoaded?.Invoke(scene, mode); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        internal static void Reset() { s_Active = default(Scene); }
+    }
+}
