@@ -35,7 +35,7 @@ namespace UnityEngine
         }
 
         /// <summary>Assets nothing holds are already gone (the cache holds them weakly); done at once.</summary>
-        public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(); }
+        public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 
         /// <summary>Loads asset `name` (no extension) from folder `root`, as described above; also used by folder bundles.</summary>
         internal static Object LoadFile(string root, string name, Type type, Dictionary<string, WeakReference<Object>> loaded)
