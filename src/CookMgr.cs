@@ -609,7 +609,7 @@ public sealed class CookMgr : GameSystem
 			_isCookOpen = true;
 			gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Cook, true);
 
-			_eatFoodTimesTimer = Singleton<TimerEventMgr>.Instance.Add(0.0f, UpdateEatFoodTimesCD, 0, 1.0f, ConfigTable.TimeType.Unscaled);
+			_eatFoodTimesTimer = Singleton<TimerEventMgr>.Instance.Add(0.0f, UpdateEatFoodTimesCD, 0, 1.0f, TimeType.Unscaled);
 		}
 	}
 
