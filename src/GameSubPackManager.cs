@@ -928,7 +928,7 @@ public class GameSubPackManager : Singleton<GameSubPackManager>
                 if (result == ResourceUpdateResult.NetworkNotReachable ||
                     result == ResourceUpdateResult.NetworkOnlyReachableViaWWAN)
                 {
-                    if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
+                    if (Application.internetReachability == UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork)
                     {
                             ResourceUpdateManager.Instance.StartResourceUpdate(null);
                         _timer.Cancel();

@@ -56,7 +56,7 @@ public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 
     private MD5CryptoServiceProvider _md5Provider = new MD5CryptoServiceProvider();
 
-    private GameVersion1 _gameVersionOld = new GameVersion1(2, 9, 230);
+    private GameVersion _gameVersionOld = new GameVersion(2, 9, 230);
 
     private string _uintNameCache = string.Empty;
 

@@ -514,14 +514,14 @@ namespace GameUpdate
         private bool CanDownloadCurNetWork(bool isAllowViaWWW)
         {
             _resourceDownloadMgr.AllowDownloadFromWWAN = isAllowViaWWW;
-            NetworkReachability curReachable = _resourceDownloadMgr.GetCurReachabilityStatus();
-            if (curReachable == NetworkReachability.NotReachable)
+            UnityEngine.NetworkReachability curReachable = _resourceDownloadMgr.GetCurReachabilityStatus();
+            if (curReachable == UnityEngine.NetworkReachability.NotReachable)
             {
                 _updateResult = GameUpdateResult.NetworkNotReachable;
                 UpdateState = GameUpdateState.Finished;
                 return false;
             }
-            else if (curReachable == NetworkReachability.ReachableViaCarrierDataNetwork)
+            else if (curReachable == UnityEngine.NetworkReachability.ReachableViaCarrierDataNetwork)
             {
                 if (!_resourceDownloadMgr.AllowDownloadFromWWAN)
                 {

@@ -16,6 +16,7 @@ namespace GameUpdate
 
     public enum DownLoadType
     {
+        None,
         NewFile,
         CacheResumeFile,
     }
@@ -75,7 +76,7 @@ namespace GameUpdate
     public interface IResourceDownloadManager
     {
         bool AllowDownloadFromWWAN { get; set; }
-        NetworkReachability GetCurReachabilityStatus();
+        UnityEngine.NetworkReachability GetCurReachabilityStatus();
         /// <summary>
         /// finishAction may be left null; postContent defaults to an empty string.
         /// </summary>
