@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace Artemis.Config{
 	
 	[System.Serializable]
 	public class FriendSetting
@@ -167,4 +166,3 @@ namespace Artemis.Config{
 
 	}
 
-}

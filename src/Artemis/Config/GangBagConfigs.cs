@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace Artemis.Config{
 	
 	[System.Serializable]
 	public class GangBagConfigs
@@ -64,4 +63,3 @@ namespace Artemis.Config{
 
 	}
 
-}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace Artemis.Config{
 	/*帮会B本表结构*/
 	[System.Serializable]
 	public class GangInstanceConfig
@@ -321,4 +320,3 @@ namespace Artemis.Config{
 		}
 
 	}
-}

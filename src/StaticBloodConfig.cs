@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One star of a static blood stage. Its Id folds stage and star, see StaticBloodConfigs.GetBloodId.
+/// </summary>
+[Serializable]
+public class StaticBloodConfig
+{
+    [SerializeField] int _id;
+    [SerializeField] ItemNeed[] _needItem;
+    [SerializeField] int _upLevelNum;
+    [SerializeField] int _attributes;
+
+    public int Id { get { return _id; } }
+    public ItemNeed[] NeedItem { get { return _needItem; } }
+    public int UpLevelNum { get { return _upLevelNum; } }
+    public int Attributes { get { return _attributes; } }
+}
