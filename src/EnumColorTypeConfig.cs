@@ -1,8 +1,9 @@
 /// <summary>
-/// The colours ColorConfig hands out by name.
+/// Indices into ColorConfig.colorConfigs of the plain text colours: white, and the half-transparent
+/// white of inactive entries.
 /// </summary>
-public enum EnumColorTypeConfig
+public static class EnumColorTypeConfig
 {
-    White,
-    HalfWhite
+    public const int White = ColorConfig.DEFAULT_COLOR;
+    public const int HalfWhite = 1;
 }
