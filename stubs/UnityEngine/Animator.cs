@@ -85,10 +85,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps the parameters and the state last played; nothing is animated (normalizedTime stays where Play put it).</summary>
+    /// <summary>Keeps the state last played; nothing is animated (normalizedTime stays where Play put it) and no script reads the parameters back.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         AnimatorStateInfo m_State;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -122,9 +121,9 @@ namespace UnityEngine
             m_State.m_Time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
 
-        public void SetBool(int id, bool value) { m_Params[id] = value; }
-        public void SetInteger(int id, int value) { m_Params[id] = value; }
-        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
+        public void SetBool(int id, bool value) { }
+        public void SetInteger(int id, int value) { }
+        public void SetTrigger(string name) { }
 
         public void Update(float deltaTime) { }
     }

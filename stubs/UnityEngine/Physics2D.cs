@@ -1,21 +1,18 @@
-// Stand-in of the Unity engine (not the engine): 2D physics parts, plain state (no bodies move, casts hit nothing).
+// Stand-in of the Unity engine (not the engine): 2D physics parts, plain state (velocity moves nothing, casts hit nothing).
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
     {
-        Vector2 m_Position;
-        bool m_HasPosition;
-
         public Vector2 velocity { get; set; }
         public bool isKinematic { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
 
-        /// <summary>The body's position: its transform's until MovePosition sets one.</summary>
+        /// <summary>The body's position is its transform's (x, y); setting it moves the transform at once. Velocity moves nothing.</summary>
         public Vector2 position
         {
-            get { return m_HasPosition ? m_Position : (Vector2)transform.position; }
-            set { m_Position = value; m_HasPosition = true; }
+            get { return transform.position; }
+            set { Transform t = transform; t.position = new Vector3(value.x, value.y, t.position.z); }
         }
 
         public void MovePosition(Vector2 position) { this.position = position; }

@@ -18,8 +18,10 @@ namespace UnityEngine
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set
             {
-                if (m_Materials.Length == 0) m_Materials = new Material[1];
-                m_Materials[0] = value;
+                // A new array each time: a copy made by Instantiate shares the old one.
+                Material[] m = m_Materials.Length > 0 ? (Material[])m_Materials.Clone() : new Material[1];
+                m[0] = value;
+                m_Materials = m;
             }
         }
 
