@@ -1,0 +1,399 @@
+// Stand-in of the game server (not the real server): the login's HTTP files and the TCP protocol, with the game's own message classes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using LitJson;
+
+/// <summary>
+/// Serves on 127.0.0.1: over HTTP the server list (one server: itself, in a group of every
+/// ServerGroupType) and the announcement; over TCP the frames UnityNetWork writes (int length,
+/// int id, body). It answers the login handshake from the account file, logs every request by
+/// class name and answers any other request with the replies the replies file lists for it.
+///
+/// Account file, one account a line: name password [player name]; "-" is an empty password. An
+/// unknown account logs in as a new account with no player.
+/// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
+/// %20 for a space). The replies of "GameStart" are the player data pushed before ResGameStartMessage.
+/// </summary>
+public class GameServer
+{
+    private class Account
+    {
+        public long id;
+        public string name;
+        public string password;
+        public string playerName;
+        public long createTime;
+    }
+
+    private Protocol _protocol = new Protocol();
+    private Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
+    private Dictionary<string, List<string[]>> _replies = new Dictionary<string, List<string[]>>();
+    private string _announcement;
+    private TextWriter _log;
+    private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    private TcpListener _http;
+    private TcpListener _tcp;
+
+    public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log)
+    {
+        _announcement = announcement;
+        _log = log;
+        foreach (string[] words in ReadLines(accountFile))
+        {
+            Account account = new Account();
+            account.name = words[0];
+            account.password = words.Length > 1 && words[1] != "-" ? words[1] : string.Empty;
+            account.playerName = words.Length > 2 ? words[2] : null;
+            AddAccount(account);
+        }
+        foreach (string[] words in ReadLines(repliesFile))
+        {
+            List<string[]> replies;
+            if (!_replies.TryGetValue(words[0], out replies))
+            {
+                replies = _replies[words[0]] = new List<string[]>();
+            }
+            replies.Add(words);
+        }
+    }
+
+    public int HttpPort
+    {
+        get { return ((IPEndPoint)_http.LocalEndpoint).Port; }
+    }
+
+    public int TcpPort
+    {
+        get { return ((IPEndPoint)_tcp.LocalEndpoint).Port; }
+    }
+
+    /// <summary>
+    /// Port 0 takes a free port (see HttpPort, TcpPort).
+    /// </summary>
+    public void Start(int httpPort, int tcpPort)
+    {
+        _http = new TcpListener(IPAddress.Loopback, httpPort);
+        _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+        _http.Start();
+        _tcp.Start();
+        Accept(_http, ServeHttp);
+        Accept(_tcp, ServeGame);
+        Log(string.Format("listening: http 127.0.0.1:{0}, game 127.0.0.1:{1}", HttpPort, TcpPort));
+    }
+
+    public void Stop()
+    {
+        _http.Stop();
+        _tcp.Stop();
+    }
+
+    private void Accept(TcpListener listener, Action<TcpClient> serve)
+    {
+        Thread thread = new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    Thread session = new Thread(() => Serve(client, serve));
+                    session.IsBackground = true;
+                    session.Start();
+                }
+            }
+            catch (SocketException)
+            {
+                // Stop closed the listener.
+            }
+        });
+        thread.IsBackground = true;
+        thread.Start();
+    }
+
+    private void Serve(TcpClient client, Action<TcpClient> serve)
+    {
+        try
+        {
+            using (client)
+            {
+                serve(client);
+            }
+        }
+        catch (Exception e)
+        {
+            if (!(e is IOException || e is SocketException || e is ObjectDisposedException))
+            {
+                Log("error: " + e);
+            }
+        }
+    }
+
+    private void ServeHttp(TcpClient client)
+    {
+        NetworkStream stream = client.GetStream();
+        StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+        string[] request = (reader.ReadLine() ?? string.Empty).Split(' ');
+        string line;
+        while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+        {
+        }
+        string path = request.Length > 1 ? request[1].Split('?')[0] : string.Empty;
+        Log(string.Format("http {0} {1}", request[0], path));
+
+        string body = null;
+        if (path.EndsWith("ServerList.txt"))
+        {
+            body = ServerList();
+        }
+        else if (path.EndsWith("announcement.txt"))
+        {
+            body = _announcement;
+        }
+        byte[] content = Encoding.UTF8.GetBytes(body ?? string.Empty);
+        string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+            body != null ? "200 OK" : "404 Not Found", content.Length);
+        byte[] headBytes = Encoding.ASCII.GetBytes(head);
+        stream.Write(headBytes, 0, headBytes.Length);
+        stream.Write(content, 0, content.Length);
+    }
+
+    private string ServerList()
+    {
+        ServerInfo server = new ServerInfo();
+        server.id = 1;
+        server.name = "GameServer";
+        server.no = 1;
+        server.ip = "127.0.0.1";
+        server.port = TcpPort;
+        server.state = 1;
+        List<ServerGroupInfo> groups = new List<ServerGroupInfo>();
+        foreach (ServerGroupType type in Enum.GetValues(typeof(ServerGroupType)))
+        {
+            ServerGroupInfo group = new ServerGroupInfo();
+            group.id = groups.Count + 1;
+            group.name = type.ToString();
+            group.type = (int)type;
+            group.serverList = new List<ServerInfo> { server };
+            groups.Add(group);
+        }
+        // The fields of ServerListInfo.
+        Dictionary<string, object> info = new Dictionary<string, object>();
+        info["version"] = "1.0.0";
+        info["serverGroupList"] = groups;
+        return JsonMapper.ToJson(info);
+    }
+
+    private void ServeGame(TcpClient client)
+    {
+        NetworkStream stream = client.GetStream();
+        Account account = null;
+        byte[] head;
+        while ((head = ReadBytes(stream, 4)) != null)
+        {
+            byte[] frame = ReadBytes(stream, SerializeUtils.ReadInt(new MemoryStream(head))) ?? new byte[0];
+            MemoryStream body = new MemoryStream(frame);
+            int id = SerializeUtils.ReadInt(body);
+            Message request = _protocol.CreateMessage(id);
+            if (request == null)
+            {
+                Log("request with unknown id " + id);
+                continue;
+            }
+            request.Deserialize(body);
+            Log("request " + request.GetType().Name);
+            foreach (Message reply in Answer(request, ref account))
+            {
+                MemoryStream output = new MemoryStream();
+                SerializeUtils.WriteInt(output, 0);
+                SerializeUtils.WriteInt(output, reply.GetId());
+                reply.Serialize(output);
+                output.Position = 0;
+                SerializeUtils.WriteInt(output, (int)output.Length - 4);
+                stream.Write(output.GetBuffer(), 0, (int)output.Length);
+                Log("reply " + reply.GetType().Name);
+            }
+        }
+    }
+
+    private List<Message> Answer(Message request, ref Account account)
+    {
+        List<Message> replies = new List<Message>();
+        bool isGameStart = false;
+        if (request is ReqLoginMessage)
+        {
+            ReqLoginMessage login = (ReqLoginMessage)request;
+            ResLoginResultMessage result = new ResLoginResultMessage();
+            lock (_accounts)
+            {
+                Account known;
+                if (!_accounts.TryGetValue(login.Name, out known))
+                {
+                    known = new Account();
+                    known.name = login.Name;
+                    known.password = login.Password;
+                    AddAccount(known);
+                }
+                account = known.password == login.Password ? known : null;
+            }
+            result.IsSuccess = (int)(account != null ? LoginResult.GameServerLoginSuccess : LoginResult.AccountOrPasswordInvalid) - 2;
+            if (account != null)
+            {
+                result.HavePlayer = account.playerName != null ? 1 : 0;
+                result.AccountId = account.id;
+                result.AccountName = account.name;
+                result.CreateTime = account.createTime;
+                isGameStart = account.playerName != null;
+            }
+            replies.Add(result);
+        }
+        else if (request is ReqCreatePlayerMessage)
+        {
+            string name = ((ReqCreatePlayerMessage)request).Name;
+            CreatePlayerResult result = CreatePlayerResult.UnknowError;
+            lock (_accounts)
+            {
+                if (string.IsNullOrEmpty(name) || name.Trim() != name)
+                {
+                    result = CreatePlayerResult.IllegalCharacter;
+                }
+                else if (HasPlayerName(name))
+                {
+                    result = CreatePlayerResult.ExistName;
+                }
+                else if (account != null && account.playerName == null)
+                {
+                    account.playerName = name;
+                    result = CreatePlayerResult.Success;
+                }
+            }
+            ResCreatePlayerResultMessage reply = new ResCreatePlayerResultMessage();
+            reply.ErrId = (int)result;
+            replies.Add(reply);
+            isGameStart = result == CreatePlayerResult.Success;
+        }
+        else if (request is ReqServerInfoMessage)
+        {
+            ResServerInfoMessage reply = new ResServerInfoMessage();
+            reply.ServerOpenTime = _openTime;
+            replies.Add(reply);
+        }
+        else if (request is ReqGuestLoginMessage)
+        {
+            replies.Add(new ResGuestLoginMessage());
+        }
+
+        AddReplies(request.GetType().Name, replies);
+        if (isGameStart)
+        {
+            AddReplies("GameStart", replies);
+            replies.Add(new ResGameStartMessage());
+        }
+        return replies;
+    }
+
+    private void AddReplies(string key, List<Message> replies)
+    {
+        List<string[]> lines;
+        if (!_replies.TryGetValue(key, out lines))
+        {
+            return;
+        }
+        foreach (string[] words in lines)
+        {
+            Type type = words.Length > 1 ? typeof(Message).Assembly.GetType(words[1]) : null;
+            if (type == null || !typeof(Message).IsAssignableFrom(type))
+            {
+                Log("replies file: no message class " + string.Join(" ", words));
+                continue;
+            }
+            Message reply = (Message)Activator.CreateInstance(type);
+            for (int i = 2; i < words.Length; i++)
+            {
+                int split = words[i].IndexOf('=');
+                PropertyInfo property = split > 0 ? type.GetProperty(words[i].Substring(0, split)) : null;
+                if (property == null || !property.CanWrite)
+                {
+                    Log(string.Format("replies file: {0} has no property {1}", type.Name, words[i]));
+                    continue;
+                }
+                string value = Uri.UnescapeDataString(words[i].Substring(split + 1));
+                property.SetValue(reply, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, value)
+                    : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+            }
+            replies.Add(reply);
+        }
+    }
+
+    private void AddAccount(Account account)
+    {
+        account.id = 10001 + _accounts.Count;
+        account.createTime = _openTime;
+        _accounts[account.name] = account;
+    }
+
+    private bool HasPlayerName(string name)
+    {
+        foreach (Account account in _accounts.Values)
+        {
+            if (account.playerName == name)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private void Log(string text)
+    {
+        lock (_log)
+        {
+            _log.WriteLine(text);
+            _log.Flush();
+        }
+    }
+
+    /// <summary>
+    /// count bytes, or null when the peer closes before the first of them.
+    /// </summary>
+    private static byte[] ReadBytes(Stream stream, int count)
+    {
+        byte[] bytes = new byte[count];
+        for (int read = 0; read < count; )
+        {
+            int n = stream.Read(bytes, read, count - read);
+            if (n <= 0)
+            {
+                if (read == 0)
+                {
+                    return null;
+                }
+                throw new EndOfStreamException();
+            }
+            read += n;
+        }
+        return bytes;
+    }
+
+    private static IEnumerable<string[]> ReadLines(string file)
+    {
+        if (string.IsNullOrEmpty(file))
+        {
+            yield break;
+        }
+        foreach (string line in File.ReadAllLines(file))
+        {
+            string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length > 0 && !words[0].StartsWith("#"))
+            {
+                yield return words;
+            }
+        }
+    }
+}
