@@ -671,7 +671,7 @@ public class FriendShipMgr : GameSystem
         return left.Fighting > right.Fighting ? -1 : 1;
     }
 
-    void OnResApplyAddRelationshipPlayerResultMessage(Protocol.Message message)
+    void OnResApplyAddRelationshipPlayerResultMessage(Message message)
     {
         ResApplyAddRelationshipPlayerResultMessage msg = message as ResApplyAddRelationshipPlayerResultMessage;
 
