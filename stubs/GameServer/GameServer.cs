@@ -206,7 +206,15 @@ public class GameServer
                 Log("request with unknown id " + id);
                 continue;
             }
-            request.Deserialize(body);
+            try
+            {
+                request.Deserialize(body);
+            }
+            catch (IOException)
+            {
+                Log("request " + request.GetType().Name + " with a short body");
+                continue;
+            }
             Log("request " + request.GetType().Name);
             foreach (Message reply in Answer(request, ref account))
             {
