@@ -6,11 +6,11 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;
-        internal float m_Progress;
         Action<AsyncOperation> m_Completed;
 
-        public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_Progress; } }
+        /// <summary>Setting it true (inside the engine) completes the operation.</summary>
+        public bool isDone { get { return m_IsDone; } internal set { if (value) Complete(); } }
+        public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed
@@ -24,12 +24,14 @@ namespace UnityEngine
         {
             if (m_IsDone) return;
             m_IsDone = true;
-            m_Progress = 1f;
+            progress = 1f;
             Action<AsyncOperation> handler = m_Completed;
             m_Completed = null;
             if (handler != null)
                 try { handler(this); } catch (Exception e) { Debug.LogException(e); }
         }
+
+        internal static AsyncOperation Done() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 
         /// <summary>Completes at the start of the next frame, or later once ready() says so; onDone runs just before.</summary>
         internal void CompleteLater(Func<bool> ready = null, Action onDone = null)

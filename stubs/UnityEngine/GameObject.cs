@@ -13,12 +13,12 @@ namespace UnityEngine
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, typeof(Transform)) { }
-        public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
+        public GameObject(string name) : this(typeof(Transform), name) { }
+        public GameObject(string name, params Type[] components) : this(typeof(Transform), name)
         {
             foreach (Type t in components) AddComponent(t);
         }
-        internal GameObject(string name, Type transformType)
+        internal GameObject(Type transformType, string name)
         {
             this.name = name;
             m_Transform = (Transform)Activator.CreateInstance(transformType, true);

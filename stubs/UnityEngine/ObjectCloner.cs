@@ -1,4 +1,5 @@
 // Stand-in of the Unity engine (not the engine): how Instantiate copies a GameObject hierarchy and its components' serialized fields.
+#pragma warning disable SYSLIB0050 // the serializable flags are what Unity reads too
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace UnityEngine
 
         static GameObject CopyObjects(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(source.name, source.transform.GetType());
+            GameObject go = new GameObject(source.transform.GetType(), source.name);
             go.m_ActiveSelf = source.m_ActiveSelf;
             go.layer = source.layer;
             go.tag = source.tag;
@@ -70,7 +71,7 @@ namespace UnityEngine
         /// <summary>Unity's rule: public or [SerializeField], not static, readonly, const or [NonSerialized].</summary>
         static bool IsSerializedField(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
@@ -128,7 +129,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.Assembly == typeof(Object).Assembly && t.IsValueType) return true;
             if (t.IsArray || t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-            return t.IsSerializable;
+            return (t.Attributes & TypeAttributes.Serializable) != 0;
         }
     }
 }

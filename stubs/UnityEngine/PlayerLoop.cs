@@ -60,6 +60,7 @@ namespace UnityEngine
                 }
             }
             finally { s_InFrame = false; }
+            s_GameObjects.RemoveAll(g => g.m_Destroyed);
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
             s_Coroutines.RemoveAll(c => c.m_Done);
             s_Invokes.RemoveAll(i => i.cancelled);
@@ -170,7 +171,6 @@ namespace UnityEngine
                 {
                     foreach (Component c in g.m_Components) c.m_Destroyed = true;
                     g.m_Destroyed = true;
-                    s_GameObjects.Remove(g);
                 }
             }
             else if (obj is Component comp)

@@ -38,7 +38,7 @@ namespace UnityEngine.SceneManagement
             int frame = Time.frameCount;
             op.CompleteLater(() =>
             {
-                if (op.m_Progress < 0.9f) { op.m_Progress = 0.9f; return false; }
+                if (op.progress < 0.9f) { op.progress = 0.9f; return false; }
                 return op.allowSceneActivation && Time.frameCount > frame + 1;
             }, () => Load(sceneName, mode));
             return op;
