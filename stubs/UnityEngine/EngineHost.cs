@@ -8,7 +8,7 @@ namespace UnityEngine
         /// <summary>Seconds per frame when above 0 (repeatable runs); 0 means real time.</summary>
         public static float FrameStep { get; set; }
         public static bool QuitRequested { get; private set; }
-        /// <summary>The thread that runs the loop (the first to call Step).</summary>
+        /// <summary>The thread that runs the loop (the last to call Step or Reset).</summary>
         public static Thread MainThread { get; private set; }
 
         public static void RequestQuit() { QuitRequested = true; }
@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>Runs the given number of frames on the calling thread.</summary>
         public static void Step(int frames = 1)
         {
-            if (MainThread == null) MainThread = Thread.CurrentThread;
+            MainThread = Thread.CurrentThread;
             for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
         }
 
@@ -45,6 +45,7 @@ namespace UnityEngine
         /// <summary>Destroys every object, clears scenes, scheduled work and time, and the quit request (for tests).</summary>
         public static void Reset()
         {
+            MainThread = Thread.CurrentThread;
             PlayerLoop.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
