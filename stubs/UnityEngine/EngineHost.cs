@@ -20,8 +20,9 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
         }
 
-        /// <summary>Runs frames until Application.Quit (then OnApplicationQuit is sent) or maxFrames (0: no limit); returns frames run.
-        /// In real time (FrameStep 0) frames are paced to 60 a second.</summary>
+        /// <summary>Runs frames until Application.Quit or maxFrames (0: no limit); returns frames run. On quit, as in Unity,
+        /// OnApplicationQuit is sent and then every object is destroyed (OnDisable, OnDestroy).
+        /// In real time (FrameStep 0) frames are paced to Application.targetFrameRate (30 when unset, the mobile default).</summary>
         public static int RunUntilQuit(int maxFrames)
         {
             int frames = 0;
@@ -32,13 +33,18 @@ namespace UnityEngine
                 frames++;
                 if (FrameStep <= 0f)
                 {
-                    int rest = (int)((1.0 / 60 - (PlayerLoop.s_Clock.Elapsed.TotalSeconds - start)) * 1000);
+                    int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
+                    int rest = (int)((1.0 / fps - (PlayerLoop.s_Clock.Elapsed.TotalSeconds - start)) * 1000);
                     if (rest > 0) Thread.Sleep(rest);
                 }
             }
             if (QuitRequested)
+            {
                 foreach (MonoBehaviour mb in PlayerLoop.s_Behaviours.ToArray())
                     if (mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, "OnApplicationQuit");
+                foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
+                    if (go.transform.m_Parent == null) PlayerLoop.DestroyNow(go);
+            }
             return frames;
         }
 
