@@ -113,7 +113,13 @@ namespace UnityEngine
                 return true;
             }
             if (!Serializable(type)) return false;
-            if (value == null || type.Assembly == typeof(Object).Assembly && type.IsValueType) return true;
+            if (value == null) return true;
+            if (type.Assembly == typeof(Object).Assembly)
+            {
+                // Engine values (vectors, curves...) are copied as they are; an event's runtime listeners are not serialized.
+                if (value is Events.UnityEventBase) copy = Activator.CreateInstance(value.GetType(), true);
+                return true;
+            }
             object dstObj = type.IsValueType ? RuntimeHelpers.GetObjectValue(value)
                 : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true)
                 : RuntimeHelpers.GetUninitializedObject(type);
@@ -127,7 +133,8 @@ namespace UnityEngine
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.Assembly == typeof(Object).Assembly && t.IsValueType) return true;
+            if (t.Assembly == typeof(object).Assembly) return false;
+            if (t.Assembly == typeof(Object).Assembly && !typeof(Delegate).IsAssignableFrom(t)) return true;
             if (t.IsArray || t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
             return (t.Attributes & TypeAttributes.Serializable) != 0;
         }
