@@ -66,6 +66,10 @@ namespace UnityEngine
 
         public static void Quit() { EngineHost.RequestQuit(); }
 
+        /// <summary>Scene loads under way; SceneManager counts its asynchronous loads here.</summary>
+        internal static int s_levelsLoading;
+        public static bool isLoadingLevel { get { return s_levelsLoading > 0; } }
+
         /// <summary>No browser here.</summary>
         public static void OpenURL(string url) { }
     }

@@ -60,14 +60,14 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         readonly Object _asset;
-        internal AssetBundleRequest(Object asset) { _asset = asset; }
+        internal AssetBundleRequest(Object asset) { _asset = asset; CompleteLater(); }
         public Object asset { get { return _asset; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
     {
         readonly AssetBundle _bundle;
-        internal AssetBundleCreateRequest(AssetBundle bundle) { _bundle = bundle; }
+        internal AssetBundleCreateRequest(AssetBundle bundle) { _bundle = bundle; CompleteLater(); }
         public AssetBundle assetBundle { get { return _bundle; } }
     }
 

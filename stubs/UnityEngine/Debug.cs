@@ -1,11 +1,13 @@
 // Stand-in of the Unity engine (not the engine): Debug (log to the console) and LogType.
 using System;
 using System.Diagnostics;
+using System.Threading;
 
 namespace UnityEngine
 {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
+    /// <summary>Writes to the console; Application.logMessageReceived hears only the main thread's messages, as in Unity.</summary>
     public static class Debug
     {
         public static void Log(object message) { Write(LogType.Log, Text(message)); }
@@ -27,7 +29,8 @@ namespace UnityEngine
         {
             if (type == LogType.Log) Console.Out.WriteLine(text);
             else Console.Error.WriteLine("[" + type + "] " + text);
-            if (Application.HasLogListeners)
+            Thread main = EngineHost.MainThread;
+            if (Application.HasLogListeners && (main == null || main == Thread.CurrentThread))
                 Application.CallLogCallback(text, stackTrace ?? new StackTrace(2, true).ToString(), type);
         }
     }

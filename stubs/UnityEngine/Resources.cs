@@ -64,7 +64,7 @@ namespace UnityEngine
             else
                 asset = type.IsAbstract || typeof(AssetBundle).IsAssignableFrom(type) ? null : Placeholder(type);
             if (asset == null) return null;
-            asset.name = Path.GetFileName(name);
+            asset.name = file != null ? Path.GetFileNameWithoutExtension(file) : Path.GetFileName(name);
             lock (loaded) loaded[key] = new WeakReference<Object>(asset);
             return asset;
         }
@@ -98,7 +98,7 @@ namespace UnityEngine
     public class ResourceRequest : AsyncOperation
     {
         readonly Object _asset;
-        internal ResourceRequest(Object asset) { _asset = asset; }
+        internal ResourceRequest(Object asset) { _asset = asset; CompleteLater(); }
 
         public Object asset { get { return _asset; } }
     }

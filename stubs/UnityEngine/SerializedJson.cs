@@ -64,7 +64,7 @@ namespace UnityEngine
         {
             if (t.IsAbstract || t.IsInterface || t.IsGenericType || t.IsArray || t.IsPointer || typeof(Object).IsAssignableFrom(t)) return false;
             if (t.Assembly == typeof(object).Assembly) return false;
-            return (t.Attributes & TypeAttributes.Serializable) != 0 || (t.IsValueType && t.Assembly == typeof(Object).Assembly);
+            return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == typeof(Object).Assembly);
         }
 
         static object New(Type t)
