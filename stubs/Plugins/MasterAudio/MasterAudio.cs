@@ -70,7 +70,6 @@ namespace DarkTonic.MasterAudio
     public class Playlist
     {
         public string playlistName;
-        public List<string> songNames = new List<string>();
     }
 
     /// <summary>A sound group; known to Master Audio by its GameObject's name while it exists.</summary>
@@ -104,18 +103,13 @@ namespace DarkTonic.MasterAudio
         public event SongEndedEventHandler SongEnded;
 
         public float _playlistVolume = 1f;
-        public string startPlaylistName = string.Empty;
 
         public string PlaylistName { get; private set; }
         public string CurrentSongName { get; private set; }
 
         public float PlaylistVolume { get { return _playlistVolume; } set { _playlistVolume = value; } }
 
-        void Awake()
-        {
-            s_Instances.Add(this);
-            PlaylistName = startPlaylistName;
-        }
+        void Awake() { s_Instances.Add(this); }
 
         void OnDestroy() { s_Instances.Remove(this); }
 
