@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One instance for the whole game, kept across scene loads. Instance finds the object of type T or
-/// creates one on demand; once that object has been destroyed (the application is quitting) it
-/// returns null, so callers in OnDestroy must null-check it.
+/// creates one on demand; once the application is quitting it returns null, so callers in
+/// OnDestroy must null-check it.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -60,12 +60,18 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        // A kept-alive singleton is only destroyed when the game shuts down, so nothing may
-        // create it again afterwards.
         if ((object)_instance == this)
         {
             _instance = null;
-            _applicationIsQuit = true;
         }
+    }
+
+    /// <summary>
+    /// From here on nothing may create the singleton again while the objects are torn down. A
+    /// subclass with its own OnApplicationQuit replaces this one.
+    /// </summary>
+    private void OnApplicationQuit()
+    {
+        _applicationIsQuit = true;
     }
 }
