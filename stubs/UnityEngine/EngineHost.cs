@@ -8,7 +8,7 @@ namespace UnityEngine
         /// <summary>Seconds per frame when above 0 (repeatable runs); 0 means real time.</summary>
         public static float FrameStep { get; set; }
         public static bool QuitRequested { get; private set; }
-        /// <summary>The thread that runs the loop (the first to call Step).</summary>
+        /// <summary>The thread that runs the loop (the last to call Step or Reset).</summary>
         public static Thread MainThread { get; private set; }
 
         public static void RequestQuit() { QuitRequested = true; }
@@ -16,12 +16,13 @@ namespace UnityEngine
         /// <summary>Runs the given number of frames on the calling thread.</summary>
         public static void Step(int frames = 1)
         {
-            if (MainThread == null) MainThread = Thread.CurrentThread;
+            MainThread = Thread.CurrentThread;
             for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
         }
 
-        /// <summary>Runs frames until Application.Quit (then OnApplicationQuit is sent) or maxFrames (0: no limit); returns frames run.
-        /// In real time (FrameStep 0) frames are paced to 60 a second.</summary>
+        /// <summary>Runs frames until Application.Quit or maxFrames (0: no limit); returns frames run. On quit, as in Unity,
+        /// OnApplicationQuit is sent and then every object is destroyed (OnDisable, OnDestroy).
+        /// In real time (FrameStep 0) frames are paced to Application.targetFrameRate (30 when unset, the mobile default).</summary>
         public static int RunUntilQuit(int maxFrames)
         {
             int frames = 0;
@@ -32,19 +33,25 @@ namespace UnityEngine
                 frames++;
                 if (FrameStep <= 0f)
                 {
-                    int rest = (int)((1.0 / 60 - (PlayerLoop.s_Clock.Elapsed.TotalSeconds - start)) * 1000);
+                    int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
+                    int rest = (int)((1.0 / fps - (PlayerLoop.s_Clock.Elapsed.TotalSeconds - start)) * 1000);
                     if (rest > 0) Thread.Sleep(rest);
                 }
             }
             if (QuitRequested)
+            {
                 foreach (MonoBehaviour mb in PlayerLoop.s_Behaviours.ToArray())
                     if (mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, "OnApplicationQuit");
+                foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
+                    if (go.transform.m_Parent == null) PlayerLoop.DestroyNow(go);
+            }
             return frames;
         }
 
         /// <summary>Destroys every object, clears scenes, scheduled work and time, and the quit request (for tests).</summary>
         public static void Reset()
         {
+            MainThread = Thread.CurrentThread;
             PlayerLoop.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
