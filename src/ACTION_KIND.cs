@@ -5,5 +5,6 @@ public enum ACTION_KIND
     /// </summary>
     none,
     stand,
-    run
+    run,
+    kind_none = none,
 }

@@ -13,5 +13,6 @@ public enum ActorAIType
     /// <summary>
     /// Invalid is last at 4; Basic, the default 0, is a real level.
     /// </summary>
-    Invalid
+    Invalid,
+    Agent = Basic,
 }

@@ -7,5 +7,6 @@ public enum ActorAppearanceType
     /// FadeIn is 0 and is what an unset field of this type holds.
     /// </summary>
     FadeIn,
-    Assembly
+    Assembly,
+    None,
 }

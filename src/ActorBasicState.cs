@@ -2326,7 +2326,8 @@ public class ActorBasicState : MonoBehaviour
         Default = 0,
         CritHurt = 1,
         SoulPressHurt = 2,
-        SkeletonHurt = 3
+        SkeletonHurt = 3,
+        Basic = Default,
     }
 
 }

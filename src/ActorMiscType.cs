@@ -13,4 +13,6 @@ public enum ActorMiscType
     Player,            //玩家
     MainPlayer,        //主玩家
     Ghost,             //动态分身(鬼魂技能)
+    Normal = None,
+    Destructible = 7,
 }

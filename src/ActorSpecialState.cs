@@ -36,6 +36,7 @@ public class ActorSpecialState : MonoBehaviour
         /// 减速
         /// </summary>
         SlowDown = 1 << 5,
+        None = 0,
     }
 
     /// <summary>

@@ -274,6 +274,7 @@ public sealed class ArenaMgr : GameSystem
     {
         Base,
         OpponentList,
+        SelfInfo = Base,
     }
 
     public enum ArenaFailType
@@ -285,6 +286,7 @@ public sealed class ArenaMgr : GameSystem
         InvalidFightList,
         InvalidOpponent,
         InBattle,
+        Success = None,
     }
 
     private TimerEvent _timerEvent;

@@ -14,5 +14,6 @@ public enum AssetBundleMiscFlag
     /// <summary>
     /// 是否加密(AssetBundle的加解密)
     /// </summary>
-    Encrypted = 1 << 1
+    Encrypted = 1 << 1,
+    Reside = Resident,
 }

@@ -5,5 +5,6 @@ public enum AssistFightState
     /// </summary>
     Selected,
     CanSelect,
-    ForbidSelect
+    ForbidSelect,
+    OtherSelect,
 }

@@ -9,4 +9,5 @@ public enum AttackType
     Any, //任意搓招
     Normal, //普攻搓招
     Skill, //技能搓招
+    Default = Any,
 }

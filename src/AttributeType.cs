@@ -46,4 +46,5 @@ public enum AttributeType
     /// Count is 33, one past Skill3DamagePct at 32; 0 names no attribute.
     /// </summary>
     Count,
+    CriticalHurtRate = CritPct,
 }

@@ -5,5 +5,6 @@ public enum ButterflyOperationType
     /// </summary>
     StartButterfly,
     EndButterfly,
-    ClearCd
+    ClearCd,
+    Challenge = StartButterfly,
 }

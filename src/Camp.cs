@@ -9,5 +9,7 @@ public enum Camp
     /// <summary>
     /// MaxCount is 2, the number of camps, and is not a camp itself.
     /// </summary>
-    MaxCount  
+    MaxCount,  
+    CampA = Player,
+    Self = Player,
 }

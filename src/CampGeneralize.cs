@@ -7,4 +7,5 @@ public enum CampGeneralize
     NoReward,
     System,
     Rank,
+    Reward = HasReward,
 }

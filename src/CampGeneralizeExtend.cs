@@ -7,4 +7,5 @@ public enum CampGeneralizeExtend
     NoReward,
     System,
     Rank,
+    Reward = HasReward,
 }

@@ -6,5 +6,7 @@ public enum CampRewardState
     NotReach,
     Reached,
     Rewarded,
-    TimeNotReach
+    TimeNotReach,
+    NotGotten = Reached,
+    NotReached = NotReach,
 }

@@ -9,5 +9,6 @@ public enum ChangeGangNameResult
     NoChangeItem,
     EqualCurGangName,
     NameTooShort,
-    NameTooLong
+    NameTooLong,
+    Succeed = Success,
 }

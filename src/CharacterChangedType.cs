@@ -11,4 +11,5 @@ public enum CharacterChangedType
     StageUp,
     ExceedGrowth,
     StaticBlood,
+    Info,
 }

@@ -10,5 +10,6 @@ public enum CharacterExceedGrowthResult
     CharacterNoStage,
     CharcterEquipNoLevel,
     ItemNotEnough,
-    MaxLevel
+    MaxLevel,
+    CanExceedGrowth = Success,
 }

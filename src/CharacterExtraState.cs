@@ -6,4 +6,5 @@ public enum CharacterExtraState
     None = 0,
     InEscort = 1,// 正在护送
     Exploration = 2, //探险中
+    ExplorationCharacter = Exploration,
 }

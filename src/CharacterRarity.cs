@@ -8,5 +8,6 @@ public enum CharacterRarity
     Captain,
     SuperCaptain,
     ZeroDivision,
-    LordOfTheSoul
+    LordOfTheSoul,
+    SuperAwaken = SuperCaptain,
 }

@@ -8,4 +8,5 @@ public enum CharacterSpecialType
     Control = 0x04,
     Extreme = 0x08,
     ALL = 0xFF,
+    None = 0,
 }

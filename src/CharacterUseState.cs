@@ -5,5 +5,6 @@ public enum CharacterUseState
     /// </summary>
     Used,//已解锁角色
     Limit, //角色限时
-    None
+    None,
+    UnUsed = None,
 }

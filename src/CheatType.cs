@@ -10,5 +10,6 @@ public enum CheatType
     SkillCDMpHack = 1 << 3,
     AIHack = 1 << 4,
     DashSpCostHack = 1 << 5,
-    EnemyDetectionHack = 1 << 6
+    EnemyDetectionHack = 1 << 6,
+    AdRevive = 1 << 7,
 }

@@ -6,5 +6,6 @@ public enum CloseGameServerResult
     CloseServer,
     AccountConflicting,
     BannedAccount,
-    RestartClient
+    RestartClient,
+    AntiFCMPunish,
 }

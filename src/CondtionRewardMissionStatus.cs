@@ -5,5 +5,12 @@ public enum CondtionRewardMissionStatus
     /// </summary>
     NotFinish = 0,
     Finished,
-    Rewarded
+    Rewarded,
+    Completion = Finished,
+    UnCompletion = NotFinish,
+    Rewareded = Rewarded,
+    Inactive = NotFinish,
+    NOTFINISH = NotFinish,
+    UnFinished = NotFinish,
+    Unfinish = NotFinish,
 }

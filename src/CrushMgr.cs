@@ -18,6 +18,7 @@ public class CrushMgr : GameSystem
         SourceLess,     //3
         CountMax,       //4
         SourceLessAndMaxLess,//5
+        OK = Success,
     }
     public enum SwapeResult
     {

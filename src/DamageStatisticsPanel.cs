@@ -37,7 +37,8 @@ public class DamageStatisticsPanel : MonoBehaviour
         {
             Repressed,                  // 被压制
             Equally,                    // 势均力敌
-            Suppress                    // 压制
+            Suppress,                   // 压制
+            Invincible,
         }
 
         public int soulPressStage;

@@ -5,4 +5,7 @@ public enum DashFailedType
     /// </summary>
     IsDefenceBroken,    //防御破坏
     NotEnoughSp,    //不够体力
+    Cooling = 2,
+    DefenseBroken = IsDefenceBroken,
+    StaminaLack = NotEnoughSp,
 }

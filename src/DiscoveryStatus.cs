@@ -5,5 +5,7 @@ public enum DiscoveryStatus
     /// </summary>
     None,   //无
     Starting,   //探索中
-    Finish  //完成
+    Finish,  //完成
+    DS_NotStart = None,
+    EnableDiscovery = None,
 }

@@ -5,5 +5,8 @@ public enum EquipmentAttributeType
     /// </summary>
     Level,
     Breach,
-    ExceedGrowth
+    ExceedGrowth,
+    Info = Level,
+    None = Level,
+    Upgrade = Level,
 }

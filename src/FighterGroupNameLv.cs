@@ -5,4 +5,5 @@ public enum FighterGroupNameLv : int
 {
     Alone = 0,
     MergeToName = 1,
+    SepareteNameAndLv = Alone,
 }

@@ -5,4 +5,7 @@ public enum FormType
 {
     Entity = 0,    //实体
     Skeleton,   //骨骼
+    Body = Entity,
+    Default = Entity,
+    Normal = Entity,
 }

@@ -11,6 +11,7 @@ public class FunAskMgr : GameSystem
         NotStart,
         Answering,
         Over,
+        Prepare = NotStart,
     }
 
     public enum AnswerRound

@@ -9,6 +9,7 @@ public enum RankType
     PlayerLevel,
     GangBattle,
     None,
+    CharacterWin = CharacterWinRate,
 }
 
 public enum RankUpStage
@@ -145,6 +146,7 @@ public enum RestartOneKeyTrainingResult
     CanNotFinish,
     MaxTraining,
     InvalidState,
+    Sucess = Success,
 }
 
 public enum Restrain
@@ -181,6 +183,7 @@ public enum SceneType
     Escort,
     Warriors,
     Max,
+    Loading = Home,
 }
 
 /// <summary>
@@ -198,6 +201,10 @@ public enum SelectCharacterShowType
     ShowUnlockHideUsedLimit,
     ShowUnlockUsedHideLimit,
     ShowUnlockUsedLimit,
+    Normal = ShowAllHideUsedLimit,
+    ShowUnlock = ShowUnlockHideUsedLimit,
+    ShowUnlockNoLimit = ShowAllHideUsedLimit,
+    SoulTrial = ShowUnlockUsedHideLimit,
 }
 
 public enum SelectState
@@ -223,6 +230,8 @@ public enum ServerGroupType
     Recommend,
     Common,
     SpecialVersion,
+    New = Recommend,
+    Test = SpecialVersion,
 }
 
 public enum ServerState
@@ -272,6 +281,7 @@ public enum SkillPhaseFinishCondition
     IsHurt,
     IsHitAndAnimatorIsEnd,
     IsHitExcludeSubHitAndAnimatorIsEnd,
+    None,
 }
 
 public enum SkillState
@@ -330,6 +340,7 @@ public enum SoulTrialFailType
     InSoulTrial,
     HpNotEnough,
     InvalidSoulTrialType,
+    None = Success,
 }
 
 public enum SoulTrialGlobalState
@@ -345,6 +356,7 @@ public enum SpeakerType
     System,
     Self,
     OtherPlayer,
+    AnnouncementPrefix = System,
 }
 
 public enum StaminaState
@@ -378,6 +390,7 @@ public enum StartDestinyResult
     DifficultyIsLocked,
     DifficultyNotPassed,
     VipNotEnough,
+    Successful = Success,
 }
 
 public enum StartGangActivityResult
@@ -402,6 +415,7 @@ public enum StartLevelResult
     InMissionIgnored,
     InvalidLevel,
     LevelLocked,
+    Ok = Success,
 }
 
 public enum StartLotteryResult
@@ -413,6 +427,9 @@ public enum StartLotteryResult
     NotOpen,
     SpecialNotOpen,
     TodayTimesLimit,
+    Ok = Success,
+    CurrencyNotEnough = NotGold,
+    SoulNotEnough = NotSoul,
 }
 
 public enum StartManyTrainingResult
@@ -425,6 +442,8 @@ public enum StartManyTrainingResult
     Training,
     OtherCharacterTraining,
     InvalidState,
+    Successful = Success,
+    Sucess = Success,
 }
 
 public enum StartMemoryRoadResult
@@ -454,6 +473,8 @@ public enum StartTrainingResult
     Training,
     MaxTraining,
     InvalidState,
+    InTraining = Training,
+    TrainingInProgress = OtherTraining,
 }
 
 public enum StartUnlimitResult
@@ -478,6 +499,7 @@ public enum SupportOperationResult
     NotSupporting,
     InSupportCD,
     Success,
+    SupportUsing = Supporting,
 }
 
 public enum SweepResult
@@ -621,6 +643,14 @@ public enum SystemType
     OnLineActivity = 207,
     LevelChapter = 208,
     AllShop = 209,
+    DailyMissionActive = DailyMission,
+    Default = None,
+    EquipmentConsume = Equip,
+    JumpToHonorShop = AllShop,
+    NULLTYPE = None,
+    Pop = Crush,
+    Raid = Items,
+    Shop = AllShop,
 }
 
 public enum TimePrecision
@@ -706,6 +736,7 @@ public enum WeaponType
     Silence,
     Sword,
     Unarmed,
+    None = Silence,
 }
 
 public enum WorshipOpertaionResult
@@ -718,4 +749,5 @@ public enum WorshipOpertaionResult
     /// Success is last (4); the default 0 reads as NoWorshipTime.
     /// </summary>
     Success,
+    Failed = NoWorshipTime,
 }

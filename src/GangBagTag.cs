@@ -5,4 +5,5 @@ public enum GangBagTag
 {
     OthersGangBag = 0,
     SelfGangBag = 1,
+    OtherGangBag = OthersGangBag,
 }

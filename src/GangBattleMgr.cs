@@ -54,6 +54,7 @@ public class GangBattleMgr : GameSystem
         InvalidOpponent=7,
         IsLuckyGang=8,
         GangApplyFailed = 9,
+        NoError = Success,
     }
 
     //服务器端数据或者派生数据，一般来说视图仅只读

@@ -6,4 +6,6 @@ public enum GangMenberChangeType : int
     Remove = 0,
     Update = 1,
     Add = 2,
+    DELETE = Remove,
+    MenberRemove = Remove,
 }

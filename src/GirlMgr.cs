@@ -16,13 +16,18 @@ public class GirlMgr : GameSystem
         Character, // 武侍
         Level, // 关卡名将
 
-        MaxCount
+        MaxCount,
+        MAX = MaxCount,
     }
 
     public enum InteractType
     {
         Meet, // 遇见
-        Dating // 约会
+        Dating, // 约会
+        Accept = Meet,
+        LoveUp = Dating,
+        Meeting = Meet,
+        Randezvous = Dating,
     }
 
     public enum DatingCostState

@@ -30,6 +30,7 @@ public static class Global {
 	/// </summary>
 	public const float INT_TO_FLOAT_FACTOR = 0.0001f;
 	public const int FLOAT_TO_INT_FACTOR = 10000;
+	public const int TEN_THOUSAND = 10000;
 
 	//CSV相关变量
 	public const int CSV_PROPERTY_NAME_ROW = 1;

@@ -11,4 +11,6 @@ public enum GrowthCardUsability
     /// 已经达到顶级
     /// </summary>
     ReachedTopLevel = 4,
+    CanUse = OK,
+    Locked = NotMeetCondition,
 }

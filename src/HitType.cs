@@ -6,4 +6,9 @@ public enum HitType
     Normal = 0,
     DOT = 1,
     Trigger = 2,
+    Attack1 = Normal,
+    Flesh = Normal,
+    HT_None = Normal,
+    Hit = Normal,
+    Physics = Normal,
 }

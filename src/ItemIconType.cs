@@ -5,4 +5,6 @@ public enum ItemIconType
 {
     Simple = 0,
     HasNum = 1,
+    Empty = 2,
+    Item_No_Click = 3,
 }

@@ -11,4 +11,9 @@ public enum ItemType
     GirlLink,
 	ExceedGrowthNormal,  //超升普通物品
 	ExceedGrowthSpecial, //超升特殊物品
+	Fashion = GirlFashion,
+	Material = Normal,
+	Materials = Normal,
+	Stage_Material = StageUp,
+	StaticBlood = 8,
 }

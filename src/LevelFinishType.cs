@@ -12,4 +12,6 @@ public enum LevelFinishType
 	TimeOut			= 32,	// 超时
 	MainPlayerDead	= 64,	// 主玩家死亡
 	AllPlayerDead	= 128,	// 所有玩家死亡
+	MainPlayerDeadLose = MainPlayerDead,
+	AllPlayerDeadLose = AllPlayerDead,
 }

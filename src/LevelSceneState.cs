@@ -8,4 +8,5 @@ public enum LevelSceneState
     PlayerLevelNotMeet,
     LowerDifficultySceneNotPass,
     LowerNormalSceneNotPass,
+    Normal = Unlocked,
 }

@@ -12,4 +12,5 @@ public enum LoginResult
     BannedAccount = 6,
     NeedNewVersion = 7,
     ExceedMaxPlayerCount = 8,
+    OtherPartLogin = 9,
 }

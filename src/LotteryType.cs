@@ -7,5 +7,6 @@ public enum LotteryType
     TenGold,
     Soul,
     TenSoul,
-    Special
+    Special,
+    PointGift = Gold,
 }

@@ -7,7 +7,8 @@ public class MonthCard {
     Normal = 1,
     Permanent = 2,
     Privilege = 3,
-    None = 4
+    None = 4,
+    Invalid = 0,
   }
   private int _commodityId;
   private MonthCardType _monthCardType;

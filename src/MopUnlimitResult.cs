@@ -8,4 +8,5 @@ public enum MopUnlimitResult
     SpecialBoss = 2,
     CostItemNotEnougn = 3,
     VipNotEnough = 4,
+    Normal = Success,
 }

@@ -5,4 +5,6 @@ public enum MoveDirection
 {
     Left,
     Right,
+    LEFT = Left,
+    RIGHT = Right,
 }

@@ -314,4 +314,6 @@ public enum PanelType
 	/// </summary>
 	FightGestureGuidePanel,     // 1001 战斗界面滑动指引
 	#endregion
+	Invalid = None,
+	NONE = None,
 }

@@ -25,4 +25,6 @@ public enum PlayerActionType
 
     Attack = 512,
 
+    DefendOn = Defend,
+    DefendOff = CancelDefend,
 }

@@ -26,4 +26,8 @@ public enum PlayerAttributeType
     /// </summary>
     WorldBossPoint =18, // 世界BOSS贡献点
     IchigoCurrency = 20, // 封印仪式活动专属代币
+    CurLv = Level,
+    EXP = Exp,
+    GrowthLv = Level,
+    PlayerLevel = Level,
 }

@@ -57,4 +57,5 @@ public enum PrivilegeType
 {
     NumberChange = 0,   //数值类
     FunctionOpen = 1,   //开启某功能
+    VipLevel = NumberChange,
 }

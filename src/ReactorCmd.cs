@@ -1,7 +1,8 @@
 public enum ReactorType
 {
     Compose,    //合成
-    Decompose   //分解
+    Decompose,   //分解
+    COMPOSE = Compose,
 }
 
 /// <summary>

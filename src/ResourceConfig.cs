@@ -45,6 +45,7 @@ public class ResourceConfig : MonoBehaviour, ISerializationCallbackReceiver
         SkillIco = 33,
         ExplorationMissionIcon = 34,
         DiscountIcon = 35,
+        GangFlag = GangIcon,
     }
 
     [System.Serializable]

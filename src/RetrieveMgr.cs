@@ -40,7 +40,8 @@ public class RetrieveMgr : GameSystem
         /// <summary>
         /// 石英不足以回收经验
         /// </summary>
-        NotEnoughItemToRetrieveExp = 6
+        NotEnoughItemToRetrieveExp = 6,
+        Ok = Success,
     }
 
     /// <summary>

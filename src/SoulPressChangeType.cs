@@ -3,4 +3,7 @@ public enum SoulPressChangeType
 {
     Upgrade,
     Breach,
+    Stage = Breach,
+    Star = Upgrade,
+    UpgradeStar = Upgrade,
 }

@@ -79,6 +79,7 @@ public class WarriorsMgr : GameSystem
 		AfterPlayOff = 3,				//决赛结算
 
 		AfterPreseasonGames = 4,		//常规赛结算
+		Closed = None,
 	}
 	public enum WorshipState
 	{
@@ -98,6 +99,7 @@ public class WarriorsMgr : GameSystem
 
 		Open = 3,
 
+		None = InPreseasonGames,
 	}
 	public struct RankInfo
 	{
