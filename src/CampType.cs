@@ -44,4 +44,5 @@ public enum CampType
 
     CharacterPower = 20005,
     CharacterPowerRecharge = 20006,
+    COMMON = 1, // read back as CampEntranceType.Normal from the low 16 bits of a packed panel param
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RankType = RechargeRankMgr.RankType;
-using ShowType = RechargeRankMgr.ShowType;
+using RechargeRankType = RechargeRankMgr.RankType;
+using RechargeShowType = RechargeRankMgr.ShowType;
 
 /// <summary>
 /// Panel for the top-up and spending leaderboards; shows per-rank rewards, leader names, the
@@ -31,17 +31,17 @@ public class RechargeRankPanel : MonoBehaviour
 	public GameObject leftBox1;
 	public GameObject leftBox2;
 
-	private RankType _rankType;
-	private ShowType _showType;
+	private RechargeRankType _rankType;
+	private RechargeShowType _showType;
 
-	public RankType RankType { get { return _rankType; } }
-	public ShowType ShowType { get { return _showType; } }
+	public RechargeRankType RankType { get { return _rankType; } }
+	public RechargeShowType ShowType { get { return _showType; } }
 	private UILabel startDate, endDate, countDownTime;
 
 	private OpenClosePanel _openClosePanel = null;
 	private bool leftBoxInit = false;
 	private int oldModeNum;
-	private RankType oldRankType;
+	private RechargeRankType oldRankType;
 	private void Awake()
 	{
 		// Only logs in debug builds; Awake still goes on and will throw on the first missing
@@ -129,7 +129,7 @@ public class RechargeRankPanel : MonoBehaviour
 		// choice is kept.
 		if (!mgr.IsRechargeOpen)
 		{
-			_rankType = RankType.Consume;
+			_rankType = RechargeRankType.Consume;
 		}
 	}
 
@@ -151,7 +151,7 @@ public class RechargeRankPanel : MonoBehaviour
 		endDate.text = info.EndTime;
 		// Expects info.DayReward and info.SumReward to have at least as many entries as
 		// rewardList, since SetRewardValue indexes them by slot.
-		SetRewardValue(_showType == ShowType.OneDay ? info.DayReward : info.SumReward);
+		SetRewardValue(_showType == RechargeShowType.OneDay ? info.DayReward : info.SumReward);
 	}
 
 	private void SetSelfRank(RechargeRankBean bean)
@@ -165,7 +165,7 @@ public class RechargeRankPanel : MonoBehaviour
 		}
 		if (bean.MyRank == 0)
 		{
-			if (_rankType == RankType.Recharge)
+			if (_rankType == RechargeRankType.Recharge)
 			{
 				// Top-up amounts are divided by 100 before display, e.g. 12345 shows as 123
 				// (integer division drops the remainder). Spending amounts are shown as they are.
@@ -183,19 +183,19 @@ public class RechargeRankPanel : MonoBehaviour
 		}
 	}
 
-	private string GetTextIDByTypeAndShow(RankType _rankType, ShowType _showType, RechargeRankBean bean)
+	private string GetTextIDByTypeAndShow(RechargeRankType _rankType, RechargeShowType _showType, RechargeRankBean bean)
 	{
 		string result = null;
 		int textId = 0;
-		if (_rankType == RankType.Recharge)
+		if (_rankType == RechargeRankType.Recharge)
 		{
-			textId = _showType == ShowType.OneDay ? 101180 : 101181;
+			textId = _showType == RechargeShowType.OneDay ? 101180 : 101181;
 			int value = bean.ImproveMoney / 100;
 			result = string.Format(LanUtil.GetLanStr(textId), bean.MyRank, value);
 		}
 		else
 		{
-			textId = _showType == ShowType.OneDay ? 101182 : 101183;
+			textId = _showType == RechargeShowType.OneDay ? 101182 : 101183;
 			result = string.Format(LanUtil.GetLanStr(textId), bean.MyRank, bean.ImproveMoney);
 		}
 		return result;
@@ -213,56 +213,56 @@ public class RechargeRankPanel : MonoBehaviour
 
 	private void OnClickRechargeBtn()
 	{
-		if (_rankType == RankType.Recharge && _showType == ShowType.OneDay)
+		if (_rankType == RechargeRankType.Recharge && _showType == RechargeShowType.OneDay)
 		{
 			return;
 		}
-		_rankType = RankType.Recharge;
-		_showType = ShowType.OneDay;
+		_rankType = RechargeRankType.Recharge;
+		_showType = RechargeShowType.OneDay;
 		InitValue();
 		OnRechargeRankList();
 	}
 
 	private void OnClickConsumeBtn()
 	{
-		if (_rankType == RankType.Consume && _showType == ShowType.OneDay)
+		if (_rankType == RechargeRankType.Consume && _showType == RechargeShowType.OneDay)
 		{
 			return;
 		}
-		_rankType = RankType.Consume;
-		_showType = ShowType.OneDay;
+		_rankType = RechargeRankType.Consume;
+		_showType = RechargeShowType.OneDay;
 		InitValue();
 		OnRechargeRankList();
 	}
 
 	private void OnClickTodayBtn()
 	{
-		if (_showType == ShowType.OneDay)
+		if (_showType == RechargeShowType.OneDay)
 		{
 			return;
 		}
-		_showType = ShowType.OneDay;
+		_showType = RechargeShowType.OneDay;
 		InitValue();
 		OnRechargeRankList();
 	}
 
 	private void OnClickAllBtn()
 	{
-		if (_showType == ShowType.All)
+		if (_showType == RechargeShowType.All)
 		{
 			return;
 		}
-		_showType = ShowType.All;
+		_showType = RechargeShowType.All;
 		InitValue();
 		OnRechargeRankList();
 	}
 
 	private void UpdateBtnShowState()
 	{
-		rechargeHighLight.SetActive(_rankType == RankType.Recharge);
-		consumeHighLight.SetActive(_rankType == RankType.Consume);
-		todayHighLight.SetActive(_showType == ShowType.OneDay);
-		allHighLight.SetActive(_showType == ShowType.All);
+		rechargeHighLight.SetActive(_rankType == RechargeRankType.Recharge);
+		consumeHighLight.SetActive(_rankType == RechargeRankType.Consume);
+		todayHighLight.SetActive(_showType == RechargeShowType.OneDay);
+		allHighLight.SetActive(_showType == RechargeShowType.All);
 	}
 
 	private void OnClickRankContentBtn()
@@ -342,7 +342,7 @@ public class RechargeRankPanel : MonoBehaviour
 	{
 		var mgr = Singleton<GameManager>.Instance.RechargeRankMgr;
 		int num = mgr.OpenNum;
-		RankType _type = mgr.GetOpenRankType();
+		RechargeRankType _type = mgr.GetOpenRankType();
 		// Nothing changes if the open mode and type are the same, so the button handlers are not
 		// rebound.
 		if (oldModeNum == mgr.OpenNum && oldRankType == _type)
@@ -367,7 +367,7 @@ public class RechargeRankPanel : MonoBehaviour
 	/// </summary>
 	/// <param name="num">模式</param>
 	/// <param name="_type"></param>
-	private void SetLeftBox(int num, RankType _type)
+	private void SetLeftBox(int num, RechargeRankType _type)
 	{
 		// Runs at most once until RemoveOldLeftBoxSetting resets the flag, so reopening the panel
 		// does not add duplicate click handlers.
@@ -386,7 +386,7 @@ public class RechargeRankPanel : MonoBehaviour
 			leftBox2.SetActive(true);
 			// Returns before the date labels are looked up, so they keep their earlier references,
 			// or stay null on the first call.
-			if (_type == RankType.All || _type == RankType.Count)
+			if (_type == RechargeRankType.All || _type == RechargeRankType.Count)
 			{
 				if (Global.DEBUG)
 				{
@@ -395,9 +395,9 @@ public class RechargeRankPanel : MonoBehaviour
 				return;
 			}
 			leftBox2.transform.Find(string.Format("{0}/{1}", Box1, LabelText)).GetComponent<UILabel>().text =
-				(_type == RankType.Recharge) ? LanUtil.GetLanStr(129498) : LanUtil.GetLanStr(129499);
+				(_type == RechargeRankType.Recharge) ? LanUtil.GetLanStr(129498) : LanUtil.GetLanStr(129499);
 			UIButton button = leftBox2.transform.Find(Box1).GetComponent<UIButton>();
-			if (_type == RankType.Recharge)
+			if (_type == RechargeRankType.Recharge)
 			{
 				EventDelegate.Add(button.onClick, OnClickRechargeBtn);
 			}
@@ -428,12 +428,12 @@ public class RechargeRankPanel : MonoBehaviour
 	/// </summary>
 	/// <param name="num"></param>
 	/// <param name="_type"></param>
-	private void RemoveOldLeftBoxSetting(int num, RankType _type)
+	private void RemoveOldLeftBoxSetting(int num, RechargeRankType _type)
 	{
 		if (num == 1)
 		{
 			UIButton button = leftBox2.transform.Find(Box1).GetComponent<UIButton>();
-			if (_type == RankType.Recharge)
+			if (_type == RechargeRankType.Recharge)
 			{
 				EventDelegate.Remove(button.onClick, OnClickRechargeBtn);
 			}
