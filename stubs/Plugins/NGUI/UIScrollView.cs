@@ -36,10 +36,12 @@ public class UIScrollView : MonoBehaviour
 		mIgnoreCallbacks = false;
 	}
 
-	/// <summary>Content bounds in the panel's local space.</summary>
+	/// <summary>Content bounds in the panel's local space (a UIWrapContent counts all its entries).</summary>
 	bool GetBounds(out Vector3 min, out Vector3 max)
 	{
-		return NGUIMath.CalculateRelativeWidgetBounds(transform, transform, out min, out max);
+		bool any = NGUIMath.CalculateRelativeWidgetBounds(transform, transform, out min, out max);
+		foreach (UIWrapContent wc in GetComponentsInChildren<UIWrapContent>()) wc.ExtendBounds(transform, ref min, ref max);
+		return any;
 	}
 
 	/// <summary>Moves the content; the clip offset moves the other way so the view window stays put.</summary>

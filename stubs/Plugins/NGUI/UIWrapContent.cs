@@ -70,15 +70,38 @@ public class UIWrapContent : MonoBehaviour
 		UpdateItems(true);
 	}
 
+	/// <summary>Widens content bounds (in relativeTo's space) to the whole list, first to last entry, so scroll views measure every entry and not only the rows in use.</summary>
+	internal void ExtendBounds(Transform relativeTo, ref Vector3 min, ref Vector3 max)
+	{
+		Vector3 rmin, rmax;
+		if (mRows <= 0 || !NGUIMath.CalculateRelativeWidgetBounds(mChildren[0], mChildren[0], out rmin, out rmax)) return;
+		foreach (int real in new[] { 0, mMaxIndex })
+		{
+			Vector3 pos = horizontal ? new Vector3(real * itemSize, 0f, 0f) : new Vector3(0f, -real * itemSize, 0f);
+			foreach (Vector3 corner in new[] { rmin, rmax })
+			{
+				Vector3 p = relativeTo.InverseTransformPoint(transform.TransformPoint(pos + corner));
+				min = Vector3.Min(min, p);
+				max = Vector3.Max(max, p);
+			}
+		}
+	}
+
 	void Update() { if (mInit && mRows > 0) UpdateItems(false); }
 
 	/// <summary>Puts the rows at the entries the scroll position has reached and hands each to onInitializeItem.</summary>
 	void UpdateItems(bool force)
 	{
 		if (mRows <= 0) return;
-		float scrolled = 0f;
-		if (mPanel != null) scrolled = horizontal ? mPanel.clipOffset.x : -mPanel.clipOffset.y;
-		int first = itemSize > 0 ? Mathf.FloorToInt(scrolled / itemSize) : 0;
+		// The view's top (left) edge in this object's space; entry r sits at -r * itemSize (r * itemSize).
+		float edge = 0f;
+		if (mPanel != null)
+		{
+			Vector4 c = mPanel.finalClipRegion;
+			Vector3 p = transform.InverseTransformPoint(mPanel.cachedTransform.TransformPoint(new Vector3(c.x - c.z * 0.5f, c.y + c.w * 0.5f, 0f)));
+			edge = horizontal ? p.x : -p.y;
+		}
+		int first = itemSize > 0 ? Mathf.FloorToInt(edge / itemSize + 0.5f) : 0;
 		first = Mathf.Clamp(first, 0, Mathf.Max(0, mMaxIndex + 1 - mRows));
 		if (!force && first == mFirst) return;
 		mFirst = first;
