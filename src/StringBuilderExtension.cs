@@ -148,6 +148,11 @@ public static class StringBuilderExtension
         return Mathf.RoundToInt(number).ToString();
     }
 
+    // Callers hold whole seconds as int too; an int receiver can't bind a float extension.
+    public static string TimeToString(this int time) { return TimeToString((float)time); }
+    public static string TimeToString2(this int time) { return TimeToString2((float)time); }
+    public static string TimeToString6(this int time) { return TimeToString6((float)time); }
+
     /// <summary>
     /// Gives "m:ss", and minutes do not wrap into hours: 3725 gives "62:05".
     /// </summary>
