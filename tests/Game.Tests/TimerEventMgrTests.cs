@@ -1,8 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// The engine loop is shared state: tests that drive it run one at a time in this collection.
-[Collection("Engine")]
 public class TimerEventMgrTests
 {
     [Fact]
