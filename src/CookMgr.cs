@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ConfigTable;
 using Newtonsoft.Json;
 
 public sealed class CookMgr : GameSystem

@@ -126,6 +126,10 @@ namespace GameUpdate
         NoFreeSpace,
         NetworkOnlyReachableViaWWAN,
         UpdatingResourceFailed,
+        SuccessForced,
+        // Other names the update code and panels use for the values above.
+        None = Success,
+        DownloadFailed = UpdatingResourceFailed,
     }
 
     /// <summary>
