@@ -209,7 +209,7 @@ public class ButtonAreaPanel : MonoBehaviour
             cost = fightCfg.Cost;
         }
 
-        PlayerInfoData playerInfo = gm.MainPlayer.PlayerInfo;
+        PlayerBaseInfo playerInfo = gm.MainPlayer.PlayerInfo;
 
         // Health equal to the cost is enough to start.
         if (playerInfo.Health < cost)

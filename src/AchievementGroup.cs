@@ -1,0 +1,8 @@
+/// <summary>
+/// AchievementConfig.Group: Single achievements stand alone, the others form a chain through
+/// NeedAchievement.
+/// </summary>
+public enum AchievementGroup
+{
+    Single = 1,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Result of a guild red-bag operation (ResGiveGangBagMessage.Res).
+/// </summary>
+public enum ErrorCodeId
+{
+    Succeed = 0,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Result of a character unlock (ResUnLockCharacterMessage.Result).
+/// </summary>
+public enum UnlockCharacterResult
+{
+    Success = 0,
+}
