@@ -1,5 +1,6 @@
 // Stand-in of the Live2D Cubism 2 SDK and its Unity sample framework (not the library): a renderer, kept as plain state; nothing is loaded or drawn.
 using System.IO;
+using UnityEngine;
 
 namespace live2d
 {
@@ -40,10 +41,10 @@ public class LAppLive2DManager
 /// <summary>A model of the sample framework: remembers what was loaded and the motion last started.</summary>
 public class LAppModel
 {
-    readonly LAppModelProxy _proxy;
+    readonly MonoBehaviour _proxy;
     live2d.Live2DModelUnity _model;
 
-    public LAppModel(LAppModelProxy proxy) { _proxy = proxy; }
+    public LAppModel(MonoBehaviour proxy) { _proxy = proxy; }
 
     public string ModelDir { get; private set; }
     public string ModelName { get; private set; }
