@@ -22,12 +22,14 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return s_Active; }
 
-        /// <summary>Loads at the end of this frame (at once outside the loop): Single unloads every root not kept by DontDestroyOnLoad.</summary>
+        /// <summary>Loads at the end of this frame (at once outside the loop): Single unloads every root not kept by DontDestroyOnLoad.
+        /// Application.isLoadingLevel is true while a load waits.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (PlayerLoop.s_InFrame) PlayerLoop.s_EndOfFrame.Add(() => Load(sceneName, mode));
-            else Load(sceneName, mode);
+            if (!PlayerLoop.s_InFrame) { Load(sceneName, mode); return; }
+            Application.s_levelsLoading++;
+            PlayerLoop.s_EndOfFrame.Add(() => { Application.s_levelsLoading--; Load(sceneName, mode); });
         }
 
         /// <summary>Reaches progress 0.9 in the next frame, then loads in a later frame once allowSceneActivation is true.</summary>
@@ -36,11 +38,12 @@ namespace UnityEngine.SceneManagement
         {
             AsyncOperation op = new AsyncOperation();
             int frame = Time.frameCount;
+            Application.s_levelsLoading++;
             op.CompleteLater(() =>
             {
                 if (op.progress < 0.9f) { op.progress = 0.9f; return false; }
                 return op.allowSceneActivation && Time.frameCount > frame + 1;
-            }, () => Load(sceneName, mode));
+            }, () => { Application.s_levelsLoading--; Load(sceneName, mode); });
             return op;
         }
 
@@ -59,6 +62,6 @@ namespace UnityEngine.SceneManagement
             try { sceneLoaded?.Invoke(scene, mode); } catch (Exception e) { Debug.LogException(e); }
         }
 
-        internal static void Reset() { s_Active = default(Scene); }
+        internal static void Reset() { s_Active = default(Scene); Application.s_levelsLoading = 0; }
     }
 }
