@@ -14,10 +14,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(typeof(Transform), name) { }
-        public GameObject(string name, params Type[] components) : this(typeof(Transform), name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(Type transformType, string name)
         {
             this.name = name;
@@ -52,8 +48,7 @@ namespace UnityEngine
             if (was != activeInHierarchy) PlayerLoop.ActivationChanged(this, !was);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type componentType) { return AddComponentInternal(componentType, true); }
+        public T AddComponent<T>() where T : Component { return (T)AddComponentInternal(typeof(T), true); }
 
         internal Component AddComponentInternal(Type type, bool wake)
         {
@@ -66,7 +61,7 @@ namespace UnityEngine
                 foreach (System.Reflection.CustomAttributeData a in type.GetCustomAttributesData())
                     if (a.AttributeType.Name == "RequireComponent")
                         foreach (System.Reflection.CustomAttributeTypedArgument arg in a.ConstructorArguments)
-                            if (arg.Value is Type req && !req.IsAbstract && GetComponent(req) == null) AddComponentInternal(req, true);
+                            if (arg.Value is Type req && !req.IsAbstract && !m_Components.Exists(c => req.IsInstanceOfType(c) && !c.m_Destroyed)) AddComponentInternal(req, true);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -79,23 +74,13 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default(T); }
-        public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
-        public T[] GetComponents<T>() { List<T> list = new List<T>(); GetComponents(list); return list.ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) results.Add(t); }
-        public Component[] GetComponents(Type type) { List<Component> list = new List<Component>(); foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c); return list.ToArray(); }
+        public T[] GetComponents<T>() { List<T> list = new List<T>(); foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) list.Add(t); return list.ToArray(); }
+        public Component[] GetComponents(Type type) { return Array.FindAll(GetComponents<Component>(), type.IsInstanceOfType); }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { List<T> list = new List<T>(); Collect(m_Transform, includeInactive, list, true); return list.Count > 0 ? list[0] : default(T); }
+        public T GetComponentInChildren<T>() { List<T> list = new List<T>(); Collect(m_Transform, false, list, true); return list.Count > 0 ? list[0] : default(T); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> list = new List<T>(); Collect(m_Transform, includeInactive, list, false); return list.ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(m_Transform, includeInactive, results, false); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy) { T c = t.m_GameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
+        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); Collect(m_Transform, false, results, false); }
 
         static bool Collect<T>(Transform t, bool includeInactive, List<T> results, bool firstOnly)
         {
@@ -108,15 +93,8 @@ namespace UnityEngine
             return false;
         }
 
-        public void SendMessage(string methodName) { Messages.SendToObject(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Messages.SendToObject(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Messages.SendToObject(this, methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.SendToObject(this, methodName, value, true, options); }
-        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, true, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Upwards(this, methodName, value, value != null, options); }
 
         /// <summary>An active object by name, or by path from a root ("Root/Child").</summary>
         public static GameObject Find(string name)
@@ -139,6 +117,5 @@ namespace UnityEngine
             foreach (GameObject go in PlayerLoop.s_GameObjects) if (go.m_Tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return PlayerLoop.s_GameObjects.FindAll(go => go.m_Tag == tag && go.activeInHierarchy).ToArray(); }
     }
 }

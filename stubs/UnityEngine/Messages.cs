@@ -61,27 +61,5 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + name + " has no receiver!");
             return received;
         }
-
-        internal static void Broadcast(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
-        {
-            bool received = BroadcastTree(go.transform, name, value, hasValue);
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + name + " has no receiver!");
-        }
-
-        static bool BroadcastTree(Transform t, string name, object value, bool hasValue)
-        {
-            if (!t.m_GameObject.activeInHierarchy) return false;
-            bool received = SendToObject(t.m_GameObject, name, value, hasValue, SendMessageOptions.DontRequireReceiver, false);
-            foreach (Transform child in t.m_Children.ToArray()) received |= BroadcastTree(child, name, value, hasValue);
-            return received;
-        }
-
-        internal static void Upwards(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = go.transform; t != null; t = t.m_Parent)
-                received |= SendToObject(t.m_GameObject, name, value, hasValue, options, false);
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + name + " has no receiver!");
-        }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_InstanceID; }
 
         public override int GetHashCode() { return m_InstanceID; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !Alive(this); }
@@ -33,19 +32,16 @@ namespace UnityEngine
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
 
-        /// <summary>Removes the object at the end of this frame, or after t seconds of scaled time.</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>Removes the object at the end of this frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (!Alive(obj)) return;
             if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
-            PlayerLoop.DestroyLater(obj, t);
+            PlayerLoop.DestroyLater(obj);
         }
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-        public static void DestroyImmediate(Object obj)
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
-            if (!Alive(obj) || obj is Transform) return;
-            PlayerLoop.DestroyNow(obj);
+            if (Alive(obj) && !(obj is Transform)) PlayerLoop.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -54,16 +50,12 @@ namespace UnityEngine
             if (Alive(go)) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, new Placement(position, rotation)); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, new Placement(position, rotation)); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+        public static Object Instantiate(Object original) { return Clone(original, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, new Placement(position, rotation)); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
+        /// <summary>A copy under parent, keeping the original's local placement.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, new Placement(position, rotation)); }
 
         internal sealed class Placement
         {
@@ -71,7 +63,7 @@ namespace UnityEngine
             public Placement(Vector3 p, Quaternion r) { position = p; rotation = r; }
         }
 
-        static Object Clone(Object original, Transform parent, bool worldSpace, Placement pose)
+        static Object Clone(Object original, Transform parent, Placement placement)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -81,7 +73,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            GameObject clone = ObjectCloner.CloneHierarchy(source, parent, worldSpace, pose);
+            GameObject clone = ObjectCloner.CloneHierarchy(source, parent, placement);
             if (original is GameObject) return clone;
             int index = source.m_Components.IndexOf((Component)original);
             return clone.m_Components[index];
@@ -101,7 +93,6 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return PlayerLoop.FindAll(type, false).ToArray(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return PlayerLoop.FindAll(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         /// <summary>Copies the hierarchy, then the fields (references inside the copy point to the copies), places it, then wakes it.</summary>
-        internal static GameObject CloneHierarchy(GameObject source, Transform parent, bool worldSpace, Object.Placement placement)
+        internal static GameObject CloneHierarchy(GameObject source, Transform parent, Object.Placement placement)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyObjects(source, map);
@@ -27,7 +27,7 @@ namespace UnityEngine
                 t.position = placement.position;
                 t.rotation = placement.rotation;
             }
-            else if (parent != null && !worldSpace) t.Attach(parent);
+            else if (parent != null) t.Attach(parent);
             else
             {
                 t.Attach(parent);

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal static readonly List<Func<bool>> s_Tickers = new List<Func<bool>>();
         internal static readonly List<Action> s_EndOfFrame = new List<Action>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
         static readonly List<Object> s_PendingDestroys = new List<Object>();
         internal static Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastFrameClock;
@@ -48,8 +47,6 @@ namespace UnityEngine
                 RunInvokes();
                 Send("LateUpdate");
                 Resume(Phase.EndOfFrame);
-                for (int i = 0; i < s_TimedDestroys.Count; i++)
-                    if (s_TimedDestroys[i].Value <= Time.time) { DestroyLater(s_TimedDestroys[i].Key, 0f); s_TimedDestroys.RemoveAt(i--); }
                 FlushDestroys();
                 while (s_EndOfFrame.Count > 0)
                 {
@@ -105,15 +102,9 @@ namespace UnityEngine
             s_Invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time, repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            foreach (Invocation i in s_Invokes) if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Invocation i in s_Invokes) if (!i.cancelled && i.owner == owner && (method == null || i.method == method)) return true;
-            return false;
+            foreach (Invocation i in s_Invokes) if (i.owner == owner) i.cancelled = true;
         }
 
         static void RunInvokes()
@@ -136,9 +127,8 @@ namespace UnityEngine
                 if (child.m_GameObject.m_ActiveSelf) ActivationChanged(child.m_GameObject, active);
         }
 
-        internal static void DestroyLater(Object obj, float t)
+        internal static void DestroyLater(Object obj)
         {
-            if (t > 0f) { s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); return; }
             if (obj.m_DestroyPending) return;
             obj.m_DestroyPending = true;
             s_PendingDestroys.Add(obj);
@@ -216,7 +206,6 @@ namespace UnityEngine
             s_Tickers.Clear();
             s_EndOfFrame.Clear();
             s_Invokes.Clear();
-            s_TimedDestroys.Clear();
             s_PendingDestroys.Clear();
             s_Clock = Stopwatch.StartNew();
             s_LastFrameClock = 0;

@@ -9,8 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         internal Scene(string name) { this.name = name; }
         public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -18,23 +16,20 @@ namespace UnityEngine.SceneManagement
         static Scene s_Active;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         public static Scene GetActiveScene() { return s_Active; }
 
-        /// <summary>Loads at the end of this frame (at once outside the loop): Single unloads every root not kept by DontDestroyOnLoad.
+        /// <summary>Loads at the end of this frame (at once outside the loop): unloads every root not kept by DontDestroyOnLoad.
         /// Application.isLoadingLevel is true while a load waits.</summary>
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
-            if (!PlayerLoop.s_InFrame) { Load(sceneName, mode); return; }
+            if (!PlayerLoop.s_InFrame) { Load(sceneName); return; }
             Application.s_levelsLoading++;
-            PlayerLoop.s_EndOfFrame.Add(() => { Application.s_levelsLoading--; Load(sceneName, mode); });
+            PlayerLoop.s_EndOfFrame.Add(() => { Application.s_levelsLoading--; Load(sceneName); });
         }
 
         /// <summary>Reaches progress 0.9 in the next frame, then loads in a later frame once allowSceneActivation is true.</summary>
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             AsyncOperation op = new AsyncOperation();
             int frame = Time.frameCount;
@@ -43,23 +38,16 @@ namespace UnityEngine.SceneManagement
             {
                 if (op.progress < 0.9f) { op.progress = 0.9f; return false; }
                 return op.allowSceneActivation && Time.frameCount > frame + 1;
-            }, () => { Application.s_levelsLoading--; Load(sceneName, mode); });
+            }, () => { Application.s_levelsLoading--; Load(sceneName); });
             return op;
         }
 
-        static void Load(string sceneName, LoadSceneMode mode)
+        static void Load(string sceneName)
         {
-            Scene scene = new Scene(sceneName);
-            if (mode == LoadSceneMode.Single)
-            {
-                Scene old = s_Active;
-                foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
-                    if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) PlayerLoop.DestroyNow(go);
-                s_Active = scene;
-                if (old.IsValid())
-                    try { sceneUnloaded?.Invoke(old); } catch (Exception e) { Debug.LogException(e); }
-            }
-            try { sceneLoaded?.Invoke(scene, mode); } catch (Exception e) { Debug.LogException(e); }
+            foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
+                if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) PlayerLoop.DestroyNow(go);
+            s_Active = new Scene(sceneName);
+            try { sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }
 
         internal static void Reset() { s_Active = default(Scene); Application.s_levelsLoading = 0; }
