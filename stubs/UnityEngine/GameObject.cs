@@ -61,7 +61,7 @@ namespace UnityEngine
                 foreach (System.Reflection.CustomAttributeData a in type.GetCustomAttributesData())
                     if (a.AttributeType.Name == "RequireComponent")
                         foreach (System.Reflection.CustomAttributeTypedArgument arg in a.ConstructorArguments)
-                            if (arg.Value is Type req && !req.IsAbstract && !m_Components.Exists(c => req.IsInstanceOfType(c) && !c.m_Destroyed)) AddComponentInternal(req, true);
+                            if (arg.Value is Type req && !req.IsAbstract && !m_Components.Exists(x => req.IsInstanceOfType(x) && !x.m_Destroyed)) AddComponentInternal(req, true);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);

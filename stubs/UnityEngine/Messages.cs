@@ -45,7 +45,7 @@ namespace UnityEngine
         }
 
         /// <summary>SendMessage: every script on the object with a method of that name (taking the value, or nothing).</summary>
-        internal static bool SendToObject(GameObject go, string name, object value, bool hasValue, SendMessageOptions options, bool report = true)
+        internal static void SendToObject(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
         {
             bool received = false;
             foreach (Component c in go.m_Components.ToArray())
@@ -57,9 +57,8 @@ namespace UnityEngine
                 else continue;
                 received = true;
             }
-            if (!received && report && options == SendMessageOptions.RequireReceiver)
+            if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
-            return received;
         }
     }
 }
