@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Asks for another batch of cargo in a ChageCargoMode (by hand or automatic); answered by ResChargeCargoMessage. Id 810140.
+/// Asks for another batch of cargo in a ChageCargoMode (by hand or automatic); answered by
+/// ResChargeCargoMessage. Id 810140.
 /// </summary>
 public class ReqChageCargoMessage : Message
 {

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Enters the world boss with a character and its supports; answered by ResEnterWorldBossMapMessage. Id 915141.
+/// Enters the world boss with a character and its supports; answered by
+/// ResEnterWorldBossMapMessage. Id 915141.
 /// </summary>
 public class ReqEnterWorldBossMapMessage : Message
 {

@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// A player added to a relationship list: Result 0 is success, then the list type and the player. Id 223140.
+/// A player added to a relationship list: Result 0 is success, then the list type and the player.
+/// Id 223140.
 /// </summary>
 public class ResAddRelationshipPlayerMessage : Message
 {

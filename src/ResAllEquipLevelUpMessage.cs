@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqAllEquipLevelUpMessage: Result 1 is success, then each character's levelled equipment. Id 908240.
+/// Reply to ReqAllEquipLevelUpMessage: Result 1 is success, then each character's levelled
+/// equipment. Id 908240.
 /// </summary>
 public class ResAllEquipLevelUpMessage : Message
 {

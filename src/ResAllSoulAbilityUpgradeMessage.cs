@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqAllSoulAbilityUpgradeMessage: Result 1 is success, then each character's soul abilities. Id 917240.
+/// Reply to ReqAllSoulAbilityUpgradeMessage: Result 1 is success, then each character's soul
+/// abilities. Id 917240.
 /// </summary>
 public class ResAllSoulAbilityUpgradeMessage : Message
 {

@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqBeginSpecialTrainingMessage: Res 0 is success, then the character, the buff and the bomb count. Id 917241.
+/// Reply to ReqBeginSpecialTrainingMessage: Res 0 is success, then the character, the buff and the
+/// bomb count. Id 917241.
 /// </summary>
 public class ResBeginSpecialTrainingMessage : Message
 {

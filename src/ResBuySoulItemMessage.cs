@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqBuySoulItemMessage: Result 0 is success, then the commodity and how many times it is bought. Id 912240.
+/// Reply to ReqBuySoulItemMessage: Result 0 is success, then the commodity and how many times it is
+/// bought. Id 912240.
 /// </summary>
 public class ResBuySoulItemMessage : Message
 {

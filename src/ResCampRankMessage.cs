@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqCampRankMessage: result code, the rank type, the ranking and the player's own rank. Id 903242.
+/// Reply to ReqCampRankMessage: result code, the rank type, the ranking and the player's own rank.
+/// Id 903242.
 /// </summary>
 public class ResCampRankMessage : Message
 {

@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqChangeFightCharacterMessage: Result 0 is success, then the new fighter's attributes. Id 901240.
+/// Reply to ReqChangeFightCharacterMessage: Result 0 is success, then the new fighter's attributes.
+/// Id 901240.
 /// </summary>
 public class ResChangeFightCharacterMessage : Message
 {

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// The cargo list, the changes left, and the seconds left of the transport and of the change cooldown. Id 810146.
+/// The cargo list, the changes left, and the seconds left of the transport and of the change
+/// cooldown. Id 810146.
 /// </summary>
 public class ResChargeCargoMessage : Message
 {

@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// The debug settings of the account: the CDN and server list addresses, the game version and the debug flag (0 is on). Id 918241.
+/// The debug settings of the account: the CDN and server list addresses, the game version and the
+/// debug flag (0 is on). Id 918241.
 /// </summary>
 public class ResDebugMessage : Message
 {

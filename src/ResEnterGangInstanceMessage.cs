@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to the gang instance entry: a StartGangActivityResult and the name of the player already fighting. Id 909246.
+/// Reply to the gang instance entry: a StartGangActivityResult and the name of the player already
+/// fighting. Id 909246.
 /// </summary>
 public class ResEnterGangInstanceMessage : Message
 {

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqEnterSpringMessage: Msg 0 is success, then the rewards, the characters met and whether the combination reward came (1). Id 910242.
+/// Reply to ReqEnterSpringMessage: Msg 0 is success, then the rewards, the characters met and
+/// whether the combination reward came (1). Id 910242.
 /// </summary>
 public class ResEnterSpringMessage : Message
 {

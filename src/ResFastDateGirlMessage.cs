@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqFastDateGirlMessage: the girls' new state, the girls that gave rewards and the rewards. Id 910241.
+/// Reply to ReqFastDateGirlMessage: the girls' new state, the girls that gave rewards and the
+/// rewards. Id 910241.
 /// </summary>
 public class ResFastDateGirlMessage : Message
 {
