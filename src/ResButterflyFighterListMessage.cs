@@ -1,19 +1,10 @@
-using System.IO;
-
 /// <summary>
-/// Tells that the butterfly line-up was read; it has no body. Id 902242.
+/// The butterfly line-up: the character ids of the fighters, laid out as ResArenaFighterListMessage,
+/// whose class the butterfly handler reads it as. Id 902242.
 /// </summary>
-public class ResButterflyFighterListMessage : Message
+public class ResButterflyFighterListMessage : ResArenaFighterListMessage
 {
     public ResButterflyFighterListMessage() { }
-
-    public override void Serialize(Stream stream)
-    {
-    }
-
-    public override void Deserialize(Stream stream)
-    {
-    }
 
     public override int GetId()
     {

@@ -1,7 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqEnterIchigoTrialMapMessage: the result code, the time and the level id. Id 913241.
+/// Reply to ReqEnterIchigoTrialMapMessage: Result 0 is success, then the seconds the trial stays
+/// open and the level id. Id 913241.
 /// </summary>
 public class ResEnterIchigoTrialMapMessage : Message
 {

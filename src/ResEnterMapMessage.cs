@@ -1,19 +1,10 @@
-using System.IO;
-
 /// <summary>
-/// Tells that the world boss map was entered; it has no body. Id 915241.
+/// Tells the result of entering the world boss map, laid out as ResEnterWorldBossMapMessage, whose
+/// class the world boss handler reads it as (Result 0 is success). Id 915241.
 /// </summary>
-public class ResEnterMapMessage : Message
+public class ResEnterMapMessage : ResEnterWorldBossMapMessage
 {
     public ResEnterMapMessage() { }
-
-    public override void Serialize(Stream stream)
-    {
-    }
-
-    public override void Deserialize(Stream stream)
-    {
-    }
 
     public override int GetId()
     {
