@@ -954,7 +954,7 @@ public class ResourceManager : Singleton<ResourceManager>
 			return pool;
 		}
 
-		pool = PoolManager.Pools.Create(poolName);
+		pool = SpawnPoolsDict.Create(poolName);
 		// Pools outlive scene loads. Clear destroys them explicitly through PoolManager, and
 		// OnLevelLoaded rebuilds them.
 		pool.dontDestroyOnLoad = true;
