@@ -9,8 +9,6 @@ public class UICamera : MonoBehaviour
 	/// <summary>World position and hit of the last touch, set by whoever sends the event.</summary>
 	public static Vector3 lastWorldPosition;
 	public static RaycastHit lastHit;
-	/// <summary>The object the current event goes to.</summary>
-	public static GameObject currentTouch;
 
 	/// <summary>Sends an NGUI event message (e.g. "OnClick" with no argument, "OnPress" with a bool) to the object's scripts; as NGUI's raycast, it skips an object whose collider is off.</summary>
 	public static void Notify(GameObject go, string funcName, object obj)
@@ -18,11 +16,8 @@ public class UICamera : MonoBehaviour
 		if (go == null || !go.activeInHierarchy) return;
 		Collider2D c2 = go.GetComponent<Collider2D>();
 		if (c2 != null && !c2.enabled) return;
-		GameObject prev = currentTouch;
-		currentTouch = go;
 		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-		currentTouch = prev;
 	}
 }
 
