@@ -40,7 +40,7 @@ public class UIPlayTween : MonoBehaviour
 		}
 		if (playDirection == Direction.Reverse) forward = !forward;
 		mForward = forward;
-		mTweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
+		mTweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
 		foreach (UITweener tw in mTweens)
 		{
 			if (tw.tweenGroup != tweenGroup) continue;
