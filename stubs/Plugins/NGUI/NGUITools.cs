@@ -143,7 +143,6 @@ public static class NGUIMath
 public static class RealTime
 {
 	public static float time { get { return Time.realtimeSinceStartup; } }
-	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }
 
 /// <summary>NGUI's growable list with a public size and a sort by comparison delegate.</summary>

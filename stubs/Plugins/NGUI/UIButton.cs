@@ -18,8 +18,6 @@ public class UIButtonColor : UIWidgetContainer
 	Color mDefaultColor;
 	bool mInitDone;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
-
 	public Color defaultColor
 	{
 		get { if (!mInitDone) OnInit(); return mDefaultColor; }

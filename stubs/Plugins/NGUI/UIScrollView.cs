@@ -15,8 +15,8 @@ public class UIScrollView : MonoBehaviour
 
 	public UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
 
-	public bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
-	public bool canMoveVertically { get { return movement != Movement.Horizontal; } }
+	bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
+	bool canMoveVertically { get { return movement != Movement.Horizontal; } }
 
 	public virtual bool shouldMoveHorizontally { get { Vector3 min, max; GetBounds(out min, out max); return canMoveHorizontally && Mathf.RoundToInt(max.x - min.x - panel.baseClipRegion.z) > 0; } }
 	public virtual bool shouldMoveVertically { get { Vector3 min, max; GetBounds(out min, out max); return canMoveVertically && Mathf.RoundToInt(max.y - min.y - panel.baseClipRegion.w) > 0; } }
