@@ -79,7 +79,7 @@ public class FixPanelPosition : MonoBehaviour
         if (findPos != null)
         {
             UIManager uiMgr = Singleton<UIManager>.Instance;
-            UIPanel panel = uiMgr.GetPanel(type);
+            OpenClosePanel panel = uiMgr.GetPanel(type);
             FixPanelPosition fix = panel.GetComponent<FixPanelPosition>();
             fix.SetPanelPosition(findPos);
         }
