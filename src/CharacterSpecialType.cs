@@ -9,5 +9,4 @@ public enum CharacterSpecialType
     Control = 0x04,
     Extreme = 0x08,
     ALL = 0xFF,
-    None = 0,
 }
