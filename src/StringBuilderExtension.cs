@@ -380,7 +380,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// All units are truncated: 3599 shows 59 minutes, 7199 shows 1 hour and 86400 shows 1 day.
     /// </summary>
-    public static string FormatPassedTime(int second)
+    public static string FormatPassedTime(this int second)
     {
         string str;
         int minute = second / 60;
