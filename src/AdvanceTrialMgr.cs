@@ -520,10 +520,10 @@ public class AdvanceTrialMgr : GameSystem
 	/// On success the in-battle flag is set before any reply arrives, so a second call is rejected
 	/// until the server answers, the request times out or the battle ends.
 	/// </summary>
-	public AdvanceTrialMgr.StartAdvanceTrialResult StartAdvanceTrial()
+	public StartAdvanceTrialResult StartAdvanceTrial()
 	{
-		AdvanceTrialMgr.StartAdvanceTrialResult startAdvanceTrialResult = this.CanStartAdvanceTrial();
-		if (startAdvanceTrialResult == AdvanceTrialMgr.StartAdvanceTrialResult.Success)
+		StartAdvanceTrialResult startAdvanceTrialResult = this.CanStartAdvanceTrial();
+		if (startAdvanceTrialResult == StartAdvanceTrialResult.Success)
 		{
 			// The stage being attempted is remembered so the result screen can refer to it after
 			// CurAdvanceTrialId advances.
@@ -536,35 +536,35 @@ public class AdvanceTrialMgr : GameSystem
 		return startAdvanceTrialResult;
 	}
 
-	public AdvanceTrialMgr.StartAdvanceTrialResult CanStartAdvanceTrial()
+	public StartAdvanceTrialResult CanStartAdvanceTrial()
 	{
 		if (!this._isOpened)
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.SystemLocked;
+			return StartAdvanceTrialResult.SystemLocked;
 		}
 		// The global lock covers other battle systems as well as this one.
 		if (Singleton<GameManager>.Instance.Battle.IsBattleLocked || this.IsInBattle)
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.InAdvanceTrialIgnored;
+			return StartAdvanceTrialResult.InAdvanceTrialIgnored;
 		}
 		int curBossId = this.CurBossId;
 		if (curBossId == 0)
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.InvalidBoss;
+			return StartAdvanceTrialResult.InvalidBoss;
 		}
 		if (!this.IsBossUnLocked(curBossId))
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.BossLocked;
+			return StartAdvanceTrialResult.BossLocked;
 		}
 		if (this.IsBossPassed(curBossId))
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.BossPassed;
+			return StartAdvanceTrialResult.BossPassed;
 		}
 		if (this.LeftFightTimes <= 0)
 		{
-			return AdvanceTrialMgr.StartAdvanceTrialResult.NoTimes;
+			return StartAdvanceTrialResult.NoTimes;
 		}
-		return AdvanceTrialMgr.StartAdvanceTrialResult.Success;
+		return StartAdvanceTrialResult.Success;
 	}
 
 	public bool SelectBoss(int bossId)
@@ -589,30 +589,30 @@ public class AdvanceTrialMgr : GameSystem
 		return (float)advanceTrialConfig.RecommendFightAbility * AdvanceTrialMgr.GetStrengthenFactor(advanceTrialId);
 	}
 
-	public AdvanceTrialMgr.BuyAdvanceTrialTimesResult BuyAdvanceTrialTimes()
+	public BuyAdvanceTrialTimesResult BuyAdvanceTrialTimes()
 	{
 		if (!this._isOpened)
 		{
-			return AdvanceTrialMgr.BuyAdvanceTrialTimesResult.SystemLocked;
+			return BuyAdvanceTrialTimesResult.SystemLocked;
 		}
 		// LeftBuyTimes can go negative if the server count exceeds the configured limit. The check
 		// treats that as none left.
 		if (this.LeftBuyTimes <= 0)
 		{
-			return AdvanceTrialMgr.BuyAdvanceTrialTimesResult.NotEnoughBuyTimes;
+			return BuyAdvanceTrialTimesResult.NotEnoughBuyTimes;
 		}
 		// Attempts can only be bought once the remaining count has reached zero.
 		if (this.LeftFightTimes > 0)
 		{
-			return AdvanceTrialMgr.BuyAdvanceTrialTimesResult.HasFightTime;
+			return BuyAdvanceTrialTimesResult.HasFightTime;
 		}
 		int soul = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul;
 		if (soul < this.BuyTimesCost)
 		{
-			return AdvanceTrialMgr.BuyAdvanceTrialTimesResult.NotEnoughSoul;
+			return BuyAdvanceTrialTimesResult.NotEnoughSoul;
 		}
 		this.ReqBuyAdvanceTrialTimes();
-		return AdvanceTrialMgr.BuyAdvanceTrialTimesResult.Success;
+		return BuyAdvanceTrialTimesResult.Success;
 	}
 
 	/// <summary>

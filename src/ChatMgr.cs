@@ -261,13 +261,13 @@ public class ChatMgr : GameSystem
     List<PreviewChat> _previewList;
     bool _hasPreviewInfo = false;
 
-    void OnResServerAnnouncementsMsg(Protolcol.Message message)
+    void OnResServerAnnouncementsMsg(Message message)
     {
         ResServerAnnouncementsMessage msg = message as ResServerAnnouncementsMessage;
         _serverAnnouncement = msg.GetContents();
     }
 
-    void OnResRelationshipPlayerNoticeMsg(Protolcol.Message message)
+    void OnResRelationshipPlayerNoticeMsg(Message message)
     {
         ResRelationshipPlayerNoticeMessage msg = message as ResRelationshipPlayerNoticeMessage;
         if (msg.RelationType == (int)RelationshipType.BlackList && msg.RelationControlType == (int)ControlType.Add)
@@ -275,7 +275,7 @@ public class ChatMgr : GameSystem
         }
     }
 
-    void OnResGMAnnouncementIMMsg(Protolcol.Message message)
+    void OnResGMAnnouncementIMMsg(Message message)
     {
         ResGMAnnouncementIMMessage msg = message as ResGMAnnouncementIMMessage;
         string content = string.Format(LanUtil.GetLanStr(5005), msg.Content);
@@ -291,7 +291,7 @@ public class ChatMgr : GameSystem
     /// A UseChannel of 0 routes to world and announcements. Any other value routes to the gang
     /// channel.
     /// </summary>
-    void OnResAnnouncementIMMsg(Protolcol.Message message)
+    void OnResAnnouncementIMMsg(Message message)
     {
         ResAnnouncementIMMessage msg = message as ResAnnouncementIMMessage;
         ConfigManager configMgr = Singleton<ConfigManager>.Instance;
@@ -317,7 +317,7 @@ public class ChatMgr : GameSystem
         }
     }
 
-    void OnResWhisperMsg(Protolcol.Message msg)
+    void OnResWhisperMsg(Message msg)
     {
         ResSendPrivateChatMessage rspmsg = msg as ResSendPrivateChatMessage;
         GameManager manager = Singleton<GameManager>.Instance;
@@ -365,7 +365,7 @@ public class ChatMgr : GameSystem
         }
     }
 
-    void OnResGangMsg(Protolcol.Message msg)
+    void OnResGangMsg(Message msg)
     {
         ResSendGangMessage rsgmsg = msg as ResSendGangMessage;
         GameManager manager = Singleton<GameManager>.Instance;
@@ -382,7 +382,7 @@ public class ChatMgr : GameSystem
         AddChatMsg(ChatInnerChannel.Gang, ChatMsgType.Gang, (ChatContentType)rsgmsg.Type, speakerType, chatLinkJson, rsgmsg.Content, chatCharInfo);
     }
 
-    void OnResWorldMsg(Protolcol.Message msg)
+    void OnResWorldMsg(Message msg)
     {
         ResSendWorldMessage rswmsg = msg as ResSendWorldMessage;
         GameManager manager = Singleton<GameManager>.Instance;
@@ -403,7 +403,7 @@ public class ChatMgr : GameSystem
         AddChatMsg(ChatInnerChannel.WorldAndAnnouncement, ChatMsgType.World, (ChatContentType)rswmsg.Type, speakerType, chatLinkJson, rswmsg.Content, chatcharInfo);
     }
 
-    void OnResSilenceMsg(Protolcol.Message message)
+    void OnResSilenceMsg(Message message)
     {
         ResSilenceMessage sm = message as ResSilenceMessage;
         if (_silenceTimer != null)

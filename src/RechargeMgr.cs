@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PlayerInfo = ProtoMessage.PlayerInfo;
-using ResRechargeStateMessage = ProtoMessage.ResRechargeStateMessage;
 
 // 充值系统
 
@@ -532,14 +530,14 @@ public class RechargeMgr : GameSystem
         }
     }
 
-    private void ResRechargeStateMessage(ProtoMessage.Message msg)
+    private void ResRechargeStateMessage(Message msg)
     {
         ResRechargeStateMessage resMsg = msg as ResRechargeStateMessage;
         // Only a state of 1 opens recharge; any other value closes it.
         _isOpen = resMsg.State == 1;
     }
 
-    private  void ResCommodityInfos(ProtoMessage.Message msg)
+    private  void ResCommodityInfos(Message msg)
     {
         ResCommodityInfosMessage resSoulInfosMessage = msg as ResCommodityInfosMessage;
         // These lists are replaced rather than merged, so records added locally by UpdateMonthCard
@@ -564,7 +562,7 @@ public class RechargeMgr : GameSystem
 
     }
 
-    private void ResCommodityOnSell(ProtoMessage.Message msg)
+    private void ResCommodityOnSell(Message msg)
     {
         ResCommodityOnSellMessage resSoulSellMsg = msg as ResCommodityOnSellMessage;
         // The server list replaces the whole catalogue, so every derived list is rebuilt from it
@@ -585,7 +583,7 @@ public class RechargeMgr : GameSystem
     }
 
 
-    private  void ResBuySoulItem(ProtoMessage.Message msg)
+    private  void ResBuySoulItem(Message msg)
     {
         ResBuySoulItemMessage resMsg = msg as ResBuySoulItemMessage;
         // Result 0 means success; on any other result nothing is updated and no event is raised.
@@ -596,7 +594,7 @@ public class RechargeMgr : GameSystem
     }
 
 
-    private  void ResRecharge(ProtoMessage.Message msg)
+    private  void ResRecharge(Message msg)
     {
         ResRechargeMessage resMsg = msg as ResRechargeMessage;
         
@@ -624,7 +622,7 @@ public class RechargeMgr : GameSystem
     }
 
     private List<int> _purchasedBaseRewardRatioCommodityList = new List<int>();
-    private  void ResSoulBingoCommodity(ProtoMessage.Message msg)
+    private  void ResSoulBingoCommodity(Message msg)
     {
         var resMsg = msg as ResSoulBingoCommodityMessage;
         var commodityList = resMsg.GetCommodityIds();
@@ -689,7 +687,7 @@ public class RechargeMgr : GameSystem
         return MaxBaseRewardRatio;
     }
 
-    private void ResRechargeSoulBingo(ProtoMessage.Message msg)
+    private void ResRechargeSoulBingo(Message msg)
     {
         ResRechargeSoulBingoMessage resMsg = msg as ResRechargeSoulBingoMessage;
         BingoCount = resMsg.Count;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Opening, closing and the IsOpened checks all come from the OpenClosePanel on the same object, so
 /// the panel cannot work without it.
 /// </summary>
-[RequireComponentAttribute(typeof(OpenClosePanel))]
+[RequireComponent(typeof(OpenClosePanel))]
 public class UnlimitBattle : MonoBehaviour
 {
 	public float specialRewardDelay = 0.5f;
