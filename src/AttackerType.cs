@@ -4,5 +4,8 @@ public enum AttackerType
     /// Base is 0, so the default attacker type is Base.
     /// </summary>
     Base,
-    Actor
+    Actor,
+    // Other names the attack states use for the unset value.
+    None = Base,
+    Default = Base,
 }

@@ -29,7 +29,7 @@ public class AutoGameManager : Singleton<AutoGameManager>
             switch (PlatformUtil.platform)
             {
 
-                case Platform.None:
+                case PlatformUtil.Platform.NONE:
                     if (_loginState == LoginState.Logout)
                     {
                         // Each try uses a new account name from cw10000 to cw199999, since the int

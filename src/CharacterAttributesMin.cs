@@ -90,7 +90,7 @@ public class CharacterAttributesMin
         }
     }
 
-    public void Add(AttributeTypeValueEx attribute, int level, float enhance)
+    public void Add(AttributeTypeValueEx attribute, int level = 1, float enhance = 1.0f)
     {
         // The value is resolved from level and enhance before the type check, so it is computed
         // even for ignored types.

@@ -270,7 +270,7 @@ public class ChatMgr : GameSystem
     void OnResRelationshipPlayerNoticeMsg(Message message)
     {
         ResRelationshipPlayerNoticeMessage msg = message as ResRelationshipPlayerNoticeMessage;
-        if (msg.RelationType == (int)RelationshipType.BlackList && msg.RelationControlType == (int)ControlType.Add)
+        if (msg.RelationType == (int)RelationshipType.BlackList && msg.RelationControlType == (int)RelationControlType.Add)
         {
         }
     }

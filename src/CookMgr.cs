@@ -664,7 +664,7 @@ public sealed class CookMgr : GameSystem
 	{
 		ItemConfig config = Singleton<ConfigManager>.Instance.Item.GetConfigById(item.ItemId);
 
-		if (config.ItemType != ItemType.Material)
+		if (config.ItemType != (int)ItemType.Material)
 		{
 			return;
 		}

@@ -161,7 +161,7 @@ public class DeathPowerMgr : GameSystem {
         var id = gm.Mission.GetLastLevelDifficultId(LevelDifficulty.Elite);
         if (id >= cfg.NeedFinishLevel) {
             _isSystemUnlock = true;
-            gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.DeathPower);
+            gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.DeathPower, true);
             CheckCanUpgradeDeathPower();
         }
     }

@@ -760,7 +760,7 @@ public class GangBagMgr : GameSystem
         if( res.Res != (int)ErrorCodeId.Succeed )
         {
             ErrorMgr mgr = GameManager.Instance.ErrorMgr;
-            mgr.SendErrorEvent(SystemType.GangBag, (int)GangBagErrorID.GiveGangBag, (int)res.Res);
+            mgr.SendErrorEvent(SystemType.GangBag, (int)GangBagOperationType.GiveGangBag, (int)res.Res);
         }
         else if(OnGangBagSendSuccssedEvent != null)
         {
@@ -782,7 +782,7 @@ public class GangBagMgr : GameSystem
         else
         {
             ErrorMgr mgr = GameManager.Instance.ErrorMgr;
-            mgr.SendErrorEvent(SystemType.GangBag, (int)GangBagErrorID.ReceiveGangBag, (int)res.Res);
+            mgr.SendErrorEvent(SystemType.GangBag, (int)GangBagOperationType.GetGangBag, (int)res.Res);
         }
     }
 

@@ -156,7 +156,7 @@ public class GangBagPanel : MonoBehaviour
 
         // Only a few known error codes per operation show a hint; other codes are silently ignored
         // here.
-        if (operation == (int)GangBagOperateType.GangBagOperateType_Give)
+        if (operation == (int)GangBagOperationType.GiveGangBag)
         {
             if (errorId == (int)ErrorCode.YbNotEnough)
             {
@@ -167,7 +167,7 @@ public class GangBagPanel : MonoBehaviour
                 AlertMgr.Instance.OpenSimpleTips(LanUtil.GetLanStr((int)Wordid.TXT_GANGBAG_ERROR_FULL_CLUB));
             }
         }
-        else if (operation == (int)GangBagOperateType.GangBagOperateType_Get)
+        else if (operation == (int)GangBagOperationType.GetGangBag)
         {
             if (errorId == (int)(ErrorCode.CommonErrorGetBag))
             {

@@ -104,7 +104,7 @@ public sealed class ItemManager : GameSystem
     {
         var rsp = message as ResRewardResultMessage;
         // Only Raid rewards are sorted and sent to listeners; other system types are ignored here.
-        if (rsp.SystemType == SystemType.Raid)
+        if (rsp.SystemType == (int)SystemType.Raid)
         {
             List<ItemInfo> rewards = rsp.GetRewardInfo();
             // Need resort:

@@ -73,7 +73,7 @@ public class LoginPanel : MonoBehaviour
 
         // On a platform build whose channel label differs, neither panel is toggled and no button
         // handlers are added; only the panel and LoginManager events are hooked.
-        if (PlatformUtil.platform != Platform.None)
+        if (PlatformUtil.platform != PlatformUtil.Platform.NONE)
         {
             if (PlatformUtil.GetChannelLabel() == "pf_android_quicksdk_fr_tw")
             {
@@ -439,7 +439,7 @@ public class LoginPanel : MonoBehaviour
         }
         // Auto login is only for platform builds of other channels, and only before platform login
         // has succeeded.
-        if (LoginManager.Instance.State < LoginState.PlatformLoginSuccess && PlatformUtil.platform != Platform.None && PlatformUtil.GetChannelLabel() != "pf_android_quicksdk_fr_tw")
+        if (LoginManager.Instance.State < LoginState.PlatformLoginSuccess && PlatformUtil.platform != PlatformUtil.Platform.NONE && PlatformUtil.GetChannelLabel() != "pf_android_quicksdk_fr_tw")
         {
             // A pending timer is cancelled first so that opening again never queues two logins.
             if (_timerEvent != null)
@@ -532,7 +532,7 @@ public class LoginPanel : MonoBehaviour
         }
         // Platform builds cannot browse servers until platform login succeeds, and an empty list
         // also blocks browsing.
-        if (PlatformUtil.platform != Platform.None && LoginManager.Instance.State < LoginState.PlatformLoginSuccess)
+        if (PlatformUtil.platform != PlatformUtil.Platform.NONE && LoginManager.Instance.State < LoginState.PlatformLoginSuccess)
         {
             return;
         }
@@ -566,7 +566,7 @@ public class LoginPanel : MonoBehaviour
     {
         // Only the named channel hides these two buttons; they show once the state reaches
         // PlatformLoginSuccess.
-        if (_selfOpenClose.IsOpened && PlatformUtil.platform != Platform.None && PlatformUtil.GetChannelLabel() == "pf_android_quicksdk_fr_tw")
+        if (_selfOpenClose.IsOpened && PlatformUtil.platform != PlatformUtil.Platform.NONE && PlatformUtil.GetChannelLabel() == "pf_android_quicksdk_fr_tw")
         {
 
             browseServerBtnPlatform.gameObject.SetActive(LoginManager.Instance.State >= LoginState.PlatformLoginSuccess);

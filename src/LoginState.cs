@@ -20,4 +20,8 @@ public enum LoginState
     LoginSuccess,
 
     GameStart,
+
+    // Other names the auto login uses for the platform steps.
+    PlatformLogin = PlatformLoginSuccess,
+    PlatformGameStart = GameStart,
 }

@@ -20,6 +20,7 @@ public class PlatformUtil
         Default,//游戏默认的Platform
         SDK,//腾讯SDK
         QUICKSDK,//海外Quick_SDK
+        RuntimeOSX,// run on a Mac: no channel recharge
         NONE = Default,
     }
 

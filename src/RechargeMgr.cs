@@ -748,7 +748,7 @@ public class RechargeMgr : GameSystem
             {
                 ReqBuySoulItem(commodityId);
             }
-            else if (PlatformUtil.platform != PlatformOptions.RuntimeOSX)
+            else if (PlatformUtil.platform != PlatformUtil.Platform.RuntimeOSX)
             {
                 PlatformUtil.Recharge(info);
                 if (OnRequestRechargeEvent != null)

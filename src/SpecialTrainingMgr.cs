@@ -95,7 +95,7 @@ public class CharacterTraining
 				// Going from 0 to a positive level adds the buff; any other change levels up the
 				// existing one.
 				if (info.Level == 0 && lv > 0) {
-					buffMgr.AddBuff(buffId, lv, 0, charId:_charId);
+					buffMgr.AddBuff(buffId, lv, 0, characterId:_charId);
 				}
 				else {
 					buffMgr.BuffLevelUp(buffId, lv);

@@ -59,6 +59,8 @@ namespace GameUpdate
         CheckAppSize,
         Updating,
         Finished,
+        // Another name the update panel uses for the first state.
+        Start = UpdateInit,
     }
 
     /// <summary>
@@ -141,6 +143,12 @@ namespace GameUpdate
         ReourceListVerifying,
         Updating,
         Finished,
+        // A state the sub-package manager handles and nothing sets.
+        Error,
+        // Other names the panels and the sub-package manager use for the first state.
+        None = UpdateInit,
+        Inited = UpdateInit,
+        Start = UpdateInit,
     }
 
     /// <summary>
