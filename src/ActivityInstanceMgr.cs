@@ -65,7 +65,7 @@ public class ActivityInstanceMgr : GameSystem {
         float ratio = 1 + level * (data.ActivityInstanceConfig.BaseRatio * 0.0001f + level / 10 * data.ActivityInstanceConfig.LevelRatio * 0.0001f);
         float newRecommendFightAbility = data.ActivityInstanceConfig.RecommendFightAbility * ratio;
 
-        Singleton<GameManager>.Instance.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.ActivityInstance, _fightingCharacter, data.ActivityInstanceConfig.BossId[0], 0, 0, Mathf.CeilToInt(newRecommendFightAbility));
+        Singleton<GameManager>.Instance.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.ActivityInstance, _fightingCharacter, data.ActivityInstanceConfig.BossId[0], 0, 0, Mathf.CeilToInt(newRecommendFightAbility), 0);
     }
 
     /// <summary>

@@ -196,7 +196,7 @@ public class ActorResourceManager : Singleton<ActorResourceManager>
                 ActorResource actorResource = actorResourceList[i];
                 string basePrefabName = actorResource.BasePrefabName;
 
-                if ((int)actorResource.PrefabPriority < (int)ActorPrefabPriority.Important)
+                if ((int)actorResource.PrefabPriority < (int)PrefabPriority.Important)
                 {
                     actorResource.IsPrefabsLoaded = false;
                 }
@@ -318,7 +318,7 @@ public class ActorResourceManager : Singleton<ActorResourceManager>
         return resource;
     }
     
-    public void LoadPrefabAsync(string prefabName, bool forcePreload)
+    public void LoadPrefabAsync(string prefabName, bool forcePreload = false)
     {
         Singleton<ResourcesManager>.Instance.PreLoadAssetAsyn<Transform>(prefabName);
         string basePrefabName = GetBasePrefabName(prefabName);
@@ -514,7 +514,7 @@ public class ActorResourceManager : Singleton<ActorResourceManager>
         string basePrefabName = GetBasePrefabName(prefabName);
         GetActorResource(basePrefabName).Load(true);
 
-        return Singleton<ResourcesManager>.Instance.Spawn(basePrefabName, prefabName, position);
+        return Singleton<ResourcesManager>.Instance.Spawn(basePrefabName, prefabName, position, Quaternion.identity);
     }
 
     public bool IsPrespawned(string prefabName)

@@ -64,13 +64,13 @@ public class BaseAttackEffect : MonoBehaviour
     public void PlayEffect(string name)
     {
         ActorResourceManager manager = ActorResourceManager.Instance;
-        manager.Spawn(name, _effectTransform.position, _effectTransform.rotation, null, random_size: true);
+        manager.Spawn(name, _effectTransform.position, _effectTransform.rotation, null, isIncludePrefabs: true);
     }
 
     public void PlayEffectFollowed(string name)
     {
         ActorResourceManager manager = ActorResourceManager.Instance;
-        manager.Spawn(name, _effectTransform.position, _effectTransform.rotation, _effectTransform, random_size: true);
+        manager.Spawn(name, _effectTransform.position, _effectTransform.rotation, _effectTransform, isIncludePrefabs: true);
     }
 
     public void PlayScreenEffect(string name)
@@ -90,7 +90,7 @@ public class BaseAttackEffect : MonoBehaviour
 
         Transform cameraTransfom = GameSceneManager.Instance.ActiveCameraTransfom;
 
-        Transform screenEffect = ActorResourceManager.Instance.Spawn(name, Vector3.zero, Quaternion.identity, cameraTransfom, random_size: true);
+        Transform screenEffect = ActorResourceManager.Instance.Spawn(name, Vector3.zero, Quaternion.identity, cameraTransfom, isIncludePrefabs: true);
         Vector3 position = cameraTransfom.position;
         // The effect is parented to the camera but flattened to z = 0 so it stays on the 2D
         // gameplay plane.
@@ -159,7 +159,7 @@ public class BaseAttackEffect : MonoBehaviour
         {
             effectLocalRotation = LEFTWARD * effectLocalRotation;
         }
-        resourceManager.Spawn(attackBlock.hitEffect, effectPosition, effectLocalRotation, null, random_size: true);
+        resourceManager.Spawn(attackBlock.hitEffect, effectPosition, effectLocalRotation, null, isIncludePrefabs: true);
         resourceManager.IsIgnoreTimeScale = false;
     }
     #endregion

@@ -86,7 +86,7 @@ public class BattleHudManager : SceneSingleton<BattleHudManager>
 
         if (mainCharacterHpBar != null)
         {
-            mainCharacterHpBar.SetActor(null);//设为null会解绑Actor.
+            mainCharacterHpBar.SetActor(null, 0);//设为null会解绑Actor.
             mainCharacterHpBar.IsOpen = false;
         }
 

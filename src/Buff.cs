@@ -210,14 +210,14 @@ public abstract class Buff : IDeepCloneable<Buff>
 			BattleMgr battleMgr = GameManager.Instance.Battle;
 			GlobalBattleAttributeInfo casterGba = battleMgr.GetGlobalAttribute(_caster.Camp);
 			float casterAffectBuffPct = 0f;
-			if ((_flag & (int)BuffFlagType.Beneficial) != 0)
+			if ((_flag & (int)BuffFlag.Positive) != 0)
 			{
 				// Stored percentages are in units of 0.01%, so 0.0001f turns 2500 into 0.25.
 				// Beneficial is checked first, so a flag carrying both bits uses only the
 				// beneficial bonus.
 				casterAffectBuffPct = casterGba.CasterAffectBuffDurationPct * 0.0001f;
 			}
-			else if ((_flag & (int)BuffFlagType.Harmful) != 0)
+			else if ((_flag & (int)BuffFlag.Negative) != 0)
 			{
 				casterAffectBuffPct = casterGba.CasterAffectDebuffDurationPct * 0.0001f;
 			}
@@ -226,11 +226,11 @@ public abstract class Buff : IDeepCloneable<Buff>
 			// The target's side bonus is looked up on the target's camp, independently of the
 			// caster's side.
 			GlobalBattleAttributeInfo targetGba = battleMgr.GetGlobalAttribute(_target.Camp);
-			if ((_flag & (int)BuffFlagType.Beneficial) != 0)
+			if ((_flag & (int)BuffFlag.Positive) != 0)
 			{
 				targetAffectBuffPct = targetGba.AcceptorAffectBuffDurationPct * 0.0001f;
 			}
-			else if ((_flag & (int)BuffFlagType.Harmful) != 0)
+			else if ((_flag & (int)BuffFlag.Negative) != 0)
 			{
 				targetAffectBuffPct = targetGba.AcceptorAffectDebuffDurationPct * 0.0001f;
 			}

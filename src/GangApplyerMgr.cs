@@ -221,6 +221,17 @@ public class GangApplyerMgr : GameSystem
     }
 
     /// <summary>
+    /// The same decision for every applicant in the list, one request each.
+    /// </summary>
+    public void DealApplyer(bool isApproved)
+    {
+        for (int i = 0; i < _applyerList.Count; i++)
+        {
+            ReqDealGangApply(isApproved, _applyerList[i].PlayerId);
+        }
+    }
+
+    /// <summary>
     /// Returns null in two cases: the player is not an applicant, or the cached detail is missing
     /// or older than the configured refresh time. In the second case a request is sent and the
     /// answer arrives through ApplyerDetailUpdateEvent.

@@ -91,10 +91,10 @@ public class LevelFinishHandler : MonoBehaviour
 		if (isWin)
 		{
 			for(int i=0; i<levelFinishWinPreloadList.Count; ++i)
-				resMgr.LoadAssetAsyn<Transform>(levelFinishWinPreloadList[i]);
+				resMgr.PreLoadAssetAsyn<Transform>(levelFinishWinPreloadList[i]);
 		}else{
 			for(int i=0; i<levelFinishLosePreloadList.Count; ++i)
-				resMgr.LoadAssetAsyn<Transform>(levelFinishLosePreloadList[i]);
+				resMgr.PreLoadAssetAsyn<Transform>(levelFinishLosePreloadList[i]);
 		}
 	}
 }

@@ -8,5 +8,7 @@ public enum PrefabPriority
     Normal,
     High,
     Highest,
-    MAX
+    MAX,
+    // The lowest priority whose prefabs stay loaded when the actor resources are cleared.
+    Important = High,
 }

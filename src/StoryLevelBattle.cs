@@ -170,7 +170,7 @@ public class StoryLevelBattle : MonoBehaviour
         {
             // Stored so a confirmation dialog can retry with the same count.
             _sweepCount = times;
-            SweepResult sweepResult = ms.ReqCleanLevel(times);
+            SweepResult sweepResult = ms.ReqCleanLevel(times, false);
             if (sweepResult == SweepResult.SweepTicketNotEnough)
             {
                 int ticketNum = MissionMgr.SweepTickeCount;

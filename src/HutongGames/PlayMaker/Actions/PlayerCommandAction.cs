@@ -41,7 +41,7 @@ namespace HutongGames.PlayMaker.Actions {
 
             if (_isEntered) {
                 if (_curControlType == PlayerCommandType.Run) {
-                    Run(_playerCommand.Parameter);
+                    Run((float)_playerCommand.Parameter);
                     _playerCommand.OnCommandFinished(PlayerCommandType.Run);
                 }
                 _curControlType = PlayerCommandType.None;
@@ -69,7 +69,7 @@ namespace HutongGames.PlayMaker.Actions {
             }
 
             if (_curControlType == PlayerCommandType.Run) {
-                Run(_playerCommand.Parameter);
+                Run((float)_playerCommand.Parameter);
                 _playerCommand.OnCommandFinished(PlayerCommandType.Run);
             }
 
