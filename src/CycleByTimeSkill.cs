@@ -171,7 +171,7 @@ public class CycleByTimeSkill : PassiveSkill
             {
                 // Only the id goes to the delayed call, so it looks up the level again when it
                 // fires.
-                Singleton<TimerEventMgr>.Instance.Add(buffcfgs[m].delay, AddBuffById, buffid, TimeType.Fixed);
+                Singleton<TimerEventMgr>.Instance.Add<object>(buffcfgs[m].delay, AddBuffById, buffid, TimeType.Fixed);
             }
             else
             {

@@ -58,7 +58,7 @@ public class MainCityDrag : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (SceneSingleton<MainSceneManager>.Instance && SceneSingleton<MainSceneManager>.Instance.CurSceneType != MainSceneManager.MainSceneType.MAIN)
+        if (SceneSingleton<MainSceneManager>.Instance && SceneSingleton<MainSceneManager>.Instance.CurSceneType != SceneType.Home)
             return;
 
         if (Singleton<UIManager>.Instance && Singleton<UIManager>.Instance.IsMainPanelLastOpened)
@@ -81,7 +81,7 @@ public class MainCityDrag : MonoBehaviour
     /// </summary>
     public void ForceDrag(float targetX)
     {
-        if (SceneSingleton<MainSceneManager>.Instance && SceneSingleton<MainSceneManager>.Instance.CurSceneType != MainSceneManager.MainSceneType.MAIN)
+        if (SceneSingleton<MainSceneManager>.Instance && SceneSingleton<MainSceneManager>.Instance.CurSceneType != SceneType.Home)
             return;
 
         if (targetX > thresholdRightX)
