@@ -1,0 +1,43 @@
+using System.IO;
+
+/// <summary>
+/// The fight result against one team (Type is its CharacterRarity) of the top arena opponent. Id
+/// 916291.
+/// </summary>
+public class ResOneTopArenaOpponentMessage : Message
+{
+    private int _type;
+
+    private int _result;
+
+    public ResOneTopArenaOpponentMessage() { }
+
+    public override void Serialize(Stream stream)
+    {
+        SerializeUtils.WriteInt(stream, _type);
+        SerializeUtils.WriteInt(stream, _result);
+    }
+
+    public override void Deserialize(Stream stream)
+    {
+        _type = SerializeUtils.ReadInt(stream);
+        _result = SerializeUtils.ReadInt(stream);
+    }
+
+    public int Type
+    {
+        get { return _type; }
+        set { _type = value; }
+    }
+
+    public int Result
+    {
+        get { return _result; }
+        set { _result = value; }
+    }
+
+    public override int GetId()
+    {
+        return 916291;
+    }
+}
