@@ -3,7 +3,8 @@ using System.IO;
 
 /// <summary>
 /// The resource retrieve settings: unlock conditions, days kept, the items it costs and the share of
-/// each kind of retrieve in percent. Id 813180.
+/// each kind of retrieve in percent. It arrives as its subclass ResourcebacksettingMessage, named after
+/// the event RetrieveMgr attaches to. Id 813180.
 /// </summary>
 public class ResResourcebacksettingMessage : Message
 {
