@@ -1,12 +1,15 @@
 using System.IO;
 
 /// <summary>
-/// One lane of an Ichigo trial ball refresh: the ball's kind (0: no ball in the lane) and the uid the
+/// The ball on one road of the Ichigo trial: its ball id (0: the road is empty) and the uid the
 /// server knows it by.
 /// </summary>
 public class RoadBall : IMessageSerialize {
 	private int _ballId;
 	private string _uid;
+
+	public RoadBall() {
+	}
 
 	public void Serialize(Stream stream) {
 		SerializeUtils.WriteInt(stream, _ballId);
@@ -22,6 +25,7 @@ public class RoadBall : IMessageSerialize {
 		get { return _ballId; }
 		set { _ballId = value; }
 	}
+
 	public string Uid {
 		get { return _uid; }
 		set { _uid = value; }
