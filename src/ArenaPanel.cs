@@ -500,7 +500,7 @@ public class ArenaPanel : MonoBehaviour
 		{
 			TargetSystem targetSystem = new TargetSystem();
 			targetSystem.systemType = (int)SystemType.Shop;
-			targetSystem.param1 = (int)ShopMgr.ShopType.arenaShop;
+			targetSystem.param1 = (int)ShopType.ArenaShop;
 			targetSystem.param2 = 0;
 			targetSystem.param3 = 0;
 			mainSceneUiManager.OpenTargetSystem(targetSystem);

@@ -9,4 +9,5 @@ public enum CampRewardState
     TimeNotReach,
     NotGotten = Reached,
     NotReached = NotReach,
+    Reward = Reached,
 }

@@ -743,7 +743,7 @@ public class CharacterPanel : MonoBehaviour
         sb.Clear();
         nameLabel.text = sb.AppendFormat(LanUtil.GetLanStr(2450), LanUtil.GetLanStr(characterConfig.Name), mainPlayer.PlayerInfo.PlayerLevel).ToString();
         _curPlayerPortrait.SetPortrait(PortraitController.ResourceConfigType.CharacterResourceConfig, ResourceConfig.ResourceType.None,
-                                       characterConfig.ResourceId, character.Stage, isClickable: !character.IsUnlocked);
+                                       characterConfig.ResourceId, character.Stage, isDesaturate: !character.IsUnlocked);
 
         characterType.UpdateCharacterTypeInfo(charId);
         // The title label is optional in the prefab; a TitleID of 0 means the hero has no title.
@@ -771,7 +771,7 @@ public class CharacterPanel : MonoBehaviour
         Character nextCharacter = Singleton<GameManager>.Instance.MainPlayer.GetCharacterById(charId);
         CharacterConfig nextCharacterConfig = Singleton<ConfigManager>.Instance.Character.GetConfigById(charId);
         _nextPlayerPortrait.SetPortrait(PortraitController.ResourceConfigType.CharacterResourceConfig, ResourceConfig.ResourceType.None, 
-            nextCharacterConfig.ResourceId, nextCharacter.Stage, isClickable: !nextCharacter.IsUnlocked);
+            nextCharacterConfig.ResourceId, nextCharacter.Stage, isDesaturate: !nextCharacter.IsUnlocked);
 
         bool isLeft = _swipeDirection == SwipeDirection.Left;
 

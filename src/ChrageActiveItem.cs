@@ -60,7 +60,7 @@ public class ChrageActiveItem : MonoBehaviour {
         {
             // If the recharge panel is already open, this item asks itself and points that panel
             // to the default soul group.
-            if (UIManager.Instance.IsPanelOpend(Game.ConstValue.PanelType.ReChargeSoulPanel))
+            if (UIManager.Instance.IsPanelOpend(PanelType.ReChargeSoulPanel))
             {
                 NoticeRechargeSoul();
             }
@@ -85,7 +85,7 @@ public class ChrageActiveItem : MonoBehaviour {
         {
             // Runs only from the prompt shown while the recharge panel is open, so GetPanel is
             // expected to find it.
-            RechargePanel rechargePanel = UIManager.Instance.GetPanel(Game.ConstValue.PanelType.ReChargeSoulPanel).GetComponent<RechargePanel>();
+            RechargePanel rechargePanel = UIManager.Instance.GetPanel(PanelType.ReChargeSoulPanel).GetComponent<RechargePanel>();
             if (rechargePanel != null)
             {
                 rechargePanel.TurnDefaultBuySoulGroup();

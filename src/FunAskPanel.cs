@@ -221,18 +221,18 @@ public class FunAskPanel : MonoBehaviour {
         switch (baseInfo.round)
         {
             case FunAskMgr.AnswerRound.First:
-                msg = (baseInfo.choseState1 == FunAskMgr.AnswerChoseState.NotChose) ? LanUtil.GetLanStr(101011) : LanUtil.GetLanStr(101012);
+                msg = (baseInfo.choseState1 == FunAskMgr.ChoseState.No) ? LanUtil.GetLanStr(101011) : LanUtil.GetLanStr(101012);
                 break;
             case FunAskMgr.AnswerRound.Second:
                 // In round two the tip depends on both rounds: whether round one was answered
                 // picks 101013 or 101014, and any round-two choice gives 101012.
-                if (baseInfo.choseState1 == FunAskMgr.AnswerChoseState.NotChose)
+                if (baseInfo.choseState1 == FunAskMgr.ChoseState.No)
                 {
-                    msg = (baseInfo.choseState2 == FunAskMgr.AnswerChoseState.NotChose) ? LanUtil.GetLanStr(101013) : LanUtil.GetLanStr(101012);
+                    msg = (baseInfo.choseState2 == FunAskMgr.ChoseState.No) ? LanUtil.GetLanStr(101013) : LanUtil.GetLanStr(101012);
                 }
                 else
                 {
-                    msg = (baseInfo.choseState2 == FunAskMgr.AnswerChoseState.NotChose) ? LanUtil.GetLanStr(101014) : LanUtil.GetLanStr(101012);
+                    msg = (baseInfo.choseState2 == FunAskMgr.ChoseState.No) ? LanUtil.GetLanStr(101014) : LanUtil.GetLanStr(101012);
                 }
                 break;
             case FunAskMgr.AnswerRound.Over:

@@ -169,7 +169,7 @@ public class LimitArenaWinController : MonoBehaviour
     private void OpenButtonAreaPanel()
     {
         Singleton<ScreenRecordMgr>.Instance.StopRecording();
-        buttonAreaPanel.SetButtons(isHaveRepeat: false, isHaveContinue: true, SystemType.LimitArena, false);
+        buttonAreaPanel.SetButtons(btnEnabled: false, okBtnEnabled: true, SystemType.LimitArena, false);
         buttonAreaPanel.OpenClosePanel.OpenPanel();
 
         _isMaxWinTimesChanged = false;

@@ -110,7 +110,7 @@ public class MemoryRoadWinController : MonoBehaviour
     private void OpenButtonAreaPanel()
     {
         Singleton<ScreenRecordMgr>.Instance.StopRecording();
-        buttonAreaPanel.SetButtons(isHaveRepeat: false, isHaveContinue: true, SystemType.MemoryRoad, false);
+        buttonAreaPanel.SetButtons(btnEnabled: false, okBtnEnabled: true, SystemType.MemoryRoad, false);
         buttonAreaPanel.OpenClosePanel.OpenPanel();
         UnsubscribePanelEvent();
     }

@@ -115,7 +115,7 @@ public class RankingPanel : MonoBehaviour
         if (ui != null)
         {
             TargetSystem target = new TargetSystem();
-            target.systemType = SystemType.JumpToHonorShop;
+            target.systemType = (int)SystemType.JumpToHonorShop;
             // The shop jump takes a bare number rather than the shop enum.
             target.param1 = 5; //ShopType.RankShop
             target.param2 = 0;

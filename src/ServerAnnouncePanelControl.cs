@@ -29,7 +29,7 @@ public class ServerAnnouncePanelControl : MonoBehaviour
         {
             // Loading while the level loads lets the panel open at once when the level starts;
             // _isShowed is set only then.
-            UIManager.Instance.LoadPanelAsync(Game.ConstValue.PanelType.ServerAnnouncePanel, ResourcePriority.High);
+            UIManager.Instance.LoadPanelAsync(PanelType.ServerAnnouncePanel, ResourcePriority.High);
         }
     }
 
@@ -37,7 +37,7 @@ public class ServerAnnouncePanelControl : MonoBehaviour
     {
         if (!_isShowed && LevelManager.Instance.IsMainLevel && GameManager.Instance.ChatMgr.ServerAnnouncement.Count > 0)
         {
-            UIManager.Instance.OpenPanel(Game.ConstValue.PanelType.ServerAnnouncePanel, false, null, null);
+            UIManager.Instance.OpenPanel(PanelType.ServerAnnouncePanel, false, null, null);
             _isShowed = true;
         }
     }
