@@ -289,7 +289,7 @@ public class GangBattleFightingPanel : MonoBehaviour
 		if (mainSceneUIMgr != null)
 		{
 			TargetSystem targetInfo = new TargetSystem();
-			targetInfo.systemType = (int) TabSystemType.GangPanel;
+			targetInfo.systemType = (int) SystemType.Gang;
 			mainSceneUIMgr.OpenTargetSystemEx(targetInfo);
 		}
     }

@@ -87,7 +87,7 @@ public class GangBattlePreparePanel : MonoBehaviour
 			if (mainSceneUIMgr != null)
 			{
 				TargetSystem targetInfo = new TargetSystem();
-				targetInfo.systemType = (int) TabSystemType.HotSpring;
+				targetInfo.systemType = (int) SystemType.HotSpring;
 				// Choosing to go to the hot spring leaves the fight unstarted; the player must
 				// press Fight again later.
 				mainSceneUIMgr.OpenTargetSystem(targetInfo);
