@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Asks for the reward of one finished achievement; answered by ResAchievementRewardMessage. Id
-/// 900140.
+/// Asks for the reward of one finished achievement; answered by ResAchievementRewardMessage.
+/// Id 900140.
 /// </summary>
 public class ReqAchievementRewardMessage : Message
 {

@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Asks for the player's arena defence line-up, answered by ResArenaFighterListMessage; no body. Id
-/// 209241.
+/// Asks for the player's arena defence line-up, answered by ResArenaFighterListMessage; no body.
+/// Id 209241.
 /// </summary>
 public class ReqArenaFighterListMessage : Message
 {

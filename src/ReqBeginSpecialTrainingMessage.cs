@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Starts a special training of a character's buff; answered by ResBeginSpecialTrainingMessage. Id
-/// 917141.
+/// Starts a special training of a character's buff; answered by ResBeginSpecialTrainingMessage.
+/// Id 917141.
 /// </summary>
 public class ReqBeginSpecialTrainingMessage : Message
 {

@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Asks for the reward of one activity box; answered by ResDailyMissionActiveRewardMessage. Id
-/// 904140.
+/// Asks for the reward of one activity box; answered by ResDailyMissionActiveRewardMessage.
+/// Id 904140.
 /// </summary>
 public class ReqDailyMissionActiveRewardMessage : Message
 {

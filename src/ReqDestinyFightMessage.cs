@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Starts a destiny fight with a character and its supports; answered by ResDestinyFightMessage. Id
-/// 906140.
+/// Starts a destiny fight with a character and its supports; answered by ResDestinyFightMessage.
+/// Id 906140.
 /// </summary>
 public class ReqDestinyFightMessage : Message
 {

@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// The quiz state: times, round, question, the counts of each choice, the answer and the scores. Id
-/// 808140.
+/// The quiz state: times, round, question, the counts of each choice, the answer and the scores.
+/// Id 808140.
 /// </summary>
 public class ResAnswerInfoMessage : Message
 {

@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// The cooking state: exp, the food left uneaten and the eating counts and cooldown in seconds. Id
-/// 106141.
+/// The cooking state: exp, the food left uneaten and the eating counts and cooldown in seconds.
+/// Id 106141.
 /// </summary>
 public class ResCookInfoMessage : Message
 {

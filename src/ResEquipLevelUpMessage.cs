@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqEquipLevelUpMessage: Ret 0 is success, then the character and equipment ids. Id
-/// 908241.
+/// Reply to ReqEquipLevelUpMessage: Ret 0 is success, then the character and equipment ids.
+/// Id 908241.
 /// </summary>
 public class ResEquipLevelUpMessage : Message
 {

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Reply to ReqFastMopUnlimitFightBattleMessage: Result 0 is success, then the sweep rewards. Id
-/// 914243.
+/// Reply to ReqFastMopUnlimitFightBattleMessage: Result 0 is success, then the sweep rewards.
+/// Id 914243.
 /// </summary>
 public class ResFastMopUnlimitFightBattleMessage : Message
 {

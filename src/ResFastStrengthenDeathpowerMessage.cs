@@ -1,8 +1,8 @@
 using System.IO;
 
 /// <summary>
-/// Reply to ReqFastStrengthenDeathpowerMessage: Result 0 is success, then the new power id. Id
-/// 905241.
+/// Reply to ReqFastStrengthenDeathpowerMessage: Result 0 is success, then the new power id.
+/// Id 905241.
 /// </summary>
 public class ResFastStrengthenDeathpowerMessage : Message
 {
