@@ -36,7 +36,7 @@ public class UnityNetWork : Singleton<UnityNetWork>
         { "ReqStartPeerlessBattleMessage", "ResStartPeerlessBattleMessage" },
         { "ReqGangInstanceEnterMessage", "ResEnterGangInstanceMessage" },
         { "ReqStartEscortFightMessage", "ResStartEscortMessage" },
-        { "ReqEnterWorldBossMapMessage", "ResEnterWorldBossMapMessage" },
+        { "ReqEnterWorldBossMapMessage", "ResEnterMapMessage" },
         { "ReqPopExchangeMessage", "ResPopExchangeMessage" },
     };
     private const string ERROR_MESSAGE = "ResErrorMessage";
