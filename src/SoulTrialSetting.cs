@@ -9,7 +9,7 @@ public class SoulTrialSetting
 {
     [SerializeField] int _configID;
     [SerializeField] int _needPlayerLevel;
-    [SerializeField] float _goldLevelBase;
+    [SerializeField] int _goldLevelBase;
     [SerializeField] float _goldBase;
     [SerializeField] int _playerLevelRatio;
     [SerializeField] int _firstLevel;
@@ -17,7 +17,7 @@ public class SoulTrialSetting
 
     public int ConfigID { get { return _configID; } }
     public int NeedPlayerLevel { get { return _needPlayerLevel; } }
-    public float GoldLevelBase { get { return _goldLevelBase; } }
+    public int GoldLevelBase { get { return _goldLevelBase; } }
     public float GoldBase { get { return _goldBase; } }
     public int PlayerLevelRatio { get { return _playerLevelRatio; } }
     public int FirstLevel { get { return _firstLevel; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,12 +9,12 @@ using UnityEngine;
 public class StaticBloodConfig
 {
     [SerializeField] int _id;
-    [SerializeField] ItemNeed[] _needItem;
+    [SerializeField] List<ItemNeed> _needItem;
     [SerializeField] int _upLevelNum;
     [SerializeField] int _attributes;
 
     public int Id { get { return _id; } }
-    public ItemNeed[] NeedItem { get { return _needItem; } }
+    public List<ItemNeed> NeedItem { get { return _needItem; } }
     public int UpLevelNum { get { return _upLevelNum; } }
     public int Attributes { get { return _attributes; } }
 }
