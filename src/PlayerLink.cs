@@ -61,7 +61,7 @@ using System;
 
         public PlayerLink(long playerId, string playerName)
         {
-            _type = (int)ChatLinkType.Player;
+            _type = (int)LinkType.Player;
             _playerName = playerName;
             _playerId = playerId;
         }
@@ -102,7 +102,7 @@ using System;
 
         public JoinGangLink(long gangId, string gangName)
         {
-            _type = (int)ChatLinkType.JoinGang;
+            _type = (int)LinkType.JoinGang;
             _gangId = gangId;
             _gangName = gangName;
         }

@@ -27,7 +27,7 @@ public class ServerAnnouncementPanel : MonoBehaviour {
     private void OnOpenStart(object param)
     {
         serverAnnounceText.Clear();
-        serverAnnounceText.Add(GameManager.Instance.ChatMgr.ServerAnnouncement);
+        GameManager.Instance.ChatMgr.ServerAnnouncement.ForEach(serverAnnounceText.Add);
         ShowHideScrollBar();
     }
 

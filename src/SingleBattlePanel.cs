@@ -293,7 +293,7 @@ public class SingleBattlePanel : MonoBehaviour
             {
                 TargetSystem targetSystem = new TargetSystem
                 {
-                    systemType = (int)TargetEntryType.HotSpring,
+                    systemType = (int)SystemType.HotSpring,
                 };
                 mainUIMgr.OpenTargetSystem(targetSystem);
             }

@@ -19,7 +19,7 @@ public class SpaCharacterHead : MonoBehaviour {
     /// <summary>
     /// Step01 查组合
     /// </summary>
-    public void UpdateHead(int charId, int stageLevel) {
+    public void UpdateHead(int charId, int stageLevel = 0) {
         HotSpringMgr dataMgr = Singleton<GameManager>.Instance.HotSpringMgr;
         HotSpringMgr.SpringCombinationState state = dataMgr.GetSpringCombinationState(dataMgr.CurSpringId);
         // isActive is true when the character has NOT been met; then the effect stops and the head

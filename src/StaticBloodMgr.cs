@@ -445,7 +445,7 @@ public class StaticBloodMgr : GameSystem
         }
 
         // 缺少材料也不要再检测了
-        List<ItemNeed> need = cfg.NeedItem;
+        var need = cfg.NeedItem;
         // Stops at the first item the player holds too few of.
         foreach (var item in need)
         {
