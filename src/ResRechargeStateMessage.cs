@@ -1,35 +1,32 @@
 using System.IO;
 
-namespace ProtoMessage
+/// <summary>
+/// Whether recharging is open: State 1 means open. Id 912282.
+/// </summary>
+public class ResRechargeStateMessage : Message
 {
-    /// <summary>
-    /// Whether recharging is open: State 1 means open. Id 912282.
-    /// </summary>
-    public class ResRechargeStateMessage : Message
+    private int _state;
+
+    public ResRechargeStateMessage() { }
+
+    public override void Serialize(Stream stream)
     {
-        private int _state;
+        SerializeUtils.WriteInt(stream, _state);
+    }
 
-        public ResRechargeStateMessage() { }
+    public override void Deserialize(Stream stream)
+    {
+        _state = SerializeUtils.ReadInt(stream);
+    }
 
-        public override void Serialize(Stream stream)
-        {
-            SerializeUtils.WriteInt(stream, _state);
-        }
+    public int State
+    {
+        get { return _state; }
+        set { _state = value; }
+    }
 
-        public override void Deserialize(Stream stream)
-        {
-            _state = SerializeUtils.ReadInt(stream);
-        }
-
-        public int State
-        {
-            get { return _state; }
-            set { _state = value; }
-        }
-
-        public override int GetId()
-        {
-            return 912282;
-        }
+    public override int GetId()
+    {
+        return 912282;
     }
 }

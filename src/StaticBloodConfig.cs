@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,12 +8,12 @@ using UnityEngine;
 public class StaticBloodConfig
 {
     [SerializeField] int _id;
-    [SerializeField] List<ItemNeed> _needItem;
+    [SerializeField] ItemNeed[] _needItem;
     [SerializeField] int _upLevelNum;
     [SerializeField] int _attributes;
 
     public int Id { get { return _id; } }
-    public List<ItemNeed> NeedItem { get { return _needItem; } }
+    public ItemNeed[] NeedItem { get { return _needItem; } }
     public int UpLevelNum { get { return _upLevelNum; } }
     public int Attributes { get { return _attributes; } }
 }
