@@ -1,0 +1,21 @@
+using System.IO;
+
+/// <summary>
+/// Tells the server the player shared the game.
+/// </summary>
+public class ReqSharedMessage : Message {
+
+    public ReqSharedMessage()
+    {
+    }
+
+    public override void Serialize(Stream stream) {
+    }
+
+    public override void Deserialize(Stream stream) {
+    }
+
+    public override int GetId () {
+        return 972102;
+    }
+}
