@@ -1,7 +1,7 @@
 using System.IO;
 
 /// <summary>
-/// Tells the server the player shared the game.
+/// Tells the server a share was started (sent without waiting for its result).
 /// </summary>
 public class ReqSharedMessage : Message {
 

@@ -2,7 +2,7 @@ using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
-/// A crush swap: the board indexes swapped; answered by ResSwapResultMessage.
+/// Asks whether the swapped board cells clear; answered by ResSwapResultMessage.
 /// </summary>
 public class ReqSwapMessage : Message {
 

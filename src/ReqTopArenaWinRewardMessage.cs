@@ -1,7 +1,7 @@
 using System.IO;
 
 /// <summary>
-/// Takes the top arena win reward.
+/// Takes the reward for the day's total top arena wins.
 /// </summary>
 public class ReqTopArenaWinRewardMessage : Message {
 

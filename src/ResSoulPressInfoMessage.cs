@@ -1,7 +1,7 @@
 using System.IO;
 
 /// <summary>
-/// The soul press stage and the seconds its effect still lasts.
+/// The soul press stage and the time its effect still lasts (0 when none).
 /// </summary>
 public class ResSoulPressInfoMessage : Message {
 
