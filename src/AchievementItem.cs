@@ -64,7 +64,7 @@ public class AchievementItem : MonoBehaviour
 
         AchievementInfo achievementInfo = GameManager.Instance.AchievementMgr.GetAchievementInfo(id);
         CondtionRewardMissionStatus status = (CondtionRewardMissionStatus)achievementInfo.Status;
-        goBtn.gameObject.SetActive(status == CondtionRewardMissionStatus.UnFinished && achievementCfg.TargetSystem.systemType != (int)WonderSystemType.NONE);
+        goBtn.gameObject.SetActive(status == CondtionRewardMissionStatus.UnFinished && achievementCfg.TargetSystem.systemType != (int)SystemType.None);
         receiveBtn.gameObject.SetActive(status == CondtionRewardMissionStatus.Finished);
         receivedSpr.gameObject.SetActive(status == CondtionRewardMissionStatus.Rewarded);
 
@@ -147,7 +147,7 @@ public class AchievementItem : MonoBehaviour
         else if (checkRt == AchievementRewardCheck.NotFinish)
         {
             AchievementConfig achievementCfg = ConfigManager.Instance.AchievementConfig.GetConfigById(_achievementId);
-            if (achievementCfg != null && achievementCfg.TargetSystem.systemType != (int)WonderSystemType.NONE)
+            if (achievementCfg != null && achievementCfg.TargetSystem.systemType != (int)SystemType.None)
             {
                 if (SceneSingleton<MainSceneUIManager>.Instance != null)
                 {

@@ -67,7 +67,7 @@ public class CharacterFriendShip : MonoBehaviour {
 
     void OnSelectCharacter(int charId, SelectState state) {
         if(!_openClosePanel.IsOpened ||
-            Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != CharacterSelectGroupType.Role ||
+            Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal ||
             state != SelectState.Select)  return;
 
         UpdateFriendShip(charId);

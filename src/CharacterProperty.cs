@@ -81,7 +81,7 @@ public class CharacterProperty : MonoBehaviour {
     private void OnSelectCharacter(int charId, SelectState state)
     {
         if (!gameObject.activeInHierarchy
-            || Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != CharacterShowType.SelfSelect
+            || Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal
             || state != SelectState.Select)
         {
             return;

@@ -179,7 +179,7 @@ public class CharacterRankUpPanel : MonoBehaviour
     {
         // Reacts only to a list selection made while this panel is open. Locked characters are
         // ignored below.
-        if (!_openClosePanel.IsOpened || Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterMgr.ShowTypes.List || state != SelectState.Select)
+        if (!_openClosePanel.IsOpened || Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal || state != SelectState.Select)
         {
             return;
         }

@@ -193,7 +193,7 @@ public class DeathPowerPanel : MonoBehaviour
     /// </summary>
     private void OnFastUpgrade() 
     {
-        MonthCardManager monthCardMgr = Singleton<GameManager>.Instance.MonthCardMgr;
+        MonthCardMgr monthCardMgr = Singleton<GameManager>.Instance.MonthCardMgr;
         // A player who has never used the free privilege card gets a tip and a request for the
         // card instead of a fast upgrade.
         if (!monthCardMgr.IsUsedFreePrivilegeCard)

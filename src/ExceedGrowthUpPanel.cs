@@ -213,7 +213,7 @@ public class ExceedGrowthUpPanel : MonoBehaviour {
     /// </summary>
     void OnSelectCharacterChanged(int charId, SelectState state) {
         if(!_openClose.IsOpened ||
-            Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != CharacterSelectGroupType.Role ||
+            Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal ||
             state != SelectState.Select)  return;
 
         Character c = Singleton<GameManager>.Instance.MainPlayer.GetCharacterById(charId);

@@ -63,7 +63,7 @@ public class LockCharacter : MonoBehaviour
         // Reacts only while open, in menu display mode, and to an actual selection rather than
         // other states.
         if (openClosePanel.IsOpened == false) return;
-        if (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectShowType.MenuShow) return;
+        if (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal) return;
         if (state != SelectState.Select) return;
 
         curCharId = charId;

@@ -88,7 +88,7 @@ public class LockCharacterInfo : MonoBehaviour
     void OnSelectCharacter(int charId, SelectState state)
     {
         if (openClosePanel.IsOpened == false) return;
-        if (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectShowType.MenuShow) return;
+        if (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.Normal) return;
         if (state != SelectState.Select) return;
 
         curCharId = charId;
