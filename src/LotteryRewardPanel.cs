@@ -313,7 +313,7 @@ public class LotteryRewardPanel : MonoBehaviour
         labelCost.text = string.Format(LanUtil.GetLanStr(5910), cost);
 
         ColorConfig cfg = SceneSingleton<ColorConfig>.Instance;
-        ColorID colorId = resCount >= cost ? ColorID.Item_Cost_enough : ColorID.Item_Cost_deficient;
+        int colorId = resCount >= cost ? ColorConfig.ENOUGH_COLOR : ColorConfig.NOT_ENOUGH_COLOR;
         labelCost.color = cfg.GetColor(colorId);
     }
 }
