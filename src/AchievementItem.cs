@@ -70,7 +70,7 @@ public class AchievementItem : MonoBehaviour
 
         int targetCount = achievementCfg.Condition.GetTargetCount();
         int currCount = achievementInfo.Value;
-        if (achievementCfg.Condition.compareType == (int)CompareType.Greater || achievementCfg.Condition.compareType == (int)CompareType.GreaterEqual)
+        if (achievementCfg.Condition.compareType == (int)AchievementCompareType.Range || achievementCfg.Condition.compareType == (int)AchievementCompareType.NoReset)
         {
             currCount = (status == CondtionRewardMissionStatus.Finished || CondtionRewardMissionStatus.Rewarded == status) ? 1 : 0;
         }

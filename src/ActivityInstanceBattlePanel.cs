@@ -52,7 +52,7 @@ public class ActivityInstanceBattlePanel : MonoBehaviour
     private void UpdateReward(ActivityInstanceData data)
     {
         int[] rewardList = data.ActivityInstanceConfig.RewardPreview;
-        recommendFightAbilityLbl.text = string.Format(LanUtil.GetLanStr((int)LanType.LAN_TYPE_ACTIVITY_FIGHT_ABILITY),
+        recommendFightAbilityLbl.text = string.Format(LanUtil.GetLanStr(StaticLanguageID.Common_3838),
             data.ActivityInstanceConfig.RecommendFightAbility);
         ItemIconInfo temp = null;
         // The pool grows by cloning the template when the preview lists more rewards than icons

@@ -44,12 +44,12 @@ public class ArenaDefendItem : MonoBehaviour
         if (info.IsWin == 1)
         {
             bSucces = LanUtil.GetLanStr(3207);
-            color = SceneSingleton<ColorConfig>.Instance.GetColor((int)IdMapType.GreenColor);
+            color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ENOUGH_COLOR);
         }
         else
         {
             bSucces = LanUtil.GetLanStr(3208);
-            color = SceneSingleton<ColorConfig>.Instance.GetColor((int)IdMapType.RedColor);
+            color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.NOT_ENOUGH_COLOR);
         }
 
         bSuccesLabel.text = bSucces;

@@ -75,12 +75,12 @@ public class ButterflyDefendItem : MonoBehaviour
         if (isAttacker)
         {
             bSuccesLabel.text = LanUtil.GetLanStr(2507);
-            bColor = SceneSingleton<ColorConfig>.Instance.GetColor(ColorType.Green_v1);
+            bColor = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ENOUGH_COLOR);
         }
         else
         {
             bSuccesLabel.text = LanUtil.GetLanStr(2508);
-            bColor = SceneSingleton<ColorConfig>.Instance.GetColor(ColorType.Red_v1);
+            bColor = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.NOT_ENOUGH_COLOR);
         }
 
         bSuccesLabel.color = bColor;

@@ -219,7 +219,7 @@ public class BuyItemPanel : MonoBehaviour
         labDesc.text = ItemManager.GetItemDescription(itemId, desc);
         labMoneyCost.text = string.Format(LanUtil.GetLanStr(2306), price);
         labMoneyCost.color = SceneSingleton<ColorConfig>.Instance.GetColor(
-            enoughMoney ? ColorConfig.ColorDefine.Yellow : ColorConfig.ColorDefine.Red);
+            enoughMoney ? ColorConfig.ENOUGH_COLOR : ColorConfig.NOT_ENOUGH_COLOR);
 
         // The shared StringBuilder is cleared before use because other code may have left text in
         // it.

@@ -51,15 +51,15 @@ public class ChatContentItemPreview : MonoBehaviour
 		int colorId = 0;
 		if (SpeakerType.OtherPlayer == chatMsg.SpeakerType)
 		{
-			colorId = (int)ColorConfig.ColorLibriumType.CHAT_NAME;
+			colorId = ColorConfig.OTHER_CHAT_BACK_COLOR;
 		}
 		else if (SpeakerType.AnnouncementPrefix == chatMsg.SpeakerType)
 		{
-			colorId = (int)ColorConfig.ColorLibriumType.CHAT_ANNOUNCE;
+			colorId = ColorConfig.SYSTEM_CHAT_BACK_COLOR;
 		}
 		else
 		{
-			colorId = (int)ColorConfig.ColorLibriumType.CHAT_ME;
+			colorId = ColorConfig.SELF_CHAT_BACK_COLOR;
 		}
 
 		// Unlike the full row, both widgets are required here, so a missing binding throws.

@@ -214,9 +214,9 @@ public class CreateGangPanel : MonoBehaviour {
         // The cost label is red when the player cannot afford it, for example a cost of 500 with
         // 300 soul, and green otherwise.
         if(targetSoul > curSoul) {
-            createCostLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor((int)ColorID.RED_TXT);
+            createCostLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.NOT_ENOUGH_COLOR);
         } else {
-            createCostLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor((int)ColorID.GREEN_OUTLINE);
+            createCostLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ENOUGH_COLOR);
         }
     }
 

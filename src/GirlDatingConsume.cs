@@ -106,11 +106,11 @@ public class GirlDatingConsume : MonoBehaviour
         // comes from IsCanDatingGirl alone.
         if (gm.MainPlayer.PlayerInfo.Gold < config.NeedMoney)
         {
-            goldCount.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ColorType.ShallowRed);
+            goldCount.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.NOT_ENOUGH_COLOR);
         }
         else
         {
-            goldCount.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ColorType.White);
+            goldCount.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.DEFAULT_COLOR);
         }
 
         GirlSetting setting = cm.GirlSetting.GetConfigById(1);

@@ -63,7 +63,7 @@ public class LoginRewardItem : MonoBehaviour
 		specialCharacterSpr.SetActive(false);
         // The last day of the cycle gets a different background colour from the other days.
         backSpr.color = SceneSingleton<ColorConfig>.Instance.GetColor(_day == Singleton<GameManager>.Instance.LoginRewardMgr.MaxDay 
-            ? ColorConfig.ColorId.CommanderBackBlue : ColorConfig.ColorId.CharacterBackBlue);
+            ? ColorConfig.SPECIAL_LOGIN_REWARD_COLOR : ColorConfig.COMMON_LOGIN_REWARD_COLOR);
 
         Init(day);
     }

@@ -69,11 +69,11 @@ public class ShopItemIconInfo : MonoBehaviour
             // Red marks a price the player cannot currently pay, yellow one they can.
             if (!shopMgr.CheckItemPrice(shopType, _shopItemInfo.Index))
             {
-                priceLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ColorDefine.Red);
+                priceLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.NOT_ENOUGH_COLOR);
             }
             else
             {
-                priceLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ColorDefine.Yellow);
+                priceLabel.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.ENOUGH_COLOR);
             }
         }
 

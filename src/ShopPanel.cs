@@ -316,7 +316,7 @@ public class ShopPanel : MonoBehaviour {
                     refreshCardSpr.spriteName = iconResource.iconSprite;
                 }
                 refreshCardNumLab.text = string.Format(LanUtil.GetLanStr(2306), currentCount);
-                refreshCardNumLab.color = SceneSingleton<ColorConfig>.Instance.GetColor(currentCount > 0 ? ColorConfigIndex.Game_Green : ColorConfigIndex.Game_Red);
+                refreshCardNumLab.color = SceneSingleton<ColorConfig>.Instance.GetColor(currentCount > 0 ? ColorConfig.ENOUGH_COLOR : ColorConfig.NOT_ENOUGH_COLOR);
             }
         }
 

@@ -191,7 +191,7 @@ public class SpecialTrainingOverPanel : MonoBehaviour
         // max. The progress value itself may go past 1.
         if (!_isOverMax && _curAttributeValue >= _maxAttributeValue)
         {
-            progressFrontSpr.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorType.OrangeDark);
+            progressFrontSpr.color = SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.MAX_TRAINING_GREEN);
             _isOverMax = true;
         }
     }

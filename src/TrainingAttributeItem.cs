@@ -44,6 +44,6 @@ public class TrainingAttributeItem : MonoBehaviour
         progressFront.value = value;
         // The bar turns orange once the cap is reached, matching the colour used in
         // SpecialTrainingOverPanel.
-        progressFrontSpr.color = value >= buffInfo.MaxPercent ? SceneSingleton<ColorConfig>.Instance.GetColor(ColorType.OrangeDark) : Color.white;
+        progressFrontSpr.color = value >= buffInfo.MaxPercent ? SceneSingleton<ColorConfig>.Instance.GetColor(ColorConfig.MAX_TRAINING_GREEN) : Color.white;
     }
 }
