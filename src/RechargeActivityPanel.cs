@@ -380,7 +380,7 @@ public class RechargeActivityPanel : MonoBehaviour
         int param1 = (group << 16) | (int) CampType.COMMON;
         var targetSys = new TargetSystem
         {
-            systemType = (int) (Skill_Condition_Type.Open_Shop),
+            systemType = (int) (SystemType.Camp),
             param1 = param1,
             param2 = 0,
             param3 = 0

@@ -319,7 +319,7 @@ public class SoulAbilityPanel : MonoBehaviour
             return;
         }
         if (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType != 
-            ShowType.Self)
+            SelectCharacterShowType.Normal)
         {
             return;
         }
