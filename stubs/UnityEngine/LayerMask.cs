@@ -23,8 +23,6 @@ namespace UnityEngine
             return System.Array.IndexOf(s_Layers, layerName);
         }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Layers.Length ? s_Layers[layer] : ""; }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -3,8 +3,7 @@ namespace UnityEngine.AI
 {
     public enum ObstacleAvoidanceType
     {
-        NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2,
-        GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4
+        NoObstacleAvoidance = 0, HighQualityObstacleAvoidance = 4
     }
 
     public struct NavMeshHit

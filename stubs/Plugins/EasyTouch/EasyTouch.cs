@@ -1,4 +1,4 @@
-// Stand-in of Hedgehog Team's EasyTouch and EasyJoystick (not the library): touch input is a device, so these keep plain state and raise their events only when told to.
+// Stand-in of Hedgehog Team's EasyTouch and EasyJoystick (not the library): touch input is a device, so these keep plain state; no touch happens here, so their events are not raised.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -58,16 +58,6 @@ public class EasyTouch : MonoBehaviour
     public static event GestureHandler On_SwipeStart;
     public static event GestureHandler On_Swipe;
     public static event GestureHandler On_SwipeEnd;
-
-    public enum EventName { On_TouchStart, On_TouchDown, On_TouchUp, On_TouchStart2Fingers, On_TouchDown2Fingers, On_TouchUp2Fingers, On_SwipeStart, On_Swipe, On_SwipeEnd }
-
-    /// <summary>Raises one of the gesture events, as a touch on the device would.</summary>
-    public static void Raise(EventName name, Gesture gesture)
-    {
-        GestureHandler[] handlers = { On_TouchStart, On_TouchDown, On_TouchUp, On_TouchStart2Fingers, On_TouchDown2Fingers, On_TouchUp2Fingers, On_SwipeStart, On_Swipe, On_SwipeEnd };
-        GestureHandler h = handlers[(int)name];
-        if (h != null) h(gesture);
-    }
 }
 
 namespace twn.easyJoystick
@@ -94,12 +84,5 @@ namespace twn.easyJoystick
         public static event JoystickMoveHandler On_JoystickMoveStart;
         public static event JoystickMoveHandler On_JoystickMove;
         public static event JoystickMoveHandler On_JoystickMoveEnd;
-
-        /// <summary>Raises move start (0), move (1) or move end (2), as the stick on the device would.</summary>
-        public static void Raise(int step, MovingJoystick move)
-        {
-            JoystickMoveHandler h = step == 0 ? On_JoystickMoveStart : step == 1 ? On_JoystickMove : On_JoystickMoveEnd;
-            if (h != null) h(move);
-        }
     }
 }

@@ -12,10 +12,7 @@ namespace live2d
 
     public class Live2DModelUnity
     {
-        int _renderMode = Live2D.L2D_RENDER_DRAW_MESH;
-
-        public int getRenderMode() { return _renderMode; }
-        public void setRenderMode(int mode) { _renderMode = mode; }
+        public int getRenderMode() { return Live2D.L2D_RENDER_DRAW_MESH; }
     }
 }
 
@@ -38,18 +35,12 @@ public class LAppLive2DManager
     public static LAppLive2DManager Instance { get { return s_Instance ?? (s_Instance = new LAppLive2DManager()); } }
 }
 
-/// <summary>A model of the sample framework: remembers what was loaded and the motion last started.</summary>
+/// <summary>A model of the sample framework: initialized once loaded; nothing is drawn or moved.</summary>
 public class LAppModel
 {
-    readonly MonoBehaviour _proxy;
     live2d.Live2DModelUnity _model;
 
-    public LAppModel(MonoBehaviour proxy) { _proxy = proxy; }
-
-    public string ModelDir { get; private set; }
-    public string ModelName { get; private set; }
-    public bool TexturesLoaded { get; private set; }
-    public string CurrentMotion { get; private set; }
+    public LAppModel(MonoBehaviour proxy) { }
 
     public bool isInitialized() { return _model != null; }
 
@@ -57,20 +48,14 @@ public class LAppModel
 
     public void LoadFromStreamingAssets(string dir, string name)
     {
-        ModelDir = dir;
-        ModelName = name;
         _model = new live2d.Live2DModelUnity();
     }
 
-    public void LoadTextures() { TexturesLoaded = _model != null; }
+    public void LoadTextures() { }
 
-    public void ReleaseTextures() { TexturesLoaded = false; }
+    public void ReleaseTextures() { }
 
-    public void Release()
-    {
-        _model = null;
-        TexturesLoaded = false;
-    }
+    public void Release() { _model = null; }
 
     public void Update() { }
 
@@ -78,5 +63,5 @@ public class LAppModel
 
     public void DrawHitArea() { }
 
-    public void StartRandomMotion(string name, int priority) { CurrentMotion = name; }
+    public void StartRandomMotion(string name, int priority) { }
 }

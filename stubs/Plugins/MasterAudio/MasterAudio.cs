@@ -1,4 +1,4 @@
-// Stand-in of DarkTonic Master Audio (not the library): sound is a device here, so it only keeps which groups, buses and playlists exist, what was asked to play and the volumes.
+// Stand-in of DarkTonic Master Audio (not the library): sound is a device here, so it only keeps which groups, buses and playlists exist and the volumes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,8 +13,6 @@ namespace DarkTonic.MasterAudio
         public static readonly List<GroupBus> GroupBuses = new List<GroupBus>();
         /// <summary>The playlists known to Master Audio.</summary>
         public static readonly List<Playlist> MusicPlaylists = new List<Playlist>();
-        /// <summary>What was asked to play and not stopped: group name and variation name.</summary>
-        public static readonly List<KeyValuePair<string, string>> PlayingSounds = new List<KeyValuePair<string, string>>();
 
         internal static void Register(MasterAudioGroup group) { s_Groups[group.name] = group; }
 
@@ -37,12 +35,10 @@ namespace DarkTonic.MasterAudio
         /// <summary>Plays a variation of the group (any when variationName is empty); false when the group does not exist.</summary>
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f, string variationName = null)
         {
-            if (!SoundGroupExists(sType)) return false;
-            PlayingSounds.Add(new KeyValuePair<string, string>(sType, variationName));
-            return true;
+            return SoundGroupExists(sType);
         }
 
-        public static void StopAllOfSound(string sType) { PlayingSounds.RemoveAll(p => p.Key == sType); }
+        public static void StopAllOfSound(string sType) { }
 
         public static GroupBus GrabBusByName(string busName) { return GroupBuses.Find(b => b.busName == busName); }
 
@@ -92,7 +88,7 @@ namespace DarkTonic.MasterAudio
         public static float? MixerVolume { get; set; }
     }
 
-    /// <summary>Plays a playlist; here it keeps which playlist and song were asked for and the volume.</summary>
+    /// <summary>Plays a playlist; here it keeps only the volume.</summary>
     public class PlaylistController : MonoBehaviour
     {
         static readonly List<PlaylistController> s_Instances = new List<PlaylistController>();
@@ -103,9 +99,6 @@ namespace DarkTonic.MasterAudio
         public event SongEndedEventHandler SongEnded;
 
         public float _playlistVolume = 1f;
-
-        public string PlaylistName { get; private set; }
-        public string CurrentSongName { get; private set; }
 
         public float PlaylistVolume { get { return _playlistVolume; } set { _playlistVolume = value; } }
 
@@ -125,12 +118,8 @@ namespace DarkTonic.MasterAudio
             if (callback != null) callback();
         }
 
-        public void TriggerPlaylistClip(string clipName) { CurrentSongName = clipName; }
+        public void TriggerPlaylistClip(string clipName) { }
 
-        public void ForceChangePlaylist(string playlistName)
-        {
-            PlaylistName = playlistName;
-            CurrentSongName = null;
-        }
+        public void ForceChangePlaylist(string playlistName) { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the NGUI UI library (not NGUI): UICamera, UIEventListener and UIEventTrigger; nothing is raycast, the host or a test sends NGUI's messages (OnPress, OnClick...) through UICamera.Notify.
+// Stand-in of the NGUI UI library (not NGUI): UICamera, UIEventListener and UIEventTrigger; nothing is raycast, so NGUI's messages (OnPress, OnClick...) come only from SendMessage.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,16 +9,6 @@ public class UICamera : MonoBehaviour
 	/// <summary>World position and hit of the last touch, set by whoever sends the event.</summary>
 	public static Vector3 lastWorldPosition;
 	public static RaycastHit lastHit;
-
-	/// <summary>Sends an NGUI event message (e.g. "OnClick" with no argument, "OnPress" with a bool) to the object's scripts; as NGUI's raycast, it skips an object whose collider is off.</summary>
-	public static void Notify(GameObject go, string funcName, object obj)
-	{
-		if (go == null || !go.activeInHierarchy) return;
-		Collider2D c2 = go.GetComponent<Collider2D>();
-		if (c2 != null && !c2.enabled) return;
-		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-	}
 }
 
 public class UIEventListener : MonoBehaviour

@@ -18,7 +18,6 @@ public class UIScrollView : MonoBehaviour
 	bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
 	bool canMoveVertically { get { return movement != Movement.Horizontal; } }
 
-	public virtual bool shouldMoveHorizontally { get { Vector3 min, max; GetBounds(out min, out max); return canMoveHorizontally && Mathf.RoundToInt(max.x - min.x - panel.baseClipRegion.z) > 0; } }
 	public virtual bool shouldMoveVertically { get { Vector3 min, max; GetBounds(out min, out max); return canMoveVertically && Mathf.RoundToInt(max.y - min.y - panel.baseClipRegion.w) > 0; } }
 
 	void Start()
