@@ -1,4 +1,4 @@
-// Stand-in of CodeStage Anti-Cheat Toolkit (not the library): obscured values are held plainly (no key is applied) and the detectors report nothing by themselves.
+// Stand-in of CodeStage Anti-Cheat Toolkit (not the library): obscured values are held plainly (no key is applied) and the detectors report nothing.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -42,17 +42,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 namespace CodeStage.AntiCheat.Detectors
 {
-    /// <summary>Keeps the callback; only a test that calls it reports a speed hack.</summary>
+    /// <summary>Nothing is detected here, so the callback is never called.</summary>
     public static class SpeedHackDetector
     {
-        public static Action onCheatingDetected;
-        public static void StartDetection(Action callback) { onCheatingDetected = callback; }
+        public static void StartDetection(Action callback) { }
     }
 
-    /// <summary>Keeps the callback; only a test that calls it reports tampered obscured values.</summary>
+    /// <summary>Nothing is detected here, so the callback is never called.</summary>
     public static class ObscuredCheatingDetector
     {
-        public static Action onCheatingDetected;
-        public static void StartDetection(Action callback) { onCheatingDetected = callback; }
+        public static void StartDetection(Action callback) { }
     }
 }

@@ -5,28 +5,25 @@ namespace HutongGames.PlayMaker
 {
     public enum ActionCategory { GameObject, Logic, StateMachine, Transform }
 
-    public enum UIHint { None, Variable, FsmBool, FsmFloat, FsmInt, FsmName, FsmString }
+    public enum UIHint { Variable, FsmBool, FsmFloat, FsmInt, FsmName, FsmString }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public ActionCategoryAttribute(string category) { Category = category; }
-        public ActionCategoryAttribute(ActionCategory category) { Category = category.ToString(); }
-        public string Category { get; }
+        public ActionCategoryAttribute(string category) { }
+        public ActionCategoryAttribute(ActionCategory category) { }
     }
 
     /// <summary>Lives here so that the actions' namespace finds it before UnityEngine's.</summary>
     public sealed class TooltipAttribute : Attribute
     {
-        public TooltipAttribute(string text) { Text = text; }
-        public string Text { get; }
+        public TooltipAttribute(string text) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class UIHintAttribute : Attribute
     {
-        public UIHintAttribute(UIHint hint) { Hint = hint; }
-        public UIHint Hint { get; }
+        public UIHintAttribute(UIHint hint) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -35,14 +32,12 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class ActionSectionAttribute : Attribute
     {
-        public ActionSectionAttribute(string text) { Text = text; }
-        public string Text { get; }
+        public ActionSectionAttribute(string text) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class CheckForComponentAttribute : Attribute
     {
-        public CheckForComponentAttribute(Type type0) { Type0 = type0; }
-        public Type Type0 { get; }
+        public CheckForComponentAttribute(Type type0) { }
     }
 }
