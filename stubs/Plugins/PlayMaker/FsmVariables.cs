@@ -6,8 +6,6 @@ namespace HutongGames.PlayMaker
 {
     public abstract class NamedVariable
     {
-        protected NamedVariable() { }
-        protected NamedVariable(string name) { Name = name; }
         public string Name { get; set; }
         /// <summary>True for an action field that names no variable and holds no value.</summary>
         public bool IsNone { get; set; }
@@ -15,47 +13,35 @@ namespace HutongGames.PlayMaker
 
     public class FsmBool : NamedVariable
     {
-        public FsmBool() { }
-        public FsmBool(string name) : base(name) { }
         public bool Value { get; set; }
         public static implicit operator FsmBool(bool value) { return new FsmBool { Value = value }; }
     }
 
     public class FsmFloat : NamedVariable
     {
-        public FsmFloat() { }
-        public FsmFloat(string name) : base(name) { }
         public float Value { get; set; }
         public static implicit operator FsmFloat(float value) { return new FsmFloat { Value = value }; }
     }
 
     public class FsmInt : NamedVariable
     {
-        public FsmInt() { }
-        public FsmInt(string name) : base(name) { }
         public int Value { get; set; }
         public static implicit operator FsmInt(int value) { return new FsmInt { Value = value }; }
     }
 
     public class FsmString : NamedVariable
     {
-        public FsmString() { }
-        public FsmString(string name) : base(name) { }
         public string Value { get; set; } = string.Empty;
         public static implicit operator FsmString(string value) { return new FsmString { Value = value }; }
     }
 
     public class FsmVector3 : NamedVariable
     {
-        public FsmVector3() { }
-        public FsmVector3(string name) : base(name) { }
         public Vector3 Value { get; set; }
     }
 
     public class FsmGameObject : NamedVariable
     {
-        public FsmGameObject() { }
-        public FsmGameObject(string name) : base(name) { }
         public GameObject Value { get; set; }
     }
 
