@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : System.IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
-        internal string ClassName { get; }
+        public AndroidJavaObject(string className, params object[] args) { }
 
         public void Call(string methodName, params object[] args) { }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public void CallStatic(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-        public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
         public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
         public void Dispose() { }
     }

@@ -1,4 +1,4 @@
-// Stand-in of MobTech ShareSDK for Unity (not the SDK): a share service, kept as plain state; nothing is shared and no result is reported.
+// Stand-in of MobTech ShareSDK for Unity (not the SDK): a share service; nothing is shared and no result is reported.
 using System.Collections;
 using UnityEngine;
 
@@ -8,14 +8,7 @@ namespace cn.sharesdk.unity3d
 
     public class ShareSDK : MonoBehaviour
     {
-        public string appKey;
-        public string appSecret;
-
-        public void Init(string appKey, string appSecret)
-        {
-            this.appKey = appKey;
-            this.appSecret = appSecret;
-        }
+        public void Init(string appKey, string appSecret) { }
 
         /// <summary>Hands the content to the platform; here nothing is sent and no callback comes.</summary>
         public void ShareContent(int reqID, PlatformType platform, Hashtable content) { }

@@ -1,13 +1,11 @@
-// Stand-in of 2D Toolkit's tk2dSpriteAnimator and tk2dSpriteCollectionData (not the library): renderers, kept as plain state.
+// Stand-in of 2D Toolkit's tk2dSpriteAnimator and tk2dSpriteCollectionData (not the library): renderers; nothing is drawn or played.
 using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    public bool Playing { get; private set; }
+    public void Play() { }
 
-    public void Play() { Playing = true; }
-
-    public void Stop() { Playing = false; }
+    public void Stop() { }
 }
 
 public class tk2dSpriteCollectionData : MonoBehaviour { }
