@@ -23,9 +23,30 @@ public static class Program
         }
         EngineHost.Reset();
         EngineHost.FrameStep = 1f / 30f;
+        // The player's log shows where an exception came from.
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
         SceneManager.sceneLoaded += OnSceneLoaded;
         SceneManager.LoadScene(InitLevel);
-        int run = EngineHost.RunUntilQuit(frames);
+        int run = 0;
+        string state = null;
+        bool typed = false;
+        while (run < frames && !EngineHost.QuitRequested)
+        {
+            run += EngineHost.RunUntilQuit(1);
+            LoginManager login = LoginManager._instance;
+            string now = login != null ? login.State.ToString() : null;
+            if (now != state) Console.WriteLine("[Player] frame " + run + ": login state " + (state = now));
+            // The user's part: once the login screen shows, type the account in and press the login button.
+            LoginPanel panel = typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
+            if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+            {
+                Console.WriteLine("[Player] frame " + run + ": login screen shown (server " + panel.currentServer.text + "); logging in as " + s_account);
+                panel.userName.value = s_account;
+                panel.passWord.value = s_password;
+                EventDelegate.Execute(panel.loginButton.onClick);
+                typed = true;
+            }
+        }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
         return 0;
@@ -75,7 +96,7 @@ public static class Program
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
     static void BuildLogin()
     {
-        Add<LevelInitializer>(Root("LevelInitializer")).uiGroup = UIGroupType.Login;
+        Initializer(UIGroupType.Login);
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
         LoginMainPanel main = Add<LoginMainPanel>(root);
@@ -109,8 +130,15 @@ public static class Program
     /// <summary>The main city: its initializer and the scene's managers.</summary>
     static void BuildMain()
     {
-        Add<LevelInitializer>(Root("LevelInitializer")).uiGroup = UIGroupType.Main;
+        Initializer(UIGroupType.Main);
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+    }
+
+    static void Initializer(UIGroupType group)
+    {
+        LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
+        init.uiGroup = group;
+        init.preloadPanelList = new List<PanelType>();
     }
 
     static GameObject Root(string name)
