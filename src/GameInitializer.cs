@@ -465,7 +465,7 @@ public class GameInitializer : Singleton<GameInitializer>
             {
                 Debug.Log(string.Format("Start load first level, cur time: {0}", Time.realtimeSinceStartup));
             }
-            Singleton<LevelLoader>.Instance.LoadLevelAsync(firstLevel);
+            Singleton<LevelLoader>.Instance.LoadLevelAsync(firstLevel, false);
         }
 
         InitScreenResolution initScreenResolution = SceneSingleton<InitScreenResolution>.Instance;
