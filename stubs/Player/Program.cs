@@ -29,18 +29,23 @@ public static class Program
         SceneManager.LoadScene(InitLevel);
         int run = 0;
         string state = null;
-        bool typed = false;
+        bool typed = false, shown = false;
         while (run < frames && !EngineHost.QuitRequested)
         {
             run += EngineHost.RunUntilQuit(1);
             LoginManager login = LoginManager._instance;
             string now = login != null ? login.State.ToString() : null;
             if (now != state) Console.WriteLine("[Player] frame " + run + ": login state " + (state = now));
-            // The user's part: once the login screen shows, type the account in and press the login button.
+            // The user's part: once the login screen shows the server, type the account in and press the login button.
             LoginPanel panel = typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
-            if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+            if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !shown)
             {
-                Console.WriteLine("[Player] frame " + run + ": login screen shown (server " + panel.currentServer.text + "); logging in as " + s_account);
+                Console.WriteLine("[Player] frame " + run + ": login screen shown");
+                shown = true;
+            }
+            if (shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+            {
+                Console.WriteLine("[Player] frame " + run + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
                 panel.userName.value = s_account;
                 panel.passWord.value = s_password;
                 EventDelegate.Execute(panel.loginButton.onClick);
