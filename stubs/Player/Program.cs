@@ -137,6 +137,19 @@ public static class Program
     {
         Initializer(UIGroupType.Main);
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+        // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
+        GameObject sceneGo = Root("MainSceneManager");
+        MainSceneManager scene = Add<MainSceneManager>(sceneGo);
+        scene.leftBorder = -10f;
+        scene.rightBorder = 10f;
+        scene.sceneCameraPanning = new CameraPanning[4];
+        scene.battleScenePanning = new CameraPanning[4];
+        for (int i = 0; i < 4; i++)
+        {
+            scene.sceneCameraPanning[i] = Add<CameraPanning>(Child(sceneGo, "ScenePanning" + i));
+            scene.battleScenePanning[i] = Add<CameraPanning>(Child(sceneGo, "BattlePanning" + i));
+        }
+        scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
     static void Initializer(UIGroupType group)
