@@ -90,6 +90,13 @@ public static class Program
         level.initLevel = InitLevel;
         level.loginLevel = LoginLevel;
         level.mainLevel = MainLevel;
+        LevelBackgroundMusic music = Add<LevelBackgroundMusic>(Root("LevelBackgroundMusic"));
+        music.musicConfigList = new List<LevelBackgroundMusic.MusicConfig>();
+        // The audio prefab's playlist controllers, found by name (LevelBackgroundMusic.OnGameLoaded).
+        GameObject audio = Root("MasterAudio");
+        UnityEngine.Object.DontDestroyOnLoad(audio);
+        foreach (string name in new[] { "BackgroundMusicPlaylistController", "VoicePlaylistController", "GuideVoicePlaylistController" })
+            Add<DarkTonic.MasterAudio.PlaylistController>(Child(audio, name));
         GameObject uiGo = Root("UIManager");
         UIManager ui = Add<UIManager>(uiGo);
         ui.mainUIRoot = Add<UIRoot>(Child(uiGo, "UI Root"));
