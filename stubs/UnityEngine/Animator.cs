@@ -85,10 +85,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps the state last played; nothing is animated (normalizedTime stays where Play put it) and no script reads the parameters back.</summary>
+    /// <summary>Keeps the state last played; nothing is animated and no script reads the parameters back. The state's
+    /// normalizedTime advances with the loop by its length (from the prefab's states, 1 s when not given).</summary>
     public class Animator : Behaviour
     {
+        [System.Serializable]
+        internal class StateLength { public string name; public float length; }
+
+        [SerializeField] StateLength[] m_States;
         AnimatorStateInfo m_State;
+        float m_PlayedAt, m_Length;
+        bool m_Playing;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -106,19 +113,37 @@ namespace UnityEngine
             return (int)~crc;
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            AnimatorStateInfo info = m_State;
+            if (m_Playing) info.m_Time += (Now - m_PlayedAt) * speed / m_Length;
+            return info;
+        }
+
+        float Now { get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
+
+        void Played(float normalizedTime)
+        {
+            m_State.m_Time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            m_PlayedAt = Now;
+            m_Playing = true;
+            m_Length = 1f;
+            if (m_States != null)
+                foreach (StateLength s in m_States)
+                    if (s.length > 0f && (StringToHash(s.name) == m_State.m_FullPath || StringToHash("Base Layer." + s.name) == m_State.m_FullPath)) m_Length = s.length;
+        }
         public bool IsInTransition(int layerIndex) { return false; }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
             m_State.m_FullPath = StringToHash(stateName.IndexOf('.') >= 0 ? stateName : "Base Layer." + stateName);
-            m_State.m_Time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            Played(normalizedTime);
         }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             m_State.m_FullPath = stateNameHash;
-            m_State.m_Time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            Played(normalizedTime);
         }
 
         public void SetBool(int id, bool value) { }

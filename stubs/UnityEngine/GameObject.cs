@@ -10,6 +10,8 @@ namespace UnityEngine
         readonly Transform m_Transform;
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
+        /// <summary>The root of a loaded prefab: an asset, never awake nor found, that Instantiate copies.</summary>
+        internal bool m_Asset;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -29,14 +31,14 @@ namespace UnityEngine
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
         public bool activeSelf { get { return m_ActiveSelf; } }
-        public bool activeInHierarchy
+        public bool activeInHierarchy { get { return Active(true); } }
+
+        /// <summary>Active up the hierarchy; a prefab asset counts as inactive unless asked about its own tree (GetComponentsInChildren).</summary>
+        internal bool Active(bool assetInactive)
         {
-            get
-            {
-                for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                    if (!t.m_GameObject.m_ActiveSelf) return false;
-                return !m_Destroyed;
-            }
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                if (!t.m_GameObject.m_ActiveSelf || (assetInactive && t.m_GameObject.m_Asset)) return false;
+            return !m_Destroyed;
         }
 
         /// <summary>Turns the object on or off; OnEnable/OnDisable run down the part of the hierarchy whose state changes.</summary>
@@ -85,7 +87,7 @@ namespace UnityEngine
         static bool Collect<T>(Transform t, bool includeInactive, List<T> results, bool firstOnly)
         {
             GameObject go = t.m_GameObject;
-            if (!includeInactive && !go.activeInHierarchy) return false;
+            if (!includeInactive && !go.Active(false)) return false;
             foreach (Component c in go.m_Components)
                 if (c is T x && !c.m_Destroyed) { results.Add(x); if (firstOnly) return true; }
             foreach (Transform child in t.m_Children.ToArray())

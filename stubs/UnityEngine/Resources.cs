@@ -8,14 +8,16 @@ namespace UnityEngine
 {
     /// <summary>
     /// Loads `src/Resources/&lt;path&gt;.*`: a text file (.txt .json .bytes .xml .csv ...) as a TextAsset; a
-    /// ScriptableObject type from its JSON file (SerializedJson); art (textures, sprites, clips, fonts, materials...)
-    /// as a blank placeholder when asked by type; prefabs (GameObject, components) and missing assets as null.
+    /// ScriptableObject type from its JSON file (SerializedJson); a prefab (GameObject, or a component of its root) from
+    /// its `.prefab` file (PrefabFile); art (textures, sprites, clips, fonts, materials...) as a blank placeholder when
+    /// asked by type; missing prefabs and other missing assets as null.
     /// The same asset comes back while something still holds it, as in Unity.
     /// </summary>
     public static class Resources
     {
         static readonly Dictionary<string, WeakReference<Object>> s_loaded = new Dictionary<string, WeakReference<Object>>();
         static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly string[] PrefabExtension = { ".prefab" };
 
         static string Root { get { return Application.dataPath + "/Resources"; } }
 
@@ -41,7 +43,19 @@ namespace UnityEngine
         internal static Object LoadFile(string root, string name, Type type, Dictionary<string, WeakReference<Object>> loaded)
         {
             if (type == null) type = typeof(Object);
-            if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
+            bool component = typeof(Component).IsAssignableFrom(type);
+            if (component || type == typeof(GameObject) || (type == typeof(Object) && FindFile(Path.Combine(root, name), PrefabExtension) != null))
+            {
+                GameObject prefab = (GameObject)LoadFile(root, name, typeof(GameObject), loaded, true);
+                if (!component || prefab == null) return prefab;
+                Component[] found = prefab.GetComponents(type);
+                return found.Length > 0 ? found[0] : null;
+            }
+            return LoadFile(root, name, type, loaded, false);
+        }
+
+        static Object LoadFile(string root, string name, Type type, Dictionary<string, WeakReference<Object>> loaded, bool prefab)
+        {
             string key = root + "/" + name + "|" + type.FullName;
             Object asset;
             lock (loaded)
@@ -50,8 +64,10 @@ namespace UnityEngine
                 if (loaded.TryGetValue(key, out held) && held.TryGetTarget(out asset) && asset != null) return asset;
             }
             bool text = type.IsAssignableFrom(typeof(TextAsset));
-            string file = FindFile(Path.Combine(root, name), text ? TextExtensions : null);
-            if (type == typeof(AssetBundleManifest))
+            string file = FindFile(Path.Combine(root, name), prefab ? PrefabExtension : text ? TextExtensions : null);
+            if (prefab)
+                asset = file == null ? null : PrefabFile.Load(file, (other, otherType) => LoadFile(root, other, otherType, loaded));
+            else if (type == typeof(AssetBundleManifest))
                 asset = file == null ? null : new AssetBundleManifest(File.ReadAllText(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
             {

@@ -45,7 +45,7 @@ namespace UnityEngine.SceneManagement
         static void Load(string sceneName)
         {
             foreach (GameObject go in PlayerLoop.s_GameObjects.ToArray())
-                if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) PlayerLoop.DestroyNow(go);
+                if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad && !go.m_Asset) PlayerLoop.DestroyNow(go);
             s_Active = new Scene(sceneName);
             try { sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }

@@ -15,7 +15,8 @@ namespace UnityEngine
     /// (not readonly, const or [NonSerialized]) of the class and its bases, typed as a primitive, enum, string,
     /// a [Serializable] non-generic class or struct (nested up to 7 levels), or a T[] / List&lt;T&gt; of those.
     /// Fields the file lacks keep their initial value, except that, as in Unity, no serialized string, array,
-    /// list or class is left null. References to engine objects cannot come from a file and are left alone.
+    /// list or class is left null. References to engine objects come from a file only through a resolver (a
+    /// prefab's, given the reference text and the field's type); without one they are left alone.
     /// Then OnAfterDeserialize is called on every ISerializationCallbackReceiver, innermost first.
     /// </summary>
     internal static class SerializedJson
@@ -24,10 +25,19 @@ namespace UnityEngine
         static readonly JsonDocumentOptions Options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
         static readonly ConcurrentDictionary<Type, FieldInfo[]> s_fields = new ConcurrentDictionary<Type, FieldInfo[]>();
 
+        [ThreadStatic] static Func<string, Type, Object> s_resolve;
+
         internal static void Fill(object target, string json)
         {
             using (JsonDocument doc = JsonDocument.Parse(json, Options))
                 FillObject(target, doc.RootElement, 0);
+        }
+
+        internal static void Fill(object target, JsonElement json, Func<string, Type, Object> resolve)
+        {
+            s_resolve = resolve;
+            try { FillObject(target, json, 0); }
+            finally { s_resolve = null; }
         }
 
         internal static FieldInfo[] Fields(Type type)
@@ -35,7 +45,7 @@ namespace UnityEngine
             return s_fields.GetOrAdd(type, t =>
             {
                 var list = new List<FieldInfo>();
-                for (Type b = t; b != null && b != typeof(object) && b != typeof(ValueType) && !IsEngineObjectBase(b); b = b.BaseType)
+                for (Type b = t; b != null && b != typeof(object) && b != typeof(ValueType) && !IsObjectBase(b); b = b.BaseType)
                     foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
                             list.Add(f);
@@ -43,7 +53,10 @@ namespace UnityEngine
             });
         }
 
-        static bool IsEngineObjectBase(Type t) { return t.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(t); }
+        static bool IsObjectBase(Type t)
+        {
+            return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject);
+        }
 
         static Type ElementType(Type t)
         {
@@ -102,6 +115,7 @@ namespace UnityEngine
         static object Read(Type t, JsonElement v, object current, int depth)
         {
             if (v.ValueKind == JsonValueKind.Null) return typeof(Object).IsAssignableFrom(t) ? null : current ?? Empty(t, depth);
+            if (typeof(Object).IsAssignableFrom(t) && s_resolve != null && v.ValueKind == JsonValueKind.String) return s_resolve(v.GetString(), t);
             if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
             if (t == typeof(bool)) return v.ValueKind == JsonValueKind.String ? bool.Parse(v.GetString()) : v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
             if (t == typeof(char)) return v.ValueKind == JsonValueKind.String ? v.GetString()[0] : (char)v.GetUInt16();
