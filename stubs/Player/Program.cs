@@ -14,13 +14,16 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = 3000;
+        string script = null;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--server") s_serverUrl = "http://" + args[++i] + "/";
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
             else if (args[i] == "--account") s_account = args[++i];
             else if (args[i] == "--password") s_password = args[++i];
+            else if (args[i] == "--script") script = args[++i];
         }
+        if (script != null) Hands.Load(script);
         EngineHost.Reset();
         EngineHost.FrameStep = 1f / 30f;
         // The player's log shows where an exception came from.
@@ -29,10 +32,10 @@ public static class Program
         SceneManager.LoadScene(InitLevel);
         int run = 0;
         string state = null;
-        bool typed = false, shown = false;
+        bool typed = false, shown = false, city = false;
         while (run < frames && !EngineHost.QuitRequested)
         {
-            run += EngineHost.RunUntilQuit(1);
+            run += Hands.Step();
             LoginManager login = LoginManager._instance;
             string now = login != null ? login.State.ToString() : null;
             if (now != state) Console.WriteLine("[Player] frame " + run + ": login state " + (state = now));
@@ -46,11 +49,18 @@ public static class Program
             if (shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
             {
                 Console.WriteLine("[Player] frame " + run + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
-                panel.userName.value = s_account;
-                panel.passWord.value = s_password;
-                EventDelegate.Execute(panel.loginButton.onClick);
+                Hands.Type("UserName", s_account);
+                Hands.Type("PassWord", s_password);
+                Hands.Tap("LoginButton");
                 typed = true;
             }
+            // Then, once the city shows, the script's lines in order; the run ends with the script.
+            if (!city && Hands.CityShown())
+            {
+                Console.WriteLine("[Player] frame " + run + ": city shown");
+                city = true;
+            }
+            if (city && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));

@@ -1,4 +1,4 @@
-// Stand-in of the NGUI UI library (not NGUI): UICamera, UIEventListener and UIEventTrigger; nothing is raycast, so NGUI's messages (OnPress, OnClick...) come only from SendMessage.
+// Stand-in of the NGUI UI library (not NGUI): UICamera, UIEventListener and UIEventTrigger; nothing is raycast, so NGUI's messages (OnPress, OnClick...) come only from SendMessage or Notify.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +9,12 @@ public class UICamera : MonoBehaviour
 	/// <summary>World position and hit of the last touch, set by whoever sends the event.</summary>
 	public static Vector3 lastWorldPosition;
 	public static RaycastHit lastHit;
+
+	/// <summary>Sends an event (OnPress, OnClick...) to an active object, as the camera does to what it hits.</summary>
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (NGUITools.GetActive(go)) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
 }
 
 public class UIEventListener : MonoBehaviour

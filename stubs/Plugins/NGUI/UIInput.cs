@@ -1,4 +1,4 @@
-// Stand-in of the NGUI UI library (not NGUI): UIInput and UIPopupList; the text and the chosen item are kept, shown on the label and reported through onChange.
+// Stand-in of the NGUI UI library (not NGUI): UIInput and UIPopupList; the text and the chosen item are kept, shown on the label and reported through onChange (and onSubmit).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +9,7 @@ public class UIInput : MonoBehaviour
 	public UILabel label;
 	public int characterLimit;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
 
@@ -27,6 +28,12 @@ public class UIInput : MonoBehaviour
 			if (label != null) label.text = value;
 			Run(onChange);
 		}
+	}
+
+	/// <summary>Runs onSubmit, as the return key does, when the input is active.</summary>
+	public void Submit()
+	{
+		if (NGUITools.GetActive(this)) Run(onSubmit);
 	}
 
 	/// <summary>Project addition: whether the text is longer than characterLimit allows (none set: never).</summary>
