@@ -14,57 +14,89 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = 3000;
-        string script = null;
+        string script = null, server = "127.0.0.1:8080", account = "test", password = "test";
         for (int i = 0; i + 1 < args.Length; i++)
         {
-            if (args[i] == "--server") s_serverUrl = "http://" + args[++i] + "/";
+            if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
-            else if (args[i] == "--account") s_account = args[++i];
-            else if (args[i] == "--password") s_password = args[++i];
+            else if (args[i] == "--account") account = args[++i];
+            else if (args[i] == "--password") password = args[++i];
             else if (args[i] == "--script") script = args[++i];
         }
         if (script != null) Hands.Load(script);
-        EngineHost.Reset();
-        EngineHost.FrameStep = 1f / 30f;
         // The player's log shows where an exception came from.
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
-        SceneManager.sceneLoaded += OnSceneLoaded;
-        SceneManager.LoadScene(InitLevel);
+        Boot(server, account, password);
         int run = 0;
-        string state = null;
-        bool typed = false, shown = false, city = false;
         while (run < frames && !EngineHost.QuitRequested)
         {
-            run += Hands.Step();
-            LoginManager login = LoginManager._instance;
-            string now = login != null ? login.State.ToString() : null;
-            if (now != state) Console.WriteLine("[Player] frame " + run + ": login state " + (state = now));
-            // The user's part: once the login screen shows the server, type the account in and press the login button.
-            LoginPanel panel = typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
-            if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !shown)
-            {
-                Console.WriteLine("[Player] frame " + run + ": login screen shown");
-                shown = true;
-            }
-            if (shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
-            {
-                Console.WriteLine("[Player] frame " + run + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
-                Hands.Type("UserName", s_account);
-                Hands.Type("PassWord", s_password);
-                Hands.Tap("LoginButton");
-                typed = true;
-            }
-            // Then, once the city shows, the script's lines in order; the run ends with the script.
-            if (!city && Hands.CityShown())
-            {
-                Console.WriteLine("[Player] frame " + run + ": city shown");
-                city = true;
-            }
-            if (city && script != null && !Hands.RunScript()) break;
+            run += Step();
+            // Once the city shows, the script's lines in order; the run ends with the script.
+            if (s_city && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
         return 0;
+    }
+
+    /// <summary>Starts the player as Unity does (a fixed frame step): a fresh engine, each scene built as it loads, the
+    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given.</summary>
+    public static void Boot(string server, string account, string password)
+    {
+        s_serverUrl = "http://" + server + "/";
+        s_account = account;
+        s_password = password;
+        s_state = null;
+        s_typed = s_shown = s_city = false;
+        EngineHost.Reset();
+        EngineHost.FrameStep = 1f / 30f;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        SceneManager.LoadScene(InitLevel);
+    }
+
+    /// <summary>Runs frames until `done` holds (true) or `maxFrames` have run (false).</summary>
+    public static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int run = 0; run < maxFrames && !EngineHost.QuitRequested; run += Step())
+            if (done()) return true;
+        return done();
+    }
+
+    /// <summary>Whether the city shows (see Hands.CityShown), as the player last saw it.</summary>
+    public static bool CityShown { get { return s_city; } }
+
+    static string s_state;
+    static bool s_typed, s_shown, s_city;
+
+    /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
+    /// the login button; note when the city shows.</summary>
+    public static int Step()
+    {
+        int run = Hands.Step();
+        LoginManager login = LoginManager._instance;
+        string now = login != null ? login.State.ToString() : null;
+        if (now != s_state) Console.WriteLine("[Player] frame " + Hands.Frame + ": login state " + (s_state = now));
+        LoginPanel panel = s_typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
+        if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !s_shown)
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": login screen shown");
+            s_shown = true;
+        }
+        if (s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
+            Hands.Type("UserName", s_account);
+            Hands.Type("PassWord", s_password);
+            Hands.Tap("LoginButton");
+            s_typed = true;
+        }
+        if (!s_city && Hands.CityShown())
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": city shown");
+            s_city = true;
+        }
+        return run;
     }
 
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
