@@ -10,6 +10,7 @@ public static class Program
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
     static readonly List<GameObject> s_built = new List<GameObject>();
+    static LoginManager s_loginPrefab;
 
     public static int Main(string[] args)
     {
@@ -69,40 +70,22 @@ public static class Program
         foreach (GameObject go in s_built) go.SetActive(true);
     }
 
-    /// <summary>The first scene, and what the first-load prefabs would hold (created here: the player has no prefab files).</summary>
+    /// <summary>The first scene: its own objects; GameInitializer creates the first-load prefabs (src/Resources/NAME.prefab).</summary>
     static void BuildInit()
     {
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string>();
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
-        GameManager game = Add<GameManager>(Root("GameManager"));
-        game.gameVersion = "1.00.0000";
-        LoginManager login = Add<LoginManager>(Root("LoginManager"));
-        login.gameServerURL = s_serverUrl;
-        login.announcementURL = s_serverUrl;
-        LevelManager level = Add<LevelManager>(Root("LevelManager"));
-        level.initLevel = InitLevel;
-        level.loginLevel = LoginLevel;
-        level.mainLevel = MainLevel;
-        LevelBackgroundMusic music = Add<LevelBackgroundMusic>(Root("LevelBackgroundMusic"));
-        music.musicConfigList = new List<LevelBackgroundMusic.MusicConfig>();
-        // The audio prefab's playlist controllers, found by name (LevelBackgroundMusic.OnGameLoaded).
-        GameObject audio = Root("MasterAudio");
-        UnityEngine.Object.DontDestroyOnLoad(audio);
-        foreach (string name in new[] { "BackgroundMusicPlaylistController", "VoicePlaylistController", "GuideVoicePlaylistController" })
-            Add<DarkTonic.MasterAudio.PlaylistController>(Child(audio, name));
-        GameObject uiGo = Root("UIManager");
-        UIManager ui = Add<UIManager>(uiGo);
-        ui.mainUIRoot = Add<UIRoot>(Child(uiGo, "UI Root"));
-        ui.panelPrefabConfigList = new List<UIManager.PanelPrefabConfig>();
-        ui.mainPreloadPanelList = new List<PanelType>();
-        ui.mainOtherPanelList = new List<PanelType>();
+        // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
+        s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
+        s_loginPrefab.gameServerURL = s_serverUrl;
+        s_loginPrefab.announcementURL = s_serverUrl;
     }
 
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
