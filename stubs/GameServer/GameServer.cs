@@ -1,5 +1,6 @@
 // Stand-in of the game server (not the real server): the login's HTTP files and the TCP protocol, with the game's own message classes.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -19,7 +20,8 @@ using LitJson;
 /// Account file, one account a line: name password [player name]; "-" is an empty password. An
 /// unknown account logs in as a new account with no player.
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
-/// %20 for a space). The replies of "GameStart" are the player data pushed before ResGameStartMessage.
+/// %20 for a space; a list or a bean as JSON, e.g. Mails=[{"MailId":1}]). The replies of "GameStart"
+/// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
 /// </summary>
 public class GameServer
 {
@@ -301,6 +303,14 @@ public class GameServer
         if (isGameStart)
         {
             AddReplies("GameStart", replies);
+            foreach (Message reply in replies)
+            {
+                if (reply is ResPlayerBaseInfoMessage)
+                {
+                    ((ResPlayerBaseInfoMessage)reply).BaseInfo.PlayerName = account.playerName;
+                    ((ResPlayerBaseInfoMessage)reply).BaseInfo.AccountId = account.id;
+                }
+            }
             replies.Add(new ResGameStartMessage());
         }
         return replies;
@@ -325,18 +335,91 @@ public class GameServer
             for (int i = 2; i < words.Length; i++)
             {
                 int split = words[i].IndexOf('=');
-                PropertyInfo property = split > 0 ? type.GetProperty(words[i].Substring(0, split)) : null;
-                if (property == null || !property.CanWrite)
+                string value = Uri.UnescapeDataString(words[i].Substring(split + 1));
+                if (split <= 0 || !SetMember(reply, words[i].Substring(0, split), memberType => ToValue(value, memberType)))
                 {
                     Log(string.Format("replies file: {0} has no property {1}", type.Name, words[i]));
-                    continue;
                 }
-                string value = Uri.UnescapeDataString(words[i].Substring(split + 1));
-                property.SetValue(reply, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, value)
-                    : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
             }
             replies.Add(reply);
         }
+    }
+
+    /// <summary>
+    /// Sets name on target: a writable property, else a SetName(value) method, else the list GetName() returns.
+    /// </summary>
+    private static bool SetMember(object target, string name, Func<Type, object> value)
+    {
+        Type type = target.GetType();
+        PropertyInfo property = type.GetProperty(name);
+        if (property != null && property.CanWrite)
+        {
+            property.SetValue(target, value(property.PropertyType));
+            return true;
+        }
+        MethodInfo setter = type.GetMethod("Set" + name);
+        if (setter != null && setter.GetParameters().Length == 1)
+        {
+            setter.Invoke(target, new object[] { value(setter.GetParameters()[0].ParameterType) });
+            return true;
+        }
+        MethodInfo getter = type.GetMethod("Get" + name, Type.EmptyTypes);
+        if (getter != null && typeof(IList).IsAssignableFrom(getter.ReturnType))
+        {
+            IList list = (IList)getter.Invoke(target, null);
+            list.Clear();
+            foreach (object item in (IList)value(getter.ReturnType))
+            {
+                list.Add(item);
+            }
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// A value of the replies file: JSON for a list or a bean, else the plain text of a number, string or enum name.
+    /// </summary>
+    private object ToValue(string text, Type type)
+    {
+        if (text.StartsWith("[") || text.StartsWith("{"))
+        {
+            return FromJson(JsonMapper.ToObject(text), type);
+        }
+        return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    private object FromJson(JsonData data, Type type)
+    {
+        if (data.IsArray)
+        {
+            IList list = (IList)Activator.CreateInstance(type);
+            Type itemType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
+            for (int i = 0; i < data.Count; i++)
+            {
+                list.Add(FromJson(data[i], itemType));
+            }
+            return list;
+        }
+        if (data.IsObject)
+        {
+            object bean = Activator.CreateInstance(type);
+            foreach (string key in data.Keys)
+            {
+                if (!SetMember(bean, key, memberType => FromJson(data[key], memberType)))
+                {
+                    Log(string.Format("replies file: {0} has no property {1}", type.Name, key));
+                }
+            }
+            return bean;
+        }
+        object value = data.IsString ? (string)data : data.IsBoolean ? (bool)data : data.IsDouble ? (double)data
+            : data.IsLong ? (long)data : (object)(int)data;
+        if (type.IsEnum)
+        {
+            return value is string ? Enum.Parse(type, (string)value) : Enum.ToObject(type, value);
+        }
+        return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 
     private void AddAccount(Account account)
