@@ -69,6 +69,7 @@ public static class Program
 
     static string s_state;
     static bool s_typed, s_shown, s_city;
+    static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
     /// the login button; note when the city shows.</summary>
@@ -91,6 +92,15 @@ public static class Program
             Hands.Type("PassWord", s_password);
             Hands.Tap("LoginButton");
             s_typed = true;
+        }
+        // A new account: the user confirms the name the create-character screen shows; with none (the code's tip shows),
+        // rolls one and confirms again.
+        CreateCharacterPanel create = now == "LoginSuccessNoPlayer" ? UnityEngine.Object.FindObjectOfType<CreateCharacterPanel>() : null;
+        if (create != null && create.loginPanelManager.createCharacterPanel.IsOpened && ++s_createWait % 30 == 0)
+        {
+            if (s_createWait > 30) Hands.Tap("RandomNameButton");
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
+            Hands.Tap("CreateCharacterButton");
         }
         if (!s_city && Hands.CityShown())
         {
@@ -133,6 +143,9 @@ public static class Program
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
     static void BuildLogin()
     {
+        // Each time the login screen comes (the start, a logout), the user logs in again.
+        s_typed = s_shown = s_city = false;
+        s_createWait = 0;
         Initializer(UIGroupType.Login);
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
@@ -159,7 +172,14 @@ public static class Program
         login.currentServerPlatformId = Add<UILabel>(Child(login.platformLoginPanel, "CurrentServerId"));
         login.platformLoginCheckPanel = Add<OpenClosePanel>(Child(loginGo, "PlatformLoginCheck"));
         main.serverPanel = Add<OpenClosePanel>(Child(root, "ServerPanel"));
-        main.createCharacterPanel = Add<OpenClosePanel>(Child(root, "CreateCharacterPanel"));
+        GameObject createGo = Child(root, "CreateCharacterPanel");
+        main.createCharacterPanel = Add<OpenClosePanel>(createGo);
+        CreateCharacterPanel create = Add<CreateCharacterPanel>(createGo);
+        create.loginPanelManager = main;
+        create.nameInput = Add<UIInput>(Child(createGo, "NameInput"));
+        create.randomNameButton = Add<UIButton>(Child(createGo, "RandomNameButton"));
+        create.createCharacterButton = Add<UIButton>(Child(createGo, "CreateCharacterButton"));
+        create.returnButton = Add<UIButton>(Child(createGo, "ReturnButton"));
         LoginSuccessHandler success = Add<LoginSuccessHandler>(Root("LoginSuccessHandler"));
         success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
     }
