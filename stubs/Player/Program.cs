@@ -98,7 +98,11 @@ public static class Program
         CreateCharacterPanel create = now == "LoginSuccessNoPlayer" ? UnityEngine.Object.FindObjectOfType<CreateCharacterPanel>() : null;
         if (create != null && create.loginPanelManager.createCharacterPanel.IsOpened && ++s_createWait % 30 == 0)
         {
-            if (s_createWait > 30) Hands.Tap("RandomNameButton");
+            if (s_createWait > 30)
+            {
+                Console.Write(Hands.Screen());
+                Hands.Tap("RandomNameButton");
+            }
             Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
             Hands.Tap("CreateCharacterButton");
         }
