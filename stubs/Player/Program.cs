@@ -75,7 +75,7 @@ public static class Program
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string>();
+        init.firstLoadPrefabList = new List<string> { "LoadingPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
@@ -139,24 +139,14 @@ public static class Program
         success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
     }
 
-    /// <summary>The main city: its initializer and the scene's managers.</summary>
+    /// <summary>The main city: its preload of the city prefab (woken first, so the city hears the level load), then its initializer.</summary>
     static void BuildMain()
     {
+        LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
+        preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
+        preload.preloadVoiceList = new int[0];
         Initializer(UIGroupType.Main);
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
-        // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
-        GameObject sceneGo = Root("MainSceneManager");
-        MainSceneManager scene = Add<MainSceneManager>(sceneGo);
-        scene.leftBorder = -10f;
-        scene.rightBorder = 10f;
-        scene.sceneCameraPanning = new CameraPanning[4];
-        scene.battleScenePanning = new CameraPanning[4];
-        for (int i = 0; i < 4; i++)
-        {
-            scene.sceneCameraPanning[i] = Add<CameraPanning>(Child(sceneGo, "ScenePanning" + i));
-            scene.battleScenePanning[i] = Add<CameraPanning>(Child(sceneGo, "BattlePanning" + i));
-        }
-        scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
     static void Initializer(UIGroupType group)
