@@ -10,51 +10,94 @@ public static class Program
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
     static readonly List<GameObject> s_built = new List<GameObject>();
+    static LoginManager s_loginPrefab;
 
     public static int Main(string[] args)
     {
         int frames = 3000;
+        string script = null, server = "127.0.0.1:8080", account = "test", password = "test";
         for (int i = 0; i + 1 < args.Length; i++)
         {
-            if (args[i] == "--server") s_serverUrl = "http://" + args[++i] + "/";
+            if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
-            else if (args[i] == "--account") s_account = args[++i];
-            else if (args[i] == "--password") s_password = args[++i];
+            else if (args[i] == "--account") account = args[++i];
+            else if (args[i] == "--password") password = args[++i];
+            else if (args[i] == "--script") script = args[++i];
         }
-        EngineHost.Reset();
-        EngineHost.FrameStep = 1f / 30f;
+        if (script != null) Hands.Load(script);
         // The player's log shows where an exception came from.
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
-        SceneManager.sceneLoaded += OnSceneLoaded;
-        SceneManager.LoadScene(InitLevel);
+        Boot(server, account, password);
         int run = 0;
-        string state = null;
-        bool typed = false, shown = false;
         while (run < frames && !EngineHost.QuitRequested)
         {
-            run += EngineHost.RunUntilQuit(1);
-            LoginManager login = LoginManager._instance;
-            string now = login != null ? login.State.ToString() : null;
-            if (now != state) Console.WriteLine("[Player] frame " + run + ": login state " + (state = now));
-            // The user's part: once the login screen shows the server, type the account in and press the login button.
-            LoginPanel panel = typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
-            if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !shown)
-            {
-                Console.WriteLine("[Player] frame " + run + ": login screen shown");
-                shown = true;
-            }
-            if (shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
-            {
-                Console.WriteLine("[Player] frame " + run + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
-                panel.userName.value = s_account;
-                panel.passWord.value = s_password;
-                EventDelegate.Execute(panel.loginButton.onClick);
-                typed = true;
-            }
+            run += Step();
+            // Once the city shows, the script's lines in order; the run ends with the script.
+            if (s_city && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
         return 0;
+    }
+
+    /// <summary>Starts the player as Unity does (a fixed frame step): a fresh engine, each scene built as it loads, the
+    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given.</summary>
+    public static void Boot(string server, string account, string password)
+    {
+        s_serverUrl = "http://" + server + "/";
+        s_account = account;
+        s_password = password;
+        s_state = null;
+        s_typed = s_shown = s_city = false;
+        EngineHost.Reset();
+        EngineHost.FrameStep = 1f / 30f;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        SceneManager.LoadScene(InitLevel);
+    }
+
+    /// <summary>Runs frames until `done` holds (true) or `maxFrames` have run (false).</summary>
+    public static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int run = 0; run < maxFrames && !EngineHost.QuitRequested; run += Step())
+            if (done()) return true;
+        return done();
+    }
+
+    /// <summary>Whether the city shows (see Hands.CityShown), as the player last saw it.</summary>
+    public static bool CityShown { get { return s_city; } }
+
+    static string s_state;
+    static bool s_typed, s_shown, s_city;
+
+    /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
+    /// the login button; note when the city shows.</summary>
+    public static int Step()
+    {
+        int run = Hands.Step();
+        LoginManager login = LoginManager._instance;
+        string now = login != null ? login.State.ToString() : null;
+        if (now != s_state) Console.WriteLine("[Player] frame " + Hands.Frame + ": login state " + (s_state = now));
+        LoginPanel panel = s_typed ? null : UnityEngine.Object.FindObjectOfType<LoginPanel>();
+        if (panel != null && panel.loginMainPanel.loginPanel.IsOpened && !s_shown)
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": login screen shown");
+            s_shown = true;
+        }
+        if (s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
+            Hands.Type("UserName", s_account);
+            Hands.Type("PassWord", s_password);
+            Hands.Tap("LoginButton");
+            s_typed = true;
+        }
+        if (!s_city && Hands.CityShown())
+        {
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": city shown");
+            s_city = true;
+        }
+        return run;
     }
 
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -69,40 +112,22 @@ public static class Program
         foreach (GameObject go in s_built) go.SetActive(true);
     }
 
-    /// <summary>The first scene, and what the first-load prefabs would hold (created here: the player has no prefab files).</summary>
+    /// <summary>The first scene: its own objects; GameInitializer creates the first-load prefabs (src/Resources/NAME.prefab).</summary>
     static void BuildInit()
     {
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LoadingPanel" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "LoadingPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
-        GameManager game = Add<GameManager>(Root("GameManager"));
-        game.gameVersion = "1.00.0000";
-        LoginManager login = Add<LoginManager>(Root("LoginManager"));
-        login.gameServerURL = s_serverUrl;
-        login.announcementURL = s_serverUrl;
-        LevelManager level = Add<LevelManager>(Root("LevelManager"));
-        level.initLevel = InitLevel;
-        level.loginLevel = LoginLevel;
-        level.mainLevel = MainLevel;
-        LevelBackgroundMusic music = Add<LevelBackgroundMusic>(Root("LevelBackgroundMusic"));
-        music.musicConfigList = new List<LevelBackgroundMusic.MusicConfig>();
-        // The audio prefab's playlist controllers, found by name (LevelBackgroundMusic.OnGameLoaded).
-        GameObject audio = Root("MasterAudio");
-        UnityEngine.Object.DontDestroyOnLoad(audio);
-        foreach (string name in new[] { "BackgroundMusicPlaylistController", "VoicePlaylistController", "GuideVoicePlaylistController" })
-            Add<DarkTonic.MasterAudio.PlaylistController>(Child(audio, name));
-        GameObject uiGo = Root("UIManager");
-        UIManager ui = Add<UIManager>(uiGo);
-        ui.mainUIRoot = Add<UIRoot>(Child(uiGo, "UI Root"));
-        ui.panelPrefabConfigList = new List<UIManager.PanelPrefabConfig>();
-        ui.mainPreloadPanelList = new List<PanelType>();
-        ui.mainOtherPanelList = new List<PanelType>();
+        // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
+        s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
+        s_loginPrefab.gameServerURL = s_serverUrl;
+        s_loginPrefab.announcementURL = s_serverUrl;
     }
 
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
