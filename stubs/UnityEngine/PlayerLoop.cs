@@ -200,6 +200,12 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
+            // What OnDestroy handlers created meanwhile (a singleton asked for again) goes too: nothing outlives a reset.
+            foreach (GameObject go in s_GameObjects)
+            {
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+                go.m_Destroyed = true;
+            }
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
