@@ -23,6 +23,7 @@ namespace UnityEngine
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             PlayerLoop.s_GameObjects.Add(this);
+            m_Destroyed = PlayerLoop.s_TearingDown;
         }
 
         public Transform transform { get { return m_Transform; } }
@@ -66,11 +67,12 @@ namespace UnityEngine
                             if (arg.Value is Type req && !req.IsAbstract && !m_Components.Exists(x => req.IsInstanceOfType(x) && !x.m_Destroyed)) AddComponentInternal(req, true);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
+            c.m_Destroyed = m_Destroyed;
             m_Components.Add(c);
             if (c is MonoBehaviour mb)
             {
                 PlayerLoop.s_Behaviours.Add(mb);
-                if (wake) mb.Wake();
+                if (wake && !m_Destroyed) mb.Wake();
             }
             return c;
         }

@@ -11,6 +11,9 @@ namespace UnityEngine
         internal enum Phase { Update, Fixed, EndOfFrame }
 
         internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
+        /// <summary>While Reset tears everything down: what an OnDestroy makes then (a singleton asked for) is born destroyed,
+        /// as Unity cleans up what a closing scene leaves behind.</summary>
+        internal static bool s_TearingDown;
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<Func<bool>> s_Tickers = new List<Func<bool>>();
@@ -176,6 +179,19 @@ namespace UnityEngine
             else obj.m_Destroyed = true;
         }
 
+        /// <summary>An asset's objects leave the loop's lists: they never wake nor are found, and an asset lives only while
+        /// something holds it (Resources.UnloadUnusedAssets).</summary>
+        internal static void ForgetAsset(GameObject root)
+        {
+            List<GameObject> tree = new List<GameObject>();
+            Collect(root, tree);
+            foreach (GameObject go in tree)
+            {
+                s_GameObjects.Remove(go);
+                foreach (Component c in go.m_Components) if (c is MonoBehaviour mb) s_Behaviours.Remove(mb);
+            }
+        }
+
         static void Collect(GameObject go, List<GameObject> tree)
         {
             tree.Add(go);
@@ -199,7 +215,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all scheduled work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
+            s_TearingDown = true;
+            try { foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go); }
+            finally { s_TearingDown = false; }
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
