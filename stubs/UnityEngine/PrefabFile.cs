@@ -31,6 +31,7 @@ namespace UnityEngine
                     if (entry.Key is Behaviour b && entry.Value.TryGetProperty("enabled", out enabled)) b.m_Enabled = enabled.GetBoolean();
                     SerializedJson.Fill(entry.Key, entry.Value, resolve);
                 }
+                PlayerLoop.ForgetAsset(root);
                 return root;
             }
         }
