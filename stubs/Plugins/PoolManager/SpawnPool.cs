@@ -197,7 +197,7 @@ namespace PathologicalGames
         Transform Make()
         {
             GameObject go = InstanceHandler.InstantiatePrefab(prefab.gameObject, Vector3.zero, Quaternion.identity);
-            go.name = prefab.name + (totalCount + 1).ToString("000");
+            go.name += (totalCount + 1).ToString("000");
             Transform inst = go.transform;
             inst.parent = spawnPool.transform;
             return inst;
