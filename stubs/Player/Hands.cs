@@ -67,6 +67,12 @@ public static class Hands
         if (words[0] == "tap" && words.Length > 1) Tap(words[1]);
         else if (words[0] == "type" && words.Length > 1) Type(words[1], words.Length > 2 ? words[2] : "");
         else if (words[0] == "screen") Console.Write(Screen());
+        else if (words[0] == "pause")
+        {
+            // The app goes to the background and comes back (the home button).
+            EngineHost.Pause(true);
+            EngineHost.Pause(false);
+        }
         else if (words[0] == "wait" && words.Length > 1 && int.Parse(words[1]) > 0)
         {
             s_wait = int.Parse(words[1]) - 1;

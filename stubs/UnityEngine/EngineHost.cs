@@ -1,4 +1,5 @@
 // Stand-in of the Unity engine (not the engine): EngineHost, the host's entry that drives the player loop (frames, quit, reset).
+using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -46,6 +47,16 @@ namespace UnityEngine
                     if (go.transform.m_Parent == null) PlayerLoop.DestroyNow(go);
             }
             return frames;
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): as in Unity, every awake script gets OnApplicationPause.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in PlayerLoop.s_Behaviours.ToArray())
+            {
+                MethodInfo m = mb.m_Awoken && !mb.m_Destroyed ? Messages.Find(mb.GetType(), "OnApplicationPause", typeof(bool)) : null;
+                if (m != null) Messages.Invoke(mb, m, new object[] { paused });
+            }
         }
 
         /// <summary>Destroys every object, clears scenes, scheduled work and time, and the quit request (for tests).</summary>

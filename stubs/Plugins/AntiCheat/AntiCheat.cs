@@ -1,4 +1,4 @@
-// Stand-in of CodeStage Anti-Cheat Toolkit (not the library): obscured values are held plainly (no key is applied) and the detectors report nothing.
+// Stand-in of CodeStage Anti-Cheat Toolkit (not the library): obscured values are held plainly (no key is applied) and the detectors report nothing unless a test's own call says so.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -42,10 +42,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 namespace CodeStage.AntiCheat.Detectors
 {
-    /// <summary>Nothing is detected here, so the callback is never called.</summary>
+    /// <summary>Nothing is detected here: the callback is called only when a test's own call reports a speed hack (Detect).</summary>
     public static class SpeedHackDetector
     {
-        public static void StartDetection(Action callback) { }
+        static Action s_callback;
+
+        public static void StartDetection(Action callback) { s_callback = callback; }
+
+        /// <summary>A test's own call: the detector reports a speed hack to the callback of the last StartDetection.</summary>
+        public static void Detect() { if (s_callback != null) s_callback(); }
     }
 
     /// <summary>Nothing is detected here, so the callback is never called.</summary>
