@@ -1,4 +1,4 @@
-// Stand-in of DarkTonic Master Audio (not the library): sound is a device here, so it only keeps which groups, buses and playlists exist and the volumes.
+// Stand-in of DarkTonic Master Audio (not the library): sound is a device here, so it only keeps which groups, buses and playlists exist, the volumes and what was asked to play.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,7 +35,9 @@ namespace DarkTonic.MasterAudio
         /// <summary>Plays a variation of the group (any when variationName is empty); false when the group does not exist.</summary>
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f, string variationName = null)
         {
-            return SoundGroupExists(sType);
+            MasterAudioGroup g = GrabGroup(sType, false);
+            if (g != null) g.Played.Add(variationName ?? string.Empty);
+            return g != null;
         }
 
         public static void StopAllOfSound(string sType) { }
@@ -71,6 +73,9 @@ namespace DarkTonic.MasterAudio
     /// <summary>A sound group; known to Master Audio by its GameObject's name while it exists.</summary>
     public class MasterAudioGroup : MonoBehaviour
     {
+        /// <summary>The variations asked to play in this group, in order (empty: the group's own choice).</summary>
+        public readonly List<string> Played = new List<string>();
+
         void Awake() { MasterAudio.Register(this); }
         void OnDestroy() { MasterAudio.Unregister(this); }
     }
@@ -88,7 +93,7 @@ namespace DarkTonic.MasterAudio
         public static float? MixerVolume { get; set; }
     }
 
-    /// <summary>Plays a playlist; here it keeps only the volume.</summary>
+    /// <summary>Plays a playlist; here it keeps the volume, the playlist and the clip last asked for.</summary>
     public class PlaylistController : MonoBehaviour
     {
         static readonly List<PlaylistController> s_Instances = new List<PlaylistController>();
@@ -101,6 +106,12 @@ namespace DarkTonic.MasterAudio
         public float _playlistVolume = 1f;
 
         public float PlaylistVolume { get { return _playlistVolume; } set { _playlistVolume = value; } }
+
+        /// <summary>The playlist last changed to (null: none yet).</summary>
+        public string PlaylistName { get; private set; }
+
+        /// <summary>The clip last triggered (null: none yet).</summary>
+        public string ClipName { get; private set; }
 
         void Awake() { s_Instances.Add(this); }
 
@@ -118,8 +129,8 @@ namespace DarkTonic.MasterAudio
             if (callback != null) callback();
         }
 
-        public void TriggerPlaylistClip(string clipName) { }
+        public void TriggerPlaylistClip(string clipName) { ClipName = clipName; }
 
-        public void ForceChangePlaylist(string playlistName) { }
+        public void ForceChangePlaylist(string playlistName) { PlaylistName = playlistName; }
     }
 }
