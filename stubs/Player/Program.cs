@@ -118,12 +118,16 @@ public static class Program
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
+        // The log kept in OutLog.txt; its upload on pause goes to --server's host, not to the inspector's address.
+        OutputLog log = Add<OutputLog>(Root("OutputLog"));
+        log.uploadToFtp = true;
+        log.ftpUri = "ftp://" + new Uri(s_serverUrl).Host + "/";
         // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
         s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
         s_loginPrefab.gameServerURL = s_serverUrl;
@@ -133,7 +137,7 @@ public static class Program
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
     static void BuildLogin()
     {
-        Initializer(UIGroupType.Login);
+        Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
         LoginMainPanel main = Add<LoginMainPanel>(root);
@@ -146,6 +150,7 @@ public static class Program
         login.userName = Add<UIInput>(Child(login.normalLoginPanel, "UserName"));
         login.passWord = Add<UIInput>(Child(login.normalLoginPanel, "PassWord"));
         login.loginButton = Add<UIButton>(Child(login.normalLoginPanel, "LoginButton"));
+        Add<MasterAudioPlaySound>(login.loginButton.gameObject).trigger = MasterAudioPlaySound.Trigger.OnClick;
         login.browseServerButton = Add<UIButton>(Child(login.normalLoginPanel, "BrowseServerButton"));
         login.quickStartBtn = Add<UIButton>(Child(login.normalLoginPanel, "QuickStartButton"));
         login.currentServer = Add<UILabel>(Child(login.normalLoginPanel, "CurrentServer"));
@@ -167,7 +172,7 @@ public static class Program
     /// <summary>The main city: its initializer and the scene's managers.</summary>
     static void BuildMain()
     {
-        Initializer(UIGroupType.Main);
+        Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
         // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
         GameObject sceneGo = Root("MainSceneManager");
@@ -184,10 +189,11 @@ public static class Program
         scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
-    static void Initializer(UIGroupType group)
+    static void Initializer(UIGroupType group, string music)
     {
         LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
         init.uiGroup = group;
+        init.backGroundMusic = music;
         init.preloadPanelList = new List<PanelType>();
     }
 
