@@ -27,9 +27,9 @@ public class PlatformTests
 
             Assert.True(SpawnedAgainAfterDespawn("Battle"));
             WeakReference prefab = Loaded("Battle");
+            // The game goes on from the login to the city: a level change.
             LevelManager levels = Singleton<LevelManager>.Instance;
-            Assert.True(levels.StartLevel("Login"));
-            Assert.True(Program.RunUntil(() => levels.IsStart, 600));
+            Assert.True(Program.RunUntil(() => levels.IsMainLevel && levels.IsLoaded, 600));
 
             Assert.False(assets.HaveAsset("Battle"));
             Assert.Null(assets.FindSpawnPool("Battle"));
@@ -92,7 +92,7 @@ public class PlatformTests
 
     static GameServer StartServer(TextWriter log)
     {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), null, string.Empty, log);
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
         server.Start(0, 0);
         return server;
     }
