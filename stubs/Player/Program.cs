@@ -132,12 +132,16 @@ public static class Program
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
+        // The log kept in OutLog.txt; its upload on pause goes to --server's host, not to the inspector's address.
+        OutputLog log = Add<OutputLog>(Root("OutputLog"));
+        log.uploadToFtp = true;
+        log.ftpUri = "ftp://" + new Uri(s_serverUrl).Host + "/";
         // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
         s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
         s_loginPrefab.gameServerURL = s_serverUrl;
@@ -150,7 +154,7 @@ public static class Program
         // Each time the login screen comes (the start, a logout), the user logs in again.
         s_typed = s_shown = s_city = false;
         s_createWait = 0;
-        Initializer(UIGroupType.Login);
+        Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
         LoginMainPanel main = Add<LoginMainPanel>(root);
@@ -163,6 +167,7 @@ public static class Program
         login.userName = Add<UIInput>(Child(login.normalLoginPanel, "UserName"));
         login.passWord = Add<UIInput>(Child(login.normalLoginPanel, "PassWord"));
         login.loginButton = Add<UIButton>(Child(login.normalLoginPanel, "LoginButton"));
+        Add<MasterAudioPlaySound>(login.loginButton.gameObject).trigger = MasterAudioPlaySound.Trigger.OnClick;
         login.browseServerButton = Add<UIButton>(Child(login.normalLoginPanel, "BrowseServerButton"));
         login.quickStartBtn = Add<UIButton>(Child(login.normalLoginPanel, "QuickStartButton"));
         login.currentServer = Add<UILabel>(Child(login.normalLoginPanel, "CurrentServer"));
@@ -188,30 +193,21 @@ public static class Program
         success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
     }
 
-    /// <summary>The main city: its initializer and the scene's managers.</summary>
+    /// <summary>The main city: its preload of the city prefab (woken first, so the city hears the level load), then its initializer.</summary>
     static void BuildMain()
     {
-        Initializer(UIGroupType.Main);
+        LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
+        preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
+        preload.preloadVoiceList = new int[0];
+        Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
-        // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
-        GameObject sceneGo = Root("MainSceneManager");
-        MainSceneManager scene = Add<MainSceneManager>(sceneGo);
-        scene.leftBorder = -10f;
-        scene.rightBorder = 10f;
-        scene.sceneCameraPanning = new CameraPanning[4];
-        scene.battleScenePanning = new CameraPanning[4];
-        for (int i = 0; i < 4; i++)
-        {
-            scene.sceneCameraPanning[i] = Add<CameraPanning>(Child(sceneGo, "ScenePanning" + i));
-            scene.battleScenePanning[i] = Add<CameraPanning>(Child(sceneGo, "BattlePanning" + i));
-        }
-        scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
-    static void Initializer(UIGroupType group)
+    static void Initializer(UIGroupType group, string music)
     {
         LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
         init.uiGroup = group;
+        init.backGroundMusic = music;
         init.preloadPanelList = new List<PanelType>();
     }
 
