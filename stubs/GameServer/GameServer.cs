@@ -194,6 +194,8 @@ public class GameServer
 
     private void ServeGame(TcpClient client)
     {
+        // Each reply goes out as it is written (no Nagle delay): a request's later replies must not wait for the client's ack.
+        client.NoDelay = true;
         NetworkStream stream = client.GetStream();
         Account account = null;
         byte[] head;

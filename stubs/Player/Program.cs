@@ -132,7 +132,7 @@ public static class Program
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = true;
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel", "GameSceneManager" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
@@ -199,8 +199,17 @@ public static class Program
         LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
         preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
         preload.preloadVoiceList = new int[0];
+        MainCamera();
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+    }
+
+    /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
+    static void MainCamera()
+    {
+        GameObject camera = Root("Main Camera");
+        camera.tag = "MainCamera";
+        Add<Camera>(camera);
     }
 
     static void Initializer(UIGroupType group, string music)
