@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main";
+    const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main", BattleLevel = "Level";
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
     static readonly List<GameObject> s_built = new List<GameObject>();
@@ -122,6 +122,7 @@ public static class Program
         else if (scene.name == LoginLevel) BuildLogin();
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
+        else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -202,6 +203,18 @@ public static class Program
         MainCamera();
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+    }
+
+    /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
+    /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
+    static void BuildBattle()
+    {
+        MainCamera();
+        Initializer(UIGroupType.Battle, "Battle");
+        Add<LevelFinishConditions>(Root("LevelFinishConditions"));
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
