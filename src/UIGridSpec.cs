@@ -24,6 +24,16 @@ public class UIGridSpec : UIGrid
         get { return _showIndex < _showList.Count; }
     }
 
+    protected override void Start()
+    {
+        // A Reposition called before Start has already hidden the children it is showing; placing
+        // again here would find none of them.
+        if (!IsRepositioning)
+        {
+            base.Start();
+        }
+    }
+
     public override void Reposition()
     {
         base.Reposition();
