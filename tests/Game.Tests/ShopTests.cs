@@ -1,0 +1,102 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs H01 (shops) and H03 (lottery): the game booted as the Player boots it, against the server stand-in with the
+// sample replies, from the city to the job's panel.
+public class ShopTests
+{
+    [Fact]
+    public void ShopRefreshesBuysARefreshCardAndRefusesWhatGoldCannotPay()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = StartServer(TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            int shopInfos = 0;
+            MessageEvent.MessageDelegate counted = msg => shopInfos++;
+            Singleton<UnityNetWork>.Instance.Protocol.OnResShopInfoMessage += counted;
+            Assert.True(Hands.Tap("AllShop"));
+            // Opening asks once, its dandelion tab once more: two replies each (the dandelion and the guild shop).
+            Assert.True(Program.RunUntil(() => shopInfos == 4, 3000));
+            Assert.Contains("label Name: Golden chest", Hands.Screen());
+            Assert.DoesNotContain("ArenaTab", Hands.Screen());
+
+            Assert.True(Hands.Tap("BtnFreeRefresh"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Shop refresh card"), 3000));
+            Assert.Contains("label CardNum:  x0", Hands.Screen());
+            Assert.True(Hands.Tap("Goods/0"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Label: Buy (5 left)"), 100));
+            Assert.True(Hands.Tap("BtnBuy"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Label: Buy (4 left)"), 3000));
+            Assert.Contains("label Gold: 9800", Hands.Screen());
+            Assert.Contains("label CardNum:  x1", Hands.Screen());
+
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Hands.Tap("Goods/2"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Cost:  x20000"), 100));
+            Assert.True(Hands.Tap("BtnBuy"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqShopBuyMessage"));
+            Assert.Contains("request ReqShopRefreshMessage", log.ToString());
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void LotteryTenGoldDrawShowsTheRewardsAndIsRefusedWithoutTheGold()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = StartServer(TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Lottery"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Cost: x9000"), 100));
+            Assert.Contains("label FreeCount: 5/5", Hands.Screen());
+
+            Assert.True(Hands.Tap("BtnGoldTen"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnAgain\n"), 3000));
+            string screen = Hands.Screen();
+            Assert.Contains("label Title: You drew ten times", screen);
+            // The rewards come in a shuffled order.
+            Assert.Contains("label Count: x5", screen);
+            Assert.Contains("label Count: x2", screen);
+            Assert.Contains("label FreeCount: Free in 00:10:00", screen);
+            Assert.Contains("request ReqStartLotteryMessage", log.ToString());
+
+            // The reply left 1000 gold: a second ten draw is refused before any request.
+            Assert.True(Hands.Tap("BtnBack"));
+            Assert.True(Hands.Tap("BtnGoldTen"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqStartLotteryMessage"));
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static GameServer StartServer(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        return server;
+    }
+
+    static void BootToCity(GameServer server)
+    {
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
