@@ -105,6 +105,8 @@ public class GameServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
+                    // Replies go out as they are written (several small frames in a row would otherwise wait for the client's ack).
+                    client.NoDelay = true;
                     Thread session = new Thread(() => Serve(client, serve));
                     session.IsBackground = true;
                     session.Start();
