@@ -186,6 +186,8 @@ public class CreateGangPanel : MonoBehaviour {
 
 	void OnCheckGangNameResult (GangOperationResult result)
 	{
+		// The rename's name check answers here too; only the open panel goes on to create a guild.
+		if(!_selfOpenClosePanel.IsOpened) return;
 		switch(result) {
 		case GangOperationResult.Success:
 			GangSetting setting = Singleton<ConfigManager>.Instance.GangSetting;
