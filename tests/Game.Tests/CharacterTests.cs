@@ -1,0 +1,87 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// C01 Characters and C02 Equipment, run from the city as their user runs them (stubs/Player/scripts/C01.txt, C02.txt).
+public class CharacterTests
+{
+    [Fact]
+    public void CharacterStageUpShowsNewAttributesAndLockedOneNeedsItsPieces()
+    {
+        Run(log =>
+        {
+            string screen = Tap("Character", "label Name: Ichiro Lv.5");
+            Assert.Contains("label Hp: HP 1050", screen);
+
+            screen = Tap("BtnRankUp", "panel StageUpAttributePanel");
+            Assert.Contains("request ReqCharacterStageUpMessage", log.ToString());
+            Assert.Contains("label CurStage: Stage 2", screen);
+            Assert.Contains("label CurHp: HP 1100", screen);
+
+            // Stage 2 needs 5 of item 3001; the player has 2.
+            Tap("Attributes", "label Hp: HP 1100");
+            Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
+            Tap("YesButton", "label Name: Ichiro Lv.5");
+
+            screen = Tap("Grid/2", "label Name: Kaito Lv.5");
+            Assert.Contains("label Count: 3/10", screen);
+            Assert.Contains("button BtnUnlock (off)", screen);
+
+            Tap("Grid/1", "button BtnUnlock\n");
+            Tap("BtnUnlock", "label Hp: HP 840");
+            Assert.Contains("request ReqUnLockCharacterMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void EquipmentUpgradesBreaksThroughAndThenLacksGold()
+    {
+        Run(log =>
+        {
+            Tap("Character", "label Name: Ichiro Lv.5");
+            Tap("EquipToggle", "button BtnEquipUpgrade");
+            string screen = Tap("BtnEquipUpgrade", "panel EquipEnhancePanel");
+            Assert.Contains("label Level: Lv.1", screen);
+            Assert.Contains("label Attr0: Attack 23 (+3)", screen);
+
+            Tap("BtnUpgrade", "label Level: Lv.2");
+            Tap("BtnUpgrade", "label Text: Break through");
+            screen = Tap("BtnUpgrade", "label Name: Steel Sword");
+            Assert.Contains("label Level: Lv.4", screen);
+            Assert.Contains("label Attr0: Attack 45 (+4)", screen);
+            Assert.Equal(3, log.ToString().Split("request ReqEquipLevelUpMessage").Length - 1);
+
+            Tap("BtnUpgrade", "label Tips: Not enough gold. Exchange soul for gold?");
+        });
+    }
+
+    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
+    static string Tap(string name, string shows)
+    {
+        Assert.True(Hands.Tap(name), name);
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
+        return Hands.Screen();
+    }
+
+    static void Run(System.Action<StringWriter> job)
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
+            string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            job(log);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
