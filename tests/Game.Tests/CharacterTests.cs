@@ -52,7 +52,7 @@ public class CharacterTests
             Assert.Contains("label Attr0: Attack 45 (+4)", screen);
             Assert.Equal(3, log.ToString().Split("request ReqEquipLevelUpMessage").Length - 1);
 
-            Tap("BtnUpgrade", "label Tips: Not enough gold. Exchange soul for gold?");
+            Tap("BtnUpgrade", "label Tips: Not enough gold. Exchange souls for gold?");
         });
     }
 
