@@ -104,7 +104,7 @@ public class LoginGiftItem : MonoBehaviour
 	
 	public void UpdateRewardStatus(LoginRewardStatus status)
 	{
-		if(status == LoginRewardStatus.NotReward)
+		if(status == LoginRewardStatus.CanReward)
 		{
 			rewardedObj.gameObject.SetActive(false);
 			rewardBtn.gameObject.SetActive(true);
