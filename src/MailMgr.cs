@@ -40,6 +40,17 @@ public class MailMgr : GameSystem
         Singleton<GameManager>.Instance.ErrorMgr.OnErrorEvent += OnSystemError;
     }
 
+    /// <summary>
+    /// The mailbox has no unlock condition: its city button shows from the first start.
+    /// </summary>
+    public override void OnStart(bool isInit)
+    {
+        if (isInit)
+        {
+            Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Mail, true);
+        }
+    }
+
     public override void OnLogout()
     {
         _mailInfo.Clear();
