@@ -1,0 +1,87 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// Jobs B10 (mail) and B13 (sign-in and login rewards): the game booted as the Player boots it, against the server
+// stand-in with the sample replies, from the city.
+public class MailTests
+{
+    [Fact]
+    public void MailboxReadsTheNewestMailClaimsItsAttachmentAndThenAllOthersOnce()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Mail");
+            Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
+            string screen = Hands.Screen();
+            Assert.Contains("label Title: Arena reward\n", screen);
+            Assert.Contains("label Num: x500\n  label Count: x1\n  button BtnPick\n", screen);
+            Assert.Contains("request ReqReadMailMessage", log.ToString());
+
+            Hands.Tap("MailContent/Back/BtnPick");
+            Assert.True(Shows("button BtnDel\n"));
+            Assert.DoesNotContain("label Num:", Hands.Screen());
+
+            Hands.Tap("BtnGetAll");
+            Assert.True(Shows("button BtnGetAll (off)\n"));
+            Assert.False(Hands.Tap("BtnGetAll"));
+            Assert.Contains("request ReqGetMailAttachMessage\nreply ResGetMailAttachMessage\nrequest ReqGetAllMailAttachMessage\n", log.ToString());
+        }
+        finally { Stop(server); }
+    }
+
+    [Fact]
+    public void SigningTodayMarksItOnceAndALoginRewardClaimsOnce()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Sign");
+            Assert.True(Shows("label SignCount: 6/28\n"));
+            Assert.Contains("label Label: Day 6\n  label Count: x600\n  label Signed: \n  label Label: Day 7\n  label Count: x1\n  label Today: \n", Hands.Screen());
+
+            Hands.Tap("BtnSign");
+            Assert.True(Shows("label SignCount: 7/28\n"));
+            Assert.Contains("label Label: Day 7\n  label Count: x1\n  label Signed: \n", Hands.Screen());
+            Assert.Contains("button BtnSign (off)\n  label Label: Signed\n", Hands.Screen());
+            Assert.False(Hands.Tap("BtnSign"));
+
+            Hands.Tap("BtnClose");
+            Program.RunUntil(() => Program.CityShown, 100);
+            Hands.Tap("LoginReward");
+            Assert.True(Shows("label Title: Second day's gift\n  label Count: x2000\n  label Count: x1\n  button Reward\n  label Label: Claim\n"));
+            Hands.Tap("2/Reward");
+            Assert.True(Shows("label Title: Second day's gift\n  label Count: x2000\n  label Count: x1\n  label Rewarded: \n"));
+            Assert.False(Hands.Tap("3/Reward"));
+            Assert.Contains("request ReqSigninMessage", log.ToString());
+            Assert.Contains("request ReqReceiveLoginRewardMessage", log.ToString());
+        }
+        finally { Stop(server); }
+    }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
