@@ -17,10 +17,16 @@ public class AlertPanel : MonoBehaviour
     public UILabel cancelLabel;
 
     private OpenClosePanel _selfOpenClosePanel;
+    private string _yesText;
+    private string _noText;
+    private string _cancelText;
 
     void Awake()
     {
         _selfOpenClosePanel = GetComponent<OpenClosePanel>();
+        _yesText = yesLabel.text;
+        _noText = noLabel.text;
+        _cancelText = cancelLabel.text;
         _selfOpenClosePanel.OnOpenStartEvent += OnOpenStart;
         EventDelegate.Add(yesButton.onClick, OnYesClick);
         EventDelegate.Add(noButton.onClick, OnNoClick);
@@ -37,20 +43,17 @@ public class AlertPanel : MonoBehaviour
         AlertMgr alertMgr = Singleton<AlertMgr>.Instance;
         AlertType type = alertMgr.AlertPanelType;
         tipsLabel.text = alertMgr.AlertTips;
-        SetButton(yesButton, yesLabel, alertMgr.AlertYesBtnText, true);
-        SetButton(noButton, noLabel, alertMgr.AlertNoBtnText, type == AlertType.YesOrNoMessage || type == AlertType.ItemsYesOrNoMessage || type == AlertType.YesOrNoOrCancelMessage);
-        SetButton(cancelButton, cancelLabel, alertMgr.AlertCancelBtnText, type == AlertType.YesOrNoOrCancelMessage);
+        SetButton(yesButton, yesLabel, alertMgr.AlertYesBtnText ?? _yesText, true);
+        SetButton(noButton, noLabel, alertMgr.AlertNoBtnText ?? _noText, type == AlertType.YesOrNoMessage || type == AlertType.ItemsYesOrNoMessage || type == AlertType.YesOrNoOrCancelMessage);
+        SetButton(cancelButton, cancelLabel, alertMgr.AlertCancelBtnText ?? _cancelText, type == AlertType.YesOrNoOrCancelMessage);
     }
 
     /// <summary>
-    /// A null text keeps the label's own.
+    /// A null text from AlertMgr shows the label's own (the prefab's).
     /// </summary>
     void SetButton(UIButton button, UILabel label, string text, bool isShown)
     {
-        if (text != null)
-        {
-            label.text = text;
-        }
+        label.text = text;
         button.gameObject.SetActive(isShown);
     }
 
