@@ -4,5 +4,5 @@
 /// </summary>
 public enum AchievementGroup
 {
-    Single = 1,
+    Single = 0,
 }
