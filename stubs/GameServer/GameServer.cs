@@ -194,6 +194,8 @@ public class GameServer
 
     private void ServeGame(TcpClient client)
     {
+        // Each reply goes out as it is written (no waiting for the client's acknowledgement of the last one).
+        client.NoDelay = true;
         NetworkStream stream = client.GetStream();
         Account account = null;
         byte[] head;
