@@ -42,6 +42,7 @@ public class GameServer
     private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     private TcpListener _http;
     private TcpListener _tcp;
+    private List<NetworkStream> _sessions = new List<NetworkStream>();
 
     public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log)
     {
@@ -197,6 +198,10 @@ public class GameServer
         // Each reply goes out as it is written (no waiting for the client's acknowledgement of the last one).
         client.NoDelay = true;
         NetworkStream stream = client.GetStream();
+        lock (_sessions)
+        {
+            _sessions.Add(stream);
+        }
         Account account = null;
         byte[] head;
         while ((head = ReadBytes(stream, 4)) != null)
@@ -222,14 +227,53 @@ public class GameServer
             Log("request " + request.GetType().Name);
             foreach (Message reply in Answer(request, ref account))
             {
-                MemoryStream output = new MemoryStream();
-                SerializeUtils.WriteInt(output, 0);
-                SerializeUtils.WriteInt(output, reply.GetId());
-                reply.Serialize(output);
-                output.Position = 0;
-                SerializeUtils.WriteInt(output, (int)output.Length - 4);
-                stream.Write(output.GetBuffer(), 0, (int)output.Length);
-                Log("reply " + reply.GetType().Name);
+                Send(stream, reply);
+            }
+        }
+        lock (_sessions)
+        {
+            _sessions.Remove(stream);
+        }
+    }
+
+    private void Send(NetworkStream stream, Message reply)
+    {
+        MemoryStream output = new MemoryStream();
+        SerializeUtils.WriteInt(output, 0);
+        SerializeUtils.WriteInt(output, reply.GetId());
+        reply.Serialize(output);
+        output.Position = 0;
+        SerializeUtils.WriteInt(output, (int)output.Length - 4);
+        lock (stream)
+        {
+            stream.Write(output.GetBuffer(), 0, (int)output.Length);
+        }
+        Log("reply " + reply.GetType().Name);
+    }
+
+    /// <summary>
+    /// Sends every connected client the replies the replies file lists under key, as the server
+    /// pushes what no request asked for (e.g. "DailyReset" at the day's change).
+    /// </summary>
+    public void Push(string key)
+    {
+        List<Message> replies = new List<Message>();
+        AddReplies(key, replies);
+        lock (_sessions)
+        {
+            foreach (NetworkStream stream in _sessions)
+            {
+                try
+                {
+                    foreach (Message reply in replies)
+                    {
+                        Send(stream, reply);
+                    }
+                }
+                catch (IOException)
+                {
+                    // That client has gone.
+                }
             }
         }
     }
