@@ -106,6 +106,8 @@ public class GameServer
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
+                    // Replies go out as they are written (several small frames in a row would otherwise wait for the client's ack).
+                    client.NoDelay = true;
                     Thread session = new Thread(() => Serve(client, serve));
                     session.IsBackground = true;
                     session.Start();
@@ -195,8 +197,6 @@ public class GameServer
 
     private void ServeGame(TcpClient client)
     {
-        // Each reply goes out as it is written (no waiting for the client's acknowledgement of the last one).
-        client.NoDelay = true;
         NetworkStream stream = client.GetStream();
         lock (_sessions)
         {
