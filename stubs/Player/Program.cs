@@ -67,6 +67,23 @@ public static class Program
     /// <summary>Whether the city shows (see Hands.CityShown), as the player last saw it.</summary>
     public static bool CityShown { get { return s_city; } }
 
+    static UnityNetWork s_network;
+    static bool s_locked;
+
+    /// <summary>The host's pace: a frame takes at least a millisecond of real time, and while a locking request waits for
+    /// its reply (UnityNetWork's lock) a frame takes its own 1/30 s, so the lock's timeout is counted in real seconds.</summary>
+    static void Pace()
+    {
+        UnityNetWork network = UnityNetWork._instance;
+        if (network != null && !ReferenceEquals(network, s_network))
+        {
+            s_network = network;
+            s_locked = false;
+            network.OnLockMsgStatusChangeEvent += status => s_locked = status == LockMsgStatus.Lock;
+        }
+        System.Threading.Thread.Sleep(s_locked ? (int)(EngineHost.FrameStep * 1000) : 1);
+    }
+
     static string s_state;
     static bool s_typed, s_shown, s_city;
     static int s_createWait;
@@ -75,6 +92,7 @@ public static class Program
     /// the login button; note when the city shows.</summary>
     public static int Step()
     {
+        Pace();
         int run = Hands.Step();
         LoginManager login = LoginManager._instance;
         string now = login != null ? login.State.ToString() : null;
