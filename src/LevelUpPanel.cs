@@ -79,7 +79,7 @@ public class LevelUpPanel : MonoBehaviour {
 			_delayTimer = null;
 		}
 
-	
+		OpenLevelUpPanel();
 		levelUpEffect.PlayEffect();
 	}
 	

@@ -111,7 +111,7 @@ public static class Hands
         return true;
     }
 
-    /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs and buttons;
+    /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons and red dots;
     /// while no panel is open, the scene's UI roots instead (the login screen).</summary>
     public static string Screen()
     {
@@ -126,6 +126,8 @@ public static class Hands
                     if (part is UILabel label && label.enabled) sb.Append("  label ").Append(c.name).Append(": ").Append(label.text.Replace("\n", "\\n")).Append('\n');
                     else if (part is UIInput input && input.enabled) sb.Append("  input ").Append(c.name).Append(": ").Append(input.value).Append('\n');
                     else if (part is UIButton button) sb.Append("  button ").Append(c.name).Append(button.isEnabled ? "" : " (off)").Append('\n');
+                    else if (part is SystemInform inform && inform.systemInformIcon != null && inform.systemInformIcon.gameObject.activeInHierarchy)
+                        sb.Append("  dot ").Append(c.name).Append('\n');
                 }
         }
         return sb.ToString();

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class CityJobsTests
+{
+    static readonly string SampleReplies = Application.dataPath + "/../stubs/GameServer/replies.txt";
+
+    // Boots into the city with the sample replies and `extra` reply lines, runs `job`, then tears all down.
+    static void InCity(string extra, Action<StringWriter> job)
+    {
+        string replies = Path.GetTempFileName();
+        File.WriteAllText(replies, File.ReadAllText(SampleReplies) + extra);
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Application.dataPath + "/../stubs/Player/accounts.txt", replies, string.Empty, log);
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            Program.RunUntil(() => false, 2);
+            job(log);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+            File.Delete(replies);
+        }
+    }
+
+    static bool Opened(PanelType panel)
+    {
+        return UIManager._instance.IsPanelOpend(panel);
+    }
+
+    [Fact]
+    public void B01_ASystemButtonOpensItsPanelThroughTheCitysTableAndCloseGoesBack()
+    {
+        InCity("", log =>
+        {
+            Hands.Tap("GameSetting");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.GameSettingPanel), 100));
+            // The settings are exclusive in the table: the city's panel closes under them and opens again after.
+            Assert.False(Opened(PanelType.MainPanel));
+            Hands.Tap("CloseButton");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.MainPanel), 100));
+            Assert.False(Opened(PanelType.GameSettingPanel));
+        });
+    }
+
+    [Fact]
+    public void B02_ALevelUpPushOpensTheArenaWithItsNoticeAndTheSignButtonShowsItsRedDot()
+    {
+        // The server pushes exp and level 10 (the arena's level) with its answer to the timed stamina refresh.
+        InCity("GameStart ResPlayerArenaInfoMessage ArenaInfo={}\nGameStart ResPlayerLimitArenaInfoMessage LimitArenaInfo={}\n" +
+            "ReqPlayerHealthRecoverMessage ResPlayerAttrChangeMessage AttrbuteId=1 AttrbuteValue=50\n" +
+            "ReqPlayerHealthRecoverMessage ResPlayerAttrChangeMessage AttrbuteId=0 AttrbuteValue=10\n", log =>
+        {
+            string city = Hands.Screen();
+            Assert.DoesNotContain("button Arena\n", city);
+            Assert.Contains("button Sign\n  dot Sign\n", city);
+            Assert.True(Program.RunUntil(() => Opened(PanelType.LevelUpPanel), 2000));
+            string screen = Hands.Screen();
+            Assert.Contains("button Arena\n", screen);
+            Assert.Contains("label Level: Lv.10\n", screen);
+            Assert.Contains("label Name: New system: Arena\n", screen);
+        });
+    }
+
+    [Fact]
+    public void B04_TheHeadShowsTheProfileAndARenameReachesTheHud()
+    {
+        InCity("", log =>
+        {
+            // The stamina one short of the cap comes back when the refresh the client asks for answers.
+            Assert.Contains("label Stamina: 59/60\n", Hands.Screen());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Stamina: 60/60\n"), 2000));
+            Hands.Tap("Head");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.ViewPlayerInfoPanel), 100));
+            Assert.Contains("label Id: 20001\n", Hands.Screen());
+            Hands.Tap("CloseButton");
+
+            Hands.Tap("GameSetting");
+            Program.RunUntil(() => Opened(PanelType.GameSettingPanel), 100);
+            Hands.Tap("ChangeNameButton");
+            Hands.Type("NameInput", "");
+            Hands.Tap("OkButton");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.AlertMessage), 100));
+            Assert.Contains("label Tips: The name contains characters that are not allowed.\n", Hands.Screen());
+            Hands.Tap("YesButton");
+            Hands.Type("NameInput", "Hero2");
+            Hands.Tap("OkButton");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Name changed.\n"), 2000));
+            lock (log) Assert.Contains("request ReqChangePlayerNameMessage\n", log.ToString().Replace("\r", ""));
+            Hands.Tap("YesButton");
+            Hands.Tap("ChangeNamePanel/CloseButton");
+            Hands.Tap("CloseButton");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.MainPanel), 100));
+            Assert.Contains("label Name: Hero2\n", Hands.Screen());
+        });
+    }
+}
