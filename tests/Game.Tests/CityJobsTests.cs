@@ -51,7 +51,7 @@ public class CityJobsTests
     }
 
     [Fact]
-    public void B02_ALevelUpPushOpensTheArenaWithItsNoticeAndTheSignButtonShowsItsRedDot()
+    public void B02_ALevelUpPushOpensTheArenaWithItsNoticeAndARedDotGoesWhenItsRewardIsClaimed()
     {
         // The server pushes exp and level 10 (the arena's level) with its answer to the timed stamina refresh.
         InCity("GameStart ResPlayerArenaInfoMessage ArenaInfo={}\nGameStart ResPlayerLimitArenaInfoMessage LimitArenaInfo={}\n" +
@@ -60,12 +60,22 @@ public class CityJobsTests
         {
             string city = Hands.Screen();
             Assert.DoesNotContain("button Arena\n", city);
-            Assert.Contains("button Sign\n  dot Sign\n", city);
+            Assert.Contains("button LoginReward\n  dot LoginReward\n", city);
             Assert.True(Program.RunUntil(() => Opened(PanelType.LevelUpPanel), 2000));
             string screen = Hands.Screen();
             Assert.Contains("button Arena\n", screen);
             Assert.Contains("label Level: Lv.10\n", screen);
             Assert.Contains("label Name: New system: Arena\n", screen);
+            Hands.Tap("CloseButton");
+
+            // Day 2's login reward claimed: its dot goes.
+            Hands.Tap("LoginReward");
+            Program.RunUntil(() => Opened(PanelType.LoginRewardPanel), 100);
+            Hands.Tap("2/Reward");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Count: x1\n  label Rewarded: \n"), 2000));
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.MainPanel), 100));
+            Assert.DoesNotContain("dot LoginReward\n", Hands.Screen());
         });
     }
 
