@@ -90,7 +90,7 @@ public class CityJobsTests
             Hands.Tap("Head");
             Assert.True(Program.RunUntil(() => Opened(PanelType.ViewPlayerInfoPanel), 100));
             Assert.Contains("label Id: 20001\n", Hands.Screen());
-            Hands.Tap("CloseButton");
+            Hands.Tap("CloseBtn");
 
             Hands.Tap("GameSetting");
             Program.RunUntil(() => Opened(PanelType.GameSettingPanel), 100);
