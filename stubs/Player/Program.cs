@@ -229,7 +229,23 @@ public static class Program
     {
         MainCamera();
         Initializer(UIGroupType.Battle, "Battle");
-        Add<LevelFinishConditions>(Root("LevelFinishConditions"));
+        // The sample levels are won by holding out 10 s (no enemy comes yet); they are lost when time runs out or the
+        // main player dies.
+        LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
+        conditions.isKillFinalBossWin = false;
+        conditions.isAdhereToCertainTimeWin = true;
+        conditions.adhereTime = 10f;
+        // The level's start is a scene event (the HUD shows the win condition then).
+        GameObject events = Root("SceneEvents");
+        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
+        start.levelSceneEventType = LevelSceneEventType.Start;
+        SceneEventTrigger trigger = Add<SceneEventTrigger>(events);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
+        trigger.onLevelEnd = new List<EventDelegate>();
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onSkipGuide = new List<EventDelegate>();
+        trigger.onSpawnFinish = new List<EventDelegate>();
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
