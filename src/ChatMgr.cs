@@ -559,9 +559,9 @@ public class ChatMgr : GameSystem
         }
         msgList.Add(chatMsg);
 
-        // Voice messages never enter the preview feed. For text, chatMsg now points at the preview
-        // copy, and that copy is what the event below receives.
-        if (contentType == ChatContentType.Text)
+        // Voice messages, and the world copy the filter hides, never enter the preview feed. For
+        // text, chatMsg now points at the preview copy, and that copy is what the event below receives.
+        if (contentType == ChatContentType.Text && !IsFilterOut(channelType))
         {
             isFull = (_previewChatMsg.Count == MAX_PREVIEW_MSG_COUNT);
 

@@ -62,7 +62,7 @@ public class ChatPreviewPanel : MonoBehaviour
 
     private void OnPanelStartOpen(object param) 
     {
-        
+        previewContent.UpdateChatList(GameManager.Instance.ChatMgr.PreviewChatMsg);
     }
 
     private void OnSystemUnlockStateChanged(SystemType type, bool isOpen, int offset)
