@@ -11,13 +11,14 @@ using System.Threading;
 using LitJson;
 
 /// <summary>
-/// Serves on 127.0.0.1: over HTTP the server list (one server: itself, in a group of every
-/// ServerGroupType) and the announcement; over TCP the frames UnityNetWork writes (int length,
+/// Serves on 127.0.0.1: over HTTP the server list (two servers, both itself: "GameServer" in the
+/// Recommend group, and "GameServer 2", a new one, with it in the Common group) and the announcement; over TCP the frames UnityNetWork writes (int length,
 /// int id, body). It answers the login handshake from the account file, logs every request by
 /// class name and answers any other request with the replies the replies file lists for it.
 ///
-/// Account file, one account a line: name password [player name]; "-" is an empty password. An
-/// unknown account logs in as a new account with no player.
+/// Account file, one account a line: name password [player name]; "-" is an empty password. These
+/// accounts are on server 1; an unknown account, or one on another server, logs in as a new account
+/// with no player.
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
 /// %20 for a space). The replies of "GameStart" are the player data pushed before ResGameStartMessage.
 /// </summary>
@@ -26,6 +27,7 @@ public class GameServer
     private class Account
     {
         public long id;
+        public int serverId = 1;
         public string name;
         public string password;
         public string playerName;
@@ -166,28 +168,44 @@ public class GameServer
 
     private string ServerList()
     {
-        ServerInfo server = new ServerInfo();
-        server.id = 1;
-        server.name = "GameServer";
-        server.no = 1;
-        server.ip = "127.0.0.1";
-        server.port = TcpPort;
-        server.state = 1;
+        ServerInfo first = Server(1, "GameServer", 0);
+        ServerInfo second = Server(2, "GameServer 2", 2);
         List<ServerGroupInfo> groups = new List<ServerGroupInfo>();
-        foreach (ServerGroupType type in Enum.GetValues(typeof(ServerGroupType)))
-        {
-            ServerGroupInfo group = new ServerGroupInfo();
-            group.id = groups.Count + 1;
-            group.name = type.ToString();
-            group.type = (int)type;
-            group.serverList = new List<ServerInfo> { server };
-            groups.Add(group);
-        }
-        // The fields of ServerListInfo.
+        groups.Add(Group(1, ServerGroupType.Recommend, first));
+        groups.Add(Group(2, ServerGroupType.Common, second, first));
+        // The fields of ServerListInfo; a version above the client's (1.00.0000), which takes a
+        // client at or above it for a review build and shows it the test groups only.
         Dictionary<string, object> info = new Dictionary<string, object>();
-        info["version"] = "1.0.0";
+        info["version"] = "9.0.0";
         info["serverGroupList"] = groups;
         return JsonMapper.ToJson(info);
+    }
+
+    /// <summary>
+    /// Every server is this one (same TCP port); the login names the server, and each server has
+    /// its own accounts.
+    /// </summary>
+    private ServerInfo Server(int id, string name, byte newTag)
+    {
+        ServerInfo server = new ServerInfo();
+        server.id = id;
+        server.name = name;
+        server.no = id;
+        server.ip = "127.0.0.1";
+        server.port = TcpPort;
+        server.state = (byte)ServerState.Normal;
+        server.newTag = newTag;
+        return server;
+    }
+
+    private static ServerGroupInfo Group(int id, ServerGroupType type, params ServerInfo[] servers)
+    {
+        ServerGroupInfo group = new ServerGroupInfo();
+        group.id = id;
+        group.name = type.ToString();
+        group.type = (int)type;
+        group.serverList = new List<ServerInfo>(servers);
+        return group;
     }
 
     private void ServeGame(TcpClient client)
@@ -241,9 +259,10 @@ public class GameServer
             lock (_accounts)
             {
                 Account known;
-                if (!_accounts.TryGetValue(login.Name, out known))
+                if (!_accounts.TryGetValue(login.ServerId + "/" + login.Name, out known))
                 {
                     known = new Account();
+                    known.serverId = login.ServerId;
                     known.name = login.Name;
                     known.password = login.Password;
                     AddAccount(known);
@@ -343,7 +362,7 @@ public class GameServer
     {
         account.id = 10001 + _accounts.Count;
         account.createTime = _openTime;
-        _accounts[account.name] = account;
+        _accounts[account.serverId + "/" + account.name] = account;
     }
 
     private bool HasPlayerName(string name)

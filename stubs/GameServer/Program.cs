@@ -2,7 +2,7 @@
 using System;
 using System.Threading;
 
-public static class Program
+static class Program
 {
     /// <summary>
     /// GameServer --http PORT --tcp PORT [--accounts FILE] [--replies FILE] [--announcement TEXT]

@@ -15,7 +15,7 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = 3000;
-        string script = null, server = "127.0.0.1:8080", account = "test", password = "test";
+        string script = null, scriptAt = "city", server = "127.0.0.1:8080", account = "test", password = "test";
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--server") server = args[++i];
@@ -23,17 +23,18 @@ public static class Program
             else if (args[i] == "--account") account = args[++i];
             else if (args[i] == "--password") password = args[++i];
             else if (args[i] == "--script") script = args[++i];
+            else if (args[i] == "--script-at") scriptAt = args[++i];
         }
         if (script != null) Hands.Load(script);
         // The player's log shows where an exception came from.
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
-        Boot(server, account, password);
+        Boot(server, account, password, scriptAt != "login");
         int run = 0;
         while (run < frames && !EngineHost.QuitRequested)
         {
             run += Step();
-            // Once the city shows, the script's lines in order; the run ends with the script.
-            if (s_city && script != null && !Hands.RunScript()) break;
+            // Once the city (or with --script-at login, the login screen) shows, the script's lines in order; the run ends with the script.
+            if ((s_logIn ? s_city : s_shown) && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
@@ -41,9 +42,11 @@ public static class Program
     }
 
     /// <summary>Starts the player as Unity does (a fixed frame step): a fresh engine, each scene built as it loads, the
-    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given.</summary>
-    public static void Boot(string server, string account, string password)
+    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given, unless
+    /// `logIn` is false: then the login screen is left to the script's or the test's hands.</summary>
+    public static void Boot(string server, string account, string password, bool logIn = true)
     {
+        s_logIn = logIn;
         s_serverUrl = "http://" + server + "/";
         s_account = account;
         s_password = password;
@@ -67,8 +70,11 @@ public static class Program
     /// <summary>Whether the city shows (see Hands.CityShown), as the player last saw it.</summary>
     public static bool CityShown { get { return s_city; } }
 
+    /// <summary>Whether the login screen has shown (its login panel opened).</summary>
+    public static bool LoginShown { get { return s_shown; } }
+
     static string s_state;
-    static bool s_typed, s_shown, s_city;
+    static bool s_typed, s_shown, s_city, s_logIn;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
     /// the login button; note when the city shows.</summary>
@@ -84,7 +90,7 @@ public static class Program
             Console.WriteLine("[Player] frame " + Hands.Frame + ": login screen shown");
             s_shown = true;
         }
-        if (s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+        if (s_logIn && s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
         {
             Console.WriteLine("[Player] frame " + Hands.Frame + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
             Hands.Type("UserName", s_account);
@@ -159,9 +165,81 @@ public static class Program
         login.currentServerPlatformId = Add<UILabel>(Child(login.platformLoginPanel, "CurrentServerId"));
         login.platformLoginCheckPanel = Add<OpenClosePanel>(Child(loginGo, "PlatformLoginCheck"));
         main.serverPanel = Add<OpenClosePanel>(Child(root, "ServerPanel"));
+        BuildServerList(main);
         main.createCharacterPanel = Add<OpenClosePanel>(Child(root, "CreateCharacterPanel"));
+        GameObject noticeGo = Child(root, "LoginAnnouncementPanel");
+        OpenClosePanel notice = Add<OpenClosePanel>(noticeGo);
+        UITextList noticeText = Add<UITextList>(Child(noticeGo, "Text"));
+        noticeText.textLabel = Add<UILabel>(noticeText.gameObject);
+        noticeText.scrollBar = Add<UIScrollBar>(Child(noticeGo, "ScrollBar"));
+        Add<LoginAnnouncementPanel>(noticeGo).announcementText = noticeText;
+        EventDelegate.Add(Add<UIButton>(Child(noticeGo, "CloseButton")).onClick, notice.ClosePanel);
+        GameObject retrieveGo = Child(root, "RetrieveServerListPanel");
+        Add<OpenClosePanel>(retrieveGo);
+        RetrieveServerListPanel retrieve = Add<RetrieveServerListPanel>(retrieveGo);
+        retrieve.connectingPanel = Child(retrieveGo, "Connecting").transform;
+        retrieve.connectingLabel = Add<UILabel>(Child(retrieve.connectingPanel.gameObject, "ConnectingLabel"));
+        retrieve.reconnectPanel = Child(retrieveGo, "Reconnect").transform;
+        retrieve.failMessageLabel = Add<UILabel>(Child(retrieve.reconnectPanel.gameObject, "FailMessage"));
+        retrieve.confirmBtn = Add<UIButton>(Child(retrieve.reconnectPanel.gameObject, "ConfirmButton"));
+        retrieve.confirmBtnLabel = Add<UILabel>(Child(retrieve.confirmBtn.gameObject, "Label"));
         LoginSuccessHandler success = Add<LoginSuccessHandler>(Root("LoginSuccessHandler"));
         success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
+    }
+
+    /// <summary>The server list (on the login UI's ServerPanel): group tabs, server rows and the rows of the servers played on.</summary>
+    static void BuildServerList(LoginMainPanel main)
+    {
+        GameObject go = main.serverPanel.gameObject;
+        ServerListPanel list = Add<ServerListPanel>(go);
+        list.loginPanelManager = main;
+        list.returnButton = Add<UIButton>(Child(go, "ReturnButton"));
+        list.changeServerButton = Add<UIButton>(Child(go, "ChangeServerButton"));
+        list.lastServerGroupBtn = Add<UIToggle>(Child(go, "LastServerTab"));
+        list.lastServerGroupBtn.group = 1;
+        list.recommendServerGroup = GroupTab(list, go, "RecommendTab");
+        list.serverGroupGrid = Add<UIGrid>(Child(go, "GroupGrid"));
+        // The tabs in the grid are named by group id, which the grid's sort reads as a number.
+        list.templateServerGroup = GroupTab(list, list.serverGroupGrid.gameObject, "0");
+        list.serverListPanel = Child(go, "ServerList");
+        list.serverListScrollView = Add<UIScrollView>(list.serverListPanel);
+        list.serverListGrid = Add<UIGrid>(Child(list.serverListPanel, "Grid"));
+        list.templateServerInfoItem = ServerRow(list, Child(list.serverListGrid.gameObject, "ServerRow"));
+        list.curSelectHighLight = Child(list.serverListPanel, "SelectHighLight").transform;
+        list.lastServerPlayerPanel = Child(go, "LastServerList");
+        list.serverPlayerListScrollView = Add<UIScrollView>(list.lastServerPlayerPanel);
+        list.lastServerPlayerGrid = Add<UIGrid>(Child(list.lastServerPlayerPanel, "Grid"));
+        GameObject playerGo = Child(list.lastServerPlayerGrid.gameObject, "ServerPlayerRow");
+        list.templateServerPlayerItem = Add<ServerPlayerItem>(playerGo);
+        list.templateServerPlayerItem.serverInfo = ServerRow(list, Child(playerGo, "Server"));
+        list.templateServerPlayerItem.playerLevelLab = Add<UILabel>(Child(playerGo, "Level"));
+        list.templateServerPlayerItem.playerNameLab = Add<UILabel>(Child(playerGo, "Name"));
+        list.templateServerPlayerItem.characterHead = Add<CharacterHeadIcon>(Child(playerGo, "Head"));
+        list.curSelecPlayertHighLight = Child(list.lastServerPlayerPanel, "SelectHighLight").transform;
+    }
+
+    /// <summary>A server group tab: one of the exclusive toggles of group 1.</summary>
+    static ServerGroupItem GroupTab(ServerListPanel list, GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        ServerGroupItem tab = Add<ServerGroupItem>(go);
+        tab.serverListPanel = list;
+        tab.toggle = Add<UIToggle>(go);
+        tab.toggle.group = 1;
+        tab.groupNameLab = Add<UILabel>(Child(go, "Name"));
+        return tab;
+    }
+
+    /// <summary>A server row: the row is its select button.</summary>
+    static ServerInfoItem ServerRow(ServerListPanel list, GameObject go)
+    {
+        ServerInfoItem row = Add<ServerInfoItem>(go);
+        row.serverListPanel = list;
+        row.serverNameLab = Add<UILabel>(Child(go, "Name"));
+        row.selectBtn = Add<UIButton>(go);
+        row.stateSpr = Add<UISprite>(Child(go, "State"));
+        row.newTag = Child(go, "NewTag");
+        return row;
     }
 
     /// <summary>The main city: its initializer and the scene's managers.</summary>

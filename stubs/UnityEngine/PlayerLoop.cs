@@ -199,7 +199,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all scheduled work (EngineHost.Reset).</summary>
         internal static void Reset()
         {
-            foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
+            // A script's OnDestroy may create an object (a singleton asked for after its own was destroyed): destroyed in turn.
+            for (int pass = 0; pass < 8 && s_GameObjects.Exists(g => !g.m_Destroyed); pass++)
+                foreach (GameObject go in s_GameObjects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
