@@ -148,14 +148,16 @@ namespace GameUpdate
         }
 
         /// <summary>
-        /// The names (without folder) of all downloaded files, each mapped to itself.
+        /// The downloaded files, by their path below the update's external directory ("/AssetBundles/",
+        /// e.g. "zenravan_lhsl_fb1/ui_3"), as the resource list names them, each mapped to itself.
         /// </summary>
         public static Dictionary<string, string> GetAllFileDict()
         {
             Dictionary<string, string> dict = new Dictionary<string, string>();
-            foreach (string file in GetAllFiles(PersistentDataPath))
+            string root = PersistentDataPath + "/AssetBundles/";
+            foreach (string file in GetAllFiles(root))
             {
-                string name = Path.GetFileName(file);
+                string name = Path.GetRelativePath(root, file).Replace('\\', '/');
                 dict[name] = name;
             }
             return dict;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -21,6 +22,11 @@ using LitJson;
 /// with no player.
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
 /// %20 for a space). The replies of "GameStart" are the player data pushed before ResGameStartMessage.
+///
+/// Update folder (optional): the launch update's files. "…GameVersion" answers the version (app 1,
+/// resources 1), "update/GameResVersion1.gif" lists the folder's files (name|version|size|crc, the
+/// version being the CRC, so a changed file is a new file), "update/NAME_VERSION" serves a file as
+/// it is now. The list is read when the server is made.
 /// </summary>
 public class GameServer
 {
@@ -38,12 +44,14 @@ public class GameServer
     private Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
     private Dictionary<string, List<string[]>> _replies = new Dictionary<string, List<string[]>>();
     private string _announcement;
+    private Dictionary<string, string> _updateFiles = new Dictionary<string, string>();
+    private byte[] _resourceList;
     private TextWriter _log;
     private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     private TcpListener _http;
     private TcpListener _tcp;
 
-    public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log)
+    public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log, string updateFolder = null)
     {
         _announcement = announcement;
         _log = log;
@@ -63,6 +71,10 @@ public class GameServer
                 replies = _replies[words[0]] = new List<string[]>();
             }
             replies.Add(words);
+        }
+        if (updateFolder != null)
+        {
+            ReadUpdate(updateFolder);
         }
     }
 
@@ -143,27 +155,92 @@ public class GameServer
         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
         string[] request = (reader.ReadLine() ?? string.Empty).Split(' ');
         string line;
+        int length = 0;
         while (!string.IsNullOrEmpty(line = reader.ReadLine()))
         {
+            if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+            {
+                length = int.Parse(line.Substring(15).Trim());
+            }
         }
+        // A posted form (the update's version request) is read and not used.
+        reader.ReadBlock(new char[length], 0, length);
         string path = request.Length > 1 ? request[1].Split('?')[0] : string.Empty;
         Log(string.Format("http {0} {1}", request[0], path));
 
-        string body = null;
+        byte[] body = null;
+        string file;
         if (path.EndsWith("ServerList.txt"))
         {
-            body = ServerList();
+            body = Encoding.UTF8.GetBytes(ServerList());
         }
         else if (path.EndsWith("announcement.txt"))
         {
-            body = _announcement;
+            body = Encoding.UTF8.GetBytes(_announcement);
         }
-        byte[] content = Encoding.UTF8.GetBytes(body ?? string.Empty);
+        else if (path.EndsWith("GameVersion") && _resourceList != null)
+        {
+            body = Encoding.UTF8.GetBytes(GameVersion());
+        }
+        else if (path == "/update/GameResVersion1.gif")
+        {
+            body = _resourceList;
+        }
+        else if (path.StartsWith("/update/") && _updateFiles.TryGetValue(path.Substring(8), out file))
+        {
+            body = File.ReadAllBytes(file);
+        }
+        byte[] content = body ?? new byte[0];
         string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
             body != null ? "200 OK" : "404 Not Found", content.Length);
         byte[] headBytes = Encoding.ASCII.GetBytes(head);
         stream.Write(headBytes, 0, headBytes.Length);
         stream.Write(content, 0, content.Length);
+    }
+
+    /// <summary>
+    /// The answer the update's version request gets: the app the Player plays (1), so only the
+    /// resources update, and the resource list GameResVersion1.gif.
+    /// </summary>
+    private static string GameVersion()
+    {
+        Dictionary<string, object> version = new Dictionary<string, object>();
+        version["appVersion"] = 1;
+        version["resourceVersion"] = 1;
+        version["appUrl"] = string.Empty;
+        version["isTest"] = 0;
+        version["isReleaseAssets"] = 0;
+        Dictionary<string, object> answer = new Dictionary<string, object>();
+        answer["code"] = 0;
+        answer["data"] = JsonMapper.ToJson(version);
+        return JsonMapper.ToJson(answer);
+    }
+
+    /// <summary>
+    /// The resource list of the folder's files as the client reads it: an int (0), the list's
+    /// version in 20 bytes, then the zlib-compressed lines.
+    /// </summary>
+    private void ReadUpdate(string folder)
+    {
+        string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+        Array.Sort(files, StringComparer.Ordinal);
+        StringBuilder lines = new StringBuilder();
+        foreach (string file in files)
+        {
+            string name = Path.GetRelativePath(folder, file).Replace('\\', '/');
+            string crc = FileToCRC32.GetFileCRC32(file);
+            _updateFiles[name + "_" + crc] = file;
+            lines.Append(name).Append('|').Append(crc).Append('|').Append(new FileInfo(file).Length).Append('|').Append(crc).Append('\n');
+        }
+        MemoryStream list = new MemoryStream();
+        list.Write(new byte[4], 0, 4);
+        list.Write(Encoding.UTF8.GetBytes("1".PadRight(20)), 0, 20);
+        using (ZLibStream zlib = new ZLibStream(list, CompressionLevel.Optimal, true))
+        {
+            byte[] text = Encoding.UTF8.GetBytes(lines.ToString());
+            zlib.Write(text, 0, text.Length);
+        }
+        _resourceList = list.ToArray();
     }
 
     private string ServerList()

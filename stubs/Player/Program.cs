@@ -9,6 +9,7 @@ public static class Program
     const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main";
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
+    static bool s_update;
     static readonly List<GameObject> s_built = new List<GameObject>();
     static LoginManager s_loginPrefab;
 
@@ -16,7 +17,8 @@ public static class Program
     {
         int frames = 3000;
         string script = null, scriptAt = "city", server = "127.0.0.1:8080", account = "test", password = "test";
-        for (int i = 0; i + 1 < args.Length; i++)
+        bool update = false;
+        for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
@@ -24,17 +26,18 @@ public static class Program
             else if (args[i] == "--password") password = args[++i];
             else if (args[i] == "--script") script = args[++i];
             else if (args[i] == "--script-at") scriptAt = args[++i];
+            else if (args[i] == "--update") update = true;
         }
         if (script != null) Hands.Load(script);
         // The player's log shows where an exception came from.
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
-        Boot(server, account, password, scriptAt != "login");
+        Boot(server, account, password, scriptAt == "city", update);
         int run = 0;
         while (run < frames && !EngineHost.QuitRequested)
         {
             run += Step();
-            // Once the city (or with --script-at login, the login screen) shows, the script's lines in order; the run ends with the script.
-            if ((s_logIn ? s_city : s_shown) && script != null && !Hands.RunScript()) break;
+            // Once the city (--script-at login: the login screen; start: the first frame) shows, the script's lines in order; the run ends with the script.
+            if ((scriptAt == "start" || (s_logIn ? s_city : s_shown)) && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
@@ -43,10 +46,12 @@ public static class Program
 
     /// <summary>Starts the player as Unity does (a fixed frame step): a fresh engine, each scene built as it loads, the
     /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given, unless
-    /// `logIn` is false: then the login screen is left to the script's or the test's hands.</summary>
-    public static void Boot(string server, string account, string password, bool logIn = true)
+    /// `logIn` is false: then the login screen is left to the script's or the test's hands. With `update`, the launch's
+    /// resource update runs first (GameSubPackManager's update on, against the server's HTTP).</summary>
+    public static void Boot(string server, string account, string password, bool logIn = true, bool update = false)
     {
         s_logIn = logIn;
+        s_update = update;
         s_serverUrl = "http://" + server + "/";
         s_account = account;
         s_password = password;
@@ -121,8 +126,7 @@ public static class Program
     /// <summary>The first scene: its own objects; GameInitializer creates the first-load prefabs (src/Resources/NAME.prefab).</summary>
     static void BuildInit()
     {
-        GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
-        subPack.disableUpdate = true;
+        // GameInitializer wakes first, so that GameSubPackManager finds it and, with the update on, holds it until the update ends.
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
         init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager" };
         init.firstLevel = LoginLevel;
@@ -130,6 +134,12 @@ public static class Program
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
+        GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
+        subPack.disableUpdate = !s_update;
+        // The update asks the server's HTTP for the version (this app is version 1) and downloads from its update folder.
+        subPack.AppVersion = 1;
+        subPack.gameVersionURL = s_serverUrl + "GameVersion";
+        subPack.downloadURL = new[] { s_serverUrl + "update/" };
         // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
         s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
         s_loginPrefab.gameServerURL = s_serverUrl;

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -49,6 +50,48 @@ public class LoginScreenTests
         {
             if (server != null) server.Stop();
             File.Delete(accounts);
+        }
+    }
+
+    [Fact]
+    public void LaunchUpdateDownloadsTheChangedFilesReportsAFailedCheckAndStartsTheGame()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string notes = Path.Combine(folder, "zenravan_lhsl_fb1", "notes.txt"), tips = Path.Combine(folder, "zenravan_lhsl_fb1", "tips.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(notes));
+        string text = "update " + Path.GetRandomFileName();
+        File.WriteAllText(notes, text);
+        File.WriteAllText(tips, text);
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(null, null, string.Empty, log, folder);
+        server.Start(0, 0);
+        try
+        {
+            // Listed as it was, served as it is now: its check fails.
+            File.WriteAllText(tips, text.ToUpperInvariant());
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test", false, true);
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Error: crc verify failed"), 1000000));
+            Assert.Contains("label Files: zenravan_lhsl_fb1/tips.txt_", Hands.Screen());
+            Assert.DoesNotContain("notes.txt", Hands.Screen());
+
+            File.WriteAllText(tips, text);
+            Hands.Tap("ReUpdateButton");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button ConfirmButton"), 1000000));
+            Hands.Tap("ConfirmButton");
+            Assert.True(Program.RunUntil(() => Program.LoginShown, 1000));
+            lock (log)
+            {
+                Assert.Single(Regex.Matches(log.ToString(), "GET /update/zenravan_lhsl_fb1/notes.txt_"));
+                Assert.Equal(2, Regex.Matches(log.ToString(), "GET /update/zenravan_lhsl_fb1/tips.txt_").Count);
+            }
+        }
+        finally
+        {
+            server.Stop();
+            Directory.Delete(folder, true);
+            // A new process would start with the update off and no server version.
+            AppConst.IsDisableUpdate = true;
+            AppConst.ServerGameVersionCache = null;
         }
     }
 
