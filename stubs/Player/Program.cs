@@ -128,7 +128,7 @@ public static class Program
     {
         // GameInitializer wakes first, so that GameSubPackManager finds it and, with the update on, holds it until the update ends.
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
@@ -140,6 +140,10 @@ public static class Program
         subPack.AppVersion = 1;
         subPack.gameVersionURL = s_serverUrl + "GameVersion";
         subPack.downloadURL = new[] { s_serverUrl + "update/" };
+        // The log kept in OutLog.txt; its upload on pause goes to --server's host, not to the inspector's address.
+        OutputLog log = Add<OutputLog>(Root("OutputLog"));
+        log.uploadToFtp = true;
+        log.ftpUri = "ftp://" + new Uri(s_serverUrl).Host + "/";
         // --server: the loaded LoginManager prefab points there before GameInitializer instantiates it (held: the template stays loaded).
         s_loginPrefab = Resources.Load<LoginManager>("LoginManager");
         s_loginPrefab.gameServerURL = s_serverUrl;
@@ -149,7 +153,7 @@ public static class Program
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
     static void BuildLogin()
     {
-        Initializer(UIGroupType.Login);
+        Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
         LoginMainPanel main = Add<LoginMainPanel>(root);
@@ -162,6 +166,7 @@ public static class Program
         login.userName = Add<UIInput>(Child(login.normalLoginPanel, "UserName"));
         login.passWord = Add<UIInput>(Child(login.normalLoginPanel, "PassWord"));
         login.loginButton = Add<UIButton>(Child(login.normalLoginPanel, "LoginButton"));
+        Add<MasterAudioPlaySound>(login.loginButton.gameObject).trigger = MasterAudioPlaySound.Trigger.OnClick;
         login.browseServerButton = Add<UIButton>(Child(login.normalLoginPanel, "BrowseServerButton"));
         login.quickStartBtn = Add<UIButton>(Child(login.normalLoginPanel, "QuickStartButton"));
         login.currentServer = Add<UILabel>(Child(login.normalLoginPanel, "CurrentServer"));
@@ -255,7 +260,7 @@ public static class Program
     /// <summary>The main city: its initializer and the scene's managers.</summary>
     static void BuildMain()
     {
-        Initializer(UIGroupType.Main);
+        Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
         // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
         GameObject sceneGo = Root("MainSceneManager");
@@ -272,10 +277,11 @@ public static class Program
         scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
-    static void Initializer(UIGroupType group)
+    static void Initializer(UIGroupType group, string music)
     {
         LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
         init.uiGroup = group;
+        init.backGroundMusic = music;
         init.preloadPanelList = new List<PanelType>();
     }
 
