@@ -71,8 +71,10 @@ public class LoginScreenTests
             File.WriteAllText(tips, text.ToUpperInvariant());
             Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test", false, true);
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Error: crc verify failed"), 1000000));
-            Assert.Contains("label Files: zenravan_lhsl_fb1/tips.txt_", Hands.Screen());
-            Assert.DoesNotContain("notes.txt", Hands.Screen());
+            string screen = Hands.Screen();
+            Assert.Contains("label State: Downloading the resources...\n  label Size: 0.00 MB / 0.00 MB\n", screen);
+            Assert.Contains("label Files: zenravan_lhsl_fb1/tips.txt_", screen);
+            Assert.DoesNotContain("notes.txt", screen);
 
             File.WriteAllText(tips, text);
             Hands.Tap("ReUpdateButton");
