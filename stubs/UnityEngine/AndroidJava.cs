@@ -18,6 +18,7 @@ namespace UnityEngine
             if (methodName == "getCurReachabilityStatus") return (ReturnType)(object)(Application.internetReachability == NetworkReachability.NotReachable ? 0 : 1);
             return default(ReturnType);
         }
+
         public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
         public void Dispose() { }
     }
