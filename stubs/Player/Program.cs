@@ -80,6 +80,7 @@ public static class Program
 
     static string s_state;
     static bool s_typed, s_shown, s_city, s_logIn;
+    static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
     /// the login button; note when the city shows.</summary>
@@ -102,6 +103,19 @@ public static class Program
             Hands.Type("PassWord", s_password);
             Hands.Tap("LoginButton");
             s_typed = true;
+        }
+        // A new account: the user confirms the name the create-character screen shows; with none (the code's tip shows),
+        // rolls one and confirms again.
+        CreateCharacterPanel create = s_logIn && now == "LoginSuccessNoPlayer" ? UnityEngine.Object.FindObjectOfType<CreateCharacterPanel>() : null;
+        if (create != null && create.loginPanelManager.createCharacterPanel.IsOpened && ++s_createWait % 30 == 0)
+        {
+            if (s_createWait > 30)
+            {
+                Console.Write(Hands.Screen());
+                Hands.Tap("RandomNameButton");
+            }
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
+            Hands.Tap("CreateCharacterButton");
         }
         if (!s_city && Hands.CityShown())
         {
@@ -128,7 +142,7 @@ public static class Program
     {
         // GameInitializer wakes first, so that GameSubPackManager finds it and, with the update on, holds it until the update ends.
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
@@ -153,6 +167,9 @@ public static class Program
     /// <summary>The login scene: its initializer and the login UI that lives in the scene.</summary>
     static void BuildLogin()
     {
+        // Each time the login screen comes (the start, a logout), the user logs in again.
+        s_typed = s_shown = s_city = false;
+        s_createWait = 0;
         Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
         Add<UIRoot>(root);
@@ -181,7 +198,14 @@ public static class Program
         login.platformLoginCheckPanel = Add<OpenClosePanel>(Child(loginGo, "PlatformLoginCheck"));
         main.serverPanel = Add<OpenClosePanel>(Child(root, "ServerPanel"));
         BuildServerList(main);
-        main.createCharacterPanel = Add<OpenClosePanel>(Child(root, "CreateCharacterPanel"));
+        GameObject createGo = Child(root, "CreateCharacterPanel");
+        main.createCharacterPanel = Add<OpenClosePanel>(createGo);
+        CreateCharacterPanel create = Add<CreateCharacterPanel>(createGo);
+        create.loginPanelManager = main;
+        create.nameInput = Add<UIInput>(Child(createGo, "NameInput"));
+        create.randomNameButton = Add<UIButton>(Child(createGo, "RandomNameButton"));
+        create.createCharacterButton = Add<UIButton>(Child(createGo, "CreateCharacterButton"));
+        create.returnButton = Add<UIButton>(Child(createGo, "ReturnButton"));
         GameObject noticeGo = Child(root, "LoginAnnouncementPanel");
         OpenClosePanel notice = Add<OpenClosePanel>(noticeGo);
         UITextList noticeText = Add<UITextList>(Child(noticeGo, "Text"));
@@ -257,24 +281,14 @@ public static class Program
         return row;
     }
 
-    /// <summary>The main city: its initializer and the scene's managers.</summary>
+    /// <summary>The main city: its preload of the city prefab (woken first, so the city hears the level load), then its initializer.</summary>
     static void BuildMain()
     {
+        LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
+        preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
+        preload.preloadVoiceList = new int[0];
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
-        // The city's camera stops: four scene pannings (MainSceneManager warns below four), the battle ones and the first battle's.
-        GameObject sceneGo = Root("MainSceneManager");
-        MainSceneManager scene = Add<MainSceneManager>(sceneGo);
-        scene.leftBorder = -10f;
-        scene.rightBorder = 10f;
-        scene.sceneCameraPanning = new CameraPanning[4];
-        scene.battleScenePanning = new CameraPanning[4];
-        for (int i = 0; i < 4; i++)
-        {
-            scene.sceneCameraPanning[i] = Add<CameraPanning>(Child(sceneGo, "ScenePanning" + i));
-            scene.battleScenePanning[i] = Add<CameraPanning>(Child(sceneGo, "BattlePanning" + i));
-        }
-        scene.firstBattleScenePanning = Add<CameraPanning>(Child(sceneGo, "FirstBattlePanning"));
     }
 
     static void Initializer(UIGroupType group, string music)
