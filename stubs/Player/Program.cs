@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GameUpdate;
 
 public static class Program
 {
@@ -56,7 +57,7 @@ public static class Program
         s_account = account;
         s_password = password;
         s_state = null;
-        s_typed = s_shown = s_city = false;
+        s_typed = s_shown = s_city = s_updated = false;
         EngineHost.Reset();
         EngineHost.FrameStep = 1f / 30f;
         SceneManager.sceneLoaded -= OnSceneLoaded;
@@ -79,7 +80,7 @@ public static class Program
     public static bool LoginShown { get { return s_shown; } }
 
     static string s_state;
-    static bool s_typed, s_shown, s_city, s_logIn;
+    static bool s_typed, s_shown, s_city, s_logIn, s_updated;
     static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
@@ -103,6 +104,14 @@ public static class Program
             Hands.Type("PassWord", s_password);
             Hands.Tap("LoginButton");
             s_typed = true;
+        }
+        // With the update on, the user confirms the update panel's notice once the resources are up to date.
+        GameUpdatePanel update = s_logIn && s_update && !s_updated ? UnityEngine.Object.FindObjectOfType<GameUpdatePanel>() : null;
+        if (update != null && update.confirmObj.activeInHierarchy && ResourceUpdateManager._instance.UpdateResult == ResourceUpdateResult.Success)
+        {
+            s_updated = true;
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": update done; " + update.confirmLab.text.Replace("\n", " "));
+            Hands.Tap("ConfirmButton");
         }
         // A new account: the user confirms the name the create-character screen shows; with none (the code's tip shows),
         // rolls one and confirms again.
@@ -168,7 +177,7 @@ public static class Program
     static void BuildLogin()
     {
         // Each time the login screen comes (the start, a logout), the user logs in again.
-        s_typed = s_shown = s_city = false;
+        s_typed = s_shown = s_city = s_updated = false;
         s_createWait = 0;
         Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
