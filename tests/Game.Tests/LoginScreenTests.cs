@@ -2,6 +2,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -94,6 +95,27 @@ public class LoginScreenTests
             // A new process would start with the update off and no server version.
             AppConst.IsDisableUpdate = true;
             AppConst.ServerGameVersionCache = null;
+        }
+    }
+
+    [Fact]
+    public void PushedRollingAnnouncementScrollsThroughTheCitysBanner()
+    {
+        string root = Application.dataPath + "/../";
+        GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", string.Empty, TextWriter.Null);
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            server.Push("RollingAnnouncement");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
+            // Once it has scrolled past the banner, the banner closes.
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Double gold tonight"), 2000));
+        }
+        finally
+        {
+            server.Stop();
         }
     }
 
