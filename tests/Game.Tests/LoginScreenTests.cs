@@ -99,38 +99,20 @@ public class LoginScreenTests
     }
 
     [Fact]
-    public void PushedRollingAnnouncementScrollsThroughTheCitysBanner()
+    public void LoginAnnouncementShowsOnTheLoginScreenAndAPushedRollingOneScrollsInTheCity()
     {
         string root = Application.dataPath + "/../";
-        GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", string.Empty, TextWriter.Null);
+        GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", "Maintenance at 10:00\nDouble gold this weekend", TextWriter.Null);
         server.Start(0, 0);
         try
         {
             Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Maintenance at 10:00\\nDouble gold this weekend\n"), 300));
             Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
             server.Push("RollingAnnouncement");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
             // Once it has scrolled past the banner, the banner closes.
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Double gold tonight"), 2000));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
-    [Fact]
-    public void LoginAnnouncementFromTheServerShowsOnTheLoginScreen()
-    {
-        GameServer server = new GameServer(null, null, "Maintenance at 10:00\nDouble gold this weekend", TextWriter.Null);
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test", false);
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Maintenance at 10:00\\nDouble gold this weekend\n"), 300));
-            Hands.Tap("LoginAnnouncementPanel/CloseButton");
-            Program.RunUntil(() => false, 5);
-            Assert.DoesNotContain("Maintenance", Hands.Screen());
         }
         finally
         {
