@@ -111,8 +111,8 @@ public class LoginScreenTests
             Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
             server.Push("RollingAnnouncement");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
-            // Once it has scrolled past the banner, the banner closes.
-            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Double gold tonight"), 2000));
+            // Once it has scrolled past the banner, the banner closes (the city's chat preview keeps the line).
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("label Text: [Announcement] Double gold tonight"), 2000));
         }
         finally
         {
