@@ -1,0 +1,104 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs B11 (friends) and B12 (rankings and view player): the game booted as the Player boots it, against the server
+// stand-in with the sample replies, from the city.
+public class FriendTests
+{
+    [Fact]
+    public void FriendsTradeGiftsAcceptARequestAndAFullListRefusesAnAddUntilAFriendIsRemoved()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Friendship");
+            Assert.True(Shows("button Home\n"));
+            Hands.Tap("Friends");
+            Assert.True(Shows("label Count: 2/3\n  label Received: 2/10\n  label Level: Lv.12\n  label Name: Alice\n"));
+            Hands.Tap("Row/Gift/Give");
+            Assert.True(Shows("label Name: Alice\n  label Vip: VIP 1\n  button Receive\n  button Chat\n"));
+            Hands.Tap("Row/Gift/Receive");
+            Assert.True(Shows("label Received: 3/10\n"));
+
+            Hands.Tap("Requests");
+            Hands.Tap("Row/Apply/Agree");
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Carol"), 300));
+            Hands.Tap("Search");
+            Hands.Type("Input", "Frank");
+            Hands.Tap("SearchPanel/Search");
+            Assert.True(Shows("label Name: Frank\n"));
+            Hands.Tap("Row/Add");
+            Assert.True(Shows("label Tips: Your friend list is full.\n"));
+            Assert.DoesNotContain("request ReqApplyAddRelationshipPlayerMessage", log.ToString());
+
+            Hands.Tap("YesButton");
+            Hands.Tap("Friends");
+            Hands.Tap("Del");
+            Hands.Tap("Row2/Check");
+            Hands.Tap("SureDel");
+            Assert.True(Shows("label Count: 2/3\n"));
+            Assert.DoesNotContain("Bob", Hands.Screen());
+            Hands.Tap("Search");
+            Hands.Tap("Row/Add");
+            Assert.True(Shows("label Tips: Request sent. Waiting for the answer.\n"));
+            Assert.Contains("request ReqApplyAddRelationshipPlayerMessage", log.ToString());
+        }
+        finally { Stop(server); }
+    }
+
+    [Fact]
+    public void RankingsListTheRanksAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Ranking");
+            Assert.True(Shows("label Points: x150\n"));
+            Assert.Contains("label Rank: 4\n  label Name: Hero\n  label Vip: VIP 0\n  label Guild: -\n  label Power: 1000\n  label Reward: x60\n", Hands.Screen());
+            Hands.Tap("WinTab");
+            Assert.True(Shows("label Rank: No. 1\n  label Character: Rin\n  label Fights: 120 fights\n"));
+
+            Hands.Tap("LevelTab");
+            Hands.Tap("LevelPanel/Scroll/Wrap/Row");
+            Assert.True(Shows("label Name: Zed\n  label Vip: 3\n  label Level: 30\n"));
+            Assert.Contains("label CharacterName: Kaito\n  label ArenaRank: 1\n", Hands.Screen());
+
+            Hands.Tap("CloseBtn");
+            Hands.Tap("GetReward");
+            Assert.True(Shows("label Tips: Rank points claimed.\n"));
+            Assert.Contains("label Points: x0\n", Hands.Screen());
+            Hands.Tap("YesButton");
+            Assert.False(Hands.Tap("GetReward"));
+            Assert.Contains("request ReqRankingDataMessage", log.ToString());
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqRankRewardMessage"));
+        }
+        finally { Stop(server); }
+    }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
