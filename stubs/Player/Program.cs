@@ -3,37 +3,42 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GameUpdate;
 
 public static class Program
 {
     const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main";
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
+    static bool s_update;
     static readonly List<GameObject> s_built = new List<GameObject>();
     static LoginManager s_loginPrefab;
 
     public static int Main(string[] args)
     {
         int frames = 3000;
-        string script = null, server = "127.0.0.1:8080", account = "test", password = "test";
-        for (int i = 0; i + 1 < args.Length; i++)
+        string script = null, scriptAt = "city", server = "127.0.0.1:8080", account = "test", password = "test";
+        bool update = false;
+        for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
             else if (args[i] == "--account") account = args[++i];
             else if (args[i] == "--password") password = args[++i];
             else if (args[i] == "--script") script = args[++i];
+            else if (args[i] == "--script-at") scriptAt = args[++i];
+            else if (args[i] == "--update") update = true;
         }
         if (script != null) Hands.Load(script);
         // The player's log shows where an exception came from.
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
-        Boot(server, account, password);
+        Boot(server, account, password, scriptAt == "city", update);
         int run = 0;
         while (run < frames && !EngineHost.QuitRequested)
         {
             run += Step();
-            // Once the city shows, the script's lines in order; the run ends with the script.
-            if (s_city && script != null && !Hands.RunScript()) break;
+            // Once the city (--script-at login: the login screen; start: the first frame) shows, the script's lines in order; the run ends with the script.
+            if ((scriptAt == "start" || (s_logIn ? s_city : s_shown)) && script != null && !Hands.RunScript()) break;
         }
         Console.WriteLine("[Player] stopped after " + run + " frames in scene " + SceneManager.GetActiveScene().name
             + ", login state " + (LoginManager._instance != null ? LoginManager._instance.State.ToString() : "-"));
@@ -41,14 +46,18 @@ public static class Program
     }
 
     /// <summary>Starts the player as Unity does (a fixed frame step): a fresh engine, each scene built as it loads, the
-    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given.</summary>
-    public static void Boot(string server, string account, string password)
+    /// first scene loaded; the user will log in at `server` (host:port of its HTTP) with the account given, unless
+    /// `logIn` is false: then the login screen is left to the script's or the test's hands. With `update`, the launch's
+    /// resource update runs first (GameSubPackManager's update on, against the server's HTTP).</summary>
+    public static void Boot(string server, string account, string password, bool logIn = true, bool update = false)
     {
+        s_logIn = logIn;
+        s_update = update;
         s_serverUrl = "http://" + server + "/";
         s_account = account;
         s_password = password;
         s_state = null;
-        s_typed = s_shown = s_city = false;
+        s_typed = s_shown = s_city = s_updated = false;
         EngineHost.Reset();
         EngineHost.FrameStep = 1f / 30f;
         SceneManager.sceneLoaded -= OnSceneLoaded;
@@ -67,14 +76,35 @@ public static class Program
     /// <summary>Whether the city shows (see Hands.CityShown), as the player last saw it.</summary>
     public static bool CityShown { get { return s_city; } }
 
+    static UnityNetWork s_network;
+    static bool s_locked;
+
+    /// <summary>The host's pace: a frame takes at least a millisecond of real time, and while a locking request waits for
+    /// its reply (UnityNetWork's lock) a frame takes its own 1/30 s, so the lock's timeout is counted in real seconds.</summary>
+    static void Pace()
+    {
+        UnityNetWork network = UnityNetWork._instance;
+        if (network != null && !ReferenceEquals(network, s_network))
+        {
+            s_network = network;
+            s_locked = false;
+            network.OnLockMsgStatusChangeEvent += status => s_locked = status == LockMsgStatus.Lock;
+        }
+        System.Threading.Thread.Sleep(s_locked ? (int)(EngineHost.FrameStep * 1000) : 1);
+    }
+
+    /// <summary>Whether the login screen has shown (its login panel opened).</summary>
+    public static bool LoginShown { get { return s_shown; } }
+
     static string s_state;
-    static bool s_typed, s_shown, s_city;
+    static bool s_typed, s_shown, s_city, s_logIn, s_updated;
     static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
     /// the login button; note when the city shows.</summary>
     public static int Step()
     {
+        Pace();
         int run = Hands.Step();
         LoginManager login = LoginManager._instance;
         string now = login != null ? login.State.ToString() : null;
@@ -85,7 +115,7 @@ public static class Program
             Console.WriteLine("[Player] frame " + Hands.Frame + ": login screen shown");
             s_shown = true;
         }
-        if (s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
+        if (s_logIn && s_shown && panel != null && !login.IsDownloadingServerList && !string.IsNullOrEmpty(panel.currentServer.text))
         {
             Console.WriteLine("[Player] frame " + Hands.Frame + ": server " + panel.currentServer.text + " shown; logging in as " + s_account);
             Hands.Type("UserName", s_account);
@@ -93,9 +123,17 @@ public static class Program
             Hands.Tap("LoginButton");
             s_typed = true;
         }
+        // With the update on, the user confirms the update panel's notice once the resources are up to date.
+        GameUpdatePanel update = s_logIn && s_update && !s_updated ? UnityEngine.Object.FindObjectOfType<GameUpdatePanel>() : null;
+        if (update != null && update.confirmObj.activeInHierarchy && ResourceUpdateManager._instance.UpdateResult == ResourceUpdateResult.Success)
+        {
+            s_updated = true;
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": update done; " + update.confirmLab.text.Replace("\n", " "));
+            Hands.Tap("ConfirmButton");
+        }
         // A new account: the user confirms the name the create-character screen shows; with none (the code's tip shows),
         // rolls one and confirms again.
-        CreateCharacterPanel create = now == "LoginSuccessNoPlayer" ? UnityEngine.Object.FindObjectOfType<CreateCharacterPanel>() : null;
+        CreateCharacterPanel create = s_logIn && now == "LoginSuccessNoPlayer" ? UnityEngine.Object.FindObjectOfType<CreateCharacterPanel>() : null;
         if (create != null && create.loginPanelManager.createCharacterPanel.IsOpened && ++s_createWait % 30 == 0)
         {
             if (s_createWait > 30)
@@ -129,8 +167,7 @@ public static class Program
     /// <summary>The first scene: its own objects; GameInitializer creates the first-load prefabs (src/Resources/NAME.prefab).</summary>
     static void BuildInit()
     {
-        GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
-        subPack.disableUpdate = true;
+        // GameInitializer wakes first, so that GameSubPackManager finds it and, with the update on, holds it until the update ends.
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
         init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel" };
         init.firstLevel = LoginLevel;
@@ -138,6 +175,12 @@ public static class Program
         init.gameStartAsyncPreloadConfigList = new List<string>();
         init.gameStartPreloadConfigList = new List<string>();
         init.gameStartPreloadPrefabList = new List<string>();
+        GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
+        subPack.disableUpdate = !s_update;
+        // The update asks the server's HTTP for the version (this app is version 1) and downloads from its update folder.
+        subPack.AppVersion = 1;
+        subPack.gameVersionURL = s_serverUrl + "GameVersion";
+        subPack.downloadURL = new[] { s_serverUrl + "update/" };
         // The log kept in OutLog.txt; its upload on pause goes to --server's host, not to the inspector's address.
         OutputLog log = Add<OutputLog>(Root("OutputLog"));
         log.uploadToFtp = true;
@@ -152,7 +195,7 @@ public static class Program
     static void BuildLogin()
     {
         // Each time the login screen comes (the start, a logout), the user logs in again.
-        s_typed = s_shown = s_city = false;
+        s_typed = s_shown = s_city = s_updated = false;
         s_createWait = 0;
         Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
@@ -181,6 +224,7 @@ public static class Program
         login.currentServerPlatformId = Add<UILabel>(Child(login.platformLoginPanel, "CurrentServerId"));
         login.platformLoginCheckPanel = Add<OpenClosePanel>(Child(loginGo, "PlatformLoginCheck"));
         main.serverPanel = Add<OpenClosePanel>(Child(root, "ServerPanel"));
+        BuildServerList(main);
         GameObject createGo = Child(root, "CreateCharacterPanel");
         main.createCharacterPanel = Add<OpenClosePanel>(createGo);
         CreateCharacterPanel create = Add<CreateCharacterPanel>(createGo);
@@ -189,8 +233,79 @@ public static class Program
         create.randomNameButton = Add<UIButton>(Child(createGo, "RandomNameButton"));
         create.createCharacterButton = Add<UIButton>(Child(createGo, "CreateCharacterButton"));
         create.returnButton = Add<UIButton>(Child(createGo, "ReturnButton"));
+        GameObject noticeGo = Child(root, "LoginAnnouncementPanel");
+        OpenClosePanel notice = Add<OpenClosePanel>(noticeGo);
+        UITextList noticeText = Add<UITextList>(Child(noticeGo, "Text"));
+        noticeText.textLabel = Add<UILabel>(noticeText.gameObject);
+        noticeText.scrollBar = Add<UIScrollBar>(Child(noticeGo, "ScrollBar"));
+        Add<LoginAnnouncementPanel>(noticeGo).announcementText = noticeText;
+        EventDelegate.Add(Add<UIButton>(Child(noticeGo, "CloseButton")).onClick, notice.ClosePanel);
+        GameObject retrieveGo = Child(root, "RetrieveServerListPanel");
+        Add<OpenClosePanel>(retrieveGo);
+        RetrieveServerListPanel retrieve = Add<RetrieveServerListPanel>(retrieveGo);
+        retrieve.connectingPanel = Child(retrieveGo, "Connecting").transform;
+        retrieve.connectingLabel = Add<UILabel>(Child(retrieve.connectingPanel.gameObject, "ConnectingLabel"));
+        retrieve.reconnectPanel = Child(retrieveGo, "Reconnect").transform;
+        retrieve.failMessageLabel = Add<UILabel>(Child(retrieve.reconnectPanel.gameObject, "FailMessage"));
+        retrieve.confirmBtn = Add<UIButton>(Child(retrieve.reconnectPanel.gameObject, "ConfirmButton"));
+        retrieve.confirmBtnLabel = Add<UILabel>(Child(retrieve.confirmBtn.gameObject, "Label"));
         LoginSuccessHandler success = Add<LoginSuccessHandler>(Root("LoginSuccessHandler"));
         success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
+    }
+
+    /// <summary>The server list (on the login UI's ServerPanel): group tabs, server rows and the rows of the servers played on.</summary>
+    static void BuildServerList(LoginMainPanel main)
+    {
+        GameObject go = main.serverPanel.gameObject;
+        ServerListPanel list = Add<ServerListPanel>(go);
+        list.loginPanelManager = main;
+        list.returnButton = Add<UIButton>(Child(go, "ReturnButton"));
+        list.changeServerButton = Add<UIButton>(Child(go, "ChangeServerButton"));
+        list.lastServerGroupBtn = Add<UIToggle>(Child(go, "LastServerTab"));
+        list.lastServerGroupBtn.group = 1;
+        list.recommendServerGroup = GroupTab(list, go, "RecommendTab");
+        list.serverGroupGrid = Add<UIGrid>(Child(go, "GroupGrid"));
+        // The tabs in the grid are named by group id, which the grid's sort reads as a number.
+        list.templateServerGroup = GroupTab(list, list.serverGroupGrid.gameObject, "0");
+        list.serverListPanel = Child(go, "ServerList");
+        list.serverListScrollView = Add<UIScrollView>(list.serverListPanel);
+        list.serverListGrid = Add<UIGrid>(Child(list.serverListPanel, "Grid"));
+        list.templateServerInfoItem = ServerRow(list, Child(list.serverListGrid.gameObject, "ServerRow"));
+        list.curSelectHighLight = Child(list.serverListPanel, "SelectHighLight").transform;
+        list.lastServerPlayerPanel = Child(go, "LastServerList");
+        list.serverPlayerListScrollView = Add<UIScrollView>(list.lastServerPlayerPanel);
+        list.lastServerPlayerGrid = Add<UIGrid>(Child(list.lastServerPlayerPanel, "Grid"));
+        GameObject playerGo = Child(list.lastServerPlayerGrid.gameObject, "ServerPlayerRow");
+        list.templateServerPlayerItem = Add<ServerPlayerItem>(playerGo);
+        list.templateServerPlayerItem.serverInfo = ServerRow(list, Child(playerGo, "Server"));
+        list.templateServerPlayerItem.playerLevelLab = Add<UILabel>(Child(playerGo, "Level"));
+        list.templateServerPlayerItem.playerNameLab = Add<UILabel>(Child(playerGo, "Name"));
+        list.templateServerPlayerItem.characterHead = Add<CharacterHeadIcon>(Child(playerGo, "Head"));
+        list.curSelecPlayertHighLight = Child(list.lastServerPlayerPanel, "SelectHighLight").transform;
+    }
+
+    /// <summary>A server group tab: one of the exclusive toggles of group 1.</summary>
+    static ServerGroupItem GroupTab(ServerListPanel list, GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        ServerGroupItem tab = Add<ServerGroupItem>(go);
+        tab.serverListPanel = list;
+        tab.toggle = Add<UIToggle>(go);
+        tab.toggle.group = 1;
+        tab.groupNameLab = Add<UILabel>(Child(go, "Name"));
+        return tab;
+    }
+
+    /// <summary>A server row: the row is its select button.</summary>
+    static ServerInfoItem ServerRow(ServerListPanel list, GameObject go)
+    {
+        ServerInfoItem row = Add<ServerInfoItem>(go);
+        row.serverListPanel = list;
+        row.serverNameLab = Add<UILabel>(Child(go, "Name"));
+        row.selectBtn = Add<UIButton>(go);
+        row.stateSpr = Add<UISprite>(Child(go, "State"));
+        row.newTag = Child(go, "NewTag");
+        return row;
     }
 
     /// <summary>The main city: its preload of the city prefab (woken first, so the city hears the level load), then its initializer.</summary>
