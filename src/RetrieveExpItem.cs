@@ -27,6 +27,8 @@ public class RetrieveExpItem : MonoBehaviour
 
     void Awake()
     {
+        EventDelegate.Add(buyBtn.onClick, OnBuyExp);
+        EventDelegate.Add(buyBtn2.onClick, OnBuyObsolutelyExp);
     }
 
     /// <summary>
@@ -102,9 +104,6 @@ public class RetrieveExpItem : MonoBehaviour
         labelTips.text = strTips;
     }
 
-    /// <summary>
-    /// Neither buy handler is bound in this class; some other code must hook them to the buttons.
-    /// </summary>
     void OnBuyExp()
     {
         RetrieveMgr mgr = Singleton<GameManager>.Instance.RetrieveMgr;

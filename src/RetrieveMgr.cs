@@ -303,6 +303,7 @@ public class RetrieveMgr : GameSystem
             return;
 
         _isSystemOpen = IsMeetOpenCondition();
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Retrieve, _isSystemOpen);
     }
 
     private void UpdateCanRetrieveState()

@@ -29,11 +29,24 @@ public class RetrievePanel : MonoBehaviour
 
     void Awake()
     {
+        _openClosePanel = GetComponent<OpenClosePanel>();
+        _openClosePanel.OnOpenStartEvent += OnPanelOpenStart;
+
+        RetrieveMgr mgr = Singleton<GameManager>.Instance.RetrieveMgr;
+        mgr.InitRetrieveInfoEvent += OnInitValue;
+        mgr.CanRetrieveEvent += OnCanRetrieve;
+
+        healthItem.BuyEvent += OnBuyHealth;
+        expItem.BuyEvent += OnBuyExp;
+
+        EventDelegate.Add(btnHealth.onClick, OnClickHealth);
+        EventDelegate.Add(btnExp.onClick, OnClickExp);
+        EventDelegate.Add(btnLeft.onClick, OnLeft);
+        EventDelegate.Add(btnRight.onClick, OnRight);
     }
 
     /// <summary>
-    /// Unsubscribes from manager, panel and item events. The subscriptions themselves are not made
-    /// in this class, and Awake is empty.
+    /// Unsubscribes from manager, panel and item events.
     /// </summary>
     void OnDestroy()
     {

@@ -1,0 +1,99 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs B16 (stamina and exchange) and B17 (retrieve): the game booted as the Player boots it, against the server
+// stand-in with the sample replies, from the city.
+public class StaminaTests
+{
+    [Fact]
+    public void ReadyMealIsClaimedAndSoulsExchangeForGoldWithinTheDaysCount()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            // The HUD binds its add buttons in Start, the frame after the city shows.
+            Program.RunUntil(() => false, 2);
+            Hands.Tap("Gold/Add");
+            Assert.True(Shows("label Count:  x1600\n  label SoulCost:  x40\n  label Chance: Exchanges left today: 1\n"));
+            Hands.Tap("BtnExchange");
+            Assert.True(Shows("label Chance: Exchanges left today: 0\n"));
+            Assert.Contains("label Gold: 11600\n  button Add\n  label Soul: 460\n", Hands.Screen());
+            Hands.Tap("BtnExchange");
+            Assert.True(Shows("label Tips: No exchanges left today. A higher VIP level gives more.\n"));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqSoulExchangeMessage"));
+
+            // The fourth stamina exchange costs more souls than the player has.
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+            Hands.Tap("Stamina/Add");
+            Assert.True(Shows("label SoulCost:  x800\n"));
+            Hands.Tap("BtnExchange");
+            Assert.True(Shows("label Tips: Not enough souls. Recharge?\n"));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqSoulExchangeMessage"));
+
+            Hands.Tap("NoButton");
+            Hands.Tap("OnLineActivity");
+            Assert.True(Shows("label Time: 12:00 - 14:00\n  label Cooked: Ready\n  button BtnReceive\n"));
+            Assert.Contains("label Time: 21:00 - 23:00\n  label Cooking: Cooking\n", Hands.Screen());
+            Assert.Single(Regex.Matches(Hands.Screen(), "button BtnReceive"));
+            Hands.Tap("Meal2/BtnReceive");
+            Assert.True(Shows("label Time: 12:00 - 14:00\n  label Eaten: Eaten\n"));
+            Assert.DoesNotContain("button BtnReceive", Hands.Screen());
+            Assert.Contains("request ReqReceiveStaminaMessage", log.ToString());
+        }
+        finally { Stop(server); }
+    }
+
+    [Fact]
+    public void MissedStaminaIsBoughtBackAndExpBeyondTheSoulsIsRefused()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Retrieve");
+            Assert.True(Shows("label Date: 2/9\n"));
+            Assert.Contains("label Tips: 2/9: 2 missed stamina exchanges, 60 stamina each.\n  label Price: x100\n", Hands.Screen());
+            Hands.Tap("Health/BtnBuy");
+            Assert.True(Shows("label Tips: Spend 100 souls to retrieve the stamina?\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Tips: 2/9: 1 missed stamina exchanges, 60 stamina each.\n  label Price: x200\n"));
+            Assert.Contains("request ReqBuyHealthMessage", log.ToString());
+
+            Hands.Tap("ExpTab");
+            Assert.True(Shows("label Price2: x600\n"));
+            Hands.Tap("BtnBuy2");
+            Assert.True(Shows("label Tips: Spend 600 souls to retrieve 1000 exp?\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Tips: Not enough souls. Recharge?\n"));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqBuyHealthMessage"));
+        }
+        finally { Stop(server); }
+    }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
