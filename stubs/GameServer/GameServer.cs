@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -12,22 +13,29 @@ using System.Threading;
 using LitJson;
 
 /// <summary>
-/// Serves on 127.0.0.1: over HTTP the server list (one server: itself, in a group of every
-/// ServerGroupType) and the announcement; over TCP the frames UnityNetWork writes (int length,
+/// Serves on 127.0.0.1: over HTTP the server list (two servers, both itself: "GameServer" in the
+/// Recommend group, and "GameServer 2", a new one, with it in the Common group) and the announcement; over TCP the frames UnityNetWork writes (int length,
 /// int id, body). It answers the login handshake from the account file, logs every request by
 /// class name and answers any other request with the replies the replies file lists for it.
 ///
-/// Account file, one account a line: name password [player name]; "-" is an empty password. An
-/// unknown account logs in as a new account with no player.
+/// Account file, one account a line: name password [player name]; "-" is an empty password. These
+/// accounts are on server 1; an unknown account, or one on another server, logs in as a new account
+/// with no player.
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
 /// %20 for a space; a list or a bean as JSON, e.g. Mails=[{"MailId":1}]). The replies of "GameStart"
 /// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
+///
+/// Update folder (optional): the launch update's files. "…GameVersion" answers the version (app 1,
+/// resources 1), "update/GameResVersion1.gif" lists the folder's files (name|version|size|crc, the
+/// version being the CRC, so a changed file is a new file), "update/NAME_VERSION" serves a file as
+/// it is now. The list is read when the server is made.
 /// </summary>
 public class GameServer
 {
     private class Account
     {
         public long id;
+        public int serverId = 1;
         public string name;
         public string password;
         public string playerName;
@@ -38,13 +46,15 @@ public class GameServer
     private Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
     private Dictionary<string, List<string[]>> _replies = new Dictionary<string, List<string[]>>();
     private string _announcement;
+    private Dictionary<string, string> _updateFiles = new Dictionary<string, string>();
+    private byte[] _resourceList;
     private TextWriter _log;
     private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     private TcpListener _http;
     private TcpListener _tcp;
     private List<NetworkStream> _sessions = new List<NetworkStream>();
 
-    public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log)
+    public GameServer(string accountFile, string repliesFile, string announcement, TextWriter log, string updateFolder = null)
     {
         _announcement = announcement;
         _log = log;
@@ -64,6 +74,10 @@ public class GameServer
                 replies = _replies[words[0]] = new List<string[]>();
             }
             replies.Add(words);
+        }
+        if (updateFolder != null)
+        {
+            ReadUpdate(updateFolder);
         }
     }
 
@@ -146,22 +160,42 @@ public class GameServer
         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
         string[] request = (reader.ReadLine() ?? string.Empty).Split(' ');
         string line;
+        int length = 0;
         while (!string.IsNullOrEmpty(line = reader.ReadLine()))
         {
+            if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+            {
+                length = int.Parse(line.Substring(15).Trim());
+            }
         }
+        // A posted form (the update's version request) is read and not used.
+        reader.ReadBlock(new char[length], 0, length);
         string path = request.Length > 1 ? request[1].Split('?')[0] : string.Empty;
         Log(string.Format("http {0} {1}", request[0], path));
 
-        string body = null;
+        byte[] body = null;
+        string file;
         if (path.EndsWith("ServerList.txt"))
         {
-            body = ServerList();
+            body = Encoding.UTF8.GetBytes(ServerList());
         }
         else if (path.EndsWith("announcement.txt"))
         {
-            body = _announcement;
+            body = Encoding.UTF8.GetBytes(_announcement);
         }
-        byte[] content = Encoding.UTF8.GetBytes(body ?? string.Empty);
+        else if (path.EndsWith("GameVersion") && _resourceList != null)
+        {
+            body = Encoding.UTF8.GetBytes(GameVersion());
+        }
+        else if (path == "/update/GameResVersion1.gif")
+        {
+            body = _resourceList;
+        }
+        else if (path.StartsWith("/update/") && _updateFiles.TryGetValue(path.Substring(8), out file))
+        {
+            body = File.ReadAllBytes(file);
+        }
+        byte[] content = body ?? new byte[0];
         string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
             body != null ? "200 OK" : "404 Not Found", content.Length);
         byte[] headBytes = Encoding.ASCII.GetBytes(head);
@@ -169,30 +203,91 @@ public class GameServer
         stream.Write(content, 0, content.Length);
     }
 
+    /// <summary>
+    /// The answer the update's version request gets: the app the Player plays (1), so only the
+    /// resources update, and the resource list GameResVersion1.gif.
+    /// </summary>
+    private static string GameVersion()
+    {
+        Dictionary<string, object> version = new Dictionary<string, object>();
+        version["appVersion"] = 1;
+        version["resourceVersion"] = 1;
+        version["appUrl"] = string.Empty;
+        version["isTest"] = 0;
+        version["isReleaseAssets"] = 0;
+        Dictionary<string, object> answer = new Dictionary<string, object>();
+        answer["code"] = 0;
+        answer["data"] = JsonMapper.ToJson(version);
+        return JsonMapper.ToJson(answer);
+    }
+
+    /// <summary>
+    /// The resource list of the folder's files as the client reads it: an int (0), the list's
+    /// version in 20 bytes, then the zlib-compressed lines.
+    /// </summary>
+    private void ReadUpdate(string folder)
+    {
+        string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+        Array.Sort(files, StringComparer.Ordinal);
+        StringBuilder lines = new StringBuilder();
+        foreach (string file in files)
+        {
+            string name = Path.GetRelativePath(folder, file).Replace('\\', '/');
+            string crc = FileToCRC32.GetFileCRC32(file);
+            _updateFiles[name + "_" + crc] = file;
+            lines.Append(name).Append('|').Append(crc).Append('|').Append(new FileInfo(file).Length).Append('|').Append(crc).Append('\n');
+        }
+        MemoryStream list = new MemoryStream();
+        list.Write(new byte[4], 0, 4);
+        list.Write(Encoding.UTF8.GetBytes("1".PadRight(20)), 0, 20);
+        using (ZLibStream zlib = new ZLibStream(list, CompressionLevel.Optimal, true))
+        {
+            byte[] text = Encoding.UTF8.GetBytes(lines.ToString());
+            zlib.Write(text, 0, text.Length);
+        }
+        _resourceList = list.ToArray();
+    }
+
     private string ServerList()
     {
-        ServerInfo server = new ServerInfo();
-        server.id = 1;
-        server.name = "GameServer";
-        server.no = 1;
-        server.ip = "127.0.0.1";
-        server.port = TcpPort;
-        server.state = 1;
+        ServerInfo first = Server(1, "GameServer", 0);
+        ServerInfo second = Server(2, "GameServer 2", 2);
         List<ServerGroupInfo> groups = new List<ServerGroupInfo>();
-        foreach (ServerGroupType type in Enum.GetValues(typeof(ServerGroupType)))
-        {
-            ServerGroupInfo group = new ServerGroupInfo();
-            group.id = groups.Count + 1;
-            group.name = type.ToString();
-            group.type = (int)type;
-            group.serverList = new List<ServerInfo> { server };
-            groups.Add(group);
-        }
-        // The fields of ServerListInfo.
+        groups.Add(Group(1, ServerGroupType.Recommend, first));
+        groups.Add(Group(2, ServerGroupType.Common, second, first));
+        // The fields of ServerListInfo; a version above the client's (1.00.0000), which takes a
+        // client at or above it for a review build and shows it the test groups only.
         Dictionary<string, object> info = new Dictionary<string, object>();
-        info["version"] = "1.0.0";
+        info["version"] = "9.0.0";
         info["serverGroupList"] = groups;
         return JsonMapper.ToJson(info);
+    }
+
+    /// <summary>
+    /// Every server is this one (same TCP port); the login names the server, and each server has
+    /// its own accounts.
+    /// </summary>
+    private ServerInfo Server(int id, string name, byte newTag)
+    {
+        ServerInfo server = new ServerInfo();
+        server.id = id;
+        server.name = name;
+        server.no = id;
+        server.ip = "127.0.0.1";
+        server.port = TcpPort;
+        server.state = (byte)ServerState.Normal;
+        server.newTag = newTag;
+        return server;
+    }
+
+    private static ServerGroupInfo Group(int id, ServerGroupType type, params ServerInfo[] servers)
+    {
+        ServerGroupInfo group = new ServerGroupInfo();
+        group.id = id;
+        group.name = type.ToString();
+        group.type = (int)type;
+        group.serverList = new List<ServerInfo>(servers);
+        return group;
     }
 
     private void ServeGame(TcpClient client)
@@ -289,9 +384,10 @@ public class GameServer
             lock (_accounts)
             {
                 Account known;
-                if (!_accounts.TryGetValue(login.Name, out known))
+                if (!_accounts.TryGetValue(login.ServerId + "/" + login.Name, out known))
                 {
                     known = new Account();
+                    known.serverId = login.ServerId;
                     known.name = login.Name;
                     known.password = login.Password;
                     AddAccount(known);
@@ -472,7 +568,7 @@ public class GameServer
     {
         account.id = 10001 + _accounts.Count;
         account.createTime = _openTime;
-        _accounts[account.name] = account;
+        _accounts[account.serverId + "/" + account.name] = account;
     }
 
     private bool HasPlayerName(string name)
