@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (not the engine): AnimationCurve (Hermite curve through its keys) and Keyframe.
+// Stand-in of the Unity engine (not the engine): AnimationCurve (Hermite curve through its keys, serialized as m_Keys in time order) and Keyframe.
 using System;
 using System.Collections.Generic;
 
@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        float m_Time, m_Value, m_InTangent, m_OutTangent;
+        [SerializeField] float m_Time, m_Value, m_InTangent, m_OutTangent;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
@@ -23,7 +23,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
