@@ -35,9 +35,11 @@ namespace UnityEngine
 
         internal static void Fill(object target, JsonElement json, Func<string, Type, Object> resolve)
         {
+            // A reference to another prefab loads it (and fills it) in the middle of this fill: keep this resolver.
+            Func<string, Type, Object> outer = s_resolve;
             s_resolve = resolve;
             try { FillObject(target, json, 0); }
-            finally { s_resolve = null; }
+            finally { s_resolve = outer; }
         }
 
         internal static FieldInfo[] Fields(Type type)
