@@ -28,7 +28,7 @@ public class GameSetting
             }
 
             _backgroundVolume = value;
-            PersistentAudioSettings.MusicVolume = 0;
+            PersistentAudioSettings.MusicVolume = value;
         }
     }
 
@@ -46,7 +46,7 @@ public class GameSetting
             }
 
             _effectVolume = value;
-            PersistentAudioSettings.MixerVolume = 0;
+            PersistentAudioSettings.MixerVolume = value;
         }
     }
 
@@ -69,8 +69,8 @@ public class GameSetting
 
     public void Apply()
     {
-        PersistentAudioSettings.MusicVolume = 0;
-        PersistentAudioSettings.MixerVolume = 0;
+        PersistentAudioSettings.MusicVolume = _backgroundVolume;
+        PersistentAudioSettings.MixerVolume = _effectVolume;
         Singleton<BattleConfigManager>.Instance.ControllMode = _controllMode;
     }
 

@@ -66,6 +66,7 @@ public static class Hands
         string[] words = line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (words[0] == "tap" && words.Length > 1) Tap(words[1]);
         else if (words[0] == "type" && words.Length > 1) Type(words[1], words.Length > 2 ? words[2] : "");
+        else if (words[0] == "slide" && words.Length > 2) Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
         else if (words[0] == "screen") Console.Write(Screen());
         else if (words[0] == "pause")
         {
@@ -108,6 +109,17 @@ public static class Hands
         }
         input.value = text;
         input.Submit();
+        return true;
+    }
+
+    /// <summary>Drags the UISlider named so to the value (0..1), as NGUI's drag of its thumb does (its onChange runs).
+    /// False when there is no such slider.</summary>
+    public static bool Slide(string name, float value)
+    {
+        GameObject go = Find(name);
+        UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+        if (slider == null) return false;
+        slider.value = value;
         return true;
     }
 
