@@ -1,0 +1,132 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs B03 (dialogs and tips) and B05 (settings, feedback, strategy guide): the game booted as the Player boots it,
+// against the server stand-in with the sample replies, from the city.
+public class DialogTests
+{
+    [Fact]
+    public void B03_AClaimShowsItsRewardsWithTipsAHelpButtonItsHelpAndTheAlertsNoAndYesEachDoTheirPart()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("Mail");
+            Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
+            Hands.Tap("MailContent/Back/BtnPick");
+            Assert.True(Shows("panel RewardPanel: RewardPanel(Clone)\n  button 2\n  label Count: x500\n  button 1001\n  label Count: x1\n  button BtnOk\n"));
+            Hands.Tap("Items/2");
+            Assert.True(Shows("label Name: Gold\n  label CountDes: Owned:\n  label Count: 10000\n  label Desc: Spent on upgrades, draws and the shops.\n"));
+            Hands.Tap("Background");
+            Hands.Tap("BtnOk");
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel RewardPanel"), 10));
+            Hands.Tap("BtnClose");
+
+            Assert.True(Program.RunUntil(() => Program.CityShown, 100));
+            Hands.Tap("Sign");
+            Assert.True(Shows("button BtnHelp\n"));
+            Hands.Tap("BtnHelp");
+            Assert.True(Shows("panel HelpPanel: HelpPanel(Clone)\n  label Text: Sign in once a day to claim the day's reward.\\nA missed day can be made up for souls.\n"));
+            Hands.Tap("BtnClose");
+            Hands.Tap("BtnClose");
+
+            Assert.True(Program.RunUntil(() => Program.CityShown, 100));
+            Hands.Tap("GameSetting");
+            Assert.True(Shows("button LogoutButton\n"));
+            Hands.Tap("LogoutButton");
+            Assert.True(Shows("label Tips: Log out and return to the login screen?\n  button YesButton\n  label Label: OK\n  button NoButton\n  label Label: No\n"));
+            Hands.Tap("NoButton");
+            Program.RunUntil(() => false, 10);
+            Assert.DoesNotContain("panel AlertMessage", Hands.Screen());
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Hands.Tap("LogoutButton");
+            Assert.True(Shows("button NoButton\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => SceneManager.GetActiveScene().name == "Login", 100));
+        }
+        finally { Stop(server); }
+    }
+
+    [Fact]
+    public void B05_SettingsAreSentAndKeptFeedbackGoesOnceAndTheGuideShowsItsRowsAndALockedLinksTip()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            Hands.Tap("GameSetting");
+            Assert.True(Shows("label Value: 100%\n  label Value: 100%\n"));
+            Wait();
+            Assert.True(Hands.Slide("BackgroundVolume", 0.5f));
+            Hands.Tap("Gesture");
+            Hands.Tap("SuggestButton");
+            Wait();
+            Hands.Type("SuggestInput", "The boss is too hard.");
+            Hands.Tap("BtnSend");
+            Assert.True(Shows("button BtnSend (off)\n  label CountDown: You can send again in "));
+            Assert.False(Hands.Tap("BtnSend"));
+            // The GM's answer shows when the panel opens again.
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("reply ResGmSuggestToPlayerMessage"), 300));
+            Wait();
+            Hands.Tap("SuggestPanel/CloseButton");
+            Hands.Tap("SuggestButton");
+            Assert.True(Shows("label Notice: Thank you, we will look into it.\n"));
+            Hands.Tap("SuggestPanel/CloseButton");
+            Hands.Tap("CloseButton");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 100));
+            Assert.Contains("request ReqSyncPlayerControlModeMessage", log.ToString());
+            // The settings go at the start and, changed, as the panel closes.
+            Assert.True(Program.RunUntil(() => log.ToString().LastIndexOf("request ReqPlayerSettingMessage") > log.ToString().IndexOf("request ReqPlayerSuggestToGMMessage"), 300));
+            Hands.Tap("GameSetting");
+            Assert.True(Shows("label Value: 50%\n  label Value: 100%\n"));
+            Hands.Tap("CloseButton");
+
+            Assert.True(Program.RunUntil(() => Program.CityShown, 100));
+            Hands.Tap("Strategy");
+            Assert.True(Shows("label Title: Getting started\n"));
+            Assert.Contains("label Question: How do I get more gold?\n", Hands.Screen());
+            Assert.Contains("button 1\n  label Label: Go to the arena\n", Hands.Screen());
+            Hands.Tap("Links/1");
+            Assert.True(Shows("label Tips: This feature is not open yet."));
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnFAQ");
+            Hands.Tap("BtnSelect");
+            Hands.Tap("FAQSelect/Scroll/Grid/1");
+            Assert.True(Shows("label TypeName: Rewards\n  button BtnSelect\n  label Question: How do I get more gold?\n"));
+            Assert.DoesNotContain("When does the arena open?", Hands.Screen());
+        }
+        finally { Stop(server); }
+    }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    // What the user takes to see the panel before tapping in it.
+    static void Wait()
+    {
+        Program.RunUntil(() => false, 5);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
