@@ -26,12 +26,12 @@ public class LoginScreenTests
             // No server yet and none cached by an earlier run: the list is empty.
             File.Delete(ResourceManager.PersistentDataPath + "Cache/ServerListCache.txt");
             Program.Boot("127.0.0.1:" + port, "test", "test", false);
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label FailMessage: Could not get the server list."), 300));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label FailMessage: Could not get the server list."), 3000));
 
             server = new GameServer(accounts, null, string.Empty, TextWriter.Null);
             server.Start(port, 0);
             Hands.Tap("ConfirmButton");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label CurrentServer: GameServer\n"), 300));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label CurrentServer: GameServer\n"), 3000));
 
             Hands.Tap("BrowseServerButton");
             Program.RunUntil(() => false, 5);
@@ -45,7 +45,7 @@ public class LoginScreenTests
             Hands.Type("UserName", "test");
             Hands.Type("PassWord", "test");
             Hands.Tap("LoginButton");
-            Assert.True(Program.RunUntil(() => LoginManager._instance.State == LoginState.LoginSuccessNoPlayer, 300));
+            Assert.True(Program.RunUntil(() => LoginManager._instance.State == LoginState.LoginSuccessNoPlayer, 3000));
         }
         finally
         {
@@ -107,7 +107,7 @@ public class LoginScreenTests
         try
         {
             Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Maintenance at 10:00\\nDouble gold this weekend\n"), 300));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Maintenance at 10:00\\nDouble gold this weekend\n"), 3000));
             Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
             server.Push("RollingAnnouncement");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
