@@ -10,7 +10,7 @@ public class BattleTests
     [Fact]
     public void StoryLevelFromTheBattleGateIsWonAndItsResultLeadsBackToTheCity()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToLevel(TextWriter.Synchronized(log));
         try
         {
@@ -33,7 +33,7 @@ public class BattleTests
     [Fact]
     public void PausedBattleGoesOnAndQuittingLosesItBackToTheCity()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToLevel(TextWriter.Synchronized(log));
         try
         {

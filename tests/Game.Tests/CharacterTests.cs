@@ -66,7 +66,7 @@ public class CharacterTests
 
     static void Run(System.Action<StringWriter> job)
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
             string.Empty, TextWriter.Synchronized(log));
         server.Start(0, 0);

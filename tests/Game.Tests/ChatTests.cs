@@ -11,7 +11,7 @@ public class ChatTests
     [Fact]
     public void WorldLineWithAnEmojiIsSentListedAndPreviewedAndAnEmptyLineIsNot()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")), TextWriter.Synchronized(log));
         try
         {
@@ -53,7 +53,7 @@ public class ChatTests
     [Fact]
     public void GmCommandIsSentItsDebugReplySavedAndShownAndItsMuteHoldsTheNextLine()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"))
             .Replace("ReqPlayerGmMessage ResDebugMessage Debug=1", "ReqPlayerGmMessage ResDebugMessage Debug=0");
         GameServer server = StartServer(replies, TextWriter.Synchronized(log));

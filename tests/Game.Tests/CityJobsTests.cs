@@ -12,7 +12,7 @@ public class CityJobsTests
     {
         string replies = Path.GetTempFileName();
         File.WriteAllText(replies, File.ReadAllText(SampleReplies) + extra);
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(Application.dataPath + "/../stubs/Player/accounts.txt", replies, string.Empty, log);
         server.Start(0, 0);
         try

@@ -11,7 +11,7 @@ public class DialogTests
     [Fact]
     public void B03_AClaimShowsItsRewardsWithTipsAHelpButtonItsHelpAndTheAlertsNoAndYesEachDoTheirPart()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -54,7 +54,7 @@ public class DialogTests
     [Fact]
     public void B05_SettingsAreSentAndKeptFeedbackGoesOnceAndTheGuideShowsItsRowsAndALockedLinksTip()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {

@@ -11,7 +11,7 @@ public class FriendTests
     [Fact]
     public void FriendsTradeGiftsAcceptARequestAndAFullListRefusesAnAddUntilAFriendIsRemoved()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -53,7 +53,7 @@ public class FriendTests
     [Fact]
     public void RankingsListTheRanksAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {

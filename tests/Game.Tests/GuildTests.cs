@@ -11,7 +11,7 @@ public class GuildTests
     [Fact]
     public void JoinPanelListsGuildsAppliesAndCreatesAGuildAfterTheEmptyNameTip()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(Path.Combine(Root(), "stubs/GameServer/replies.txt"), TextWriter.Synchronized(log));
         try
         {
@@ -56,7 +56,7 @@ public class GuildTests
         string sample = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));
         string replies = Path.GetTempFileName();
         File.WriteAllText(replies, sample + "GameStart " + Regex.Match(sample, @"^ReqGangCreateMessage (ResGangDetailMessage .*)$", RegexOptions.Multiline).Groups[1].Value + "\n");
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(replies, TextWriter.Synchronized(log));
         try
         {

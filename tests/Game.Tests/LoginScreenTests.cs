@@ -63,7 +63,7 @@ public class LoginScreenTests
         string text = "update " + Path.GetRandomFileName();
         File.WriteAllText(notes, text);
         File.WriteAllText(tips, text);
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(null, null, string.Empty, log, folder);
         server.Start(0, 0);
         try

@@ -10,7 +10,7 @@ public class MailTests
     [Fact]
     public void MailboxReadsTheNewestMailClaimsItsAttachmentAndThenAllOthersOnce()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -36,7 +36,7 @@ public class MailTests
     [Fact]
     public void SigningTodayMarksItOnceAndALoginRewardClaimsOnce()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {

@@ -9,7 +9,7 @@ public class MissionTests
     static void OpenDailyMissions(Action<GameServer, StringWriter> job)
     {
         string root = Application.dataPath + "/../";
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", string.Empty, TextWriter.Synchronized(log));
         server.Start(0, 0);
         try

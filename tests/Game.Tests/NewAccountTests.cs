@@ -8,7 +8,7 @@ public class NewAccountTests
     public void NewAccountCreatesItsCharacterAndEntersTheCity()
     {
         // No account file: every account is new; the start's sample replies push the player at GameStart.
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(null, Application.dataPath + "/../stubs/GameServer/replies.txt", string.Empty, log);
         server.Start(0, 0);
         try

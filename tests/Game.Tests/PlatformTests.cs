@@ -41,7 +41,7 @@ public class PlatformTests
     [Fact]
     public void LogIsWrittenAndUploadedOnPauseAndASpeedHackIsReported()
     {
-        StringWriter requests = new StringWriter();
+        StringWriter requests = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(requests));
         TcpListener ftp = new TcpListener(IPAddress.Loopback, 0);
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "PlatformTests-" + Guid.NewGuid().ToString("N"));

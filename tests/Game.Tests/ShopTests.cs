@@ -11,7 +11,7 @@ public class ShopTests
     [Fact]
     public void ShopRefreshesBuysARefreshCardAndRefusesWhatGoldCannotPay()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {
@@ -53,7 +53,7 @@ public class ShopTests
     [Fact]
     public void LotteryTenGoldDrawShowsTheRewardsAndIsRefusedWithoutTheGold()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {

@@ -11,7 +11,7 @@ public class SpecialShopTests
     [Fact]
     public void SpecialShopBuysRefreshesAndRefusesWhatSoulsCannotPay()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {
@@ -51,7 +51,7 @@ public class SpecialShopTests
     [Fact]
     public void MillionSpinGrowsThePoolAndPointsExchangeInTheStore()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {

@@ -11,7 +11,7 @@ public class StaminaTests
     [Fact]
     public void ReadyMealIsClaimedAndSoulsExchangeForGoldWithinTheDaysCount()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -51,7 +51,7 @@ public class StaminaTests
     [Fact]
     public void MissedStaminaIsBoughtBackAndExpBeyondTheSoulsIsRefused()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
