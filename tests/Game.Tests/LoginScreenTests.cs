@@ -106,9 +106,15 @@ public class LoginScreenTests
         server.Start(0, 0);
         try
         {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            // An earlier run's announcement, downloaded at the same version, would stand.
+            File.Delete(ResourceManager.PersistentDataPath + "announcement.txt");
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test", false);
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Maintenance at 10:00\\nDouble gold this weekend\n"), 3000));
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label CurrentServer: GameServer\n"), 3000));
+            Hands.Type("UserName", "test");
+            Hands.Type("PassWord", "test");
+            Hands.Tap("LoginButton");
+            Assert.True(Program.RunUntil(() => Hands.CityShown(), 20000));
             server.Push("RollingAnnouncement");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
             // Once it has scrolled past the banner, the banner closes (the city's chat preview keeps the line).
