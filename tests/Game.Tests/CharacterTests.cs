@@ -12,15 +12,16 @@ public class CharacterTests
         Run(log =>
         {
             string screen = Tap("Character", "label Name: Ichiro Lv.5");
-            Assert.Contains("label Hp: HP 1050", screen);
+            // HP 1050 and the soul skeleton's 200 (C09)
+            Assert.Contains("label Hp: HP 1250", screen);
 
             screen = Tap("BtnRankUp", "panel StageUpAttributePanel");
             Assert.Contains("request ReqCharacterStageUpMessage", log.ToString());
             Assert.Contains("label CurStage: Stage 2", screen);
-            Assert.Contains("label CurHp: HP 1100", screen);
+            Assert.Contains("label CurHp: HP 1300", screen);
 
             // Stage 2 needs 5 of item 3001; the player has 2.
-            Tap("Attributes", "label Hp: HP 1100");
+            Tap("Attributes", "label Hp: HP 1300");
             Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
             Tap("YesButton", "label Name: Ichiro Lv.5");
 
@@ -29,7 +30,7 @@ public class CharacterTests
             Assert.Contains("button BtnUnlock (off)", screen);
 
             Tap("Grid/1", "button BtnUnlock\n");
-            Tap("BtnUnlock", "label Hp: HP 840");
+            Tap("BtnUnlock", "label Hp: HP 1040");
             Assert.Contains("request ReqUnLockCharacterMessage", log.ToString());
         });
     }
