@@ -1,0 +1,110 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// C15 Bag and C14 Death power, run from the city as their user runs them (stubs/Player/scripts/C15.txt, C14.txt).
+public class BagTests
+{
+    [Fact]
+    public void BagListsItemsByTabUsesAndSellsThemAndDropsTheExpiredOne()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Bag", "label Name: Rin's soul piece");
+            Assert.Contains("label Count: x10\n  button 1\n  label Count: x3\n", screen);
+
+            Tap("OtherTab", "button 4\n");
+            screen = Tap("Row/4", "label Name: Gold pouch");
+            Assert.Contains("label Have: 3\n  label Desc: Open it for 1000 gold.\n  label Price: 10\n", screen);
+            Tap("BtnUse", "label Title: Use");
+            Tap("BtnAdd", "label Amount: 2/3");
+            Tap("BtnConfirm", "label Tips: This item can be used only one at a time.");
+            Tap("YesButton", "label Amount: 2/3");
+            Tap("BtnMinus", "label Amount: 1/3");
+            screen = Tap("BtnConfirm", "panel RewardPanel");
+            Assert.Contains("label Count: x1000", screen);
+            Assert.Contains("label Have: 2", screen);
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqUseItemMessage"));
+
+            Tap("BtnOk", "panel SellItemPanel");
+            Tap("BtnCancel", "button BtnUse");
+            Tap("BreachTab", "label Name: Iron ore");
+            Tap("BtnSell", "label Amount: 1/5");
+            for (int i = 0; i < 5; i++)
+            {
+                Hands.Tap("BtnAdd");
+            }
+            Assert.Contains("label Amount: 5/5\n  button BtnAdd\n  label Price: 100\n", Hands.Screen());
+            Tap("BtnMinus", "label Amount: 4/5");
+            Tap("BtnMinus", "label Amount: 3/5");
+            Tap("BtnMinus", "label Price: 40");
+            Tap("BtnConfirm", "label Have: 3");
+            Assert.Contains("request ReqSellMessage", log.ToString());
+
+            // The trial outfit's time ran out before the start: the client gives it back (within a second) and it leaves the bag.
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqItemValidityOverMessage"), 3000));
+            screen = Tap("FashionTab", "button OtherTab\n  button BtnClose\n");
+            Assert.DoesNotContain("label Name:", screen);
+            Tap("BtnClose", "label Gold: 11040");
+        });
+    }
+
+    [Fact]
+    public void DeathPowerStrengthensNormallyAndFastAndRefusesWithoutTheStars()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("DeathPower", "label Next: Death power II");
+            Assert.Contains("label Cost: Costs 2 stars\n  label Increase: 20\n  label Hp: HP +100\n  label Atk: Attack +0\n", screen);
+
+            screen = Tap("BtnUpgrade", "label Text: Strengthened: Attack +20");
+            Assert.Contains("label Atk: Attack +20", screen);
+            Assert.Contains("request ReqStrengthenDeathpowerMessage", log.ToString());
+            Tap("Result/BtnClose", "label Next: Death power III");
+
+            // The fast one first claims the free privilege card; the privilege card itself the player holds (the push).
+            Tap("BtnFastUpgrade", "label Tips: Your free privilege card is being claimed.");
+            server.Push("PrivilegeCard");
+            Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.MonthCardMgr.HasPrivilegeCard, 3000));
+            Tap("YesButton", "label Next: Death power III");
+            screen = Tap("BtnFastUpgrade", "label Text: Fast strengthening done");
+            Assert.Contains("label StarCost: Stars spent: 3\n  label DefUp: Defense +15\n", screen);
+            Assert.Contains("label Def: Defense +15", screen);
+
+            Tap("Result/BtnClose", "label Next: Death power IV");
+            Tap("BtnUpgrade", "label Tips: Not enough stars.");
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqStrengthenDeathpowerMessage"));
+        });
+    }
+
+    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
+    static string Tap(string name, string shows)
+    {
+        Assert.True(Hands.Tap(name), name);
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 3000), shows);
+        return Hands.Screen();
+    }
+
+    static void Run(System.Action<GameServer, StringWriter> job)
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
+            string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            job(server, log);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
