@@ -7,7 +7,7 @@ using GameUpdate;
 
 public static class Program
 {
-    const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main";
+    const string InitLevel = "Init", LoginLevel = "Login", LoadingLevel = "Loading", MainLevel = "Main", BattleLevel = "Level";
 
     static string s_serverUrl = "http://127.0.0.1:8080/", s_account = "test", s_password = "test";
     static bool s_update;
@@ -160,6 +160,7 @@ public static class Program
         else if (scene.name == LoginLevel) BuildLogin();
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
+        else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -169,7 +170,7 @@ public static class Program
     {
         // GameInitializer wakes first, so that GameSubPackManager finds it and, with the update on, holds it until the update ends.
         GameInitializer init = Add<GameInitializer>(Root("GameInitializer"));
-        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel" };
+        init.firstLoadPrefabList = new List<string> { "LevelManager", "GameManager", "LoginManager", "LevelBackgroundMusic", "MasterAudio", "UIManager", "CheatDetectedPanel", "LoadingPanel", "GameSceneManager" };
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
@@ -314,8 +315,45 @@ public static class Program
         LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
         preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
         preload.preloadVoiceList = new int[0];
+        MainCamera();
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+    }
+
+    /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
+    /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
+    static void BuildBattle()
+    {
+        MainCamera();
+        Initializer(UIGroupType.Battle, "Battle");
+        // The sample levels are won by holding out 10 s (no enemy comes yet); they are lost when time runs out or the
+        // main player dies.
+        LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
+        conditions.isKillFinalBossWin = false;
+        conditions.isAdhereToCertainTimeWin = true;
+        conditions.adhereTime = 10f;
+        // The level's start is a scene event (the HUD shows the win condition then).
+        GameObject events = Root("SceneEvents");
+        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
+        start.levelSceneEventType = LevelSceneEventType.Start;
+        SceneEventTrigger trigger = Add<SceneEventTrigger>(events);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
+        trigger.onLevelEnd = new List<EventDelegate>();
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onSkipGuide = new List<EventDelegate>();
+        trigger.onSpawnFinish = new List<EventDelegate>();
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+    }
+
+    /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
+    static void MainCamera()
+    {
+        GameObject camera = Root("Main Camera");
+        camera.tag = "MainCamera";
+        Add<Camera>(camera);
     }
 
     static void Initializer(UIGroupType group, string music)
