@@ -15,8 +15,8 @@ public class BagTests
             string screen = Tap("Bag", "label Name: Rin's soul piece");
             Assert.Contains("label Count: x10\n  button 1\n  label Count: x3\n", screen);
 
-            Tap("OtherTab", "button 5\n");
-            screen = Tap("Row1/5", "label Name: Gold pouch");
+            Tap("OtherTab", "button 7\n");
+            screen = Tap("Row1/7", "label Name: Gold pouch");
             Assert.Contains("label Have: 3\n  label Desc: Open it for 1000 gold.\n  label Price: 10\n", screen);
             Tap("BtnUse", "label Title: Use");
             Tap("BtnAdd", "label Amount: 2/3");
