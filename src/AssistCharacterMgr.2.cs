@@ -76,6 +76,8 @@ public class AssistCharacterMgr : GameSystem
 		// A fresh login drops every list and selection, so the next player's data cannot mix with
 		// the previous one's. The file-backed cache dictionary is kept.
 		_assistCharacterListDic.Clear();
+		// A player with no guild gets no guild event, so the guild tab starts from an empty list.
+		_assistCharacterListDic.Add(AssistCharacterGroup.GangCharacter, new List<AssistCharacter>());
 		_assistFightCharacterDic.Clear();
 		_assistFightCharacterCache = null;
 		_hasUsedAssistCharacter = false;

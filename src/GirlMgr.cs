@@ -380,6 +380,12 @@ public class GirlMgr : GameSystem
         {
             return;
         }
+        GirlSetting girlSetting = Singleton<ConfigManager>.Instance.GirlSetting.GetConfigById(1);
+        if (!_isSystemUnlock && gm.Mission.GetLastLevelDifficultId(LevelDifficulty.Normal) >= girlSetting.NeedLevel)
+        {
+            _isSystemUnlock = true;
+            gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Girls, true, 0);
+        }
     }
 
     private void OnArenaRankChanged(ArenaMgr.ArenaInfoType infoType)

@@ -1,0 +1,87 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// C05 Assists and C06 Growth, run from the city as their user runs them (stubs/Player/scripts/C05.txt, C06.txt).
+public class GrowthTests
+{
+    [Fact]
+    public void AGirlsAssistSkillPutInUseTakesTheOtherOut()
+    {
+        Run((server, log) =>
+        {
+            Tap("Girls", "button AssistSkill");
+            string screen = Tap("AssistSkill", "label Name: Healing Song");
+            Assert.Contains("label Next: Lv.2 heals 20 % of the HP.\n  button BtnNextPreview\n  label Condition: Meet these girls for Lv.2\n"
+                + "  label Label: In use\n  button BtnUse (off)\n  label Name: Guard Chant\n  label State: Unlocked\n"
+                + "  label Desc: Raises the defense for 10 s.\n  button BtnUse\n", screen);
+            Assert.Contains("label Name: Battle Cry\n  label State: Locked\n", screen);
+            screen = Tap("Skill(Clone)/BtnUse", "label Desc: Raises the defense for 10 s.\n  label Label: In use\n  button BtnUse (off)\n");
+            Assert.Contains("request ReqGirlEnableAssistSkillMessage", log.ToString());
+            Assert.Contains("label Condition: Meet these girls for Lv.2\n  button BtnUse\n", screen);
+            Tap("BtnBack", "button AssistSkill");
+        });
+    }
+
+    [Fact]
+    public void TheGrowthCardIsBoughtAndClaimsItsTierAndTheGrowthLevelIsExceededOnceWithItsStone()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("GrowthCardMgr", "label Name: Growth card");
+            Assert.Contains("label Description: Buy it and claim 600 souls as you level up.\n", screen);
+            Tap("BtnPurchase", "label Tips: Buy the growth card with 1 Growth card voucher?");
+            Tap("YesButton", "label Tips: Growth card bought.");
+            Assert.Contains("request ReqBuySoulItemMessage", log.ToString());
+            Tap("YesButton", "label Label: Claim");
+            screen = Tap("BtnPurchase", "label Got: Claimed: 100 souls");
+            Assert.Contains("request ReqUseGrowthCardMessage", log.ToString());
+            Assert.Contains("label Description: 500 souls still to claim.\n", screen);
+            Assert.Contains("label Description: Level 5: claimed\n", screen);
+            Tap("BtnPurchase", "label Tips: The next reward needs a higher level.");
+            Tap("YesButton", "label Label: Claim");
+            Tap("BtnClose", "button ExceedGrowth");
+
+            Tap("ExceedGrowth", "label Name: Ichiro Lv.5");
+            screen = Tap("GrowthLevelToggle", "label CurBase: Growth 0.01");
+            Assert.Contains("label NextBase: Growth 0.012\n  label NextEquip: Growth 0.132\n  label Condition: Needs stage 1 and the weapon at Lv.1.\n"
+                + "  label Count: 1/1\n  button BtnExceed\n", screen);
+            Tap("BtnExceed", "label Tips: Exceed the growth level with these items?");
+            screen = Tap("YesButton", "label CurStage: Growth II");
+            Assert.Contains("request ReqUpCharacterGrowthLevelMessage", log.ToString());
+            Assert.Contains("label PreGrowth: Growth x0.01\n  label CurGrowth: Growth x0.012\n", screen);
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Count: 0/2"), 20000));
+            Tap("BtnExceed", "label Tips: Not enough growth stones.");
+        });
+    }
+
+    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
+    static string Tap(string name, string shows)
+    {
+        Assert.True(Hands.Tap(name), name);
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
+        return Hands.Screen();
+    }
+
+    static void Run(System.Action<GameServer, StringWriter> job)
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
+            string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            job(server, log);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
