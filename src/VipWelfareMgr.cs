@@ -107,6 +107,8 @@ public class VipWelfareMgr : GameSystem
 	// Runs the level-change path once so the claim state and reward list exist before any server
 	// message.
 	OnVipBaseInfoChange(VipMgr.VipAttributeType.Level);
+	// The welfare has no unlock condition (a VIP 0 player sees level 1's rewards): its city button shows from the first start.
+	GameManager.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.VipWelfare, true);
     }
 
     private void ResVipWelfareInfo(Message msg)

@@ -1,0 +1,111 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs H06 (recharge) and H08 (VIP): the game booted as the Player boots it, against the server stand-in with the sample
+// replies, from the city to the job's panel.
+public class RechargeTests
+{
+    [Fact]
+    public void RechargeListsTheCommoditiesAndAPurchaseGrantsNothingWithoutPayment()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = StartServer(TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Recharge"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: 60 souls\n"), 100));
+            Assert.Contains("label Level: 1\n  label Next: Next: VIP 2\n  label Need: 200\n  label Progress: 200/400\n", Hands.Screen());
+            Assert.Contains("label Text: First purchase: double souls\n  label Souls: 120\n  label Price: 6\n", Hands.Screen());
+
+            // The purchase goes to the platform, which has no SDK connector here: nothing is paid or sent.
+            Assert.True(Hands.Tap("Item(Clone)"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Desc: You get Souls x120.\n  label Count: x120\n  label Price: Pay: 6\n"), 100));
+            Assert.True(Hands.Tap("BtnPurchase"));
+            Program.RunUntil(() => false, 30);
+            Assert.Contains("panel RechargeConfirmPanel", Hands.Screen());
+            Assert.Contains("label Soul: 500\n", Hands.Screen());
+
+            // The stamina pack costs 1000 souls: the code's prompt, whose recharge turns back to the soul packages.
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Hands.Tap("Tabs/3"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Stamina pack\n  label Text: 1 left\n  label Price: 1000\n"), 100));
+            Assert.True(Hands.Tap("Item(Clone)"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel RechargeConfirmPanel"), 100));
+            Assert.True(Hands.Tap("BtnPurchase"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough souls. Recharge?"), 100));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Desc: Souls\n"), 100));
+            Assert.DoesNotContain("panel RechargeConfirmPanel", Hands.Screen());
+            Assert.DoesNotMatch("request Req(Recharge|BuySoulItem)", log.ToString());
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void VipGiftIsClaimedAtItsLevelAndTheWelfareOnce()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = StartServer(TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Recharge"));
+            // The tabs take taps once they have started, when the first group shows.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: 60 souls\n"), 100));
+            Assert.True(Hands.Tap("Tabs/2"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Month card\n"), 100));
+            Assert.True(Hands.Tap("Item(Clone)"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Month card\n  label Desc: 30 days of Souls x100 a day.\n"), 100));
+
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Hands.Tap("BtnVip"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel VipPanel"), 100));
+            Assert.Contains("label Title: VIP 2\n  label Cost: Recharge 500 souls\n", Hands.Screen());
+            Assert.Contains("button BtnGift (off)\n  label Label: Reach the level to claim\n", Hands.Screen());
+            Assert.False(Hands.Tap("2/Gift/BtnGift"));
+            Assert.True(Hands.Tap("1/Gift/BtnGift"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel RewardPanel"), 300));
+            Assert.Contains("label Count: x50\n  label Count: x5\n  button BtnGift (off)\n  label Label: Claimed\n", Hands.Screen());
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqVipRewardMessage"));
+
+            Assert.True(Hands.Tap("BtnOk"));
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Hands.Tap("VipWelfare"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Title: Today's welfare\n  label Count: x1000\n  label Count: x1\n  button BtnClaim\n"), 100));
+            Assert.True(Hands.Tap("BtnClaim"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel RewardPanel"), 300));
+            Assert.True(Hands.Tap("BtnOk"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnClaim (off)"), 100));
+            Assert.False(Hands.Tap("BtnClaim"));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqGetVipWelfareRewardMessage"));
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static GameServer StartServer(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        return server;
+    }
+
+    static void BootToCity(GameServer server)
+    {
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
