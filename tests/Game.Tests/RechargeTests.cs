@@ -11,7 +11,7 @@ public class RechargeTests
     [Fact]
     public void RechargeListsTheCommoditiesAndAPurchaseGrantsNothingWithoutPayment()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {
@@ -52,7 +52,7 @@ public class RechargeTests
     [Fact]
     public void VipGiftIsClaimedAtItsLevelAndTheWelfareOnce()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = StartServer(TextWriter.Synchronized(log));
         try
         {
