@@ -50,7 +50,7 @@ public class GrowthTests
             Tap("BtnExceed", "label Tips: Exceed the growth level with these items?");
             screen = Tap("YesButton", "label CurStage: Growth II");
             Assert.Contains("request ReqUpCharacterGrowthLevelMessage", log.ToString());
-            Assert.Contains("label PreGrowth: Growth x0.01\n  label CurGrowth: Growth x0.012\n", screen);
+            Assert.Contains("label PreGrowth: 0.01\n  label CurGrowth: 0.012\n", screen);
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Count: 0/2"), 20000));
             Tap("BtnExceed", "label Tips: Not enough growth stones.");
         });
