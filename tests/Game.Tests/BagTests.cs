@@ -15,8 +15,13 @@ public class BagTests
             string screen = Tap("Bag", "label Name: Rin's soul piece");
             Assert.Contains("label Count: x10\n  button 1\n  label Count: x3\n", screen);
 
-            Tap("OtherTab", "button 7\n");
-            screen = Tap("Row1/7", "label Name: Gold pouch");
+            Assert.True(Hands.Tap("OtherTab"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("label Name: Rin's soul piece"), 300));
+            // The gold pouch's place in the tab depends on what else the bag holds.
+            for (int i = 0; i < 20 && !Hands.Screen().Contains("label Name: Gold pouch"); i++)
+                if (Hands.Tap("Row1/" + i)) Program.RunUntil(() => false, 5);
+            Assert.Contains("label Name: Gold pouch", Hands.Screen());
+            screen = Hands.Screen();
             Assert.Contains("label Have: 3\n  label Desc: Open it for 1000 gold.\n  label Price: 10\n", screen);
             Tap("BtnUse", "label Title: Use");
             Tap("BtnAdd", "label Amount: 2/3");
