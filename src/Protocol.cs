@@ -365,6 +365,7 @@ public class Protocol
     public MessageEvent OnResSingleLevelRecordMessage = new MessageEvent();
     public MessageEvent OnResSkillAssistSkillMessage = new MessageEvent();
     public MessageEvent OnResSkillPointCountMessage = new MessageEvent();
+    public MessageEvent OnResSmallGameinfoMessage = new MessageEvent();
     public MessageEvent OnResSoulAbilityActivateMessage = new MessageEvent();
     public MessageEvent OnResSoulAbilityUpgradeMessage = new MessageEvent();
     public MessageEvent OnResSoulBingoCommodityMessage = new MessageEvent();

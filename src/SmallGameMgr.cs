@@ -5,10 +5,15 @@ public class SmallGameMgr : GameSystem
 
     public SmallGameMgr()
     {
-
+        Singleton<UnityNetWork>.Instance.Protocol.OnResSmallGameinfoMessage += ResSmallGameInfo;
     }
     public override void Destroy()
     {
+        UnityNetWork netWork = Singleton<UnityNetWork>.Instance;
+        if (netWork != null)
+        {
+            netWork.Protocol.OnResSmallGameinfoMessage -= ResSmallGameInfo;
+        }
         base.Destroy();
     }
 

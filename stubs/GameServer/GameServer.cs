@@ -24,6 +24,7 @@ using LitJson;
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
 /// %20 for a space; a list or a bean as JSON, e.g. Mails=[{"MailId":1}]). The replies of "GameStart"
 /// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
+/// A line "Key Close" closes the connection after the replies before it.
 ///
 /// Update folder (optional): the launch update's files. "…GameVersion" answers the version (app 1,
 /// resources 1), "update/GameResVersion1.gif" lists the folder's files (name|version|size|crc, the
@@ -333,6 +334,13 @@ public class GameServer
 
     private void Send(NetworkStream stream, Message reply)
     {
+        // A "Close" line: the server closes the connection (the client sees it dropped).
+        if (reply == null)
+        {
+            stream.Socket.Shutdown(SocketShutdown.Both);
+            Log("closed");
+            return;
+        }
         MemoryStream output = new MemoryStream();
         SerializeUtils.WriteInt(output, 0);
         SerializeUtils.WriteInt(output, reply.GetId());
@@ -467,6 +475,11 @@ public class GameServer
         }
         foreach (string[] words in lines)
         {
+            if (words.Length == 2 && words[1] == "Close")
+            {
+                replies.Add(null);
+                continue;
+            }
             Type type = words.Length > 1 ? typeof(Message).Assembly.GetType(words[1]) : null;
             if (type == null || !typeof(Message).IsAssignableFrom(type))
             {

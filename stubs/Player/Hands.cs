@@ -133,7 +133,7 @@ public static class Hands
         return sb.ToString();
     }
 
-    /// <summary>What the screen shows, top last: UIManager's open panels, else the active UI roots of the scene.</summary>
+    /// <summary>What the screen shows, top last: UIManager's open panels, else the active UI roots of the scene; then the other open panels.</summary>
     static List<Transform> Shown()
     {
         List<Transform> shown = new List<Transform>();
@@ -143,6 +143,10 @@ public static class Hands
         if (shown.Count == 0)
             foreach (UIRoot root in UnityEngine.Object.FindObjectsOfType<UIRoot>())
                 if (s_ui == null || root != s_ui.mainUIRoot) shown.Add(root.transform);
+        // Then the open panels UIManager doesn't list (the loading screen, the reconnect notice) that no other panel holds.
+        foreach (OpenClosePanel panel in UnityEngine.Object.FindObjectsOfType<OpenClosePanel>())
+            if (panel.panelType == PanelType.None && panel.IsOpened && panel.gameObject.activeInHierarchy && Outermost(panel.transform) && !shown.Exists(panel.transform.IsChildOf))
+                shown.Add(panel.transform);
         return shown;
     }
 
@@ -162,6 +166,13 @@ public static class Hands
             }
         Console.WriteLine("[Player] no " + name);
         return null;
+    }
+
+    static bool Outermost(Transform t)
+    {
+        for (Transform p = t.parent; p != null; p = p.parent)
+            if (p.GetComponent<OpenClosePanel>() != null) return false;
+        return true;
     }
 
     /// <summary>The active objects under t (t first) in hierarchy order, leaving out panels that are not open.</summary>

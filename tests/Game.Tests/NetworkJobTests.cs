@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// Jobs A07 (network: lock, server errors, drop and reconnect) and A04 (loading screen): the game booted as the Player
+// boots it, against the server stand-in with the sample replies, from the city.
+public class NetworkJobTests
+{
+    [Fact]
+    public void A07_ADroppedConnectionReconnectsByItselfAndTheCityWorksAgain()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
+        try
+        {
+            server.Push("Drop");
+            Assert.True(Shows("scene: ReconnectPanel\n  label ConnectingLabel: Connecting...\n"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("ReconnectPanel") && Program.CityShown, 3000));
+            Console.WriteLine(log.ToString());
+            Hands.Tap("Mail");
+            Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
+        }
+        finally { Stop(server); }
+    }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
