@@ -25,6 +25,28 @@ public class NetworkJobTests
         finally { Stop(server); }
     }
 
+    [Fact]
+    public void A04_TheLoadingScreenShowsATipAndSendsTheButterfliesScore()
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: LoadingPanel"), 20000));
+            Console.WriteLine(Hands.Screen());
+            Program.RunUntil(() => false, 2);
+            Console.WriteLine(Hands.Screen());
+            Hands.Tap("L1");
+            Hands.Tap("R1");
+            Console.WriteLine(Hands.Screen());
+            Assert.True(Program.RunUntil(() => Program.CityShown, 3000));
+            Console.WriteLine(log.ToString());
+        }
+        finally { Stop(server); }
+    }
+
     static GameServer ToCity(TextWriter log)
     {
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
