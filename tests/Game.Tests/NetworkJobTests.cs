@@ -9,18 +9,30 @@ using Xunit;
 public class NetworkJobTests
 {
     [Fact]
-    public void A07_ADroppedConnectionReconnectsByItselfAndTheCityWorksAgain()
+    public void A07_AServerErrorShowsItsTipAndADroppedConnectionReconnectsByItself()
     {
         StringWriter log = new StringWriter();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
+            // The chat's other speaker, asked about, is offline: the server's error reply shows the chat's tip.
+            Hands.Tap("Chat");
+            Assert.True(Shows("input Input:"));
+            Hands.Type("Input", "Hello");
+            Hands.Tap("SendBtn");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("[u]Mira[/u]"), 3000));
+            Hands.Tap("Table/1");
+            Assert.True(Shows("label Tips: That player is offline or does not exist.\n"));
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The server drops the connection: the reconnect notice shows while the client logs in again by itself.
             server.Push("Drop");
             Assert.True(Shows("scene: ReconnectPanel\n  label ConnectingLabel: Connecting...\n"));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("ReconnectPanel") && Program.CityShown, 3000));
-            Console.WriteLine(log.ToString());
             Hands.Tap("Mail");
             Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
+            Assert.Equal(2, log.ToString().Split("request ReqLoginMessage").Length - 1);
         }
         finally { Stop(server); }
     }
