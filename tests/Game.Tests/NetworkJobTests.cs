@@ -9,9 +9,9 @@ using Xunit;
 public class NetworkJobTests
 {
     [Fact]
-    public void A07_AServerErrorShowsItsTipAndADroppedConnectionReconnectsByItself()
+    public void A07_AServerErrorShowsItsTipAReconnectFollowsADropAndARequestLocksUntilItsReply()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -20,7 +20,7 @@ public class NetworkJobTests
             Assert.True(Shows("input Input:"));
             Hands.Type("Input", "Hello");
             Hands.Tap("SendBtn");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("[u]Mira[/u]"), 3000));
+            Assert.True(Shows("[u]Mira[/u]"));
             Hands.Tap("Table/1");
             Assert.True(Shows("label Tips: That player is offline or does not exist.\n"));
             Hands.Tap("YesButton");
@@ -30,33 +30,48 @@ public class NetworkJobTests
             server.Push("Drop");
             Assert.True(Shows("scene: ReconnectPanel\n  label ConnectingLabel: Connecting...\n"));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("ReconnectPanel") && Program.CityShown, 3000));
-            Hands.Tap("Mail");
-            Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
             Assert.Equal(2, log.ToString().Split("request ReqLoginMessage").Length - 1);
+
+            // The city works again: entering a level locks the game until the server's reply.
+            ToFight();
+            Assert.Contains("panel LockMsgPanel", Hands.Screen());
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel LockMsgPanel"), 300));
+            Assert.Contains("reply ResEnterLevelMessage", log.ToString());
         }
         finally { Stop(server); }
     }
 
     [Fact]
-    public void A04_TheLoadingScreenShowsATipAndSendsTheButterfliesScore()
+    public void A04_TheLoadingScreenIntoALevelShowsATipAndSendsTheButterfliesScore()
     {
-        StringWriter log = new StringWriter();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
+        StringWriter log = new ServerLog();
+        GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: LoadingPanel"), 20000));
-            Console.WriteLine(Hands.Screen());
+            ToFight();
+            Assert.True(Shows("scene: LoadingPanel(Clone)\n  label Tips: Tip: tap a button in the city to open its system.\n"));
+            // The butterflies take off one a frame on each side.
             Program.RunUntil(() => false, 2);
-            Console.WriteLine(Hands.Screen());
             Hands.Tap("L1");
             Hands.Tap("R1");
-            Console.WriteLine(Hands.Screen());
-            Assert.True(Program.RunUntil(() => Program.CityShown, 3000));
-            Console.WriteLine(log.ToString());
+            Hands.Tap("L2");
+            Assert.Contains("label Score: 80\n", Hands.Screen());
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqSmallGameScoreMessage"), 300));
+            Assert.DoesNotContain("LoadingPanel", Hands.Screen());
         }
         finally { Stop(server); }
+    }
+
+    // From the city through the battle gate to story level 1-2, started.
+    static void ToFight()
+    {
+        Hands.Tap("LevelChapter");
+        Assert.True(Shows("label Num: Chapter 1\n"));
+        Hands.Tap("Chapter1");
+        Assert.True(Shows("label Name: Level 1-3\n"));
+        Hands.Tap("Level2/LevelItem(Clone)");
+        Assert.True(Shows("label LevelName: Level 1-2\n"));
+        Hands.Tap("Fight");
     }
 
     static GameServer ToCity(TextWriter log)
