@@ -28,7 +28,8 @@ public class MailTests
             Hands.Tap("BtnGetAll");
             Assert.True(Shows("button BtnGetAll (off)\n"));
             Assert.False(Hands.Tap("BtnGetAll"));
-            Assert.Contains("request ReqGetMailAttachMessage\nreply ResGetMailAttachMessage\nrequest ReqGetAllMailAttachMessage\n", log.ToString());
+            Assert.Contains("request ReqGetMailAttachMessage\n", log.ToString());
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqGetAllMailAttachMessage\n"));
         }
         finally { Stop(server); }
     }

@@ -2,10 +2,19 @@ using Xunit;
 
 // The engine stand-in's loop, scenes and singletons are process-wide, as in one Unity player: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: FreshStart]
 
 /// <summary>The server stand-in's log as a test reads it: the server writes it under its lock from its own threads, so
 /// a read takes the same lock.</summary>
 public class ServerLog : System.IO.StringWriter
 {
     public override string ToString() { lock (this) return base.ToString(); }
+}
+
+/// <summary>Each test starts as a fresh app would: the one static of the city that a fresh process starts empty, and that a
+/// boot in the same process keeps (the system the city opens at its next start), is cleared.</summary>
+[System.AttributeUsage(System.AttributeTargets.Assembly)]
+public class FreshStartAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+    public override void Before(System.Reflection.MethodInfo methodUnderTest) { MainSceneUIManager.SetCurSystem(SystemType.None); }
 }
