@@ -930,6 +930,7 @@ public class GameManager : Singleton<GameManager>
         _soulSkeletonMgr.OnLogin(isInit);
 	    _warriorsMgr.OnLogin(isInit);
 	    _rechargeRankMgr.OnLogin(isInit);
+        _crushMgr.OnLogin(isInit);
 	    _campSpecialMgr.OnLogin(isInit);
 	    _staticBloodMgr.OnLogin(isInit);
 	    _trialMgr.OnLogin(isInit);
@@ -1357,6 +1358,7 @@ public class GameManager : Singleton<GameManager>
         _soulSkeletonMgr.Destroy();
 	    _warriorsMgr.Destroy();
 	    _rechargeRankMgr.Destroy();
+        _crushMgr.Destroy();
 	    _campSpecialMgr.Destroy();
 	    _staticBloodMgr.Destroy();
 	    _trialMgr.Destroy();

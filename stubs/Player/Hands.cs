@@ -64,7 +64,7 @@ public static class Hands
         if (line.Length == 0 || line[0] == '#') return false;
         Console.WriteLine("[Player] frame " + Frame + ": " + line);
         string[] words = line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        if (words[0] == "tap" && words.Length > 1) Tap(words[1]);
+        if (words[0] == "tap" && words.Length > 1) Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
         else if (words[0] == "type" && words.Length > 1) Type(words[1], words.Length > 2 ? words[2] : "");
         else if (words[0] == "slide" && words.Length > 2) Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
         else if (words[0] == "screen") Console.Write(Screen());
@@ -83,11 +83,11 @@ public static class Hands
         return false;
     }
 
-    /// <summary>Clicks the active object named so (or whose path ends so) as NGUI's camera does: press, release, click.
+    /// <summary>Clicks the active object named so (or whose path ends so; the nth of them, from 0) as NGUI's camera does: press, release, click.
     /// A disabled button takes nothing. False when there is no such object or its button is off.</summary>
-    public static bool Tap(string name)
+    public static bool Tap(string name, int nth = 0)
     {
-        GameObject go = Find(name);
+        GameObject go = Find(name, nth);
         if (go == null) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
@@ -163,7 +163,7 @@ public static class Hands
     }
 
     /// <summary>The active object named so, or whose path ends so: in the open panels from the top, then in the scene. Prints "no NAME" when none.</summary>
-    static GameObject Find(string name)
+    static GameObject Find(string name, int nth = 0)
     {
         List<Transform> places = Shown();
         places.Reverse();
@@ -174,7 +174,7 @@ public static class Hands
             {
                 string path = t.name;
                 for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
-                if (path == name || path.EndsWith("/" + name)) return t.gameObject;
+                if ((path == name || path.EndsWith("/" + name)) && nth-- == 0) return t.gameObject;
             }
         Console.WriteLine("[Player] no " + name);
         return null;
