@@ -1,6 +1,7 @@
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 // Job H05 (crush): the game booted as the Player boots it, against the server stand-in with the sample replies, from
