@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C15 Bag and C14 Death power, run from the city as their user runs them (stubs/Player/scripts/C15.txt, C14.txt).
 public class BagTests
@@ -91,25 +92,4 @@ public class BagTests
         Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 3000), shows);
         return Hands.Screen();
     }
-
-    static void Run(System.Action<GameServer, StringWriter> job)
-    {
-        StringWriter log = new StringWriter();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(server, log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs E01 (story levels) and E02 (battle session): the game booted as the Player boots it, against the server stand-in
 // with the sample replies, from the city's battle gate into story level 1-2 and back.
@@ -11,7 +12,7 @@ public class BattleTests
     public void StoryLevelFromTheBattleGateIsWonAndItsResultLeadsBackToTheCity()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToLevel(TextWriter.Synchronized(log));
+        GameServer server = ToLevel(log);
         try
         {
             Hands.Tap("Fight");
@@ -34,7 +35,7 @@ public class BattleTests
     public void PausedBattleGoesOnAndQuittingLosesItBackToTheCity()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToLevel(TextWriter.Synchronized(log));
+        GameServer server = ToLevel(log);
         try
         {
             Hands.Tap("Fight");
@@ -79,17 +80,4 @@ public class BattleTests
         Assert.True(Shows("label LevelName: Level 1-2\n"));
         return server;
     }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C01 Characters and C02 Equipment, run from the city as their user runs them (stubs/Player/scripts/C01.txt, C02.txt).
 public class CharacterTests
@@ -57,19 +58,11 @@ public class CharacterTests
         });
     }
 
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-        return Hands.Screen();
-    }
-
     static void Run(System.Action<StringWriter> job)
     {
         StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
+            string.Empty, log);
         server.Start(0, 0);
         try
         {
@@ -83,6 +76,4 @@ public class CharacterTests
             server.Stop();
         }
     }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

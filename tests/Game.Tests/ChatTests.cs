@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs B08 (chat) and A12 (GM commands): the game booted as the Player boots it, against the server stand-in, from the
 // city to the chat.
@@ -12,7 +13,7 @@ public class ChatTests
     public void WorldLineWithAnEmojiIsSentListedAndPreviewedAndAnEmptyLineIsNot()
     {
         StringWriter log = new ServerLog();
-        GameServer server = StartServer(File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")), TextWriter.Synchronized(log));
+        GameServer server = StartServer(File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")), log);
         try
         {
             BootToCity(server);
@@ -56,7 +57,7 @@ public class ChatTests
         StringWriter log = new ServerLog();
         string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"))
             .Replace("ReqPlayerGmMessage ResDebugMessage Debug=1", "ReqPlayerGmMessage ResDebugMessage Debug=0");
-        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        GameServer server = StartServer(replies, log);
         try
         {
             BootToCity(server);
@@ -91,12 +92,4 @@ public class ChatTests
         File.Delete(file);
         return server;
     }
-
-    static void BootToCity(GameServer server)
-    {
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Sample;
 
 // Jobs B03 (dialogs and tips) and B05 (settings, feedback, strategy guide): the game booted as the Player boots it,
 // against the server stand-in with the sample replies, from the city.
@@ -12,7 +13,7 @@ public class DialogTests
     public void B03_AClaimShowsItsRewardsWithTipsAHelpButtonItsHelpAndTheAlertsNoAndYesEachDoTheirPart()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Mail");
@@ -55,7 +56,7 @@ public class DialogTests
     public void B05_SettingsAreSentAndKeptFeedbackGoesOnceAndTheGuideShowsItsRowsAndALockedLinksTip()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("GameSetting");
@@ -102,31 +103,9 @@ public class DialogTests
         finally { Stop(server); }
     }
 
-    static GameServer ToCity(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-        return server;
-    }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
     // What the user takes to see the panel before tapping in it.
     static void Wait()
     {
         Program.RunUntil(() => false, 5);
     }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs B11 (friends) and B12 (rankings and view player): the game booted as the Player boots it, against the server
 // stand-in with the sample replies, from the city.
@@ -12,7 +13,7 @@ public class FriendTests
     public void FriendsTradeGiftsAcceptARequestAndAFullListRefusesAnAddUntilAFriendIsRemoved()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Friendship");
@@ -54,7 +55,7 @@ public class FriendTests
     public void RankingsListTheRanksAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Ranking");
@@ -79,26 +80,4 @@ public class FriendTests
         }
         finally { Stop(server); }
     }
-
-    static GameServer ToCity(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-        return server;
-    }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C05 Assists and C06 Growth, run from the city as their user runs them (stubs/Player/scripts/C05.txt, C06.txt).
 public class GrowthTests
@@ -55,33 +56,4 @@ public class GrowthTests
             Tap("BtnExceed", "label Tips: Not enough growth stones.");
         });
     }
-
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-        return Hands.Screen();
-    }
-
-    static void Run(System.Action<GameServer, StringWriter> job)
-    {
-        StringWriter log = new StringWriter();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(server, log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs G01 (browse, create, join) and G02 (home and members): the game booted as the Player boots it, against the
 // server stand-in with the sample replies, from the city's guild button.
@@ -12,7 +13,7 @@ public class GuildTests
     public void JoinPanelListsGuildsAppliesAndCreatesAGuildAfterTheEmptyNameTip()
     {
         StringWriter log = new ServerLog();
-        GameServer server = StartServer(Path.Combine(Root(), "stubs/GameServer/replies.txt"), TextWriter.Synchronized(log));
+        GameServer server = StartServer(Path.Combine(Root(), "stubs/GameServer/replies.txt"), log);
         try
         {
             BootToCity(server);
@@ -57,7 +58,7 @@ public class GuildTests
         string replies = Path.GetTempFileName();
         File.WriteAllText(replies, sample + "GameStart " + Regex.Match(sample, @"^ReqGangCreateMessage (ResGangDetailMessage .*)$", RegexOptions.Multiline).Groups[1].Value + "\n");
         StringWriter log = new ServerLog();
-        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        GameServer server = StartServer(replies, log);
         try
         {
             BootToCity(server);
@@ -92,12 +93,4 @@ public class GuildTests
         server.Start(0, 0);
         return server;
     }
-
-    static void BootToCity(GameServer server)
-    {
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs B10 (mail) and B13 (sign-in and login rewards): the game booted as the Player boots it, against the server
 // stand-in with the sample replies, from the city.
@@ -11,7 +12,7 @@ public class MailTests
     public void MailboxReadsTheNewestMailClaimsItsAttachmentAndThenAllOthersOnce()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Mail");
@@ -38,7 +39,7 @@ public class MailTests
     public void SigningTodayMarksItOnceAndALoginRewardClaimsOnce()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Sign");
@@ -63,26 +64,4 @@ public class MailTests
         }
         finally { Stop(server); }
     }
-
-    static GameServer ToCity(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-        return server;
-    }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -10,7 +10,7 @@ public class MissionTests
     {
         string root = Application.dataPath + "/../";
         StringWriter log = new ServerLog();
-        GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", string.Empty, TextWriter.Synchronized(log));
+        GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", string.Empty, log);
         server.Start(0, 0);
         try
         {

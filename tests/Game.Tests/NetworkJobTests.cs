@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs A07 (network: lock, server errors, drop and reconnect) and A04 (loading screen): the game booted as the Player
 // boots it, against the server stand-in with the sample replies, from the city.
@@ -12,7 +13,7 @@ public class NetworkJobTests
     public void A07_AServerErrorShowsItsTipAReconnectFollowsADropAndARequestLocksUntilItsReply()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             // The chat's other speaker, asked about, is offline: the server's error reply shows the chat's tip.
@@ -45,7 +46,7 @@ public class NetworkJobTests
     public void A04_TheLoadingScreenIntoALevelShowsATipAndSendsTheButterfliesScore()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             ToFight();
@@ -73,26 +74,4 @@ public class NetworkJobTests
         Assert.True(Shows("label LevelName: Level 1-2\n"));
         Hands.Tap("Fight");
     }
-
-    static GameServer ToCity(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-        return server;
-    }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

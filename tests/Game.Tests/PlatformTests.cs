@@ -9,6 +9,7 @@ using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Sample;
 
 // Jobs A03 (asset loading and pools), A09 (logs and anti-cheat), A11 (music and sound): the game booted as the Player
 // boots it, against the server stand-in.
@@ -42,7 +43,7 @@ public class PlatformTests
     public void LogIsWrittenAndUploadedOnPauseAndASpeedHackIsReported()
     {
         StringWriter requests = new ServerLog();
-        GameServer server = StartServer(TextWriter.Synchronized(requests));
+        GameServer server = StartServer(requests);
         TcpListener ftp = new TcpListener(IPAddress.Loopback, 0);
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "PlatformTests-" + Guid.NewGuid().ToString("N"));
         try
@@ -90,13 +91,6 @@ public class PlatformTests
         finally { server.Stop(); }
     }
 
-    static GameServer StartServer(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        return server;
-    }
-
     /// <summary>The game as the Player starts it, run until the account has logged in and the game started.</summary>
     static void Boot(GameServer server)
     {
@@ -116,6 +110,4 @@ public class PlatformTests
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     static WeakReference Loaded(string prefab) { return new WeakReference(Resources.Load<GameObject>(prefab)); }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C03 Skills and C04 Soul ability, run from the city as their user runs them (stubs/Player/scripts/C03.txt, C04.txt).
 public class SkillTests
@@ -70,19 +71,11 @@ public class SkillTests
         });
     }
 
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-        return Hands.Screen();
-    }
-
     static void Run(System.Action<GameServer, StringWriter> job)
     {
         StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
+            string.Empty, log);
         server.Start(0, 0);
         try
         {
@@ -96,6 +89,4 @@ public class SkillTests
             server.Stop();
         }
     }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs H02 (special shop) and H04 (million luck): the game booted as the Player boots it, against the server stand-in
 // with the sample replies, from the city to the job's panel.
@@ -12,7 +13,7 @@ public class SpecialShopTests
     public void SpecialShopBuysRefreshesAndRefusesWhatSoulsCannotPay()
     {
         StringWriter log = new ServerLog();
-        GameServer server = StartServer(TextWriter.Synchronized(log));
+        GameServer server = StartServer(log);
         try
         {
             BootToCity(server);
@@ -52,7 +53,7 @@ public class SpecialShopTests
     public void MillionSpinGrowsThePoolAndPointsExchangeInTheStore()
     {
         StringWriter log = new ServerLog();
-        GameServer server = StartServer(TextWriter.Synchronized(log));
+        GameServer server = StartServer(log);
         try
         {
             BootToCity(server);
@@ -98,19 +99,4 @@ public class SpecialShopTests
             server.Stop();
         }
     }
-
-    static GameServer StartServer(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        return server;
-    }
-
-    static void BootToCity(GameServer server)
-    {
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs B16 (stamina and exchange) and B17 (retrieve): the game booted as the Player boots it, against the server
 // stand-in with the sample replies, from the city.
@@ -12,7 +13,7 @@ public class StaminaTests
     public void ReadyMealIsClaimedAndSoulsExchangeForGoldWithinTheDaysCount()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             // The HUD binds its add buttons in Start, the frame after the city shows.
@@ -52,7 +53,7 @@ public class StaminaTests
     public void MissedStaminaIsBoughtBackAndExpBeyondTheSoulsIsRefused()
     {
         StringWriter log = new ServerLog();
-        GameServer server = ToCity(TextWriter.Synchronized(log));
+        GameServer server = ToCity(log);
         try
         {
             Hands.Tap("Retrieve");
@@ -74,26 +75,4 @@ public class StaminaTests
         }
         finally { Stop(server); }
     }
-
-    static GameServer ToCity(TextWriter log)
-    {
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
-        server.Start(0, 0);
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-        return server;
-    }
-
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static void Stop(GameServer server)
-    {
-        EngineHost.Reset();
-        server.Stop();
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

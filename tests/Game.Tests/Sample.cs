@@ -1,0 +1,64 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>What the job tests share: the sample server stand-in (stubs/Player/accounts.txt, stubs/GameServer/replies.txt)
+/// and the game booted into the city as the Player boots it.</summary>
+public static class Sample
+{
+    public static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+
+    public static GameServer StartServer(TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        return server;
+    }
+
+    public static void BootToCity(GameServer server)
+    {
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+    }
+
+    public static GameServer ToCity(TextWriter log)
+    {
+        GameServer server = StartServer(log);
+        BootToCity(server);
+        return server;
+    }
+
+    public static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+    }
+
+    /// <summary>Boots into the city against the sample server, runs the job, then stops both.</summary>
+    public static void Run(System.Action<GameServer, StringWriter> job)
+    {
+        ServerLog log = new ServerLog();
+        GameServer server = StartServer(log);
+        try
+        {
+            BootToCity(server);
+            job(server, log);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>Runs the game until the screen shows the text.</summary>
+    public static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
+    }
+
+    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
+    public static string Tap(string name, string shows)
+    {
+        Assert.True(Hands.Tap(name), name);
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
+        return Hands.Screen();
+    }
+}
