@@ -20,7 +20,39 @@ public class MeridianTests
             Assert.Contains("label Name: Spirit point\n  label Active: Opened\n", screen);
             Assert.Contains("label Count: 0/3\n  button BtnLevelUp\n  label Label: Break through\n", screen);
 
-            Tap("BtnLevelUp", "label Tips: Not enough to open the next point.");
+            Tap("BtnLevelUp", "label Tips: The conditions are not met.");
+        });
+    }
+
+    [Fact]
+    public void RoleSchemaActivatesTrainsUntilTheDayIsOverSwitchesThePortraitAndTheResetRenewsTheContacts()
+    {
+        Run((server, log) =>
+        {
+            Tap("RoleSchema", "label Name: Ichiro\n  button BtnSure");
+            string screen = Tap("BtnSure", "label Tips: The plan is activated.");
+            Assert.Contains("label Atk: 20\n", screen);
+            Tap("YesButton", "label Hint: Can train");
+
+            screen = Tap("Role0", "label Contacts: Contacts left today: 2/2");
+            Assert.Contains("label Atk: Attack +20\n  button BtnTrain\n", screen);
+            screen = Tap("BtnTrain", "label Tips: A new portrait is unlocked.");
+            Assert.Contains("label Contacts: Contacts left today: 1/2\n", screen);
+            Assert.Contains("label Atk: Attack +24\n  label Hp: HP +120\n", screen);
+            Assert.Contains("panel RewardPanel", screen);
+            Tap("YesButton", "button BtnOk");
+            Tap("BtnOk", "label Hint: Can train");
+            Tap("BtnTrain", "label Contacts: Contacts left today: 0/2");
+            Tap("BtnTrain", "label Tips: No contacts left today.");
+            Tap("YesButton", "button BtnTrain");
+
+            server.Push("RoleSchemaReset");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Contacts: Contacts left today: 2/2"), 20000));
+
+            Tap("TabCollect", "label Count: Portraits 2/2");
+            Assert.True(Hands.Tap("Port1"));
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("reply ResRoleSchemaPortraitSwitchMessage"), 20000));
+            Assert.Contains("request ReqRoleSchemaPortraitSwitchMessage", log.ToString());
         });
     }
 
