@@ -84,12 +84,4 @@ public class BagTests
             Assert.Single(Regex.Matches(log.ToString(), "request ReqStrengthenDeathpowerMessage"));
         });
     }
-
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 3000), shows);
-        return Hands.Screen();
-    }
 }

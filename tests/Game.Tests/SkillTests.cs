@@ -70,23 +70,4 @@ public class SkillTests
             Assert.Contains("request ReqPlayerSkillPointRecoverMessage", log.ToString());
         });
     }
-
-    static void Run(System.Action<GameServer, StringWriter> job)
-    {
-        StringWriter log = new ServerLog();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, log);
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(server, log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-    }
 }
