@@ -1,0 +1,72 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// Job F01 (arena): the game booted as the Player boots it, against the server stand-in with the sample replies, from the
+// city; the level 10 the arena needs comes from a GM command in the chat.
+public class ArenaTests
+{
+    [Fact]
+    public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptAndPreparesTheFight()
+    {
+        StringWriter log = new ServerLog();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            Assert.DoesNotContain("button Arena\n", Hands.Screen());
+            Hands.Tap("Chat");
+            Assert.True(Shows("input Input:"));
+            Hands.Type("Input", "&level 10");
+            Hands.Tap("SendBtn");
+            Assert.True(Shows("label Name: New system: Arena\n"));
+            Hands.Tap("CloseButton");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+
+            // The arena: the player's standing, the 5-win chest claimed at once, the first three opponents.
+            Hands.Tap("Arena");
+            Assert.True(Shows("label Name: Rin\n  label Level: Lv.14\n  label Rank: Rank 95\n  label Ability: Power 420\n  label Guild: Guild: Dawn\n"));
+            Assert.True(Shows("panel RewardPanel"));
+            Assert.Contains("label Rank: Rank: 120\n  label BestRank: Best rank: 98\n", Hands.Screen());
+            Assert.Contains("label Attempts: Attempts: 0/5\n", Hands.Screen());
+            Assert.Contains("label Count: x2000\n", Hands.Screen());
+            Assert.Contains("request ReqTotalWinRewardMessage", log.ToString());
+            Hands.Tap("BtnOk");
+            Assert.True(Shows("label Wins: 0/5\n"));
+
+            // Refresh: the next three; a challenge with no attempt left asks to buy one, which is bought.
+            Hands.Tap("BtnRefresh");
+            Assert.True(Shows("label Name: Sho\n"));
+            Hands.Tap("Opponent1");
+            Assert.True(Shows("label Tips: No attempts left today. Buy one for 50 souls?\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Attempts: Attempts: 1/5\n"));
+            Assert.Contains("request ReqAddArenaCountMessage", log.ToString());
+
+            // The challenge prepares the fight: the player's team against Sho's; the arena's team of one is refused.
+            Hands.Tap("Opponent1");
+            Assert.True(Shows("panel MulitipleBattlePanel"));
+            Assert.Contains("label Fighter1: Ichiro\n", Hands.Screen());
+            Assert.Contains("label Power: Power: 500\n", Hands.Screen());
+            Hands.Tap("BtnFight");
+            Assert.True(Shows("label Tips: Choose your fighters first.\n"));
+            Assert.DoesNotContain("request ReqStartArenaMessage", log.ToString());
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
