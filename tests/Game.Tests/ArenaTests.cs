@@ -8,7 +8,7 @@ using Xunit;
 public class ArenaTests
 {
     [Fact]
-    public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptAndPreparesTheFight()
+    public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptPreparesTheFightAndShowsRecordsAndRanking()
     {
         StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, TextWriter.Synchronized(log));
@@ -55,6 +55,15 @@ public class ArenaTests
             Hands.Tap("BtnFight");
             Assert.True(Shows("label Tips: Choose your fighters first.\n"));
             Assert.DoesNotContain("request ReqStartArenaMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The pushed defences and ranking.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRecord"), 100));
+            Assert.True(Shows("label Result: Lost\n  label Time: 1 h ago\n  label Name: Challenged by Aki\n  label Power: Power 450\n  label Rank: Rank now 120\n"));
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRanking"), 100));
+            Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
         }
         finally
         {
