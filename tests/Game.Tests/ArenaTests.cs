@@ -1,6 +1,3 @@
-using System.IO;
-using System.Runtime.CompilerServices;
-using UnityEngine;
 using Xunit;
 
 // Job F01 (arena): the game booted as the Player boots it, against the server stand-in with the sample replies, from the
@@ -10,13 +7,8 @@ public class ArenaTests
     [Fact]
     public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptPreparesTheFightAndShowsRecordsAndRanking()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
-        try
+        Sample.Run((server, log) =>
         {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
             Assert.DoesNotContain("button Arena\n", Hands.Screen());
             Hands.Tap("Chat");
             Assert.True(Shows("input Input:"));
@@ -64,18 +56,8 @@ public class ArenaTests
             Hands.Tap("BtnClose");
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRanking"), 100));
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 
-    static bool Shows(string text)
-    {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+    static bool Shows(string text) { return Sample.Shows(text); }
 }
