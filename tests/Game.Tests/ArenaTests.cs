@@ -1,4 +1,5 @@
 using Xunit;
+using static Sample;
 
 // Job F01 (arena): the game booted as the Player boots it, against the server stand-in with the sample replies, from the
 // city; the level 10 the arena needs comes from a GM command in the chat.
@@ -58,6 +59,4 @@ public class ArenaTests
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
         });
     }
-
-    static bool Shows(string text) { return Sample.Shows(text); }
 }
