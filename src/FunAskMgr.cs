@@ -167,13 +167,17 @@ public class FunAskMgr : GameSystem
     {
         if (_isOpened || attType != PlayerAttributeType.Level)
             return;
+
+        GameManager gamemanger = Singleton<GameManager>.Instance;
+        _isOpened = gamemanger.MainPlayer.PlayerInfo.PlayerLevel >= GetExamSetting().NeedLevel;
+        if (_isOpened)
+            gamemanger.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.FunAsk, true);
     }
 
 
     public void ReqReqanswerInfoMessage()
     {
-        // No request is sent unless _isOpened is true. _isOpened is false after login, and no
-        // shown code sets it true.
+        // No request is sent unless _isOpened is true: the player has reached the quiz's level.
         if (!_isOpened)
             return;
 
