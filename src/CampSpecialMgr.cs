@@ -186,6 +186,12 @@ public class CampSpecialMgr : GameSystem
 	
 	private void UpdateSystemOpenState()
 	{
+		SystemUnlockMgr unlockMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
+		for (int i = 0; i < CAMP_ENTRANCE.Length; i++)
+		{
+			CampEntranceType type = CAMP_ENTRANCE[i];
+			unlockMgr.UpdateSystemUnlockState(SystemType.Camp, IsCampActive(type), (int)type);
+		}
 	}
 
 	public override void Save()

@@ -9,7 +9,7 @@ using Xunit;
 public class EventTests
 {
     [Fact]
-    public void EventTabsClaimATaskExchangeShowTheRankingAndSendAGiftCode()
+    public void EventTabsClaimATaskExchangeShowTheRankingSendAGiftCodeAndClaimASpecialEventsGoal()
     {
         StringWriter log = new StringWriter();
         GameServer server = ToCity(TextWriter.Synchronized(log));
@@ -45,6 +45,17 @@ public class EventTests
             Hands.Tap("BtnSend");
             Assert.True(Shows("label Tips: Gift code redeemed: the rewards are in your mail.\n"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqExchangeCodeRewardMessage"));
+
+            // The special events' hub likewise.
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnCancel");
+            Hands.Tap("BtnClose");
+            Assert.True(Shows("button CampSpecil"));
+            Hands.Tap("CampSpecil");
+            Assert.True(Shows("label Name: Power 1000\n  label Desc: Raise the team's power to 1000.\n  label Progress: 1000/1000\n"));
+            Hands.Tap("Row/BtnClaim");
+            Assert.True(Shows("label Times: Claimed 1/1\n  label Count: x2000\n  button BtnClaim (off)\n  label State: Received\n"));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqCampRewardExtendMessage"));
         }
         finally { Stop(server); }
     }
