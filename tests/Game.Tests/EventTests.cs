@@ -11,7 +11,7 @@ public class EventTests
     [Fact]
     public void EventTabsClaimATaskExchangeShowTheRankingSendAGiftCodeAndClaimASpecialEventsGoal()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
@@ -63,7 +63,7 @@ public class EventTests
     [Fact]
     public void QuizTakesOneAnswerARoundShowsItsResultAndEnds()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = ToCity(TextWriter.Synchronized(log));
         try
         {
