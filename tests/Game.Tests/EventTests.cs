@@ -31,8 +31,8 @@ public class EventTests
             Hands.Tap("Row/BtnExchange");
             Assert.True(Shows("label Tips: Spend 50 souls on this exchange?\n"));
             Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Regex.Matches(log.ToString(), "request ReqCampRewardMessage").Count == 2, 300));
             Assert.True(Shows("panel RewardPanel"));
-            Assert.Equal(2, Regex.Matches(log.ToString(), "request ReqCampRewardMessage").Count);
 
             Hands.Tap("BtnOk");
             Hands.Tap("Tab2");
