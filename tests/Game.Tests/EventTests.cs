@@ -20,7 +20,7 @@ public class EventTests
             Assert.Contains("label Progress: 3/7\n  label Times: Claimed 0/1\n  label Count: x5\n  button BtnClaim (off)\n", Hands.Screen());
             Hands.Tap("Row1/BtnClaim");
             Hands.Tap("Row/BtnClaim");
-            Assert.True(Shows("label Times: Claimed 1/1\n  label Count: x5\n  button BtnClaim (off)\n  label State: Received\n"));
+            Assert.True(Shows("label Times: Claimed 1/1\n  label Count: x5\n  button BtnClaim (off)\n  label State: Claimed\n"));
             Assert.Contains("panel RewardPanel", Hands.Screen());
             Assert.Single(Regex.Matches(log.ToString(), "request ReqCampRewardMessage"));
 
@@ -54,7 +54,7 @@ public class EventTests
             Hands.Tap("CampSpecil");
             Assert.True(Shows("label Name: Power 1000\n  label Desc: Raise the team's power to 1000.\n  label Progress: 1000/1000\n"));
             Hands.Tap("Row/BtnClaim");
-            Assert.True(Shows("label Times: Claimed 1/1\n  label Count: x2000\n  button BtnClaim (off)\n  label State: Received\n"));
+            Assert.True(Shows("label Times: Claimed 1/1\n  label Count: x2000\n  button BtnClaim (off)\n  label State: Claimed\n"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqCampRewardExtendMessage"));
         }
         finally { Stop(server); }
