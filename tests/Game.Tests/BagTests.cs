@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C15 Bag and C14 Death power, run from the city as their user runs them (stubs/Player/scripts/C15.txt, C14.txt).
 public class BagTests
@@ -15,8 +16,13 @@ public class BagTests
             string screen = Tap("Bag", "label Name: Rin's soul piece");
             Assert.Contains("label Count: x10\n  button 1\n  label Count: x3\n", screen);
 
-            Tap("OtherTab", "button 7\n");
-            screen = Tap("Row1/7", "label Name: Gold pouch");
+            Assert.True(Hands.Tap("OtherTab"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("label Name: Rin's soul piece"), 300));
+            // The gold pouch's place in the tab depends on what else the bag holds.
+            for (int i = 0; i < 20 && !Hands.Screen().Contains("label Name: Gold pouch"); i++)
+                if (Hands.Tap("Row1/" + i)) Program.RunUntil(() => false, 5);
+            Assert.Contains("label Name: Gold pouch", Hands.Screen());
+            screen = Hands.Screen();
             Assert.Contains("label Have: 3\n  label Desc: Open it for 1000 gold.\n  label Price: 10\n", screen);
             Tap("BtnUse", "label Title: Use");
             Tap("BtnAdd", "label Amount: 2/3");
@@ -86,25 +92,4 @@ public class BagTests
         Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 3000), shows);
         return Hands.Screen();
     }
-
-    static void Run(System.Action<GameServer, StringWriter> job)
-    {
-        StringWriter log = new StringWriter();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(server, log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }
