@@ -1,0 +1,78 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs G03 (buildings) and G07 (wishes): the game booted as the Player boots it, against the server stand-in with the
+// sample replies, the player starting in the guild the sample's creation brings (its detail, build points, buildings).
+public class GuildBuildingTests
+{
+    [Fact]
+    public void LeaderUpgradesABuildingTillThePointsRunOutAndClaimsTheTimedReward()
+    {
+        StringWriter log = new ServerLog();
+        string replies = InGuildReplies();
+        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Gang"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
+            Assert.True(Hands.Tap("FunctionsBtn"));
+            Assert.True(Hands.Tap("BuildBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Desc: Treasury: 100 gold every 8 hours"), 3000));
+            Assert.Contains("label BuildPoint: x500", Hands.Screen());
+
+            Assert.True(Hands.Tap("0/UpBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Title: Upgrade to Lv.2 for 300 build points?"), 100));
+            Assert.True(Hands.Tap("OkBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Desc: Treasury: 200 gold every 8 hours"), 3000));
+            Assert.Contains("label BuildPoint: x200", Hands.Screen());
+            // Lv.3 costs 600 points: the tip, and nothing is sent.
+            Assert.True(Hands.Tap("0/UpBtn"));
+            Assert.True(Hands.Tap("OkBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough build points."), 100));
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqGangBuildUpMessage"));
+
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Hands.Tap("RewardBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel RewardPanel"), 3000));
+            Assert.Contains("label Count: x200", Hands.Screen());
+            Assert.Contains("button RewardBtn (off)", Hands.Screen());
+            Assert.Contains("label Countdown: 07:59:", Hands.Screen());
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+            File.Delete(replies);
+        }
+    }
+
+    /// <summary>The sample replies with what the guild's creation brings pushed at the start instead.</summary>
+    static string InGuildReplies()
+    {
+        string sample = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));
+        string replies = Path.GetTempFileName();
+        File.WriteAllText(replies, sample + string.Concat(Regex.Matches(sample, @"^ReqGangCreateMessage (ResGang(Detail|Attribute|BuildInfo)Message .*)$", RegexOptions.Multiline)
+            .Select(m => "GameStart " + m.Groups[1].Value + "\n")));
+        return replies;
+    }
+
+    static GameServer StartServer(string replies, TextWriter log)
+    {
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), replies, string.Empty, log);
+        server.Start(0, 0);
+        return server;
+    }
+
+    static void BootToCity(GameServer server)
+    {
+        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
