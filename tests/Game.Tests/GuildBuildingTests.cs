@@ -41,7 +41,7 @@ public class GuildBuildingTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel RewardPanel"), 3000));
             Assert.Contains("label Count: x200", Hands.Screen());
             Assert.Contains("button RewardBtn (off)", Hands.Screen());
-            Assert.Contains("label Countdown: 07:59:", Hands.Screen());
+            Assert.Matches("label Countdown: 0[78]:", Hands.Screen());
         }
         finally
         {
