@@ -51,6 +51,51 @@ public class GuildBuildingTests
         }
     }
 
+    [Fact]
+    public void MemberGivesToAWishCollectsHisOwnAndPublishesANewOne()
+    {
+        StringWriter log = new ServerLog();
+        string replies = InGuildReplies();
+        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Gang"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
+            Assert.True(Hands.Tap("FunctionsBtn"));
+            Assert.True(Hands.Tap("WishBtn"));
+            // Aki's wish takes a gift; Ren's asks for an item the player lacks.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label NotEnough: You have none"), 3000));
+            Assert.True(Hands.Tap("Wish/GiveBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Progress: 4/10"), 3000));
+            Assert.DoesNotContain("button GiveBtn", Hands.Screen());
+
+            Assert.True(Hands.Tap("RewardBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Collect 3 Iron ore?"), 100));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Rewarded: Collected"), 3000));
+
+            Assert.True(Hands.Tap("IssueBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button PublishBtn"), 3000));
+            Assert.True(Hands.Tap("PublishBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Please choose the item to wish for."), 100));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Hands.Tap("Items/1"));
+            Assert.True(Hands.Tap("PublishBtn"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Ask the guild for 10 Kaito's soul piece?"), 100));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Progress: 0/10"), 3000));
+            Assert.Contains("label Time: Time left 2", Hands.Screen());
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqPublishGangPrayMessage"));
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+            File.Delete(replies);
+        }
+    }
+
     /// <summary>The sample replies with what the guild's creation brings pushed at the start instead.</summary>
     static string InGuildReplies()
     {
