@@ -1,9 +1,8 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
+using static Sample;
 
 // Jobs G03 (buildings) and G07 (wishes): the game booted as the Player boots it, against the server stand-in with the
 // sample replies, the player starting in the guild the sample's creation brings (its detail, build points, buildings).
@@ -14,7 +13,7 @@ public class GuildBuildingTests
     {
         StringWriter log = new ServerLog();
         string replies = InGuildReplies();
-        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        GameServer server = StartServer(replies, log);
         try
         {
             BootToCity(server);
@@ -45,8 +44,7 @@ public class GuildBuildingTests
         }
         finally
         {
-            EngineHost.Reset();
-            server.Stop();
+            Stop(server);
             File.Delete(replies);
         }
     }
@@ -56,7 +54,7 @@ public class GuildBuildingTests
     {
         StringWriter log = new ServerLog();
         string replies = InGuildReplies();
-        GameServer server = StartServer(replies, TextWriter.Synchronized(log));
+        GameServer server = StartServer(replies, log);
         try
         {
             BootToCity(server);
@@ -90,8 +88,7 @@ public class GuildBuildingTests
         }
         finally
         {
-            EngineHost.Reset();
-            server.Stop();
+            Stop(server);
             File.Delete(replies);
         }
     }
@@ -112,12 +109,4 @@ public class GuildBuildingTests
         server.Start(0, 0);
         return server;
     }
-
-    static void BootToCity(GameServer server)
-    {
-        Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }
