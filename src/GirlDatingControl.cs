@@ -25,7 +25,7 @@ public class GirlDatingControl : MonoBehaviour
 
     private OpenClosePanel _openClose;
 
-    void Start()
+    void Awake()
     {
         // A missing binding is only logged. The code below still runs and will fail on the null
         // fields.

@@ -23,7 +23,7 @@ public class GirlFashionControl : MonoBehaviour
 
     private ItemIconInfo _fashionTemplet;
 
-    void Start()
+    void Awake()
     {
         // assistGrid is not checked here, though Init and the refresh use it.
         if (hasedFashionNum == null

@@ -41,7 +41,7 @@ public class GirlsLockInfoPanel : MonoBehaviour
 
     private OpenClosePanel _openClosePanel;
 
-    void Start()
+    void Awake()
     {
         // Missing bindings are only logged in debug builds; execution continues, so an unbound
         // field still fails later when used.

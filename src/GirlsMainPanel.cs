@@ -39,7 +39,7 @@ public class GirlsMainPanel : MonoBehaviour
     /// As with the lock panel, missing bindings are only logged, so later use of an unbound field
     /// still fails.
     /// </summary>
-    void Start()
+    void Awake()
     {
         if (scrollView == null ||
             btnFastDating == null ||

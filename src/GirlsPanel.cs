@@ -14,7 +14,7 @@ public class GirlsPanel : MonoBehaviour
     // 自己的界面控件
     private OpenClosePanel _openClosePanel;
 
-    void Start()
+    void Awake()
     {
         // Without a main panel the open handler is never hooked up, so opening this panel then
         // does nothing here.
