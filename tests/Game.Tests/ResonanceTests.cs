@@ -1,0 +1,88 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// C07 Resonance and reactor and C08 Soul press, run from the city as their user runs them (stubs/Player/scripts/C07.txt, C08.txt).
+public class ResonanceTests
+{
+    [Fact]
+    public void AResonanceIsUpgradedThreeAreSelectedAndTheReactorComposesTillTheShardsLack()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("SoulResonance", "label Name: Guardian resonance");
+            Assert.Contains("label Name: Guardian resonance\n  label Level: Lv.2\n  label Effect: Group bonus: Defense +40\n", screen);
+            Tap("Group/Skill0", "label Gold: x1000");
+            screen = Tap("BtnUp", "label MaxLevel: Highest level");
+            Assert.Contains("request ReqSoulResonanceUpLevelMessage", log.ToString());
+            Assert.Contains("label Level: Lv.3\n  label Effect: Group bonus: Defense +50\n", screen);
+            Tap("BtnClose", "button BtnSelect");
+            // Keen Bond's upgrade lacks the stones the first took.
+            Tap("Group/Skill1", "label Count: 0/2\n  button BtnUp (off)");
+            Tap("BtnClose", "button BtnSelect");
+
+            Tap("BtnSelect", "panel SoulResonanceSelectPanel");
+            Tap("Item3", "label Name: Swift Bond\n  button Item");
+            // A fourth drops the first chosen: three stay.
+            screen = Tap("Item1", "label Name: Iron Bond\n  button 1\n  label Name: Swift Bond\n  button 2\n  label Name: Keen Bond\n");
+            Tap("BtnFinish", "label Name: Keen Bond\n  label Name: Iron Bond\n  label Name: Swift Bond\n  button BtnSelect");
+            Assert.Contains("request ReqSoulResonanceSelectMessage", log.ToString());
+
+            Tap("BtnReactor", "label Count: 7/3");
+            Tap("BtnAdd", "label Count: 7/6\n  label Count: x2\n  label Num: 2\n");
+            screen = Tap("BtnCompose", "panel RewardPanel");
+            Assert.Contains("request ReqNuclearFusionMessage", log.ToString());
+            Assert.Contains("label Count: x4\n  label Count: 1/3\n", screen);
+            Tap("BtnOk", "button BtnCompose");
+            Tap("BtnCompose", "label Tips: Not enough materials to compose.");
+        });
+    }
+
+    [Fact]
+    public void TheSoulPressLightsAStarBreaksThroughThenLacksTheCharactersStages()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("SoulPress", "label Power: Power 5");
+            Assert.Contains("label Next: Next star\n  label Hp: HP 200\n", screen);
+            Assert.Contains("label EffectTime: The stage 1 effect lasts ", screen);
+            Assert.Contains("label Stage: Unlocks at stage 2\n", screen);
+            Tap("BtnUpgrade", "label Power: Power 10");
+            Assert.Contains("request ReqSoulPressUpgradeMessage", log.ToString());
+            screen = Tap("BtnUpgrade", "label Stage: Stage 2\n  label Power: Power 20");
+            Assert.DoesNotContain("Unlocks at stage 2", screen);
+            Assert.Contains("label Stages: Characters' stages 1/3\n", screen);
+            Tap("BtnUpgrade", "label Tips: Your characters' stages are too low to raise it.");
+        });
+    }
+
+    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
+    static string Tap(string name, string shows)
+    {
+        Assert.True(Hands.Tap(name), name);
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
+        return Hands.Screen();
+    }
+
+    static void Run(System.Action<GameServer, StringWriter> job)
+    {
+        StringWriter log = new StringWriter();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
+            string.Empty, TextWriter.Synchronized(log));
+        server.Start(0, 0);
+        try
+        {
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            job(server, log);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            server.Stop();
+        }
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
+}
