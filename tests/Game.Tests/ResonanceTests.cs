@@ -44,7 +44,7 @@ public class ResonanceTests
     {
         Run((server, log) =>
         {
-            string screen = Tap("SoulPress", "label Power: Power 5");
+            string screen = Tap("SoulPress", "label Power: Power 0");
             Assert.Contains("label Next: Next star\n  label Hp: HP 200\n", screen);
             Assert.Contains("label EffectTime: The stage 1 effect lasts ", screen);
             Assert.Contains("label Stage: Unlocks at stage 2\n", screen);
