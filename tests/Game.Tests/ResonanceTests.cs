@@ -67,7 +67,7 @@ public class ResonanceTests
 
     static void Run(System.Action<GameServer, StringWriter> job)
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
             string.Empty, TextWriter.Synchronized(log));
         server.Start(0, 0);
