@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C01 Characters and C02 Equipment, run from the city as their user runs them (stubs/Player/scripts/C01.txt, C02.txt).
 public class CharacterTests
@@ -12,15 +13,16 @@ public class CharacterTests
         Run(log =>
         {
             string screen = Tap("Character", "label Name: Ichiro Lv.5");
-            Assert.Contains("label Hp: HP 1050", screen);
+            // HP 1050 and the soul skeleton's 200 (C09)
+            Assert.Contains("label Hp: HP 1250", screen);
 
             screen = Tap("BtnRankUp", "panel StageUpAttributePanel");
             Assert.Contains("request ReqCharacterStageUpMessage", log.ToString());
             Assert.Contains("label CurStage: Stage 2", screen);
-            Assert.Contains("label CurHp: HP 1100", screen);
+            Assert.Contains("label CurHp: HP 1300", screen);
 
             // Stage 2 needs 5 of item 3001; the player has 2.
-            Tap("Attributes", "label Hp: HP 1100");
+            Tap("Attributes", "label Hp: HP 1300");
             Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
             Tap("YesButton", "label Name: Ichiro Lv.5");
 
@@ -29,7 +31,7 @@ public class CharacterTests
             Assert.Contains("button BtnUnlock (off)", screen);
 
             Tap("Grid/1", "button BtnUnlock\n");
-            Tap("BtnUnlock", "label Hp: HP 840");
+            Tap("BtnUnlock", "label Hp: HP 1040");
             Assert.Contains("request ReqUnLockCharacterMessage", log.ToString());
         });
     }
@@ -56,19 +58,11 @@ public class CharacterTests
         });
     }
 
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-        return Hands.Screen();
-    }
-
     static void Run(System.Action<StringWriter> job)
     {
         StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
+            string.Empty, log);
         server.Start(0, 0);
         try
         {
@@ -82,6 +76,4 @@ public class CharacterTests
             server.Stop();
         }
     }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }

@@ -1,7 +1,5 @@
-using System.IO;
-using System.Runtime.CompilerServices;
-using UnityEngine;
 using Xunit;
+using static Sample;
 
 // C07 Resonance and reactor and C08 Soul press, run from the city as their user runs them (stubs/Player/scripts/C07.txt, C08.txt).
 public class ResonanceTests
@@ -53,36 +51,7 @@ public class ResonanceTests
             screen = Tap("BtnUpgrade", "label Stage: Stage 2\n  label Power: Power 20");
             Assert.DoesNotContain("Unlocks at stage 2", screen);
             Assert.Contains("label Stages: Characters' stages 1/3\n", screen);
-            Tap("BtnUpgrade", "label Tips: Your characters' stages are too low to raise it.");
+            Tap("BtnUpgrade", "label Tips: It can't be raised further for now.");
         });
     }
-
-    /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
-    static string Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-        return Hands.Screen();
-    }
-
-    static void Run(System.Action<GameServer, StringWriter> job)
-    {
-        StringWriter log = new ServerLog();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(server, log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }
