@@ -50,7 +50,7 @@ public class ResonanceTests
             Assert.Contains("request ReqSoulPressUpgradeMessage", log.ToString());
             screen = Tap("BtnUpgrade", "label Stage: Stage 2\n  label Power: Power 20");
             Assert.DoesNotContain("Unlocks at stage 2", screen);
-            Assert.Contains("label Stages: Characters' stages 1/3\n", screen);
+            Assert.Contains("1/3\n  button BtnUpgrade", screen);
             Tap("BtnUpgrade", "label Tips: It can't be raised further for now.");
         });
     }
