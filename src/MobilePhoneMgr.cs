@@ -140,7 +140,7 @@ public class MobilePhoneMgr : GameSystem {
     }
     ResOpenPhoneRegMessage regMsg = msg as ResOpenPhoneRegMessage;
     this._rewardList = regMsg.GetReward();
-    this.UpdateSystemUnlockState(false);
+    this.UpdateSystemUnlockState(true);
     this.ReqGameVerify();
   }
   private void UpdateSystemUnlockState(bool unlock) {
