@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static Sample;
 
 // D01 Girls, run from the city as its user runs it (stubs/Player/scripts/D01.txt).
 public class GirlTests
@@ -9,9 +10,9 @@ public class GirlTests
     [Fact]
     public void ALockedGirlIsMetAndAMetGirlIsDatedAndDressed()
     {
-        StringWriter log = new StringWriter();
+        StringWriter log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, TextWriter.Synchronized(log));
+            string.Empty, log);
         server.Start(0, 0);
         try
         {
@@ -47,13 +48,4 @@ public class GirlTests
             server.Stop();
         }
     }
-
-    /// <summary>Taps the object and runs the game until the screen shows the text.</summary>
-    static void Tap(string name, string shows)
-    {
-        Assert.True(Hands.Tap(name), name);
-        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
-    }
-
-    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }
