@@ -1,0 +1,33 @@
+using Xunit;
+using static Sample;
+
+// C13 Special training, run from the city as its user runs it (stubs/Player/scripts/C13.txt).
+public class TrainingTests
+{
+    [Fact]
+    public void SpecialTrainingStartsOpensABombAndEndsThenTheAttributeHasGrown()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("SpecialTraining", "label Cost: x1000");
+            Assert.Contains("label Name: Attack\n  label Value: Contacts left today: 0/60\n", screen);
+
+            screen = Tap("Buttons/0", "label Name: Attack training");
+            Assert.Contains("label Bombs: x2\n  button BtnOneKey\n  button BtnTen\n", screen);
+            Assert.Contains("request ReqBeginSpecialTrainingMessage", log.ToString());
+            // the character already in training is refused without a second request
+            SpecialTrainingMgr training = Singleton<GameManager>.Instance.SpecialTrainingMgr;
+            Assert.Equal(StartTrainingResult.InTraining, training.StartTraining(1, 1301));
+            Assert.Equal(StartTrainingResult.TrainingInProgress, training.StartTraining(1, 502));
+
+            screen = Tap("Boxes/Grid/4", "button BtnCross");
+            Assert.Contains("label Bombs: x1\n", screen);
+            Assert.Contains("label Cost: x20\n  button BtnFinish\n", screen);
+
+            Tap("BtnFinish", "label Value: Contacts left today: 4/60");
+            string requests = log.ToString();
+            Assert.Contains("request ReqFinishSpecialTrainingMessage", requests);
+            Assert.Equal(1, requests.Split("request ReqBeginSpecialTrainingMessage").Length - 1);
+        });
+    }
+}
