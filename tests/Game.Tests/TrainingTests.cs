@@ -30,4 +30,26 @@ public class TrainingTests
             Assert.Equal(1, requests.Split("request ReqBeginSpecialTrainingMessage").Length - 1);
         });
     }
+
+    [Fact]
+    public void OneKeyTrainingWithThePrivilegeCardOpensAllSafeBoxesAndEnds()
+    {
+        Run((server, log) =>
+        {
+            Tap("SpecialTraining", "label Cost: x1000");
+            Tap("Buttons/0", "label Name: Attack training");
+            Tap("BtnOneKey", "label Tips: Your free privilege card is being claimed.");
+            Tap("YesButton", "button BtnOneKey");
+            server.Push("PrivilegeCard");
+            Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.SpecialTrainingMgr.CanOneKeyTraining, 20000));
+
+            Tap("BtnOneKey", "label Tips: One-key training may cost up to 50 souls. Go on?");
+            string screen = Tap("YesButton", "button BtnFinish");
+            Assert.Contains("request ReqOneKeySpecialTrainingMessage", log.ToString());
+            Assert.Contains("label Add: 12\n  label Multiply: 2\n  label All: 24\n", screen);
+
+            Tap("BtnFinish", "label Value: Contacts left today: 24/60");
+            Assert.DoesNotContain("request ReqFinishSpecialTrainingMessage", log.ToString());
+        });
+    }
 }
