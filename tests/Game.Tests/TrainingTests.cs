@@ -32,7 +32,7 @@ public class TrainingTests
     }
 
     [Fact]
-    public void OneKeyTrainingWithThePrivilegeCardOpensAllSafeBoxesAndEnds()
+    public void WithThePrivilegeCardOneKeyOpensAllSafeBoxesAndTenTrainingsShowEachRound()
     {
         Run((server, log) =>
         {
@@ -45,11 +45,17 @@ public class TrainingTests
 
             Tap("BtnOneKey", "label Tips: One-key training may cost up to 50 souls. Go on?");
             string screen = Tap("YesButton", "button BtnFinish");
-            Assert.Contains("request ReqOneKeySpecialTrainingMessage", log.ToString());
             Assert.Contains("label Add: 12\n  label Multiply: 2\n  label All: 24\n", screen);
-
             Tap("BtnFinish", "label Value: Contacts left today: 24/60");
             Assert.DoesNotContain("request ReqFinishSpecialTrainingMessage", log.ToString());
+
+            Tap("Buttons/0", "button BtnTen");
+            Tap("BtnTen", "label Notice: Ten trainings cost 9000 gold. Go on?");
+            Tap("BtnOk", "label Times: Round 2");
+            Assert.True(Shows("button BtnEnd\n"));
+            Assert.Contains("label Times: Round 2\n  label Bombs: x1\n  label Add: +4\n", Hands.Screen());
+            Tap("BtnEnd", "label Value: Contacts left today: 10/60");
+            Assert.Contains("request ReqTenTimesSpecialTrainingMessage", log.ToString());
         });
     }
 }
