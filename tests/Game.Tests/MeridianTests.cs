@@ -32,20 +32,20 @@ public class MeridianTests
             Assert.Contains("label Atk: 20\n", screen);
             Tap("YesButton", "label Hint: Can train");
 
-            screen = Tap("Role0", "label Contacts: Contacts left today: 2/2");
+            screen = Tap("Role0", "label Contacts: 2/2");
             Assert.Contains("label Atk: Attack +20\n  button BtnTrain\n", screen);
             screen = Tap("BtnTrain", "label Tips: A new portrait is unlocked.");
-            Assert.Contains("label Contacts: Contacts left today: 1/2\n", screen);
+            Assert.Contains("label Contacts: 1/2\n", screen);
             Assert.Contains("label Atk: Attack +24\n  label Hp: HP +120\n", screen);
             Assert.Contains("panel RewardPanel", screen);
             Tap("YesButton", "button BtnOk");
             Tap("BtnOk", "label Hint: Can train");
-            Tap("BtnTrain", "label Contacts: Contacts left today: 0/2");
+            Tap("BtnTrain", "label Contacts: 0/2");
             Tap("BtnTrain", "label Tips: No contacts left today.");
             Tap("YesButton", "button BtnTrain");
 
             server.Push("RoleSchemaReset");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Contacts: Contacts left today: 2/2"), 20000));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Contacts: 2/2"), 20000));
 
             Tap("TabCollect", "label Count: Portraits 2/2");
             Assert.True(Hands.Tap("Port1"));

@@ -10,7 +10,7 @@ public class TrainingTests
         Run((server, log) =>
         {
             string screen = Tap("SpecialTraining", "label Cost: x1000");
-            Assert.Contains("label Name: Attack\n  label Value: Contacts left today: 0/60\n", screen);
+            Assert.Contains("label Name: Attack\n  label Value: 0/60\n", screen);
 
             screen = Tap("Buttons/0", "label Name: Attack training");
             Assert.Contains("label Bombs: x2\n  button BtnOneKey\n  button BtnTen\n", screen);
@@ -24,7 +24,7 @@ public class TrainingTests
             Assert.Contains("label Bombs: x1\n", screen);
             Assert.Contains("label Cost: x20\n  button BtnFinish\n", screen);
 
-            Tap("BtnFinish", "label Value: Contacts left today: 4/60");
+            Tap("BtnFinish", "label Value: 4/60");
             string requests = log.ToString();
             Assert.Contains("request ReqFinishSpecialTrainingMessage", requests);
             Assert.Equal(1, requests.Split("request ReqBeginSpecialTrainingMessage").Length - 1);
@@ -46,7 +46,7 @@ public class TrainingTests
             Tap("BtnOneKey", "label Tips: One-key training may cost up to 50 souls. Go on?");
             string screen = Tap("YesButton", "button BtnFinish");
             Assert.Contains("label Add: 12\n  label Multiply: 2\n  label All: 24\n", screen);
-            Tap("BtnFinish", "label Value: Contacts left today: 24/60");
+            Tap("BtnFinish", "label Value: 24/60");
             Assert.DoesNotContain("request ReqFinishSpecialTrainingMessage", log.ToString());
 
             Tap("Buttons/0", "button BtnTen");
@@ -54,7 +54,7 @@ public class TrainingTests
             Tap("BtnOk", "label Times: Round 2");
             Assert.True(Shows("button BtnEnd\n"));
             Assert.Contains("label Times: Round 2\n  label Bombs: x1\n  label Add: +4\n", Hands.Screen());
-            Tap("BtnEnd", "label Value: Contacts left today: 10/60");
+            Tap("BtnEnd", "label Value: 10/60");
             Assert.Contains("request ReqTenTimesSpecialTrainingMessage", log.ToString());
         });
     }
