@@ -497,6 +497,7 @@ public class GameInitializer : Singleton<GameInitializer>
         OnGameInit();
 
         configMgr.LoadConversationConfigAsync();
+        StartCoroutine(Singleton<TaskManager>.Instance.LoadTemplateAsync());
         StartCoroutine(Singleton<PassiveSkillManager>.Instance.LoadTemplateAsync());
         StartCoroutine(Singleton<BuffManager>.Instance.LoadTemplateAsync());
 
