@@ -497,7 +497,7 @@ public class GameInitializer : Singleton<GameInitializer>
         OnGameInit();
 
         configMgr.LoadConversationConfigAsync();
-        StartCoroutine(Singleton<TaskManager>.Instance.LoadTemplateAsync());
+        Singleton<TaskManager>.Instance.LoadTemplate();
         StartCoroutine(Singleton<PassiveSkillManager>.Instance.LoadTemplateAsync());
         StartCoroutine(Singleton<BuffManager>.Instance.LoadTemplateAsync());
 
