@@ -497,6 +497,7 @@ public class GameInitializer : Singleton<GameInitializer>
         OnGameInit();
 
         configMgr.LoadConversationConfigAsync();
+        Singleton<TaskManager>.Instance.LoadTemplate();
         StartCoroutine(Singleton<PassiveSkillManager>.Instance.LoadTemplateAsync());
         StartCoroutine(Singleton<BuffManager>.Instance.LoadTemplateAsync());
 
