@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using static Sample;
 
 // Jobs B06 (tutorials) and B07 (story dialogue): a new player (an account the account file lacks, whose server push
 // after the creation lists no finished guide step) enters the city as the Player boots it; `test` has done the guides.
@@ -46,4 +45,30 @@ public class GuideTests
         }
         finally { Stop(server); }
     }
+
+    static GameServer ToCity(TextWriter log)
+    {
+        // The guide's finished steps are also kept on the device: a fresh one for each test's new player.
+        EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "GuideTests-" + Guid.NewGuid().ToString("N"));
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"), string.Empty, log);
+        server.Start(0, 0);
+        Program.Boot("127.0.0.1:" + server.HttpPort, "newbie", "pw");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+        return server;
+    }
+
+    static bool Shows(string text)
+    {
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 300);
+    }
+
+    static void Stop(GameServer server)
+    {
+        EngineHost.Reset();
+        server.Stop();
+        if (Directory.Exists(EngineHost.PersistentDataPath)) Directory.Delete(EngineHost.PersistentDataPath, true);
+        EngineHost.PersistentDataPath = null;
+    }
+
+    static string Root([CallerFilePath] string file = null) { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../..")); }
 }
