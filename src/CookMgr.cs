@@ -588,6 +588,7 @@ public sealed class CookMgr : GameSystem
 		}
 
 		_isCookOpen = false;
+		CheckSystemUnlock();
 	}
 
 	/// <summary>

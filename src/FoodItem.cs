@@ -129,6 +129,7 @@ public class FoodItem : MonoBehaviour
 
     private void SetDesaturate(bool isDesaturate)
     {
+        foodItemSprite.CustomMaterial = isDesaturate ? Singleton<UIManager>.Instance.DesaturateMaterial : null;
     }
     #endregion
 

@@ -1,0 +1,27 @@
+using Xunit;
+using static Sample;
+
+// D02 Cooking, run from the city as its user runs it (stubs/Player/scripts/D02.txt).
+public class CookingTests
+{
+    [Fact]
+    public void ADishIsCookedWithItsProgressAndEatenAndTheSpecialDishNeedsPower()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Cook", "label Name: Rice ball\n  label Gold: x100\n  label Health: x10\n");
+            Assert.Contains("label CookNum: Meals 2/", screen);
+            Assert.Contains("label HungryTime: 01:29:5", screen);
+            Assert.Contains("label Exp: ", screen);
+            Tap("BtnCook", "label Percent: ");
+            Assert.Contains("request ReqCookFoodMessage", log.ToString());
+            // The 3-star dish: three good steps, its reward raised by half.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnEat\n"), 20000));
+            screen = Hands.Screen();
+            Assert.Contains("label Good: Good!\n  label Good: Good!\n  label Good: Good!\n  label Name: Rice ball\n  label Health: x15\n  label Gold: x150\n  label Exp: x30\n", screen);
+            Tap("BtnEat", "label CookNum: Meals 1/");
+            Assert.Contains("request ReqUseFoodMessage", log.ToString());
+            Tap("BtnEatSpecial", "Your power must reach 100 to eat it.");
+        });
+    }
+}
