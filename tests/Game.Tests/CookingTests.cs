@@ -5,7 +5,7 @@ using static Sample;
 public class CookingTests
 {
     [Fact]
-    public void ADishIsCookedWithItsProgressAndEatenAndTheSpecialDishNeedsPower()
+    public void DishesAreCookedWithTheirProgressAndEatenOrRefused()
     {
         Run((server, log) =>
         {
@@ -21,6 +21,16 @@ public class CookingTests
             Assert.Contains("label Good: Good!\n  label Good: Good!\n  label Good: Good!\n  label Name: Rice ball\n  label Health: x15\n  label Gold: x150\n  label Exp: x30\n", screen);
             Tap("BtnEat", "label CookNum: Meals 1/");
             Assert.Contains("request ReqUseFoodMessage", log.ToString());
+            // A dish above the cooking level is refused; one short of ingredients is cooked with souls once confirmed.
+            Assert.True(Hands.Tap("FoodItem(Clone)", 2));
+            Assert.True(Shows("label Name: Hot pot\n  label Gold: x300\n"));
+            Tap("BtnCook", "label Tips: Cooking Lv.2 needed.");
+            Tap("YesButton", "button BtnCook");
+            Assert.True(Hands.Tap("FoodItem(Clone)", 0));
+            Assert.True(Shows("label Name: Curry\n  label Gold: x200\n"));
+            Tap("BtnCook", "label Tips: Not enough ingredients: cook with 30 souls?");
+            Tap("YesButton", "label Text: Cooking...");
+            Assert.True(Program.RunUntil(() => log.ToString().Split("request ReqCookFoodMessage").Length == 3, 20000));
             Tap("BtnEatSpecial", "Your power must reach 100 to eat it.");
         });
     }
