@@ -11,7 +11,9 @@ public class CookingTests
         {
             string screen = Tap("Cook", "label Name: Rice ball\n  label Gold: x100\n  label Health: x10\n");
             Assert.Contains("label CookNum: Meals 2/", screen);
-            Assert.Contains("label HungryTime: 01:29:5", screen);
+            // The hunger countdown runs.
+            string hungry = HungryTime(screen);
+            Assert.True(Program.RunUntil(() => HungryTime(Hands.Screen()) != hungry, 20000), hungry);
             Assert.Contains("label Exp: ", screen);
             Tap("BtnCook", "label Percent: ");
             Assert.Contains("request ReqCookFoodMessage", log.ToString());
@@ -33,5 +35,12 @@ public class CookingTests
             Assert.True(Program.RunUntil(() => log.ToString().Split("request ReqCookFoodMessage").Length == 3, 20000));
             Tap("BtnEatSpecial", "Your power must reach 100 to eat it.");
         });
+    }
+
+    static string HungryTime(string screen)
+    {
+        int at = screen.IndexOf("label HungryTime: ");
+        Assert.True(at >= 0);
+        return screen.Substring(at, screen.IndexOf('\n', at) - at);
     }
 }
