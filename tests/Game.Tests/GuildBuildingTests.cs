@@ -94,7 +94,7 @@ public class GuildBuildingTests
     }
 
     /// <summary>The sample replies with what the guild's creation brings pushed at the start instead.</summary>
-    static string InGuildReplies()
+    internal static string InGuildReplies()
     {
         string sample = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));
         string replies = Path.GetTempFileName();
@@ -103,7 +103,7 @@ public class GuildBuildingTests
         return replies;
     }
 
-    static GameServer StartServer(string replies, TextWriter log)
+    internal static GameServer StartServer(string replies, TextWriter log)
     {
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), replies, string.Empty, log);
         server.Start(0, 0);

@@ -1,0 +1,45 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+using static Sample;
+
+// Job G06 (red packets): the game booted as the Player boots it, in the guild the sample's creation brings (with Aki's
+// bag to grab and a send left of each bag type).
+public class RedPacketTests
+{
+    [Fact]
+    public void MemberGivesAGoldBagAndGrabsAnothers()
+    {
+        StringWriter log = new ServerLog();
+        string replies = GuildBuildingTests.InGuildReplies();
+        GameServer server = GuildBuildingTests.StartServer(replies, log);
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Gang"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
+            Assert.True(Hands.Tap("FunctionsBtn"));
+            Tap("BagBtn", "label Receive: 10 shares to grab, open for 24 hours");
+            Assert.Contains("label Cost: Cost: 100", Hands.Screen());
+            Assert.Contains("label Vip: Needs VIP 3", Hands.Screen());
+            // The energy bag needs VIP 3: the tip, and nothing is sent.
+            Tap("Give/1/SendBtn", "label Tips: Your VIP level is not high enough.");
+            Assert.True(Hands.Tap("YesButton"));
+            Tap("Give/0/SendBtn", "label Tips: Give this bag for 100 souls?");
+            Tap("YesButton", "label Top: You gave a bag and received:");
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqGiveGangBagMessage"));
+            // Closing the reward shows the others' bags: the player's new one, then Aki's.
+            Tap("CloseBtn", "label Name: Aki's bag");
+            Assert.Contains("label Progress: Grabbed 3/10", Hands.Screen());
+            Assert.True(Hands.Tap("GetBtn", 1));
+            Assert.True(Shows("label Num: x120"));
+            Assert.True(Shows("label Progress: Grabbed 4/10"));
+            Assert.Contains("label Label: Details", Hands.Screen());
+        }
+        finally
+        {
+            Stop(server);
+            File.Delete(replies);
+        }
+    }
+}
