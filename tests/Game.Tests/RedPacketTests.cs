@@ -28,10 +28,12 @@ public class RedPacketTests
             Tap("Give/0/SendBtn", "label Tips: Give this bag for 100 souls?");
             Tap("YesButton", "label Top: You gave a bag and received:");
             Assert.Single(Regex.Matches(log.ToString(), "request ReqGiveGangBagMessage"));
-            // Closing the reward shows the others' bags: the player's new one, then Aki's.
+            // Closing the reward shows the others' bags: Aki's, then the player's new one.
             Tap("CloseBtn", "label Name: Aki's bag");
             Assert.Contains("label Progress: Grabbed 3/10", Hands.Screen());
-            Assert.True(Hands.Tap("GetBtn", 1));
+            Assert.Contains("label Times: Sends left: 1", Hands.Screen());
+            Assert.Single(Regex.Matches(Hands.Screen(), "button SendBtn"));
+            Assert.True(Hands.Tap("GetBtn"));
             Assert.True(Shows("label Num: x120"));
             Assert.True(Shows("label Progress: Grabbed 4/10"));
             Assert.Contains("label Label: Details", Hands.Screen());
