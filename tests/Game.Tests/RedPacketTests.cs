@@ -37,6 +37,11 @@ public class RedPacketTests
             Assert.True(Shows("label Num: x120"));
             Assert.True(Shows("label Progress: Grabbed 4/10"));
             Assert.Contains("label Label: Details", Hands.Screen());
+            Assert.True(Hands.Tap("CloseBtn"));
+            // Aki's grabbed bag sorts after the player's own: its details.
+            Assert.True(Hands.Tap("GetBtn", 1));
+            Assert.True(Shows("label Player: Player: Hero"));
+            Assert.Contains("label Gold: 120", Hands.Screen());
         }
         finally
         {
