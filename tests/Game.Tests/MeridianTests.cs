@@ -47,7 +47,7 @@ public class MeridianTests
             server.Push("RoleSchemaReset");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Contacts: 2/2"), 20000));
 
-            Tap("TabCollect", "label Count: Portraits 2/2");
+            Tap("TabCollect", "label Count: 2/2");
             Assert.True(Hands.Tap("Port1"));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("reply ResRoleSchemaPortraitSwitchMessage"), 20000));
             Assert.Contains("request ReqRoleSchemaPortraitSwitchMessage", log.ToString());
