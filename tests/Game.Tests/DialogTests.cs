@@ -55,9 +55,7 @@ public class DialogTests
     [Fact]
     public void B05_SettingsAreSentAndKeptFeedbackGoesOnceAndTheGuideShowsItsRowsAndALockedLinksTip()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("GameSetting");
             Assert.True(Shows("label Value: 100%\n  label Value: 100%\n"));
@@ -99,8 +97,7 @@ public class DialogTests
             Hands.Tap("FAQSelect/Scroll/Grid/1");
             Assert.True(Shows("label TypeName: Rewards\n  button BtnSelect\n  label Question: How do I get more gold?\n"));
             Assert.DoesNotContain("When does the arena open?", Hands.Screen());
-        }
-        finally { Stop(server); }
+        });
     }
 
     // What the user takes to see the panel before tapping in it.

@@ -12,9 +12,7 @@ public class FriendTests
     [Fact]
     public void FriendsTradeGiftsAcceptARequestAndAFullListRefusesAnAddUntilAFriendIsRemoved()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("Friendship");
             Assert.True(Shows("button Home\n"));
@@ -47,16 +45,13 @@ public class FriendTests
             Hands.Tap("Row/Add");
             Assert.True(Shows("label Tips: Request sent. Waiting for the answer.\n"));
             Assert.Contains("request ReqApplyAddRelationshipPlayerMessage", log.ToString());
-        }
-        finally { Stop(server); }
+        });
     }
 
     [Fact]
     public void RankingsListTheRanksAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("Ranking");
             Assert.True(Shows("label Points: x150\n"));
@@ -77,7 +72,6 @@ public class FriendTests
             Assert.False(Hands.Tap("GetReward"));
             Assert.Contains("request ReqRankingDataMessage", log.ToString());
             Assert.Single(Regex.Matches(log.ToString(), "request ReqRankRewardMessage"));
-        }
-        finally { Stop(server); }
+        });
     }
 }

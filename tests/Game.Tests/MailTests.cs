@@ -11,9 +11,7 @@ public class MailTests
     [Fact]
     public void MailboxReadsTheNewestMailClaimsItsAttachmentAndThenAllOthersOnce()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("Mail");
             Assert.True(Shows("label Content: Welcome to the city, Hero!\n"));
@@ -31,16 +29,13 @@ public class MailTests
             Assert.False(Hands.Tap("BtnGetAll"));
             Assert.Contains("request ReqGetMailAttachMessage\n", log.ToString());
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqGetAllMailAttachMessage\n"));
-        }
-        finally { Stop(server); }
+        });
     }
 
     [Fact]
     public void SigningTodayMarksItOnceAndALoginRewardClaimsOnce()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("Sign");
             Assert.True(Shows("label SignCount: 6/28\n"));
@@ -61,7 +56,6 @@ public class MailTests
             Assert.False(Hands.Tap("3/Reward"));
             Assert.Contains("request ReqSigninMessage", log.ToString());
             Assert.Contains("request ReqReceiveLoginRewardMessage", log.ToString());
-        }
-        finally { Stop(server); }
+        });
     }
 }

@@ -12,9 +12,7 @@ public class NetworkJobTests
     [Fact]
     public void A07_AServerErrorShowsItsTipAReconnectFollowsADropAndARequestLocksUntilItsReply()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             // The chat's other speaker, asked about, is offline: the server's error reply shows the chat's tip.
             Hands.Tap("Chat");
@@ -38,16 +36,13 @@ public class NetworkJobTests
             Assert.Contains("panel LockMsgPanel", Hands.Screen());
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel LockMsgPanel"), 300));
             Assert.Contains("reply ResEnterLevelMessage", log.ToString());
-        }
-        finally { Stop(server); }
+        });
     }
 
     [Fact]
     public void A04_TheLoadingScreenIntoALevelShowsATipAndSendsTheButterfliesScore()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             ToFight();
             Assert.True(Shows("scene: LoadingPanel(Clone)\n  label Tips: Tip: tap a button in the city to open its system.\n"));
@@ -59,8 +54,7 @@ public class NetworkJobTests
             Assert.Contains("label Score: 80\n", Hands.Screen());
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqSmallGameScoreMessage"), 300));
             Assert.DoesNotContain("LoadingPanel", Hands.Screen());
-        }
-        finally { Stop(server); }
+        });
     }
 
     // From the city through the battle gate to story level 1-2, started.

@@ -12,11 +12,8 @@ public class RechargeTests
     [Fact]
     public void RechargeListsTheCommoditiesAndAPurchaseGrantsNothingWithoutPayment()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Recharge"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: 60 souls\n"), 100));
             Assert.Contains("label Level: 1\n  label Next: Next: VIP 2\n  label Need: 200\n  label Progress: 200/400\n", Hands.Screen());
@@ -42,22 +39,14 @@ public class RechargeTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Desc: Souls\n"), 100));
             Assert.DoesNotContain("panel RechargeConfirmPanel", Hands.Screen());
             Assert.DoesNotMatch("request Req(Recharge|BuySoulItem)", log.ToString());
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void VipGiftIsClaimedAtItsLevelAndTheWelfareOnce()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Recharge"));
             // The tabs take taps once they have started, when the first group shows.
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: 60 souls\n"), 100));
@@ -87,11 +76,6 @@ public class RechargeTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnClaim (off)"), 100));
             Assert.False(Hands.Tap("BtnClaim"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqGetVipWelfareRewardMessage"));
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 }

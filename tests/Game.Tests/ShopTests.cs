@@ -12,11 +12,8 @@ public class ShopTests
     [Fact]
     public void ShopRefreshesBuysARefreshCardAndRefusesWhatGoldCannotPay()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             int shopInfos = 0;
             MessageEvent.MessageDelegate counted = msg => shopInfos++;
             Singleton<UnityNetWork>.Instance.Protocol.OnResShopInfoMessage += counted;
@@ -43,22 +40,14 @@ public class ShopTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqShopBuyMessage"));
             Assert.Contains("request ReqShopRefreshMessage", log.ToString());
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void LotteryTenGoldDrawShowsTheRewardsAndIsRefusedWithoutTheGold()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Lottery"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Cost: x9000"), 100));
             Assert.Contains("label FreeCount: 5/5", Hands.Screen());
@@ -78,11 +67,6 @@ public class ShopTests
             Assert.True(Hands.Tap("BtnGoldTen"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqStartLotteryMessage"));
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 }

@@ -12,11 +12,8 @@ public class SpecialShopTests
     [Fact]
     public void SpecialShopBuysRefreshesAndRefusesWhatSoulsCannotPay()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("SpecialShop"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Legendary chest"), 100));
             Assert.Matches(@"label CloseTime: Closes in (01:00:00|00:59:\d\d)", Hands.Screen());
@@ -41,22 +38,14 @@ public class SpecialShopTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Soul: 100"), 3000));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Legendary chest"), 100));
             Assert.Contains("request ReqRefreshSpecialShopMessage", log.ToString());
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void MillionSpinGrowsThePoolAndPointsExchangeInTheStore()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = StartServer(log);
-        try
+        Run((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Million"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Pool: 100000"), 100));
             Assert.Contains("label Cost: x100", Hands.Screen());
@@ -92,11 +81,6 @@ public class SpecialShopTests
             Assert.Contains("Aki (S1) won Souls x50000 from the pool 10 min ago", screen);
             Assert.Contains("label Text: You won Souls x2000 1 d ago", screen);
             Assert.Contains("request ReqMillionLotteryMessage", log.ToString());
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+        });
     }
 }

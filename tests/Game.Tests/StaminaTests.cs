@@ -12,9 +12,7 @@ public class StaminaTests
     [Fact]
     public void ReadyMealIsClaimedAndSoulsExchangeForGoldWithinTheDaysCount()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             // The HUD binds its add buttons in Start, the frame after the city shows.
             Program.RunUntil(() => false, 2);
@@ -45,16 +43,13 @@ public class StaminaTests
             Assert.True(Shows("label Time: 12:00 - 14:00\n  label Eaten: Eaten\n"));
             Assert.DoesNotContain("button BtnReceive", Hands.Screen());
             Assert.Contains("request ReqReceiveStaminaMessage", log.ToString());
-        }
-        finally { Stop(server); }
+        });
     }
 
     [Fact]
     public void MissedStaminaIsBoughtBackAndExpBeyondTheSoulsIsRefused()
     {
-        StringWriter log = new ServerLog();
-        GameServer server = ToCity(log);
-        try
+        Run((server, log) =>
         {
             Hands.Tap("Retrieve");
             Assert.True(Shows("label Date: 2/9\n"));
@@ -72,7 +67,6 @@ public class StaminaTests
             Hands.Tap("YesButton");
             Assert.True(Shows("label Tips: Not enough souls. Recharge?\n"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqBuyHealthMessage"));
-        }
-        finally { Stop(server); }
+        });
     }
 }
