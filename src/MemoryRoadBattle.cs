@@ -36,6 +36,10 @@ public class MemoryRoadBattle : MonoBehaviour
 
     void OnDestroy()
     {
+        if (_openClosePanel != null)
+        {
+            _openClosePanel.OnOpenStartEvent -= OnPanelOpenStart;
+        }
     }
 
     private void OnPanelOpenStart(object param)

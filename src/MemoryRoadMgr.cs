@@ -726,6 +726,13 @@ public class MemoryRoadMgr : GameSystem
         {
             return;
         }
+
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr.MainPlayer.PlayerInfo.PlayerLevel >= GetMemoryRoadSetting().ActiveLevel)
+        {
+            _isOpened = true;
+            gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.MemoryRoad, true);
+        }
     }
 
     private void OnCharacterListReceived()
