@@ -26,7 +26,7 @@ public class UnlimitBattle : MonoBehaviour
 	private List<ItemIconInfo> _rewardList;
 	private OpenClosePanel _openClosePanel;
 
-	void Start()
+	void Awake()
 	{
 		// A missing binding is only logged, and only in debug builds; Start then goes on and fails
 		// with a null reference at the first unbound field it uses.

@@ -669,8 +669,6 @@ public class UnlimitMgr : GameSystem
 
     private void OnItemChanged(ItemInfo info, int oldCount)
     {
-        // Nothing in this class sets _isOpened to true, so as shown this always returns early and
-        // item changes never refresh the state.
         if (!_isOpened || !_needItemList.Contains(info.ItemId))
         {
             return;
@@ -744,6 +742,13 @@ public class UnlimitMgr : GameSystem
         if (_isOpened || attType != PlayerAttributeType.Level)
         {
             return;
+        }
+
+        var game = Singleton<GameManager>.Instance;
+        if (game.MainPlayer.PlayerInfo.PlayerLevel >= GetUnlimitFightSetting().NeedPlayerLevel)
+        {
+            _isOpened = true;
+            game.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Unlimit, true);
         }
     }
 

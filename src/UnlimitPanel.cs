@@ -30,7 +30,7 @@ public class UnlimitPanel : MonoBehaviour
 
     private OpenClosePanel _openClosePanel;
 
-    void Start()
+    void Awake()
     {
         // Missing bindings are only logged in debug builds, and Start continues regardless.
         if (btnHome == null || gridUnlimit == null 

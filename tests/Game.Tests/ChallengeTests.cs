@@ -34,4 +34,39 @@ public class ChallengeTests
             Assert.Contains("request ReqStartMemoryRoadBattleMessage", log.ToString());
         });
     }
+
+    [Fact]
+    public void UnlimitSweepsABeatenBossRefusesToSweepTheSpecialOneAndStartsItsFight()
+    {
+        Sample.Run((server, log) =>
+        {
+            Hands.Tap("Unlimit");
+            Assert.True(Shows("label News: Aki (Server 1) won Rin's soul pieces 5 min ago\n"));
+            Assert.Contains("label Free: Free 2/3\n  dot Boss(Clone)\n  label Free: Free 1/3\n", Hands.Screen());
+
+            // Kaito, beaten: a sweep, then the fast sweep of the free attempts left.
+            Hands.Tap("Boss");
+            Assert.True(Shows("label Boss: Kaito\n  label LuckDescription: Each fight raises the luck; at full luck the special boss comes.\n  label Free: Free attempts today: 2/3\n"));
+            Hands.Tap("Sweep");
+            Assert.True(Shows("label Count: x500\n"));
+            Assert.Contains("label Free: Free attempts today: 1/3\n", Hands.Screen());
+            Hands.Tap("BtnOk");
+            Hands.Tap("FastSweep");
+            Assert.True(Program.RunUntil(() => Hands.Tap("YesButton"), 100));
+            Assert.True(Shows("label Count: x1000\n"));
+            Assert.Contains("request ReqFastMopUnlimitFightBattleMessage", log.ToString());
+            Hands.Tap("BtnOk");
+
+            // Rin, the special boss, never beaten: no sweep; her fight starts in the level scene.
+            Hands.Tap("Back");
+            Assert.True(Program.RunUntil(() => Hands.Tap("Boss(Clone)"), 100));
+            Assert.True(Shows("label LuckDescription: Defeat Rin to win her soul pieces.\n"));
+            Hands.Tap("FastSweep");
+            Assert.True(Shows("label Tips: Beat the boss once before sweeping it.\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Hands.Tap("Challenge"), 20000));
+            Assert.True(Shows("panel BattleMainHudPanel"));
+            Assert.Contains("request ReqStartUnlimitFightBattleMessage", log.ToString());
+        });
+    }
 }
