@@ -245,6 +245,12 @@ public class AdvanceTrialMgr : GameSystem
 		{
 			return;
 		}
+		GameManager gameManager = Singleton<GameManager>.Instance;
+		if (gameManager.MainPlayer.PlayerInfo.PlayerLevel >= AdvanceTrialMgr.GetAdvanceTrialSetting().ActiveLevel)
+		{
+			this._isOpened = true;
+			gameManager.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.AdvanceTrial, true);
+		}
 	}
 
 	/// <summary>

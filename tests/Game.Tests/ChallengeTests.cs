@@ -69,4 +69,34 @@ public class ChallengeTests
             Assert.Contains("request ReqStartUnlimitFightBattleMessage", log.ToString());
         });
     }
+
+    [Fact]
+    public void AdvanceTrialShowsTheTrialsAndTheirRankingBuysAnAttemptAndStartsAStageInTheLevelScene()
+    {
+        Sample.Run((server, log) =>
+        {
+            Hands.Tap("AdvanceTrial");
+            Assert.True(Shows("label Name: Kaito's trial\n  label Stage: Stage 2\n  label Recommend: Recommended power: 39\n  label Stars: Stars: 1/6\n  label Player: Top rank: Aki, stage 3\n"));
+            Assert.Contains("label Condition: Clear Kaito's trial Stage 3 to unlock.\n", Hands.Screen());
+
+            Hands.Tap("Trial1");
+            Assert.True(Shows("label Tips: This trial is still locked.\n"));
+            Hands.Tap("YesButton");
+            Hands.Tap("Trial");
+            Assert.True(Shows("label Tips: No attempts left today.\n"));
+            Hands.Tap("YesButton");
+
+            Hands.Tap("BtnBuyTimes");
+            Assert.True(Shows("label Tips: Buy an attempt for 50 souls? (2 purchases left today)\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label LeftTimes: Attempts left: 1\n"));
+            Assert.Contains("request ReqBuyAdvanceTrialTimesMessage", log.ToString());
+
+            Hands.Tap("Trial");
+            Assert.True(Shows("label Count: x300\n  label LeftTimes: Attempts: 1/3\n"));
+            Hands.Tap("Fight");
+            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            Assert.Contains("request ReqStartAdvanceTrialBattleMessage", log.ToString());
+        });
+    }
 }
