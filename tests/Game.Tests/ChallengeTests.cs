@@ -3,7 +3,7 @@ using static Sample;
 
 // Jobs E11 (memory road), E12 (unlimit) and E13 (advance trial): the game booted as the Player boots it, against the
 // server stand-in with the sample replies, from the city's system button to the mode's panel, its preparation
-// (SingleBattlePanel) and its start.
+// (SingleBattlePanel) and its fight in the story levels' scene, held out and won, and back.
 public class ChallengeTests
 {
     [Fact]
@@ -32,6 +32,12 @@ public class ChallengeTests
             Hands.Tap("Fight");
             Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
             Assert.Contains("request ReqStartMemoryRoadBattleMessage", log.ToString());
+
+            // Held out: won, the stage's rewards, and OK goes back to the road (the next pass's stage).
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x600\n  label Count: x1\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Gold: 200 to claim (600 in all)\n"));
         });
     }
 
@@ -67,6 +73,12 @@ public class ChallengeTests
             Assert.True(Program.RunUntil(() => Hands.Tap("Challenge"), 20000));
             Assert.True(Shows("panel BattleMainHudPanel"));
             Assert.Contains("request ReqStartUnlimitFightBattleMessage", log.ToString());
+
+            // Held out: won, its rewards; OK goes back to Rin's preparation, beaten now.
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x800\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Boss: Rin\n  label LuckDescription: Each fight raises the luck; at full luck the special boss comes.\n"));
         });
     }
 
@@ -97,6 +109,12 @@ public class ChallengeTests
             Hands.Tap("Fight");
             Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
             Assert.Contains("request ReqStartAdvanceTrialBattleMessage", log.ToString());
+
+            // Held out: won, the stage's rewards; OK goes back to the trials, Kaito's at stage 3 with 3 stars.
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x300\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Stage: Stage 3\n  label Recommend: Recommended power: 42\n  label Stars: Stars: 3/6\n"));
         });
     }
 }
