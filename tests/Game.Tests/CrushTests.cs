@@ -51,4 +51,20 @@ public class CrushTests
             Tap("BtnRankList", "label Rank: 2\n  label Name: Dave");
         });
     }
+
+    [Fact]
+    public void SoulBingoDrawsTheVipsDrawsThenRefusesWithTheVipTip()
+    {
+        Run((server, log) =>
+        {
+            Tap("Recharge", "panel ReChargeSoulPanel");
+            Tap("BtnBingo", "label Left: 1 left");
+            Tap("RechargeBingoPanel(Clone)/BtnBingo", "label Tips: Draw a recharge multiple now?");
+            Tap("YesButton", "label Max: x2");
+            Assert.Contains("label Left: 0 left\n  label Max: x2\n  label Current: x1.5", Hands.Screen());
+            Tap("RechargeBingoPanel(Clone)/BtnBingo", "label Tips: Draw a recharge multiple now?");
+            Tap("YesButton", "label Tips: No draws left. A higher VIP level gives more.");
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqRechargeSoulBingoMessage"));
+        });
+    }
 }
