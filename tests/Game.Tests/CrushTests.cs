@@ -67,4 +67,18 @@ public class CrushTests
             Assert.Single(Regex.Matches(log.ToString(), "request ReqRechargeSoulBingoMessage"));
         });
     }
+
+    [Fact]
+    public void LimitedOfferIsBoughtForItsCostAndTheOneTooDearIsOff()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("LimitCharge", "label Left: Ends in 01:");
+            Assert.Contains("label Was: 100\n  label Now: 60\n  label Discount: 6/10 of the price\n  label Server: Server: 37/100", screen);
+            Assert.Contains("label Now: 800\n  label Discount: 8/10 of the price\n  label Server: Server: 5/20\n  label Times: Yours: 1/1\n  label Count: x1\n  button BtnBuy (off)", screen);
+            Tap("BtnBuy", "label Tips: Buy it for 60 souls?");
+            Tap("YesButton", "panel RewardPanel");
+            Assert.Contains("request ReqCampRewardExtendMessage", log.ToString());
+        });
+    }
 }
