@@ -81,4 +81,18 @@ public class CrushTests
             Assert.Contains("request ReqCampRewardExtendMessage", log.ToString());
         });
     }
+
+    [Fact]
+    public void DailyChargeClaimsTheReachedTierAndLeavesTheOtherOff()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("RechargeDaysGold", "label Charged: Charged: 300");
+            Assert.Contains("label Price: 60 souls\n  label Price(Clone): 300 souls", screen);
+            Assert.Contains("label Days: Charge on 5 days\n  button Box\n  label Progress: 2/5\n  button Box(Clone)\n  label Progress: 1/5\n  button BtnClaim (off)", screen);
+            Tap("BtnClaim", "panel RewardPanel");
+            Assert.Contains("label Progress: 1/2\n  button BtnClaim (off)", Hands.Screen());
+            Assert.Contains("request ReqMultiCampRewardExtendMessage", log.ToString());
+        });
+    }
 }
