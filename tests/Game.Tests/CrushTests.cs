@@ -95,4 +95,17 @@ public class CrushTests
             Assert.Contains("request ReqMultiCampRewardExtendMessage", log.ToString());
         });
     }
+
+    [Fact]
+    public void NewServerGiftShowsItsChargeAndItsBuyPaysNothingWithoutThePlatform()
+    {
+        Run((server, log) =>
+        {
+            Tap("ChrageActivve", "label Desc: 充值6.00元返120魂玉");
+            Assert.True(Shows("label Time: 1 days00:00:00"));
+            Assert.True(Hands.Tap("BtnBuy"));
+            Program.RunUntil(() => false, 30);
+            Assert.DoesNotMatch("request ReqRecharge", log.ToString());
+        });
+    }
 }
