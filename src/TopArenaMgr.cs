@@ -440,6 +440,12 @@ public class TopArenaMgr : GameSystem
         {
             return;
         }
+        GameManager gameManager = Singleton<GameManager>.Instance;
+        if (gameManager.MainPlayer.PlayerInfo.PlayerLevel >= GetTopArenaSetting().OpenLevel)
+        {
+            _isSystemUnlock = true;
+            gameManager.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.TopArena, true);
+        }
     }
 
     private void Tick()

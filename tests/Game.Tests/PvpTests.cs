@@ -49,4 +49,35 @@ public class PvpTests
             Assert.DoesNotContain("BtnSearch", Hands.Screen());
         });
     }
+
+    [Fact]
+    public void TopArenaShowsTheOpponentsTeamsPreparesTheFightGivesUpAndSearches()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            // The opponent found earlier: both players' grades and scores, the three teams; the day's chest claimed at once.
+            Hands.Tap("TopArena");
+            Assert.True(Shows("label Name: Sora\n  label Level: Lv.18\n  label Grading: Grade: Silver\n  label Score: Score 1250\n"));
+            Assert.True(Shows("label Count: x3000\n"));
+            Assert.Contains("label Type: Team 3\n  label Power: Power 1500\n", Hands.Screen());
+            Assert.Contains("request ReqTopArenaWinRewardMessage", log.ToString());
+            Hands.Tap("BtnOk");
+
+            // A team prepares the fight, which the player's lone character can't make.
+            Tap("Team3", "panel MulitipleBattlePanel");
+            Tap("BtnFight", "label Tips: Choose your fighters first.\n");
+            Assert.DoesNotContain("request ReqStartTopArenaBattleMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The give-up loses the three teams (1200 to 1170); then the search view, whose search needs 9 characters.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
+            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Assert.Contains("request ReqTopArenaGiveUpMessage", log.ToString());
+            Tap("GiveUp/BtnOk", "label Score: 1170\n");
+            Tap("BtnSearch", "label Tips: The top arena needs 9 characters.\n");
+            Assert.DoesNotContain("request ReqTopArenaOpponentMessage", log.ToString());
+        });
+    }
 }
