@@ -521,6 +521,12 @@ public class WarriorsMgr : GameSystem
         // Once the system is unlocked, and for any attribute other than level, this returns early.
         if (_isSystemUnlock || attType != PlayerAttributeType.Level)
             return;
+        GameManager gameManager = Singleton<GameManager>.Instance;
+        if (gameManager.MainPlayer.PlayerInfo.PlayerLevel >= GetWarriorsSetting().SystemOpenLevel)
+        {
+            _isSystemUnlock = true;
+            gameManager.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Warriors, true);
+        }
 	}
 
     private void Tick()

@@ -76,8 +76,48 @@ public class PvpTests
             Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
             Assert.Contains("request ReqTopArenaGiveUpMessage", log.ToString());
             Tap("GiveUp/BtnOk", "label Score: 1170\n");
-            Tap("BtnSearch", "label Tips: The top arena needs 9 characters.\n");
+            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
             Assert.DoesNotContain("request ReqTopArenaOpponentMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void WarriorsPreparesTheFightClaimsThePostRewardWorshipsTheSuperStarGivesUpAndSearches()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            // The finals, on the opponent found earlier: the player's rank (asked as the panel opens), both scores, the teams.
+            Hands.Tap("Warriors");
+            Assert.True(Shows("label Name: Hero\n  label Level: Lv.10\n  label Score: Score 1500\n  label Rank: Rank 5\n"));
+            Assert.Contains("label Name: Kaede\n", Hands.Screen());
+            Assert.Contains("label Type: Team 3\n  label Power: Power 1620\n", Hands.Screen());
+
+            // A team prepares the fight, which the player's lone character can't make.
+            Tap("Team3", "panel MulitipleBattlePanel");
+            Tap("BtnFight", "label Tips: Choose your fighters first.\n");
+            Assert.DoesNotContain("request ReqStartPeerlessBattleMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The post reward (4 fights of the 3 it needs) claimed; the super star worshipped.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnTreasure"), 100));
+            Assert.True(Shows("label Tips: Post reward claimed.\n  label Count: x1500\n"));
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnSuperStar"), 100));
+            Assert.True(Shows("label Name: Zed\n  label Worships: 1/1\n"));
+            Tap("BtnWorship", "label Tips: Worship reward\n  label Count: x200\n");
+            Assert.Contains("label Worships: 0/1\n", Hands.Screen());
+            Assert.Contains("request ReqPeerlessWorshipMessage", log.ToString());
+            Hands.Tap("Background");
+            Hands.Tap("BtnBack");
+
+            // The give-up loses the three teams (1500 to 1470); then the search view, whose search needs 9 characters.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
+            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Tap("GiveUp/BtnOk", "label Fights: Fights left today: 2/5\n");
+            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
+            Assert.DoesNotContain("request ReqPeerlessOpponentMessage", log.ToString());
         });
     }
 }
