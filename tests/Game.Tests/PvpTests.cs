@@ -24,7 +24,7 @@ public class PvpTests
         {
             ToLevel10();
             Tap("LimitArena", "label Wins: Wins: 0\n  label Losses: Losses: 1\n");
-            Assert.Contains("label Left: 2 left today\n", Hands.Screen());
+            Assert.Contains("label Left: 2 left\n", Hands.Screen());
 
             // The win-count rewards of 2 and 3 wins, not yet claimed, claimed together.
             Tap("BtnBox", "label MaxWins: Best today: 3 wins\n");
