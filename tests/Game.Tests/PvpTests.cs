@@ -1,0 +1,123 @@
+using Xunit;
+using static Sample;
+
+// Jobs F02-F04 (limit arena, top arena, warriors): the game booted as the Player boots it, against the server stand-in with
+// the sample replies, from the city; the level 10 they need comes from a GM command in the chat (as F01's).
+public class PvpTests
+{
+    static void ToLevel10()
+    {
+        Hands.Tap("Chat");
+        Assert.True(Shows("input Input:"));
+        Hands.Type("Input", "&level 10");
+        Hands.Tap("SendBtn");
+        Assert.True(Shows("panel LevelUpPanel"));
+        Hands.Tap("CloseButton");
+        Hands.Tap("BtnClose");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+    }
+
+    [Fact]
+    public void LimitArenaClaimsItsWinRewardsFindsAnOpponentPreparesTheFightAndClosesOutsideItsWindow()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            Tap("LimitArena", "label Wins: Wins: 0\n  label Losses: Losses: 1\n");
+            Assert.Contains("label Left: 2 left\n", Hands.Screen());
+
+            // The win-count rewards of 2 and 3 wins, not yet claimed, claimed together.
+            Tap("BtnBox", "label MaxWins: Best today: 3 wins\n");
+            Tap("BtnGetAll", "label Count: x800\n");
+            Assert.Contains("request ReqLimitArenaRewardMessage", log.ToString());
+            Hands.Tap("BtnOk");
+            Hands.Tap("BtnClose");
+
+            // The search finds Kenji (after the wall's animation); the fight's preparation refuses a team of fewer than three.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnSearch"), 100));
+            Assert.True(Shows("label Name: Kenji (GameServer 2)\n  label Power: Power 1140\n"));
+            Tap("BtnFight", "panel MulitipleBattlePanel");
+            Tap("BtnFight", "label Tips: Choose three fighters of the round's types first.\n");
+            Assert.DoesNotContain("request ReqStartLimitArenaBattleMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // Outside its window the arena is closed: the countdown to the next shows, the opponent and the search hide.
+            server.Push("LimitArenaClosed");
+            Assert.True(Shows("label Time: "));
+            Assert.DoesNotContain("label Name: Kenji", Hands.Screen());
+            Assert.DoesNotContain("BtnSearch", Hands.Screen());
+        });
+    }
+
+    [Fact]
+    public void TopArenaShowsTheOpponentsTeamsPreparesTheFightGivesUpAndSearches()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            // The opponent found earlier: both players' grades and scores, the three teams; the day's chest claimed at once.
+            Hands.Tap("TopArena");
+            Assert.True(Shows("label Name: Sora\n  label Level: Lv.18\n  label Grading: Grade: Silver\n  label Score: Score 1250\n"));
+            Assert.True(Shows("label Count: x3000\n"));
+            Assert.Contains("label Type: Team 3\n  label Power: Power 1500\n", Hands.Screen());
+            Assert.Contains("request ReqTopArenaWinRewardMessage", log.ToString());
+            Hands.Tap("BtnOk");
+
+            // A team prepares the fight, which the player's lone character can't make.
+            Tap("Team3", "panel MulitipleBattlePanel");
+            Tap("BtnFight", "label Tips: Choose your fighters first.\n");
+            Assert.DoesNotContain("request ReqStartTopArenaBattleMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The give-up loses the three teams (1200 to 1170); then the search view, whose search needs 9 characters.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
+            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Assert.Contains("request ReqTopArenaGiveUpMessage", log.ToString());
+            Tap("GiveUp/BtnOk", "label Score: 1170\n");
+            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
+            Assert.DoesNotContain("request ReqTopArenaOpponentMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void WarriorsPreparesTheFightClaimsThePostRewardWorshipsTheSuperStarGivesUpAndSearches()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            // The finals, on the opponent found earlier: the player's rank (asked as the panel opens), both scores, the teams.
+            Hands.Tap("Warriors");
+            Assert.True(Shows("label Name: Hero\n  label Level: Lv.10\n  label Score: Score 1500\n  label Rank: Rank 5\n"));
+            Assert.Contains("label Name: Kaede\n", Hands.Screen());
+            Assert.Contains("label Type: Team 3\n  label Power: Power 1620\n", Hands.Screen());
+
+            // A team prepares the fight, which the player's lone character can't make.
+            Tap("Team3", "panel MulitipleBattlePanel");
+            Tap("BtnFight", "label Tips: Choose your fighters first.\n");
+            Assert.DoesNotContain("request ReqStartPeerlessBattleMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The post reward (4 fights of the 3 it needs) claimed; the super star worshipped.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnTreasure"), 100));
+            Assert.True(Shows("label Tips: Post reward claimed.\n  label Count: x1500\n"));
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnSuperStar"), 100));
+            Assert.True(Shows("label Name: Zed\n  label Worships: 1/1\n"));
+            Tap("BtnWorship", "label Tips: Worship reward\n  label Count: x200\n");
+            Assert.Contains("label Worships: 0/1\n", Hands.Screen());
+            Assert.Contains("request ReqPeerlessWorshipMessage", log.ToString());
+            Hands.Tap("Background");
+            Hands.Tap("BtnBack");
+
+            // The give-up loses the three teams (1500 to 1470); then the search view, whose search needs 9 characters.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
+            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Tap("GiveUp/BtnOk", "label Fights: Fights left today: 2/5\n");
+            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
+            Assert.DoesNotContain("request ReqPeerlessOpponentMessage", log.ToString());
+        });
+    }
+}
