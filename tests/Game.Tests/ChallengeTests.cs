@@ -12,7 +12,7 @@ public class ChallengeTests
         Sample.Run((server, log) =>
         {
             Hands.Tap("MemoryRoad");
-            Assert.True(Shows("label LeftTimes: Attempts left: 0\n"));
+            Assert.True(Shows("label LeftTimes: 0 left\n"));
             Assert.Contains("label Gold: 300 to claim (400 in all)\n  label Souls: 10 to claim (10 in all)\n  button BtnGetReward\n", Hands.Screen());
 
             Hands.Tap("BtnGetReward");
@@ -24,7 +24,7 @@ public class ChallengeTests
             Hands.Tap("Stage/Item2");
             Assert.True(Shows("label Tips: Buy an attempt for 50 souls? (1 purchases left today)\n"));
             Hands.Tap("YesButton");
-            Assert.True(Shows("label LeftTimes: Attempts left: 1\n"));
+            Assert.True(Shows("label LeftTimes: 1 left\n"));
             Assert.Contains("request ReqBuyMemoryRoadTimesMessage", log.ToString());
 
             Hands.Tap("Stage/Item2");
@@ -101,7 +101,7 @@ public class ChallengeTests
             Hands.Tap("BtnBuyTimes");
             Assert.True(Shows("label Tips: Buy an attempt for 50 souls? (2 purchases left today)\n"));
             Hands.Tap("YesButton");
-            Assert.True(Shows("label LeftTimes: Attempts left: 1\n"));
+            Assert.True(Shows("label LeftTimes: 1 left\n"));
             Assert.Contains("request ReqBuyAdvanceTrialTimesMessage", log.ToString());
 
             Hands.Tap("Trial");
