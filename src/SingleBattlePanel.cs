@@ -304,8 +304,30 @@ public class SingleBattlePanel : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// As DestinyDifficultyPanel does: assist slots still free ask to set them, an unaffordable
+    /// gold price offers the gold exchange; otherwise the chosen assists are confirmed and go out
+    /// with the fight.
+    /// </summary>
     private void CheckAssistCharacter()
     {
+        SystemGlobalConfig config = SystemGlobalConfigs.GetSystemGlobalConfig(_systemType);
+        if (config != null && config.SupportCharacter == 1)
+        {
+            AssistCharacterMgr assistMgr = Singleton<GameManager>.Instance.AssistCharacterMgr;
+            if (assistMgr.IsNeedSetAssistCharacter(_systemType))
+            {
+                AlertMgr.Instance.OpenYesOrNoPanel(LanUtil.GetLanStr(5404), OnAssistFightNotice, LanUtil.GetLanStr(5405), LanUtil.GetLanStr(5406), false);
+                return;
+            }
+            int needPrice = 0;
+            if (!assistMgr.CanAffordAssistCharacter(out needPrice))
+            {
+                AlertMgr.Instance.OpenYesOrNoPanel(string.Format(LanUtil.GetLanStr(5410), needPrice), OpenGoldHand, LanUtil.GetLanStr(2102));
+                return;
+            }
+            assistMgr.ConfirmAssistFightCharacter();
+        }
         StartBattle();
     }
 
