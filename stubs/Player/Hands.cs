@@ -123,7 +123,7 @@ public static class Hands
         return true;
     }
 
-    /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons and red dots;
+    /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons, red dots and playing effects;
     /// while no panel is open, the scene's UI roots instead (the login screen).</summary>
     public static string Screen()
     {
@@ -140,6 +140,7 @@ public static class Hands
                     else if (part is UIButton button) sb.Append("  button ").Append(c.name).Append(button.isEnabled ? "" : " (off)").Append('\n');
                     else if (part is SystemInform inform && inform.systemInformIcon != null && inform.systemInformIcon.gameObject.activeInHierarchy)
                         sb.Append("  dot ").Append(c.name).Append('\n');
+                    else if (part is OneTimeEffect effect && effect.IsSpawned) sb.Append("  effect ").Append(c.name).Append('\n');
                 }
         }
         return sb.ToString();

@@ -1,0 +1,29 @@
+using Xunit;
+using static Sample;
+
+// Jobs E14 (limited-time challenges), E15 (activity instances) and G04 (guild boss): the game booted as the Player boots
+// it, against the server stand-in with the sample replies.
+public class InstanceTests
+{
+    [Fact]
+    public void PushedChallengeNoticesTheCityAFinishedOneIsClaimedAndAnExpiredOneConfirmed()
+    {
+        Run((server, log) =>
+        {
+            Assert.DoesNotContain("effect NewLimitTimeChallenge", Hands.Screen());
+            server.Push("LimitTimeChallenge");
+            Assert.True(Shows("effect NewLimitTimeChallenge\n"));
+
+            Tap("LimitTimeChallenge", "label Name: Night watch\n");
+            // Swift hands' 5 seconds run out: its popup, confirmed, takes it away.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Swift hands ran out of time.\n"), 20000));
+            Assert.True(Hands.Tap("ConfirmBtn"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Swift hands"), 3000));
+            Assert.Contains("request ReqLimitTimeChallengeSeeMessage\n", log.ToString());
+
+            string screen = Tap("ReceiveBtn", "panel RewardPanel");
+            Assert.Contains("label Count: x500\n", screen);
+            Assert.DoesNotContain("Gold rush", screen);
+        });
+    }
+}
