@@ -26,4 +26,20 @@ public class InstanceTests
             Assert.DoesNotContain("Gold rush", screen);
         });
     }
+
+    [Fact]
+    public void ActivityStageIsFoughtAndWonWithItsRewardsThenRefusedPastTheDaysCount()
+    {
+        Run((server, log) =>
+        {
+            Tap("ActivityInstance", "label Name: Demon hunt\n  label Count: 1/2\n");
+            Tap("1/Buttons/FightBtn", "label Recommend: Recommended power: 60\n");
+            Hands.Tap("Fight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Win: Victory\n  label Count: x300\n  label Count: x2\n"), 3000));
+            Assert.Contains("request ReqActivityInstanceChallengeMessage\n", log.ToString());
+
+            Tap("OK", "label Count: 0/2\n");
+            Tap("1/Portrait", "label Tips: Not enough attempts left.\n");
+        });
+    }
 }
