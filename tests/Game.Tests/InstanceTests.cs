@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Sample;
 
@@ -41,5 +43,36 @@ public class InstanceTests
             Tap("OK", "label Count: 0/2\n");
             Tap("1/Portrait", "label Tips: Not enough attempts left.\n");
         });
+    }
+
+    [Fact]
+    public void LeaderOpensTheGuildBossWithActivityPointsFightsItAndSeesTheDamageRanking()
+    {
+        StringWriter log = new ServerLog();
+        string replies = GuildBuildingTests.InGuildReplies();
+        GameServer server = GuildBuildingTests.StartServer(replies, log);
+        try
+        {
+            BootToCity(server);
+            Assert.True(Hands.Tap("Gang"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
+            Assert.True(Hands.Tap("FunctionsBtn"));
+            Tap("ActivityBtn", "label Name: Ogre King\n  button RewardBox\n  label Open: Opens for 100 activity points\n");
+            Tap("OpenBtn", "label Times: Challenges left 1/1\n");
+            Assert.Contains("request ReqGangInstanceActiveMessage\n", log.ToString());
+
+            Hands.Tap("EnterBtn");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Damage: Damage 20000\n  label Rank: Rank 1\n  label Progress: 20%\n  label Count: x1000\n"), 3000));
+            Tap("OK", "label Times: Challenges left 0/1\n");
+            Tap("DamageBtn", "label Rank: No.1\n  label Name: Hero Lv.1\n  label Power: Power 1200\n  label Damage: Damage 20%\n");
+            Hands.Tap("DamageRanking/CloseBtn");
+            Tap("EnterBtn", "label Tips: No challenges left today.\n");
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqGangInstanceEnterMessage"));
+        }
+        finally
+        {
+            Stop(server);
+            File.Delete(replies);
+        }
     }
 }
