@@ -420,9 +420,7 @@ public class GangActivityPanel : MonoBehaviour
     private void OnSelectionConfirmed(int charId)
     {
         GameManager gameMgr = Singleton<GameManager>.Instance;
-        // The confirmed fighter goes to ActivityInstanceMgr, while each selection change sets
-        // GangActivityMgr.FightingCharacter.
-        gameMgr.ActivityInstanceMgr.FightingCharacter = charId;
+        gameMgr.GangActivityMgr.FightingCharacter = charId;
 
         SelectCharacterMgr selectMgr = gameMgr.SelectCharacterMgr;
         selectMgr.SelectCharacterChangedEvent -= OnCharacterSelected;
