@@ -201,6 +201,14 @@ public sealed class DiscoveryMgr : GameSystem
     private void OnPlayerAttributeChanged(PlayerAttributeType attType, int changeValue)
     {
         if (this._isOpened || attType != PlayerAttributeType.Level) { return; }
+
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr.MainPlayer.PlayerInfo.PlayerLevel >= GetDiscoverySetting().NeedPlayerLevel)
+        {
+            this._isOpened = true;
+            gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Discovery, true);
+            this.UpdateCanDiscoveryStatus();
+        }
     }
 
     void OnCharacterInfoChanged(Character character, CharacterChangedType changeType)
