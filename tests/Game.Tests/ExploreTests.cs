@@ -40,4 +40,36 @@ public class ExploreTests
             Assert.DoesNotContain("button BtnReward", Hands.Screen());
         });
     }
+
+    [Fact]
+    public void AMissionIsClaimedAcceptedWithAScoredTeamSpedUpAndTheListRefreshed()
+    {
+        Run((server, log) =>
+        {
+            Recruit();
+            string screen = Tap("ExplorationMission", "label Title: Herb hunt\n  label Level: 1\n  label Time: 01:00:00\n");
+            Assert.Contains("label AcceptCount: 3/5\n  label RefreshCount: 2/3\n", screen);
+            Assert.Contains("label CountDown: 00:00:00\n", screen);
+            // The three characters are still on the finished mission: no team until it is claimed.
+            Tap("Mission1/BtnAccept", "button BtnExploration");
+            Tap("BtnRandom", "label Tips: Not enough characters left to explore today.");
+            Hands.Tap("YesButton");
+            Hands.Tap("Select/BtnClose");
+            Tap("Doing1/Icon", "label Count: x45");
+            Assert.Contains("request ReqGetExplorationMissionRewardsMessage", log.ToString());
+            Assert.True(Program.RunUntil(() => { Hands.Tap("BtnOk"); return !Hands.Screen().Contains("panel RewardPanel"); }, 20000));
+            Tap("Mission1/BtnAccept", "button BtnExploration");
+            Tap("BtnRandom", "label Quality: Good team\n  label Addition: 150%\n  label Time: Takes 60 min\n");
+            Tap("BtnExploration", "label CountDown: 00:59:");
+            Assert.Contains("request ReqAcceptExplorationMissionsMessage", log.ToString());
+            Assert.Contains("label AcceptCount: 2/5\n", Hands.Screen());
+            Tap("Doing1/Icon", "label QualityName: Good team\n  label Addition: 150%\n");
+            Assert.Contains("label SpeedUpCost: 60\n", Hands.Screen());
+            Tap("BtnSpeedUp", "label Count: x1200");
+            Assert.Contains("request ReqExplorationMissionSpeedUpMessage", log.ToString());
+            Assert.True(Program.RunUntil(() => { Hands.Tap("BtnOk"); return !Hands.Screen().Contains("panel RewardPanel"); }, 20000));
+            Tap("BtnRefresh", "label RefreshCount: 1/3\n");
+            Assert.Contains("request ReqRefreshExplorationMissionsMessage", log.ToString());
+        });
+    }
 }
