@@ -377,6 +377,17 @@ public class HotSpringMgr : GameSystem
     }
     private void CheckSystemOpen()
     {
+        if (_isHotSpringOpen)
+        {
+            return;
+        }
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr.MainPlayer.PlayerInfo.PlayerLevel >= GetSpringSetting().NeedPlayerLevel)
+        {
+            _isHotSpringOpen = true;
+            gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.HotSpring, true);
+            _timerEvent = Singleton<TimerEventMgr>.Instance.Add(0.0f, OnSpringTick, 0, 1.0f, TimeType.Unscaled);
+        }
     }
 
     private void OnVipPrivilegeChange()

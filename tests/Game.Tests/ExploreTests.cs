@@ -72,4 +72,35 @@ public class ExploreTests
             Assert.Contains("request ReqRefreshExplorationMissionsMessage", log.ToString());
         });
     }
+
+    [Fact]
+    public void ABathWithATicketMeetsTheLuckyGirlsRenewsTheSpaBuffAndWithoutTicketOrSoulIsRefused()
+    {
+        Run((server, log) =>
+        {
+            Tap("HotSpring", "label NormalNum: 1\n  label SpecialNum: 0\n  button BtnChose\n  label Property: Attack +50\n  button BtnChose\n  label Property: Defense +30\n");
+            // The special spring: no ticket, and its 600 souls are more than the player has.
+            Tap("Spa2/BtnChose", "label Name: Special spring\n  label Tickets: x0\n  label TicketCost: x600\n");
+            Tap("BtnEnterSpa", "label Tips: No ticket: bathe for 600 souls?");
+            Tap("YesButton", "label Tips: Not enough souls. Recharge?");
+            Hands.Tap("NoButton");
+            Tap("BtnReturn", "button BtnChose");
+            // The normal spring with its ticket: Mei and Sora met, the lucky combination's reward.
+            Tap("Spa1/BtnChose", "label Name: Normal spring\n  label Tickets: x1\n  label TicketCost: x1\n  button BtnAddTicket\n  label LuckyTimes: Lucky plays left: 3/3\n");
+            Tap("BtnEnterSpa", "button BtnNext");
+            Assert.Contains("request ReqEnterSpringMessage", log.ToString());
+            Tap("BtnNext", "button BtnDone");
+            Tap("BtnDone", "label Count: x2000\n  button BtnOk");
+            Assert.Contains("label Tickets: x0\n", Hands.Screen());
+            Assert.Contains("label LuckyTimes: Lucky plays left: 2/3\n", Hands.Screen());
+            // The normal spa buff the bath gives runs on (two hours now), with the special one.
+            HotSpringMgr spring = Singleton<GameManager>.Instance.HotSpringMgr;
+            Assert.True(spring.HasSpringBuff);
+            Assert.True(spring.SpringBuffList.Find(b => b.Id == 801).TimeLeft >= 7200);
+            Tap("BtnOk", "button BtnPlayAgain");
+            Tap("BtnPlayAgain", "label Tips: Play again for 20 souls?");
+            Tap("YesButton", "label Count: x50\n");
+            Assert.Contains("request ReqRefreshSpringMessage", log.ToString());
+        });
+    }
 }
