@@ -464,6 +464,9 @@ public class WorldBossMgr : GameSystem
     void OnPlayerAttributeChanged(PlayerAttributeType type, int changeValue)
     {
         if(type != PlayerAttributeType.Level || _isSystemUnlock == true) return;
+        GameManager gm = Singleton<GameManager>.Instance;
+        _isSystemUnlock = gm.MainPlayer.PlayerInfo.PlayerLevel >= GetWorldBossSetting().NeedLevel;
+        if (_isSystemUnlock) gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.WorldBoss, true);
     }
 
     void OnCharacterInfoChanged(Character character, CharacterChangedType changeType)

@@ -161,6 +161,7 @@ public static class Program
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
         else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
+        else if (scene.name == "WorldBoss") BuildWorldBoss();
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -343,6 +344,19 @@ public static class Program
         trigger.onBossDead = new List<EventDelegate>();
         trigger.onSkipGuide = new List<EventDelegate>();
         trigger.onSpawnFinish = new List<EventDelegate>();
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+    }
+
+    /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
+    /// group), its finish conditions (the fight lasts until the server ends it, or its time runs out) and the player's spawn
+    /// point. No boss actor comes (no enemies yet), so the boss's HP bar has nothing to show.</summary>
+    static void BuildWorldBoss()
+    {
+        MainCamera();
+        Initializer(UIGroupType.WorldBoss, "WorldBoss");
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
