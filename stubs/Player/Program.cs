@@ -355,7 +355,8 @@ public static class Program
     static void BuildWorldBoss()
     {
         MainCamera();
-        Initializer(UIGroupType.WorldBoss, "WorldBoss");
+        // The pause that only asks to leave loads with the scene, to hear its first opening.
+        Initializer(UIGroupType.WorldBoss, "WorldBoss").preloadPanelList.Add(PanelType.FightQuitPanel);
         Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
@@ -370,12 +371,13 @@ public static class Program
         Add<Camera>(camera);
     }
 
-    static void Initializer(UIGroupType group, string music)
+    static LevelInitializer Initializer(UIGroupType group, string music)
     {
         LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
         init.uiGroup = group;
         init.backGroundMusic = music;
         init.preloadPanelList = new List<PanelType>();
+        return init;
     }
 
     static GameObject Root(string name)
