@@ -162,6 +162,7 @@ public static class Program
         else if (scene.name == MainLevel) BuildMain();
         else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
         else if (scene.name == "WorldBoss") BuildWorldBoss();
+        else if (scene.name == "IchigoTrial") BuildIchigoTrial();
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -361,6 +362,22 @@ public static class Program
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
+    }
+
+    /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
+    /// group), its finish conditions (the trial's time), the player's spawn point and the balls' manager on three roads, which
+    /// asks the server for each second's balls.</summary>
+    static void BuildIchigoTrial()
+    {
+        MainCamera();
+        Initializer(UIGroupType.IchigoTrial, "IchigoTrial").preloadPanelList.Add(PanelType.FightQuitPanel);
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+        IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
+        balls.totalRoad = 3;
+        balls.onLevelStart = new List<EventDelegate>();
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>

@@ -44,4 +44,49 @@ public class BossTests
             Assert.True(Shows("panel WorldBossPrePanel"));
         });
     }
+
+    [Fact]
+    public void BallTrialBuysAnAttemptExchangesPointsPlaysWithTheScoreAndEndsWithTheRewards()
+    {
+        Run((server, log) =>
+        {
+            // The trial opens at level 10: a GM command in the chat raises the level.
+            Hands.Tap("Chat");
+            Assert.True(Shows("input Input:"));
+            Hands.Type("Input", "&level 10");
+            Hands.Tap("SendBtn");
+            Assert.True(Shows("panel LevelUpPanel"));
+            Hands.Tap("CloseButton");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+
+            Hands.Tap("Trial");
+            Assert.True(Shows("label No: 3\n  label Name: Hero\n  label Score: 640\n"));
+            Assert.Contains("label FightTimes: Attempts left: 0\n", Hands.Screen());
+            Tap("BtnStart", "label Tips: No attempts left. Buy one for 20 souls?\n");
+            Tap("YesButton", "label FightTimes: Attempts left: 1\n");
+            Assert.Contains("request ReqBuyTrialTimesMessage", log.ToString());
+            Tap("YesButton", "button BtnShop");
+
+            // The shop: a good for 100 of the 150 points, the dearer one refused.
+            Tap("BtnShop", "label Money: Points: 150\n");
+            Tap("BtnExchange", "panel RewardPanel");
+            Assert.True(Shows("label Money: Points: 50\n"));
+            Tap("BtnOk", "label Exchanges: Exchanges left: 2\n");
+            Tap("Good1/BtnExchange", "label Tips: Not enough points.\n");
+            Hands.Tap("YesButton");
+            Hands.Tap("TrialShopPanel(Clone)/BtnClose");
+
+            // The trial: a ball's hit scores (pushed), the pause leaves, the game's end shows its rewards.
+            Tap("BtnStart", "label Time: 2:00\n");
+            server.Push("TrialScore");
+            Assert.True(Shows("label Score: 120\n"));
+            Tap("Pause", "button Exit");
+            Tap("Exit", "label Tips: Leave the battle? This counts as a loss.\n");
+            Tap("YesButton", "panel TrialSettlemenPanel");
+            Assert.True(Shows("label Count: x3000\n"));
+            Assert.Contains("request ReqIchigoTrialGameOverMessage", log.ToString());
+            Tap("BtnBack", "panel TrialPanel");
+        });
+    }
 }
