@@ -89,4 +89,47 @@ public class BossTests
             Tap("BtnBack", "panel TrialPanel");
         });
     }
+
+    [Fact]
+    public void GuildBattleRegistrationWantsThreeFightersListsTheMembersAndTheBattleChallengesAnOpponent()
+    {
+        // The player starts in the guild the sample's creation brings.
+        ServerLog log = new ServerLog();
+        string replies = GuildBuildingTests.InGuildReplies();
+        GameServer server = GuildBuildingTests.StartServer(replies, log);
+        try
+        {
+            BootToCity(server);
+            Hands.Tap("Gang");
+            Assert.True(Shows("button FunctionsBtn"));
+            Hands.Tap("FunctionsBtn");
+            Assert.True(Shows("label Period: Registration\n"));
+            Tap("BattleBtn", "label State: Not registered\n");
+            Assert.Contains("label GangName: Heroes Lv.1\n  label ApplyNum: Registered members: 2\n", Hands.Screen());
+            // One character of the three: the tip, nothing sent.
+            Tap("BtnApply", "label Tips: Choose three fighters first.\n");
+            Assert.DoesNotContain("request ReqGangBattleApplyMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Tap("BtnCheckApply", "label Score: Score 9 (3 won, 0 lost)\n");
+            Assert.Contains("label Name: Aki Lv.15\n", Hands.Screen());
+
+            // The battle period (pushed): from the city, three opponents and the scores; one challenged after its preparation.
+            server.Push("GangBattleFight");
+            Assert.True(Shows("label Period: Battle\n"));
+            Hands.Tap("GangBattleApplyedInfoPanel(Clone)/BtnClose");
+            Hands.Tap("GangBattleApplyPanel(Clone)/BtnClose");
+            Tap("BattleBtn", "panel GangBattleFightingPanel");
+            Assert.True(Shows("label Name: [GameServer 2] Yui\n"));
+            Assert.Contains("label Self: 12\n  label Enemy: 9\n", Hands.Screen());
+            Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
+            Tap("BtnFight", "button NoButton");
+            Hands.Tap("NoButton");
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
+        }
+        finally
+        {
+            Stop(server);
+            System.IO.File.Delete(replies);
+        }
+    }
 }
