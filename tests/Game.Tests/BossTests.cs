@@ -101,8 +101,6 @@ public class BossTests
         {
             BootToCity(server);
             Hands.Tap("Gang");
-            Assert.True(Shows("button FunctionsBtn"));
-            Hands.Tap("FunctionsBtn");
             Assert.True(Shows("label Period: Registration\n"));
             Tap("BattleBtn", "label State: Not registered\n");
             Assert.Contains("label GangName: Heroes Lv.1\n  label ApplyNum: Registered members: 2\n", Hands.Screen());
@@ -125,6 +123,15 @@ public class BossTests
             Tap("BtnFight", "button NoButton");
             Hands.Tap("NoButton");
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
+
+            // The battle is over (pushed): the entry shows both guilds, the player's the winner.
+            server.Push("GangBattleFinish");
+            Hands.Tap("GangBattlePreparePanel(Clone)/BtnClose");
+            Hands.Tap("BtnGang");
+            Assert.True(Shows("label Period: Finished\n"));
+            Tap("BattleBtn", "panel GangBattleInfoPanel");
+            Assert.True(Shows("label Score: Score: 15\n  label Text: Won\n"));
+            Assert.Contains("label Guild: Night Owls Lv.3\n  label Server: Server: GameServer 2\n  label Leader: Leader: Sho\n  label Score: Score: 9\n  button BtnOpponentMembers", Hands.Screen());
         }
         finally
         {
