@@ -117,7 +117,7 @@ public class BossTests
             Hands.Tap("GangBattleApplyedInfoPanel(Clone)/BtnClose");
             Hands.Tap("GangBattleApplyPanel(Clone)/BtnClose");
             Tap("BattleBtn", "panel GangBattleFightingPanel");
-            Assert.True(Shows("label Name: [GameServer 2] Yui\n"));
+            Assert.True(Shows("label Name: Yui (GameServer 2)\n"));
             Assert.Contains("label Self: 12\n  label Enemy: 9\n", Hands.Screen());
             Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
             Tap("BtnFight", "button NoButton");
