@@ -161,6 +161,8 @@ public static class Program
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
         else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
+        else if (scene.name == "WorldBoss") BuildWorldBoss();
+        else if (scene.name == "IchigoTrial") BuildIchigoTrial();
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -348,6 +350,36 @@ public static class Program
         spawner.isFacingRight = true;
     }
 
+    /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
+    /// group), its finish conditions (the fight lasts until the server ends it, or its time runs out) and the player's spawn
+    /// point. No boss actor comes (no enemies yet), so the boss's HP bar has nothing to show.</summary>
+    static void BuildWorldBoss()
+    {
+        MainCamera();
+        // The pause that only asks to leave loads with the scene, to hear its first opening.
+        Initializer(UIGroupType.WorldBoss, "WorldBoss").preloadPanelList.Add(PanelType.FightQuitPanel);
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+    }
+
+    /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
+    /// group), its finish conditions (the trial's time), the player's spawn point and the balls' manager on three roads, which
+    /// asks the server for each second's balls.</summary>
+    static void BuildIchigoTrial()
+    {
+        MainCamera();
+        Initializer(UIGroupType.IchigoTrial, "IchigoTrial").preloadPanelList.Add(PanelType.FightQuitPanel);
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+        IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
+        balls.totalRoad = 3;
+        balls.onLevelStart = new List<EventDelegate>();
+    }
+
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
     static void MainCamera()
     {
@@ -356,12 +388,13 @@ public static class Program
         Add<Camera>(camera);
     }
 
-    static void Initializer(UIGroupType group, string music)
+    static LevelInitializer Initializer(UIGroupType group, string music)
     {
         LevelInitializer init = Add<LevelInitializer>(Root("LevelInitializer"));
         init.uiGroup = group;
         init.backGroundMusic = music;
         init.preloadPanelList = new List<PanelType>();
+        return init;
     }
 
     static GameObject Root(string name)
