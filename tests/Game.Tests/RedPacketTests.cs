@@ -49,4 +49,31 @@ public class RedPacketTests
             File.Delete(replies);
         }
     }
+
+    // The event red packets (HongBao, the sample's event 531 of type 20004): Aki's opened, the records, a late grab's tip.
+    [Fact]
+    public void EventPacketOpensToItsDetailAndTheRecordsList()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("HongBao", "label Times: 3/5");
+            Assert.Contains("label Sender: Aki\n  label Open: Open", screen);
+            Assert.Contains("label Sender: Ren\n  label AllTaken: All taken", screen);
+            screen = Tap("OpenBtn", "label Got: x150");
+            Assert.Contains("label GoldLeft: 450/1000\n  label SharesLeft: 5/10", screen);
+            Assert.Contains("label Name: Ren\n  label Gold: 200\n  label Best: Best luck", screen);
+            Assert.Contains("label Name: Hero\n  label Gold: 150", screen);
+            Assert.Contains("label Times: 2/5", screen);
+            Assert.True(Hands.Tap("DetailClose"));
+            Tap("RecordBtn", "label Count: Red packets sent: 1");
+            screen = Tap("ReceivedTab", "label Count: Red packets received: 2");
+            Assert.Contains("label Gold: 450", screen);
+            Assert.Contains("label Sender: Mei\n  label Gold: 800", screen);
+            Assert.Contains("label Name: New Year packets", screen);
+            Assert.Contains("request ReqOpenRedPacketRecordMessage", log.ToString());
+            // Another took Ren's last share first: the server's answer is its tip.
+            server.Push("RedPacketEmpty");
+            Assert.True(Shows("label Tips: Too late: this red packet is empty."));
+        });
+    }
 }
