@@ -160,7 +160,7 @@ public static class Program
         else if (scene.name == LoginLevel) BuildLogin();
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
-        else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
+        else if (scene.name.StartsWith(BattleLevel)) BuildBattle(scene.name);
         // Unity wakes a scene's objects once all are in place.
         foreach (GameObject go in s_built) go.SetActive(true);
     }
@@ -322,16 +322,20 @@ public static class Program
 
     /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
     /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
-    static void BuildBattle()
+    static void BuildBattle(string level)
     {
         MainCamera();
         Initializer(UIGroupType.Battle, "Battle");
-        // The sample levels are won by holding out 10 s (no enemy comes yet); they are lost when time runs out or the
-        // main player dies.
+        // Level 1-1 is won by clearing its enemy wave; the other sample levels by holding out 10 s (no enemy comes); they
+        // are lost when time runs out or the main player dies.
+        bool enemies = level == BattleLevel + "101";
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
-        conditions.isAdhereToCertainTimeWin = true;
+        conditions.isClearEnemyGroupWin = enemies;
+        conditions.requiredEnemyGroup = 1;
+        conditions.isAdhereToCertainTimeWin = !enemies;
         conditions.adhereTime = 10f;
+        if (enemies) Enemies();
         // The level's start is a scene event (the HUD shows the win condition then).
         GameObject events = Root("SceneEvents");
         LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
@@ -346,6 +350,30 @@ public static class Program
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
+    }
+
+    /// <summary>Level 1-1's enemies: a spawner group of one wave (monster 9001, Slime) at the level's start, fought in a
+    /// battle zone whose walls open once the wave is cleared.</summary>
+    static void Enemies()
+    {
+        GameObject zoneGo = Root("BattleZone");
+        BattleZone zone = Add<BattleZone>(zoneGo);
+        zone.initialActive = true;
+        foreach (float x in new[] { -6f, 6f })
+        {
+            GameObject wall = Child(zoneGo, "Wall");
+            wall.tag = "BattleZoneCollider";
+            wall.transform.position = new Vector3(x, 0f, 0f);
+            Add<BoxCollider2D>(wall);
+        }
+        GameObject groupGo = Root("SpawnerGroup");
+        SpawnerGroup group = Add<SpawnerGroup>(groupGo);
+        group.id = 1;
+        group.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        group.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
+        GameObject spawnerGo = Child(groupGo, "Spawner");
+        spawnerGo.transform.position = new Vector3(3f, 0f, 0f);
+        Add<Spawner>(spawnerGo).spawnList = new[] { new Spawner.Spawn { id = 9001, miscType = ActorMiscType.Normal } };
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>

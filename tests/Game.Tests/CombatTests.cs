@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static Sample;
+
+// Jobs E06 (level objects) and E03 (actors, skills, buffs): the game booted as the Player boots it, against the server
+// stand-in with the sample replies, into story level 1-1, whose spawner group sends one enemy wave (monster 9001), which
+// the character's passive skill (301: every 3 s a damage-over-time buff 501 on all enemies) wears down.
+public class CombatTests
+{
+    [Fact]
+    public void LevelOneSendsItsEnemyWaveWhoseClearingOpensTheZoneAndWinsTheLevel()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            Assert.StartsWith("Slime", enemy.name);
+            Assert.Equal(300f, enemy.MaxHealth);
+            Transform zone = GameObject.Find("BattleZone").transform;
+            Assert.True(zone.GetChild(0).gameObject.activeSelf);
+
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 3000));
+            Assert.False(enemy.IsAlive);
+            Assert.False(zone.GetChild(0).gameObject.activeSelf);
+            Assert.Contains("button NextLevel\n", Hands.Screen());
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void ThePassiveSkillsBuffWearsTheEnemyDownByTheDamageRuleAndExpires()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            List<string> events = new List<string>();
+            enemy.OnHealthChangedEvent += (delta, type) => events.Add("hp " + delta);
+            enemy.Attack.OnBuffChangedEvent += (buff, type) => events.Add(type + " " + buff.Id);
+
+            Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
+            // A tick: 20 + 0.5 of the character's attack (100), two ticks a buff of 2.5 s; 300 HP last five ticks.
+            Assert.Equal("Add 501,hp -70,hp -70,Remove 501,Add 501,hp -70,hp -70,Remove 501,Add 501,hp -20", string.Join(",", events));
+        });
+    }
+
+    // From the city through the battle gate to level 1-1, started (its goal is its enemies), to its enemy's spawn.
+    static ActorBasicState ToEnemy()
+    {
+        Hands.Tap("LevelChapter");
+        Assert.True(Shows("label Num: Chapter 1\n"));
+        Hands.Tap("Chapter1");
+        Assert.True(Shows("label Name: Level 1-3\n"));
+        Hands.Tap("Level1/LevelItem(Clone)");
+        Assert.True(Shows("label LevelName: Level 1-1\n"));
+        Hands.Tap("Fight");
+        Assert.True(Shows("label Condition: Defeat all enemies\n"));
+        LevelManager level = Singleton<LevelManager>.Instance;
+        Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 600));
+        return level.EnemyList[0];
+    }
+}
