@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Sample;
 
-// Jobs E06 (level objects) and E03 (actors, skills, buffs): the game booted as the Player boots it, against the server
+// Jobs E06 (level objects), E03 (actors, skills, buffs) and E05 (HUD): the game booted as the Player boots it, against the server
 // stand-in with the sample replies, into story level 1-1, whose spawner group sends one enemy wave (monster 9001), which
 // the character's passive skill (301: every 3 s a damage-over-time buff 501 on all enemies) wears down.
 public class CombatTests
@@ -40,6 +40,21 @@ public class CombatTests
             Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
             // A tick: 20 + 0.5 of the character's attack (100), two ticks a buff of 2.5 s; 300 HP last five ticks.
             Assert.Equal("Add 501,hp -70,hp -70,Remove 501,Add 501,hp -70,hp -70,Remove 501,Add 501,hp -20", string.Join(",", events));
+        });
+    }
+
+    [Fact]
+    public void TheHudShowsTheEnemysHpBarAndDamageNumbersAsTheFightGoes()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            Assert.True(Program.RunUntil(() => Object.FindObjectOfType<HpBar>() != null && enemy.Health < 300f, 600));
+            HpBar bar = Object.FindObjectOfType<HpBar>();
+            Assert.Same(enemy, bar.Actor);
+            // 70 of 300 HP gone: the bar over the enemy's head, and its damage number (shown within 10% of the hit).
+            Assert.True(Program.RunUntil(() => bar.hpBar.value == 230f / 300f, 10));
+            Assert.Matches(@"label 0: -(6[3-9]|7[0-7])\n", Hands.Screen());
         });
     }
 
