@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Sample;
 
-// Jobs E06 (level objects), E03 (actors, skills, buffs) and E05 (HUD): the game booted as the Player boots it, against the server
+// Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player boots it, against the server
 // stand-in with the sample replies, into story level 1-1, whose spawner group sends one enemy wave (monster 9001), which
 // the character's passive skill (301: every 3 s a damage-over-time buff 501 on all enemies) wears down.
 public class CombatTests
@@ -55,6 +55,26 @@ public class CombatTests
             // 70 of 300 HP gone: the bar over the enemy's head, and its damage number (shown within 10% of the hit).
             Assert.True(Program.RunUntil(() => bar.hpBar.value == 230f / 300f, 10));
             Assert.Matches(@"label 0: -(6[3-9]|7[0-7])\n", Hands.Screen());
+        });
+    }
+
+    [Fact]
+    public void TheEnemyRunsItsFsmsTrackingAndFromDyingToDead()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            PlayMakerFSM baseFsm = ActionUtils.GetGameObjectFsm(enemy.gameObject, "CharacterBaseFSM");
+            PlayMakerFSM ai = ActionUtils.GetGameObjectFsm(enemy.gameObject, "AutoAttackFSM");
+            Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Idle" && ai.ActiveStateName == "Track", 60));
+            Assert.Equal(ActorBaseState.Idle, enemy.CurState);
+            // Tracking sees no opponent (the stand-in's casts hit nothing): it aims at the spawn point (x 3) or a step left.
+            Assert.Contains(ai.FsmVariables.FindFsmFloat("targetX").Value, new[] { 2f, 3f });
+            Assert.False(ai.FsmVariables.FindFsmBool("isInteract").Value);
+
+            Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
+            Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Dead", 10));
+            Assert.True(enemy.IsDead);
         });
     }
 
