@@ -326,9 +326,9 @@ public static class Program
     {
         MainCamera();
         Initializer(UIGroupType.Battle, "Battle");
-        // Level 1-1 is won by clearing its enemy wave; the other sample levels by holding out 10 s (no enemy comes); they
-        // are lost when time runs out or the main player dies.
-        bool enemies = level == BattleLevel + "101";
+        // Story level 1-1 is won by clearing its enemy wave; the other sample levels (and the modes' fights in level 1-1's
+        // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
+        bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
         conditions.isClearEnemyGroupWin = enemies;
