@@ -3,9 +3,10 @@ using UnityEngine;
 using Xunit;
 using static Sample;
 
-// Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player boots it, against the server
-// stand-in with the sample replies, into story level 1-1, whose spawner group sends one enemy wave (monster 9001), which
-// the character's passive skill (301: every 3 s a damage-over-time buff 501 on all enemies) wears down.
+// Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player
+// boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner group sends one
+// enemy wave (monster 9001), which the character's passive skill (301: every 3 s a damage-over-time buff 501 on all
+// enemies) wears down.
 public class CombatTests
 {
     [Fact]
