@@ -352,7 +352,7 @@ public static class Program
         spawner.isFacingRight = true;
     }
 
-    /// <summary>Level 1-1's enemies: a spawner group of one wave (monster 9001, Slime) at the level's start, fought in a
+    /// <summary>Level 1-1's enemies: a spawner group of one wave (monster 9101, Slime) at the level's start, fought in a
     /// battle zone whose walls open once the wave is cleared.</summary>
     static void Enemies()
     {
@@ -373,7 +373,7 @@ public static class Program
         group.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
         GameObject spawnerGo = Child(groupGo, "Spawner");
         spawnerGo.transform.position = new Vector3(3f, 0f, 0f);
-        Add<Spawner>(spawnerGo).spawnList = new[] { new Spawner.Spawn { id = 9001, miscType = ActorMiscType.Normal } };
+        Add<Spawner>(spawnerGo).spawnList = new[] { new Spawner.Spawn { id = 9101, miscType = ActorMiscType.Normal } };
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
