@@ -326,13 +326,13 @@ public static class Program
     {
         MainCamera();
         Initializer(UIGroupType.Battle, "Battle");
-        // Story level 1-1 is won by clearing its enemy wave; the other sample levels (and the modes' fights in level 1-1's
+        // Story level 1-1 is won by clearing its enemy waves; the other sample levels (and the modes' fights in level 1-1's
         // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
         bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
         conditions.isClearEnemyGroupWin = enemies;
-        conditions.requiredEnemyGroup = 1;
+        conditions.requiredEnemyGroup = 2;
         conditions.isAdhereToCertainTimeWin = !enemies;
         conditions.adhereTime = 10f;
         if (enemies) Enemies();
@@ -352,8 +352,8 @@ public static class Program
         spawner.isFacingRight = true;
     }
 
-    /// <summary>Level 1-1's enemies: a spawner group of one wave (monster 9101, Slime) at the level's start, fought in a
-    /// battle zone whose walls open once the wave is cleared.</summary>
+    /// <summary>Level 1-1's enemies: two spawner groups of a wave each (monster 9101, Slime); the first comes at the level's
+    /// start inside a battle zone, whose walls open once it is cleared, and the second, beyond them, then.</summary>
     static void Enemies()
     {
         GameObject zoneGo = Root("BattleZone");
@@ -366,14 +366,22 @@ public static class Program
             wall.transform.position = new Vector3(x, 0f, 0f);
             Add<BoxCollider2D>(wall);
         }
-        GameObject groupGo = Root("SpawnerGroup");
+        SpawnerGroup first = Wave(1, 3f);
+        first.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        SpawnerGroup second = Wave(2, 9f);
+        first.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
+        first.OnClearedEvent.Add(new EventDelegate(second.StartSpawn));
+    }
+
+    static SpawnerGroup Wave(int id, float x)
+    {
+        GameObject groupGo = Root("SpawnerGroup" + id);
         SpawnerGroup group = Add<SpawnerGroup>(groupGo);
-        group.id = 1;
-        group.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
-        group.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
+        group.id = id;
         GameObject spawnerGo = Child(groupGo, "Spawner");
-        spawnerGo.transform.position = new Vector3(3f, 0f, 0f);
+        spawnerGo.transform.position = new Vector3(x, 0f, 0f);
         Add<Spawner>(spawnerGo).spawnList = new[] { new Spawner.Spawn { id = 9101, miscType = ActorMiscType.Normal } };
+        return group;
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>

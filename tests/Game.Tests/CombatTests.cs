@@ -4,13 +4,13 @@ using Xunit;
 using static Sample;
 
 // Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player
-// boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner group sends one
-// enemy wave (monster 9101), which the character's passive skill (301: every 3 s a damage-over-time buff 501 on all
-// enemies) wears down.
+// boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner groups send one
+// enemy wave (monster 9101) after the other, which the character's passive skill (301: every 3 s a damage-over-time
+// buff 501 on all enemies) wears down.
 public class CombatTests
 {
     [Fact]
-    public void LevelOneSendsItsEnemyWaveWhoseClearingOpensTheZoneAndWinsTheLevel()
+    public void LevelOneSendsItsEnemyWavesInOrderTheFirstClearedOpensTheZoneTheSecondWinsTheLevel()
     {
         Run((server, log) =>
         {
@@ -20,9 +20,17 @@ public class CombatTests
             Transform zone = GameObject.Find("BattleZone").transform;
             Assert.True(zone.GetChild(0).gameObject.activeSelf);
 
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 3000));
+            // The first wave cleared: the zone's walls open and the second wave comes beyond them.
+            LevelManager level = Singleton<LevelManager>.Instance;
+            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 2, 3000));
             Assert.False(enemy.IsAlive);
             Assert.False(zone.GetChild(0).gameObject.activeSelf);
+            ActorBasicState second = level.EnemyList[1];
+            Assert.Equal(9f, second.transform.position.x);
+            Assert.DoesNotContain("SettlementPanel", Hands.Screen());
+
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 3000));
+            Assert.False(second.IsAlive);
             Assert.Contains("button NextLevel\n", Hands.Screen());
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
         });
