@@ -160,7 +160,7 @@ public static class Program
         else if (scene.name == LoginLevel) BuildLogin();
         else if (scene.name == LoadingLevel) Add<LoadNewLevel>(Root("LoadNewLevel"));
         else if (scene.name == MainLevel) BuildMain();
-        else if (scene.name.StartsWith(BattleLevel)) BuildBattle();
+        else if (scene.name.StartsWith(BattleLevel)) BuildBattle(scene.name);
         else if (scene.name == "WorldBoss") BuildWorldBoss();
         else if (scene.name == "IchigoTrial") BuildIchigoTrial();
         // Unity wakes a scene's objects once all are in place.
@@ -324,16 +324,20 @@ public static class Program
 
     /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
     /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
-    static void BuildBattle()
+    static void BuildBattle(string level)
     {
         MainCamera();
         Initializer(UIGroupType.Battle, "Battle");
-        // The sample levels are won by holding out 10 s (no enemy comes yet); they are lost when time runs out or the
-        // main player dies.
+        // Story level 1-1 is won by clearing its enemy waves; the other sample levels (and the modes' fights in level 1-1's
+        // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
+        bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
-        conditions.isAdhereToCertainTimeWin = true;
+        conditions.isClearEnemyGroupWin = enemies;
+        conditions.requiredEnemyGroup = 2;
+        conditions.isAdhereToCertainTimeWin = !enemies;
         conditions.adhereTime = 10f;
+        if (enemies) Enemies();
         // The level's start is a scene event (the HUD shows the win condition then).
         GameObject events = Root("SceneEvents");
         LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
@@ -378,6 +382,38 @@ public static class Program
         IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
         balls.totalRoad = 3;
         balls.onLevelStart = new List<EventDelegate>();
+    }
+
+    /// <summary>Level 1-1's enemies: two spawner groups of a wave each (monster 9101, Slime); the first comes at the level's
+    /// start inside a battle zone, whose walls open once it is cleared, and the second, beyond them, then.</summary>
+    static void Enemies()
+    {
+        GameObject zoneGo = Root("BattleZone");
+        BattleZone zone = Add<BattleZone>(zoneGo);
+        zone.initialActive = true;
+        foreach (float x in new[] { -6f, 6f })
+        {
+            GameObject wall = Child(zoneGo, "Wall");
+            wall.tag = "BattleZoneCollider";
+            wall.transform.position = new Vector3(x, 0f, 0f);
+            Add<BoxCollider2D>(wall);
+        }
+        SpawnerGroup first = Wave(1, 3f);
+        first.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        SpawnerGroup second = Wave(2, 9f);
+        first.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
+        first.OnClearedEvent.Add(new EventDelegate(second.StartSpawn));
+    }
+
+    static SpawnerGroup Wave(int id, float x)
+    {
+        GameObject groupGo = Root("SpawnerGroup" + id);
+        SpawnerGroup group = Add<SpawnerGroup>(groupGo);
+        group.id = id;
+        GameObject spawnerGo = Child(groupGo, "Spawner");
+        spawnerGo.transform.position = new Vector3(x, 0f, 0f);
+        Add<Spawner>(spawnerGo).spawnList = new[] { new Spawner.Spawn { id = 9101, miscType = ActorMiscType.Normal } };
+        return group;
     }
 
     /// <summary>The scene's camera, tagged MainCamera; the camera's pans (GameSceneManager) move it.</summary>
