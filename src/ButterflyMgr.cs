@@ -1083,6 +1083,20 @@ public class ButterflyMgr : GameSystem
 
     private void OnPlayerAttributeChanged(PlayerAttributeType attType, int changeValue)
     {
+        // Opens the hunt once the player reaches its level (OnStart calls this for the level at login).
+        if (_isSystemOpened || attType != PlayerAttributeType.Level)
+        {
+            return;
+        }
+        GameManager gameManager = Singleton<GameManager>.Instance;
+        if (gameManager.MainPlayer.PlayerInfo.PlayerLevel < ButterflySetting.RequireLevel)
+        {
+            return;
+        }
+        _isSystemOpened = true;
+        gameManager.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Butterfly, true);
+        ReqFighterList();
+        ReqIsButterflyOpened();
     }
 
     private void OnVipPrivilegeChange()
