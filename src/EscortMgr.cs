@@ -505,14 +505,17 @@ public class EscortMgr : GameSystem
     }
 
     /// <summary>
-    /// This returns early when the mode is already open. Nothing else here changes _isSystemOpen.
+    /// Opens the mode once the player reaches its level; this returns early when it is already open.
     /// </summary>
     private void UpdateUnlockState()
     {
-        if (_isSystemOpen)
+        if (_isSystemOpen || !IsMeetOpenLevel())
         {
             return;
         }
+        _isSystemOpen = true;
+        GameManager.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Escort, true);
+        UpdateCanEscortState();
     }
 
     /// <summary>

@@ -318,6 +318,29 @@ public static class Program
         MainCamera();
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
+        BuildEscort();
+    }
+
+    /// <summary>The city's escort road (the Escort scene's pan): its two roads and their length, and the cargos' actor (every
+    /// cargo type and star, as EscortMgr numbers them, is the EscortCargo actor).</summary>
+    static void BuildEscort()
+    {
+        GameObject road = Root("EscortScene");
+        EscortScene scene = Add<EscortScene>(road);
+        scene.totalDistance = 20f;
+        scene.location = new List<ArenaScene.LocationInfo>
+        {
+            new ArenaScene.LocationInfo { location = Child(road, "Road1").transform },
+            new ArenaScene.LocationInfo { location = Child(road, "Road2").transform }
+        };
+        ActorSpecialConfig actors = Add<ActorSpecialConfig>(Root("EscortActors"));
+        actors.type = ActorSpecialConfig.ResourceType.Escor;
+        List<ActorSpecialConfig.Config> configs = new List<ActorSpecialConfig.Config>();
+        foreach (SystemType cargo in new[] { SystemType.Character, SystemType.Equip })
+        {
+            for (int star = 1; star <= 5; star++) configs.Add(new ActorSpecialConfig.Config((int)cargo * 100 + star, "EscortCargo"));
+        }
+        actors.configList = configs.ToArray();
     }
 
     /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer

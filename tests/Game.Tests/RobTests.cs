@@ -54,4 +54,55 @@ public class RobTests
             Assert.True(Shows("label Result: Lost\n  label Time: 1 h ago\n  label Name: Opponent: Aki\n  label Power: Power 450\n  label Change: Lost 6 butterflies\n"));
         });
     }
+
+    [Fact]
+    public void EscortChecksAndRobsACargoRefreshesRaisesStarsRefusesTheTeamAndShowsRecords()
+    {
+        Sample.Run((server, log) =>
+        {
+            Assert.DoesNotContain("button Escort\n", Hands.Screen());
+            ReachLevel10();
+
+            // The escort: rob stamina, escorts and refreshes left; Aki's cargo on the road checked, robbed: the fight's preparation.
+            Hands.Tap("Escort");
+            Assert.True(Shows("label Stamina: Rob stamina: 5/5\n  label Escorts: Escorts left today: 2\n  label Refreshes: Refreshes left today: 3\n"));
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnCargo"), 100));
+            Assert.True(Shows("label Name: Aki\n  label Cargo: 3-star Iron ore\n  label Loot: Reward: 10 Iron ore\n  label Robbed: Robbed 1/3 times\n"));
+            Hands.Tap("BtnRob");
+            Assert.True(Shows("panel MulitipleBattlePanel"));
+            Assert.Contains("label Name: Aki's team Lv.10\n  label Power: Power: 1130\n", Hands.Screen());
+            Hands.Tap("BtnFight");
+            Assert.True(Shows("label Tips: Choose your fighters first.\n"));
+            Assert.DoesNotContain("request ReqStartEscortFightMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+
+            // The cargo list refreshed; the next refresh waits for its cooldown, cleared for souls.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRefresh"), 100));
+            Assert.True(Shows("label Refreshes: Refreshes left today: 2\n"));
+            Hands.Tap("BtnRefresh");
+            Assert.True(Shows("label Tips: Clear the refresh cooldown for 20 souls?\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqClearChageTimeMessage"), 3000));
+
+            // The escort's start: the stars raised, a random team and the start refused with one character.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnEscort"), 100));
+            Assert.True(Shows("label Name: 1-star Iron ore\n  label Time: Escort time: 30 minutes\n  label Reward: Reward: 20 Iron ore\n"));
+            Hands.Tap("BtnOnceStar");
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Name: 3-star Iron ore\n  label Time: Escort time: 30 minutes\n  label Reward: Reward: 30 Iron ore\n"));
+            Hands.Tap("BtnRandom");
+            Assert.True(Shows("label Tips: Picking at random needs three characters not yet used today.\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnGo"), 100));
+            Assert.True(Shows("label Tips: Choose three characters to escort.\n"));
+            Assert.DoesNotContain("request ReqStartTransportMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Hands.Tap("Cargo/BtnClose");
+
+            // The records.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRecord"), 100));
+            Assert.True(Shows("label Row: Aki robbed 5 iron ore from your cargo.\n"));
+        });
+    }
 }
