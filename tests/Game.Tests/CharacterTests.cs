@@ -26,11 +26,11 @@ public class CharacterTests
             Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
             Tap("YesButton", "label Name: Ichiro Lv.5");
 
-            screen = Tap("Grid/2", "label Name: Kaito Lv.5");
+            screen = Tap("Grid/4", "label Name: Kaito Lv.5");
             Assert.Contains("label Count: 3/10", screen);
             Assert.Contains("button BtnUnlock (off)", screen);
 
-            Tap("Grid/1", "button BtnUnlock\n");
+            Tap("Grid/3", "button BtnUnlock\n");
             Tap("BtnUnlock", "label Hp: HP 1040");
             Assert.Contains("request ReqUnLockCharacterMessage", log.ToString());
         });

@@ -13,7 +13,7 @@ public class SkillTests
         Run((server, log) =>
         {
             Tap("Character", "label Name: Ichiro Lv.5");
-            Tap("Grid/2", "label Name: Whirlwind");
+            Tap("Grid/4", "label Name: Whirlwind");
             string screen = Tap("BtnPreview", "panel SkillPreviewPanel");
             Assert.Contains("label Name: Whirlwind (stage 1)\n  label Desc: Spins, striking all around.\n  label Cd: Cooldown 8s\n  label Mp: Energy 20\n", screen);
             // Past its only skill the preview closes, back on the character panel.
