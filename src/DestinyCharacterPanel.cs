@@ -12,7 +12,7 @@ public class DestinyCharacterPanel : MonoBehaviour
     public OpenClosePanel degreeOpenClosePanle;
     private OpenClosePanel _openClosePanel;
 
-    void Start()
+    void Awake()
     {
         if (character == null)
         {

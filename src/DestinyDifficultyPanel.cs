@@ -26,7 +26,7 @@ public class DestinyDifficultyPanel : MonoBehaviour
     private List<DestinyDifficultyItem> _difficultItemList;
     private OpenClosePanel _openClosePanel;
 
-    void Start()
+    void Awake()
     {
         Init();
     }

@@ -25,7 +25,7 @@ public class DestinyPanel : MonoBehaviour
     /// Subscribes to manager events for the component's lifetime; OnDestroy removes every handler
     /// added in Init.
     /// </summary>
-    private void Start()
+    private void Awake()
     {
         Init();
     }

@@ -24,4 +24,34 @@ public class SelectTests
             Assert.Equal(4, GameManager.Instance.Mission.FightingCharacter);
         });
     }
+
+    [Fact]
+    public void E08_ADestinyIsSweptRefreshedAndFoughtAndItsLockedDifficultyRefused()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Destiny", "label Name: Goro");
+            Assert.Contains("label RefreshLeft: Refreshes left: 2/2\n  label SoulCost: Cost: 20\n", screen);
+            Assert.Contains("label Name: Ichiro\n  label Win: Cleared\n  label Name: Hana\n", screen);
+            Tap("Hero2/Portrait", "label Tips: This destiny is done: refresh to fight it again.");
+            Hands.Tap("YesButton");
+            screen = Tap("Hero1/Portrait", "label MonsterName: Destiny Shade\n  label Recommend: Recommended power: 60\n  label Cost: Cost: 6\n  label Count: x600\n");
+            Tap("Levels/3", "label Tips: Unlocks at player level 10.");
+            Hands.Tap("YesButton");
+            // Difficulty 1, cleared, is swept.
+            Tap("Levels/1", "label Count: x300\n");
+            Tap("BtnSweep", "panel RewardPanel");
+            Assert.Contains("request ReqMopDestinyMessage", log.ToString());
+            Hands.Tap("BtnOk");
+            Hands.Tap("BtnReturn");
+            Tap("BtnRefresh", "label Tips: Refresh all destinies for 20 souls?");
+            screen = Tap("YesButton", "label RefreshLeft: Refreshes left: 1/2\n  label SoulCost: Cost: 50\n");
+            Assert.DoesNotContain("Cleared", screen);
+            Tap("Hero1/Portrait", "label MonsterName: Destiny Shade");
+            Tap("Levels/2", "label Count: x600\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            Assert.Contains("request ReqDestinyFightMessage", log.ToString());
+        });
+    }
 }
