@@ -26,6 +26,31 @@ public class SelectTests
     }
 
     [Fact]
+    public void E07_TheTrialRoadKeepsTheFightersHpRestartsOnceAndStartsTheFight()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Soultrial", "label ResetTimes: Resets left: 1");
+            Assert.Contains("label Name: Yuna Lv.6\n  label Power: Power 300\n  label Name: Trial 1\n  label Count: x10\n  label Cleared: Cleared\n"
+                + "  label Name: Trial 2\n  label Count: x15\n  label Current: Current\n", screen);
+            // The last fight's HP: Ichiro low, Goro fallen (his head picks nothing); Hana is picked.
+            Tap("BtnSetting", "button Head\n  label Warn: Low HP\n  label Selected: Selected\n  button Head\n  button Head\n");
+            Tap("Grid/2/Head", "label Name: Ichiro");
+            Tap("Grid/1/Head", "label Name: Hana");
+            Hands.Tap("BtnConfirm");
+            Tap("BtnReset", "label Tips: Restart the trial road? Every character's HP comes back.");
+            screen = Tap("YesButton", "label ResetTimes: Resets left: 0");
+            Assert.Contains("label Name: Aki Lv.5\n", screen);
+            Assert.Contains("request ReqRestartSoulTrialMessage", log.ToString());
+            Tap("BtnReset", "label Tips: No resets left today.");
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            Assert.Contains("request ReqStartSoulTrialMessage", log.ToString());
+        });
+    }
+
+    [Fact]
     public void E08_ADestinyIsSweptRefreshedAndFoughtAndItsLockedDifficultyRefused()
     {
         Run((server, log) =>
