@@ -51,4 +51,61 @@ public class CrushTests
             Tap("BtnRankList", "label Rank: 2\n  label Name: Dave");
         });
     }
+
+    [Fact]
+    public void SoulBingoDrawsTheVipsDrawsThenRefusesWithTheVipTip()
+    {
+        Run((server, log) =>
+        {
+            Tap("Recharge", "panel ReChargeSoulPanel");
+            Tap("BtnBingo", "label Left: 1 left");
+            Tap("RechargeBingoPanel(Clone)/BtnBingo", "label Tips: Draw a recharge multiple now?");
+            Tap("YesButton", "label Max: x2");
+            Assert.Contains("label Left: 0 left\n  label Max: x2\n  label Current: x1.5", Hands.Screen());
+            Tap("RechargeBingoPanel(Clone)/BtnBingo", "label Tips: Draw a recharge multiple now?");
+            Tap("YesButton", "label Tips: No draws left. A higher VIP level gives more.");
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqRechargeSoulBingoMessage"));
+        });
+    }
+
+    [Fact]
+    public void LimitedOfferIsBoughtForItsCostAndTheOneTooDearIsOff()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("LimitCharge", "label Left: Ends in 01:");
+            Assert.Contains("label Was: 100\n  label Now: 60\n  label Discount: 6/10 of the price\n  label Server: Server: 37/100", screen);
+            Assert.Contains("label Now: 800\n  label Discount: 8/10 of the price\n  label Server: Server: 5/20\n  label Times: Yours: 1/1\n  label Count: x1\n  button BtnBuy (off)", screen);
+            Tap("BtnBuy", "label Tips: Buy it for 60 souls?");
+            Tap("YesButton", "panel RewardPanel");
+            Assert.Contains("request ReqCampRewardExtendMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void DailyChargeClaimsTheReachedTierAndLeavesTheOtherOff()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("RechargeDaysGold", "label Charged: Charged: 300");
+            Assert.Contains("label Price: 60 souls\n  label Price(Clone): 300 souls", screen);
+            Assert.Contains("label Days: Charge on 5 days\n  button Box\n  label Progress: 2/5\n  button Box(Clone)\n  label Progress: 1/5\n  button BtnClaim (off)", screen);
+            Tap("BtnClaim", "panel RewardPanel");
+            Assert.Contains("label Progress: 1/2\n  button BtnClaim (off)", Hands.Screen());
+            Assert.Contains("request ReqMultiCampRewardExtendMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void NewServerGiftShowsItsChargeAndItsBuyPaysNothingWithoutThePlatform()
+    {
+        Run((server, log) =>
+        {
+            Tap("ChrageActivve", "label Desc: 充值6.00元返120魂玉");
+            Assert.True(Shows("label Time: 1 days00:00:00"));
+            Assert.True(Hands.Tap("BtnBuy"));
+            Program.RunUntil(() => false, 30);
+            Assert.DoesNotMatch("request ReqRecharge", log.ToString());
+        });
+    }
 }

@@ -30,7 +30,7 @@ public class SelectTests
     {
         Run((server, log) =>
         {
-            string screen = Tap("Soultrial", "label ResetTimes: Resets left: 1");
+            string screen = Tap("Soultrial", "label ResetTimes: 1 left");
             Assert.Contains("label Name: Yuna Lv.6\n  label Power: Power 300\n  label Name: Trial 1\n  label Count: x10\n  label Cleared: Cleared\n"
                 + "  label Name: Trial 2\n  label Count: x15\n  label Current: Current\n", screen);
             // The last fight's HP: Ichiro low, Goro fallen (his head picks nothing); Hana is picked.
@@ -39,7 +39,7 @@ public class SelectTests
             Tap("Grid/1/Head", "label Name: Hana");
             Hands.Tap("BtnConfirm");
             Tap("BtnReset", "label Tips: Restart the trial road? Every character's HP comes back.");
-            screen = Tap("YesButton", "label ResetTimes: Resets left: 0");
+            screen = Tap("YesButton", "label ResetTimes: 0 left");
             Assert.Contains("label Name: Aki Lv.5\n", screen);
             Assert.Contains("request ReqRestartSoulTrialMessage", log.ToString());
             Tap("BtnReset", "label Tips: No resets left today.");

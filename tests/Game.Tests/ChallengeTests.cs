@@ -1,0 +1,120 @@
+using Xunit;
+using static Sample;
+
+// Jobs E11 (memory road), E12 (unlimit) and E13 (advance trial): the game booted as the Player boots it, against the
+// server stand-in with the sample replies, from the city's system button to the mode's panel, its preparation
+// (SingleBattlePanel) and its fight in the story levels' scene, held out and won, and back.
+public class ChallengeTests
+{
+    [Fact]
+    public void MemoryRoadClaimsItsCycleRewardsBuysAnAttemptAndStartsTheStageInTheLevelScene()
+    {
+        Sample.Run((server, log) =>
+        {
+            Hands.Tap("MemoryRoad");
+            Assert.True(Shows("label LeftTimes: 0 left\n"));
+            Assert.Contains("label Gold: 300 to claim (400 in all)\n  label Souls: 10 to claim (10 in all)\n  button BtnGetReward\n", Hands.Screen());
+
+            Hands.Tap("BtnGetReward");
+            Assert.True(Shows("label Count: x300\n"));
+            Assert.Contains("button BtnGetReward (off)\n", Hands.Screen());
+            Hands.Tap("BtnOk");
+
+            // The current stage (the boss, 1-4) with no attempt left asks to buy one.
+            Hands.Tap("Stage/Item2");
+            Assert.True(Shows("label Tips: Buy an attempt for 50 souls? (1 purchases left today)\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label LeftTimes: 1 left\n"));
+            Assert.Contains("request ReqBuyMemoryRoadTimesMessage", log.ToString());
+
+            Hands.Tap("Stage/Item2");
+            Assert.True(Shows("label Count: x600\n  label Count: x1\n  label Gold: 200\n  label Souls: 10\n  button Fight\n"));
+            Hands.Tap("Fight");
+            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            Assert.Contains("request ReqStartMemoryRoadBattleMessage", log.ToString());
+
+            // Held out: won, the stage's rewards, and OK goes back to the road (the next pass's stage).
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x600\n  label Count: x1\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Gold: 200 to claim (600 in all)\n"));
+        });
+    }
+
+    [Fact]
+    public void UnlimitSweepsABeatenBossRefusesToSweepTheSpecialOneAndStartsItsFight()
+    {
+        Sample.Run((server, log) =>
+        {
+            Hands.Tap("Unlimit");
+            Assert.True(Shows("label News: Aki (Server 1) won Rin's soul pieces 5 min ago\n"));
+            Assert.Contains("label Free: Free 2/3\n  dot Boss(Clone)\n  label Free: Free 1/3\n", Hands.Screen());
+
+            // Kaito, beaten: a sweep, then the fast sweep of the free attempts left.
+            Hands.Tap("Boss");
+            Assert.True(Shows("label Boss: Kaito\n  label LuckDescription: Each fight raises the luck; at full luck the special boss comes.\n  label Free: Free attempts today: 2/3\n"));
+            Hands.Tap("Sweep");
+            Assert.True(Shows("label Count: x500\n"));
+            Assert.Contains("label Free: Free attempts today: 1/3\n", Hands.Screen());
+            Hands.Tap("BtnOk");
+            Hands.Tap("FastSweep");
+            Assert.True(Program.RunUntil(() => Hands.Tap("YesButton"), 100));
+            Assert.True(Shows("label Count: x1000\n"));
+            Assert.Contains("request ReqFastMopUnlimitFightBattleMessage", log.ToString());
+            Hands.Tap("BtnOk");
+
+            // Rin, the special boss, never beaten: no sweep; her fight starts in the level scene.
+            Hands.Tap("Back");
+            Assert.True(Program.RunUntil(() => Hands.Tap("Boss(Clone)"), 100));
+            Assert.True(Shows("label LuckDescription: Defeat Rin to win her soul pieces.\n"));
+            Hands.Tap("FastSweep");
+            Assert.True(Shows("label Tips: Beat the boss once before sweeping it.\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Hands.Tap("Challenge"), 20000));
+            Assert.True(Shows("panel BattleMainHudPanel"));
+            Assert.Contains("request ReqStartUnlimitFightBattleMessage", log.ToString());
+
+            // Held out: won, its rewards; OK goes back to Rin's preparation, beaten now.
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x800\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Boss: Rin\n  label LuckDescription: Each fight raises the luck; at full luck the special boss comes.\n"));
+        });
+    }
+
+    [Fact]
+    public void AdvanceTrialShowsTheTrialsAndTheirRankingBuysAnAttemptAndStartsAStageInTheLevelScene()
+    {
+        Sample.Run((server, log) =>
+        {
+            Hands.Tap("AdvanceTrial");
+            Assert.True(Shows("label Name: Kaito's trial\n  label Stage: Stage 2\n  label Recommend: Recommended power: 39\n  label Stars: Stars: 1/6\n  label Player: Top rank: Aki, stage 3\n"));
+            Assert.Contains("label Condition: Clear Kaito's trial Stage 3 to unlock.\n", Hands.Screen());
+
+            Hands.Tap("Trial1");
+            Assert.True(Shows("label Tips: This trial is still locked.\n"));
+            Hands.Tap("YesButton");
+            Hands.Tap("Trial");
+            Assert.True(Shows("label Tips: No attempts left today.\n"));
+            Hands.Tap("YesButton");
+
+            Hands.Tap("BtnBuyTimes");
+            Assert.True(Shows("label Tips: Buy an attempt for 50 souls? (2 purchases left today)\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label LeftTimes: 1 left\n"));
+            Assert.Contains("request ReqBuyAdvanceTrialTimesMessage", log.ToString());
+
+            Hands.Tap("Trial");
+            Assert.True(Shows("label Count: x300\n  label LeftTimes: Attempts: 1/3\n"));
+            Hands.Tap("Fight");
+            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            Assert.Contains("request ReqStartAdvanceTrialBattleMessage", log.ToString());
+
+            // Held out: won, the stage's rewards; OK goes back to the trials, Kaito's at stage 3 with 3 stars.
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            Assert.True(Shows("label Count: x300\n  button OK\n"));
+            Hands.Tap("OK");
+            Assert.True(Shows("label Stage: Stage 3\n  label Recommend: Recommended power: 42\n  label Stars: Stars: 3/6\n"));
+        });
+    }
+}
