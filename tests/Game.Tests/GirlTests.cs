@@ -66,7 +66,7 @@ public class GirlTests
             BootToCity(server);
             // Rin, unlocked, is a second own assist; the fighter Ichiro is the character viewed last.
             Tap("Character", "label Name: Ichiro Lv.5");
-            Tap("Grid/1", "button BtnUnlock\n");
+            Tap("Grid/3", "button BtnUnlock\n");
             Tap("BtnUnlock", "label Name: Rin Lv.5");
             Tap("Grid/0", "label Name: Ichiro Lv.5");
             Assert.True(Hands.Tap("BtnClose"));
