@@ -1,0 +1,141 @@
+using Xunit;
+using static Sample;
+
+// Jobs E17 (world boss), E16 (ball trial) and G05 (guild battle): the game booted as the Player boots it, against the
+// server stand-in with the sample replies, from the city.
+public class BossTests
+{
+    [Fact]
+    public void WorldBossShowsTheRewardsEntersTheFightWithTheLiveRankingAndEndsOnTheFinalRanking()
+    {
+        Run((server, log) =>
+        {
+            // The world boss opens at level 10: a GM command in the chat raises the level.
+            Hands.Tap("Chat");
+            Assert.True(Shows("input Input:"));
+            Hands.Type("Input", "&level 10");
+            Hands.Tap("SendBtn");
+            Assert.True(Shows("panel LevelUpPanel"));
+            Hands.Tap("CloseButton");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+
+            Hands.Tap("WorldBoss");
+            Assert.True(Shows("label OpenDuration: Daily 12:00-12:30\n"));
+            Assert.Contains("label Rank: 2-10\n  label Count: x5000\n", Hands.Screen());
+            Hands.Tap("BtnJoin");
+            Assert.True(Shows("panel SingleBattlePanel"));
+            Tap("Fight", "panel BattleMainHudWorldBossPanel");
+            Assert.Contains("request ReqEnterWorldBossMapMessage", log.ToString());
+            // The live ranking the HUD polls for: Aki first, the player second (also the player's own row).
+            Assert.True(Shows("label Name: Aki\n  label Buff: 20%\n  label Damage: 52000\n  label Rank: 2\n  label Name: Hero\n"));
+            Assert.Contains("label Price: x20\n", Hands.Screen());
+            Hands.Tap("GoldBuff");
+            Assert.True(Shows("label Tips: Buy a buff for 20000 gold?\n"));
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Tips: Not enough gold.\n"));
+            Assert.DoesNotContain("request ReqWorldBossBuyBuffMessage", log.ToString());
+
+            // The server ends the fight: the final ranking, whose close leads back to the city.
+            server.Push("WorldBossEnd");
+            Assert.True(Shows("label Damage: 90000\n"));
+            Assert.Contains("label Score: 640\n", Hands.Screen());
+            Hands.Tap("SettlementPanel/BtnClose");
+            Assert.True(Shows("panel WorldBossPrePanel"));
+        });
+    }
+
+    [Fact]
+    public void BallTrialBuysAnAttemptExchangesPointsPlaysWithTheScoreAndEndsWithTheRewards()
+    {
+        Run((server, log) =>
+        {
+            // The trial opens at level 10: a GM command in the chat raises the level.
+            Hands.Tap("Chat");
+            Assert.True(Shows("input Input:"));
+            Hands.Type("Input", "&level 10");
+            Hands.Tap("SendBtn");
+            Assert.True(Shows("panel LevelUpPanel"));
+            Hands.Tap("CloseButton");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+
+            Hands.Tap("Trial");
+            Assert.True(Shows("label No: 3\n  label Name: Hero\n  label Score: 640\n"));
+            Assert.Contains("label FightTimes: Attempts left: 0\n", Hands.Screen());
+            Tap("BtnStart", "label Tips: No attempts left. Buy one for 20 souls?\n");
+            Tap("YesButton", "label FightTimes: Attempts left: 1\n");
+            Assert.Contains("request ReqBuyTrialTimesMessage", log.ToString());
+            Tap("YesButton", "button BtnShop");
+
+            // The shop: a good for 100 of the 150 points, the dearer one refused.
+            Tap("BtnShop", "label Money: Points: 150\n");
+            Tap("BtnExchange", "panel RewardPanel");
+            Assert.True(Shows("label Money: Points: 50\n"));
+            Tap("BtnOk", "label Exchanges: Exchanges left: 2\n");
+            Tap("Good1/BtnExchange", "label Tips: Not enough points.\n");
+            Hands.Tap("YesButton");
+            Hands.Tap("TrialShopPanel(Clone)/BtnClose");
+
+            // The trial: a ball's hit scores (pushed), the pause leaves, the game's end shows its rewards.
+            Tap("BtnStart", "label Time: 2:00\n");
+            server.Push("TrialScore");
+            Assert.True(Shows("label Score: 120\n"));
+            Tap("Pause", "button Exit");
+            Tap("Exit", "label Tips: Leave the battle? This counts as a loss.\n");
+            Tap("YesButton", "panel TrialSettlemenPanel");
+            Assert.True(Shows("label Count: x3000\n"));
+            Assert.Contains("request ReqIchigoTrialGameOverMessage", log.ToString());
+            Tap("BtnBack", "panel TrialPanel");
+        });
+    }
+
+    [Fact]
+    public void GuildBattleRegistrationWantsThreeFightersListsTheMembersAndTheBattleChallengesAnOpponent()
+    {
+        // The player starts in the guild the sample's creation brings.
+        ServerLog log = new ServerLog();
+        string replies = GuildBuildingTests.InGuildReplies();
+        GameServer server = GuildBuildingTests.StartServer(replies, log);
+        try
+        {
+            BootToCity(server);
+            Hands.Tap("Gang");
+            Assert.True(Shows("label Period: Registration\n"));
+            Tap("BattleBtn", "label State: Not registered\n");
+            Assert.Contains("label GangName: Heroes Lv.1\n  label ApplyNum: Registered members: 2\n", Hands.Screen());
+            // One character of the three: the tip, nothing sent.
+            Tap("BtnApply", "label Tips: Choose three fighters first.\n");
+            Assert.DoesNotContain("request ReqGangBattleApplyMessage", log.ToString());
+            Hands.Tap("YesButton");
+            Tap("BtnCheckApply", "label Score: Score 9 (3 won, 0 lost)\n");
+            Assert.Contains("label Name: Aki Lv.15\n", Hands.Screen());
+
+            // The battle period (pushed): from the city, three opponents and the scores; one challenged after its preparation.
+            server.Push("GangBattleFight");
+            Assert.True(Shows("label Period: Battle\n"));
+            Hands.Tap("GangBattleApplyedInfoPanel(Clone)/BtnClose");
+            Hands.Tap("GangBattleApplyPanel(Clone)/BtnClose");
+            Tap("BattleBtn", "panel GangBattleFightingPanel");
+            Assert.True(Shows("label Name: Yui (GameServer 2)\n"));
+            Assert.Contains("label Self: 12\n  label Enemy: 9\n", Hands.Screen());
+            Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
+            Assert.True(Hands.Tap("BtnFight"));
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
+
+            // The battle is over (pushed): the entry shows both guilds, the player's the winner.
+            server.Push("GangBattleFinish");
+            Hands.Tap("GangBattlePreparePanel(Clone)/BtnClose");
+            Hands.Tap("BtnGang");
+            Assert.True(Shows("label Period: Finished\n"));
+            Tap("BattleBtn", "panel GangBattleInfoPanel");
+            Assert.True(Shows("label Score: Score: 15\n  label Text: Won\n"));
+            Assert.Contains("label Guild: Night Owls Lv.3\n  label Server: Server: GameServer 2\n  label Leader: Leader: Sho\n  label Score: Score: 9\n  button BtnOpponentMembers", Hands.Screen());
+        }
+        finally
+        {
+            Stop(server);
+            System.IO.File.Delete(replies);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static Sample;
+
+// Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player
+// boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner groups send one
+// enemy wave (monster 9101) after the other, which the character's passive skill (301: every 3 s a damage-over-time
+// buff 501 on all enemies) wears down.
+public class CombatTests
+{
+    [Fact]
+    public void LevelOneSendsItsEnemyWavesInOrderTheFirstClearedOpensTheZoneTheSecondWinsTheLevel()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            Assert.StartsWith("Slime", enemy.name);
+            Assert.Equal(300f, enemy.MaxHealth);
+            Transform zone = GameObject.Find("BattleZone").transform;
+            Assert.True(zone.GetChild(0).gameObject.activeSelf);
+
+            // The first wave cleared: the zone's walls open and the second wave comes beyond them.
+            LevelManager level = Singleton<LevelManager>.Instance;
+            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 2, 3000));
+            Assert.False(enemy.IsAlive);
+            Assert.False(zone.GetChild(0).gameObject.activeSelf);
+            ActorBasicState second = level.EnemyList[1];
+            Assert.Equal(9f, second.transform.position.x);
+            Assert.DoesNotContain("SettlementPanel", Hands.Screen());
+
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 3000));
+            Assert.False(second.IsAlive);
+            Assert.Contains("button NextLevel\n", Hands.Screen());
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void ThePassiveSkillsBuffWearsTheEnemyDownByTheDamageRuleAndExpires()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            List<string> events = new List<string>();
+            enemy.OnHealthChangedEvent += (delta, type) => events.Add("hp " + delta);
+            enemy.Attack.OnBuffChangedEvent += (buff, type) => events.Add(type + " " + buff.Id);
+
+            Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
+            // A tick: 20 + 0.5 of the character's attack (100), two ticks a buff of 2.5 s; 300 HP last five ticks.
+            Assert.Equal("Add 501,hp -70,hp -70,Remove 501,Add 501,hp -70,hp -70,Remove 501,Add 501,hp -20", string.Join(",", events));
+        });
+    }
+
+    [Fact]
+    public void TheHudShowsTheEnemysHpBarAndDamageNumbersAsTheFightGoes()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            Assert.True(Program.RunUntil(() => Object.FindObjectOfType<HpBar>() != null && enemy.Health < 300f, 600));
+            HpBar bar = Object.FindObjectOfType<HpBar>();
+            Assert.Same(enemy, bar.Actor);
+            // 70 of 300 HP gone: the bar over the enemy's head, and its damage number (shown within 10% of the hit).
+            Assert.True(Program.RunUntil(() => bar.hpBar.value == 230f / 300f, 10));
+            Assert.Matches(@"label 0: -(6[3-9]|7[0-7])\n", Hands.Screen());
+        });
+    }
+
+    [Fact]
+    public void TheEnemyRunsItsFsmsTrackingAndFromDyingToDead()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            PlayMakerFSM baseFsm = ActionUtils.GetGameObjectFsm(enemy.gameObject, "CharacterBaseFSM");
+            PlayMakerFSM ai = ActionUtils.GetGameObjectFsm(enemy.gameObject, "AutoAttackFSM");
+            Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Idle" && ai.ActiveStateName == "Track", 60));
+            Assert.Equal(ActorBaseState.Idle, enemy.CurState);
+            // Tracking sees no opponent (the stand-in's casts hit nothing): it aims at the spawn point (x 3) or a step left.
+            Assert.Contains(ai.FsmVariables.FindFsmFloat("targetX").Value, new[] { 2f, 3f });
+            Assert.False(ai.FsmVariables.FindFsmBool("isInteract").Value);
+
+            Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
+            Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Dead", 10));
+            Assert.True(enemy.IsDead);
+        });
+    }
+
+    // From the city through the battle gate to level 1-1, started (its goal is its enemies), to its enemy's spawn.
+    static ActorBasicState ToEnemy()
+    {
+        Hands.Tap("LevelChapter");
+        Assert.True(Shows("label Num: Chapter 1\n"));
+        Hands.Tap("Chapter1");
+        Assert.True(Shows("label Name: Level 1-3\n"));
+        Hands.Tap("Level1/LevelItem(Clone)");
+        Assert.True(Shows("label LevelName: Level 1-1\n"));
+        Hands.Tap("Fight");
+        Assert.True(Shows("label Condition: Defeat all enemies\n"));
+        LevelManager level = Singleton<LevelManager>.Instance;
+        Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 600));
+        return level.EnemyList[0];
+    }
+}
