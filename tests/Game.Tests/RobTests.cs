@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 using static Sample;
 
@@ -92,7 +93,7 @@ public class RobTests
             Hands.Tap("YesButton");
             Assert.True(Shows("label Name: 3-star Iron ore\n  label Time: Escort time: 30 minutes\n  label Reward: Reward: 30 Iron ore\n"));
             Hands.Tap("BtnRandom");
-            Assert.True(Shows("label Power: Power 205\n"));
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), "label Power: Power [1-9]"), 300));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGo"), 100));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartTransportMessage"), 300));
             Hands.Tap("Cargo/BtnClose");

@@ -1,0 +1,82 @@
+using Xunit;
+using static Sample;
+
+// Jobs C16 (team selection), E07 (soul trial) and E08 (destiny): the game booted as the Player boots it, against the
+// server stand-in with the sample replies.
+public class SelectTests
+{
+    [Fact]
+    public void C16_TheFighterIsSwappedInTheSelectionAndALockedOneCantBePicked()
+    {
+        Run((server, log) =>
+        {
+            Tap("LevelChapter", "label Num: Chapter 1");
+            Tap("Chapter1", "label Name: Level 1-3");
+            Tap("Level2/LevelItem(Clone)", "label LevelName: Level 1-2");
+            // The three owned characters' heads (Ichiro picked, his power), the two locked ones empty.
+            string screen = Tap("BtnChange", "panel CharacterSelectPanel");
+            Assert.Contains("panel CharacterSelectPanel: SelectCharacterPanel(Clone)\n  button Head\n  label Selected: Selected\n  button Head\n  button Head\n"
+                + "  button BtnClose\n  label Name: Ichiro\n  label Power: Power: 70\n", screen);
+            Assert.False(Hands.Tap("Grid/3/Head"));
+            Tap("Grid/1/Head", "label Name: Hana\n  label Power: Power: 13\n");
+            screen = Tap("BtnConfirm", "label Name: Hana Lv.5\n  label Power: Power: 13\n");
+            Assert.DoesNotContain("CharacterSelectPanel", screen);
+            Assert.Equal(4, GameManager.Instance.Mission.FightingCharacter);
+        });
+    }
+
+    [Fact]
+    public void E07_TheTrialRoadKeepsTheFightersHpRestartsOnceAndStartsTheFight()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Soultrial", "label ResetTimes: 1 left");
+            Assert.Contains("label Name: Yuna Lv.6\n  label Power: Power 300\n  label Name: Trial 1\n  label Count: x10\n  label Cleared: Cleared\n"
+                + "  label Name: Trial 2\n  label Count: x15\n  label Current: Current\n", screen);
+            // The last fight's HP: Ichiro low, Goro fallen (his head picks nothing); Hana is picked.
+            Tap("BtnSetting", "button Head\n  label Warn: Low HP\n  label Selected: Selected\n  button Head\n  button Head\n");
+            Tap("Grid/2/Head", "label Name: Ichiro");
+            Tap("Grid/1/Head", "label Name: Hana");
+            Hands.Tap("BtnConfirm");
+            Tap("BtnReset", "label Tips: Restart the trial road? Every character's HP comes back.");
+            screen = Tap("YesButton", "label ResetTimes: 0 left");
+            Assert.Contains("label Name: Aki Lv.5\n", screen);
+            Assert.Contains("request ReqRestartSoulTrialMessage", log.ToString());
+            Tap("BtnReset", "label Tips: No resets left today.");
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            Assert.Contains("request ReqStartSoulTrialMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void E08_ADestinyIsSweptRefreshedAndFoughtAndItsLockedDifficultyRefused()
+    {
+        Run((server, log) =>
+        {
+            string screen = Tap("Destiny", "label Name: Goro");
+            Assert.Contains("label RefreshLeft: Refreshes left: 2/2\n  label SoulCost: Cost: 20\n", screen);
+            Assert.Contains("label Name: Ichiro\n  label Win: Cleared\n  label Name: Hana\n", screen);
+            Tap("Hero2/Portrait", "label Tips: This destiny is done: refresh to fight it again.");
+            Hands.Tap("YesButton");
+            screen = Tap("Hero1/Portrait", "label MonsterName: Destiny Shade\n  label Recommend: Recommended power: 60\n  label Cost: Cost: 6\n  label Count: x600\n");
+            Tap("Levels/3", "label Tips: Unlocks at player level 10.");
+            Hands.Tap("YesButton");
+            // Difficulty 1, cleared, is swept.
+            Tap("Levels/1", "label Count: x300\n");
+            Tap("BtnSweep", "panel RewardPanel");
+            Assert.Contains("request ReqMopDestinyMessage", log.ToString());
+            Hands.Tap("BtnOk");
+            Hands.Tap("BtnReturn");
+            Tap("BtnRefresh", "label Tips: Refresh all destinies for 20 souls?");
+            screen = Tap("YesButton", "label RefreshLeft: Refreshes left: 1/2\n  label SoulCost: Cost: 50\n");
+            Assert.DoesNotContain("Cleared", screen);
+            Tap("Hero1/Portrait", "label MonsterName: Destiny Shade");
+            Tap("Levels/2", "label Count: x600\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            Assert.Contains("request ReqDestinyFightMessage", log.ToString());
+        });
+    }
+}
