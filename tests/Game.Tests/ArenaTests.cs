@@ -6,7 +6,7 @@ using static Sample;
 public class ArenaTests
 {
     [Fact]
-    public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptPreparesTheFightAndShowsRecordsAndRanking()
+    public void ArenaShowsRankAndOpponentsRefreshesBuysAnAttemptShowsRecordsAndRankingAndFightsWithATeamOfThree()
     {
         Sample.Run((server, log) =>
         {
@@ -40,7 +40,7 @@ public class ArenaTests
             Assert.True(Shows("label Attempts: Attempts: 1/5\n"));
             Assert.Contains("request ReqAddArenaCountMessage", log.ToString());
 
-            // The challenge prepares the fight: the player's team against Sho's; the arena's team of one is refused.
+            // The challenge prepares the fight: the player's team against Sho's; the arena's team of one (the server's) is refused.
             Hands.Tap("Opponent1");
             Assert.True(Shows("panel MulitipleBattlePanel"));
             Assert.Contains("label Fighter1: Ichiro\n", Hands.Screen());
@@ -57,6 +57,25 @@ public class ArenaTests
             Hands.Tap("BtnClose");
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRanking"), 100));
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
+
+            // The team of three chosen in the character selection (Ichiro picked, Hana and Goro added) starts the fight, held
+            // out in level 1-2's scene: the server's win shows the ranks and the victory reward, and the way back is the arena.
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(() => Hands.Tap("Opponent1"), 100));
+            Assert.True(Shows("panel MulitipleBattlePanel"));
+            Hands.Tap("BtnChange");
+            Assert.True(Shows("panel CharacterSelectPanel: SelectCharacterPanel(Clone)\n  button Head\n  label Selected: Selected\n  button Head\n"));
+            Hands.Tap("Grid/3/Head");
+            Hands.Tap("Grid/4/Head");
+            Assert.True(Shows("label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n"));
+            Hands.Tap("BtnConfirm");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            Assert.Contains("request ReqStartArenaMessage", log.ToString());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ArenaResult"), 900));
+            Assert.True(Shows("label LastRank: Rank 120\n  label Rank: Rank 80\n  label RankUp: \n  label Count: x500\n"));
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
+            Tap("BtnReturn", "panel ArenaPanel");
         });
     }
 }

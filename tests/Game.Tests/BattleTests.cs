@@ -15,7 +15,7 @@ public class BattleTests
         GameServer server = ToLevel(log);
         try
         {
-            Hands.Tap("Fight");
+            Fight();
             Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
             Assert.Contains("request ReqEnterLevelMessage", log.ToString());
 
@@ -38,7 +38,7 @@ public class BattleTests
         GameServer server = ToLevel(log);
         try
         {
-            Hands.Tap("Fight");
+            Fight();
             // Pause works once the level has started (its win condition shows then).
             Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
             Hands.Tap("Pause");

@@ -96,7 +96,7 @@ public class CombatTests
         Assert.True(Shows("label Name: Level 1-3\n"));
         Hands.Tap("Level1/LevelItem(Clone)");
         Assert.True(Shows("label LevelName: Level 1-1\n"));
-        Hands.Tap("Fight");
+        Fight();
         Assert.True(Shows("label Condition: Defeat all enemies\n"));
         LevelManager level = Singleton<LevelManager>.Instance;
         Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 600));

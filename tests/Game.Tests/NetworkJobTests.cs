@@ -66,6 +66,6 @@ public class NetworkJobTests
         Assert.True(Shows("label Name: Level 1-3\n"));
         Hands.Tap("Level2/LevelItem(Clone)");
         Assert.True(Shows("label LevelName: Level 1-2\n"));
-        Hands.Tap("Fight");
+        Fight();
     }
 }

@@ -54,6 +54,13 @@ public static class Sample
         return Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
     }
 
+    /// <summary>Taps a story fight's Fight and declines the question about free assist slots (C05) as a player would.</summary>
+    public static void Fight()
+    {
+        Tap("Fight", "label Tips: Assist slots are free. Choose assist characters?\n");
+        Assert.True(Hands.Tap("NoButton"));
+    }
+
     /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
     public static string Tap(string name, string shows)
     {
