@@ -1442,7 +1442,7 @@ public class LimitArenaMgr : GameSystem
 
     private bool IsMeetFightingRule(int charId)
     {
-        return false;
+        return IsValidCharacterType((CharacterType)Singleton<ConfigManager>.Instance.Character.GetConfigById(charId).CharacterType);
     }
 
     //取得有效的英雄列表

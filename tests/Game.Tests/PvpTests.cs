@@ -18,7 +18,7 @@ public class PvpTests
     }
 
     [Fact]
-    public void LimitArenaClaimsItsWinRewardsFindsAnOpponentPreparesTheFightAndClosesOutsideItsWindow()
+    public void LimitArenaClaimsItsWinRewardsFindsAnOpponentWinsTheFightAndClosesOutsideItsWindow()
     {
         Sample.Run((server, log) =>
         {
@@ -33,14 +33,16 @@ public class PvpTests
             Hands.Tap("BtnOk");
             Hands.Tap("BtnClose");
 
-            // The search finds Kenji (after the wall's animation); the fight's preparation refuses a team of fewer than three.
+            // The search finds Kenji (after the wall's animation); the fight's preparation has the team of the round's types
+            // (Ichiro and Goro attack, Hana defence; Rin and Kaito are neither), whose fight is held out and won: the win's reward.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnSearch"), 100));
             Assert.True(Shows("label Name: Kenji (GameServer 2)\n  label Power: Power 1140\n"));
-            Tap("BtnFight", "panel MulitipleBattlePanel");
-            Tap("BtnFight", "label Tips: Choose three fighters of the round's types first.\n");
-            Assert.DoesNotContain("request ReqStartLimitArenaBattleMessage", log.ToString());
-            Hands.Tap("YesButton");
-            Hands.Tap("BtnClose");
+            Tap("BtnFight", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Assert.Contains("request ReqStartLimitArenaBattleMessage", log.ToString());
+            Assert.True(Shows("label Count: x100\n  button OK\n"));
+            Tap("OK", "label Wins: Wins: 1\n");
 
             // Outside its window the arena is closed: the countdown to the next shows, the opponent and the search hide.
             server.Push("LimitArenaClosed");
