@@ -19,7 +19,7 @@ public class RobTests
     }
 
     [Fact]
-    public void ButterflyHuntListsRefreshesRefusesPreparesTheRobAndShowsProtectionAndRecords()
+    public void ButterflyHuntListsRefreshesRefusesTheTeamOfOneShowsRecordsAndRobsWithATeamOfThree()
     {
         Sample.Run((server, log) =>
         {
@@ -53,6 +53,20 @@ public class RobTests
             // The pushed rob records.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRecord"), 100));
             Assert.True(Shows("label Result: Lost\n  label Time: 1 h ago\n  label Name: Opponent: Aki\n  label Power: Power 450\n  label Change: Lost 6 butterflies\n"));
+
+            // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight, held out in
+            // level 1-2's scene, is won, and the result shows the butterflies robbed; OK goes back to the hunt.
+            Hands.Tap("Opponent1");
+            Tap("BtnChange", "panel CharacterSelectPanel");
+            Hands.Tap("Grid/3/Head");
+            Hands.Tap("Grid/4/Head");
+            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            Tap("BtnFight", "label Tips: Robbing ends your own protection. Rob anyway?\n");
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Assert.Contains("request ReqStartButterflyMessage", log.ToString());
+            Assert.True(Shows("button OK\n  label Count: x10\n"));
+            Tap("OK", "panel ButterflyPanel");
         });
     }
 
