@@ -53,7 +53,7 @@ public class PvpTests
     }
 
     [Fact]
-    public void TopArenaShowsTheOpponentsTeamsPreparesTheFightGivesUpAndSearches()
+    public void TopArenaShowsTheOpponentsTeamsWinsATeamsFightGivesUpAndSearches()
     {
         Sample.Run((server, log) =>
         {
@@ -66,16 +66,31 @@ public class PvpTests
             Assert.Contains("request ReqTopArenaWinRewardMessage", log.ToString());
             Hands.Tap("BtnOk");
 
-            // A team prepares the fight, which the player's lone character can't make.
+            // A team prepares the fight, which the server's team of one can't make.
             Tap("Team3", "panel MulitipleBattlePanel");
             Tap("BtnFight", "label Tips: Choose your fighters first.\n");
             Assert.DoesNotContain("request ReqStartTopArenaBattleMessage", log.ToString());
             Hands.Tap("YesButton");
             Hands.Tap("BtnClose");
 
-            // The give-up loses the three teams (1200 to 1170); then the search view, whose search needs 9 characters.
+            // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
+            // held out and won: the result shows the match's tally, and OK goes back to the top arena.
+            Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
+            Tap("BtnChange", "panel CharacterSelectPanel");
+            Hands.Tap("Grid/0/Head");
+            Hands.Tap("Grid/3/Head");
+            Hands.Tap("Grid/4/Head");
+            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
+            Assert.True(Shows("label Result: This match: Won 1, lost 0\n"));
+            Tap("OK", "label Won: 1\n  label Lost: 0\n");
+
+            // The give-up loses the two teams not fought (1200 to 1170); then the search view, whose search needs 9 characters.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
-            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Assert.True(Shows("label Tips: Give up? The 2 teams not fought count as lost.\n"));
+            Tap("YesButton", "label Result: Won 1, lost 2\n  label Score: -30\n");
             Assert.Contains("request ReqTopArenaGiveUpMessage", log.ToString());
             Tap("GiveUp/BtnOk", "label Score: 1170\n");
             Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
@@ -95,7 +110,7 @@ public class PvpTests
             Assert.Contains("label Name: Kaede\n", Hands.Screen());
             Assert.Contains("label Type: Team 3\n  label Power: Power 1620\n", Hands.Screen());
 
-            // A team prepares the fight, which the player's lone character can't make.
+            // A team prepares the fight, which the server's team of one can't make.
             Tap("Team3", "panel MulitipleBattlePanel");
             Tap("BtnFight", "label Tips: Choose your fighters first.\n");
             Assert.DoesNotContain("request ReqStartPeerlessBattleMessage", log.ToString());
