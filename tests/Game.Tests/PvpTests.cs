@@ -99,7 +99,7 @@ public class PvpTests
     }
 
     [Fact]
-    public void WarriorsPreparesTheFightClaimsThePostRewardWorshipsTheSuperStarGivesUpAndSearches()
+    public void WarriorsWinsATeamsFightClaimsThePostRewardWorshipsTheSuperStarGivesUpAndSearches()
     {
         Sample.Run((server, log) =>
         {
@@ -117,6 +117,20 @@ public class PvpTests
             Hands.Tap("YesButton");
             Hands.Tap("BtnClose");
 
+            // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
+            // held out and won: the result shows the match's tally, and OK goes back to the warriors.
+            Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
+            Tap("BtnChange", "panel CharacterSelectPanel");
+            Hands.Tap("Grid/0/Head");
+            Hands.Tap("Grid/3/Head");
+            Hands.Tap("Grid/4/Head");
+            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());
+            Assert.True(Shows("label Result: Won 1, lost 0\n"));
+            Tap("OK", "label Won: 1\n  label Lost: 0\n");
+
             // The post reward (4 fights of the 3 it needs) claimed; the super star worshipped.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnTreasure"), 100));
             Assert.True(Shows("label Tips: Post reward claimed.\n  label Count: x1500\n"));
@@ -129,9 +143,10 @@ public class PvpTests
             Hands.Tap("Background");
             Hands.Tap("BtnBack");
 
-            // The give-up loses the three teams (1500 to 1470); then the search view, whose search needs 9 characters.
+            // The give-up loses the two teams not fought (1500 to 1470); then the search view, whose search needs 9 characters.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
-            Tap("YesButton", "label Result: Won 0, lost 3\n  label Score: -30\n");
+            Assert.True(Shows("label Tips: Give up?"));
+            Tap("YesButton", "label Result: Won 1, lost 2\n  label Score: -30\n");
             Tap("GiveUp/BtnOk", "label Fights: Fights left today: 2/5\n");
             Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
             Assert.DoesNotContain("request ReqPeerlessOpponentMessage", log.ToString());
