@@ -71,7 +71,7 @@ public class RobTests
     }
 
     [Fact]
-    public void EscortChecksAndRobsACargoRefreshesRaisesStarsRefusesTheTeamAndShowsRecords()
+    public void EscortChecksAndRobsACargoWithATeamOfThreeRefreshesRaisesStarsRefusesTheTeamAndShowsRecords()
     {
         Sample.Run((server, log) =>
         {
@@ -91,6 +91,21 @@ public class RobTests
             Assert.DoesNotContain("request ReqStartEscortFightMessage", log.ToString());
             Hands.Tap("YesButton");
             Hands.Tap("BtnClose");
+
+            // Robbed again with the team of three chosen in the character selection (Ichiro, Hana, Goro): the fight, held out
+            // in level 1-2's scene, is won, and the result shows the loot; OK goes back to the escort.
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnCargo"), 100));
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRob"), 100));
+            Tap("BtnChange", "panel CharacterSelectPanel");
+            Hands.Tap("Grid/0/Head");
+            Hands.Tap("Grid/3/Head");
+            Hands.Tap("Grid/4/Head");
+            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            Hands.Tap("BtnFight");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Assert.Contains("request ReqStartEscortFightMessage", log.ToString());
+            Assert.True(Shows("label Description: Loot\n  label Count: x10\n"));
+            Tap("OK", "panel EscortPanel");
 
             // The cargo list refreshed; the next refresh waits for its cooldown, cleared for souls.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRefresh"), 100));
