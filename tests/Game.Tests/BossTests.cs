@@ -108,6 +108,13 @@ public class BossTests
             Tap("BtnApply", "label Tips: Choose three fighters first.\n");
             Assert.DoesNotContain("request ReqGangBattleApplyMessage", log.ToString());
             Hands.Tap("YesButton");
+            // Three fighters chosen in the team selection (C16): registered.
+            Tap("Fighters", "panel CharacterSelectPanel");
+            foreach (string head in new[] { "Grid/0/Head", "Grid/1/Head", "Grid/2/Head" }) Assert.True(Hands.Tap(head));
+            Assert.True(Hands.Tap("BtnConfirm"));
+            Tap("BtnApply", "label State: Registered\n");
+            Assert.Contains("request ReqGangBattleApplyMessage", log.ToString());
+            Hands.Tap("YesButton");
             Tap("BtnCheckApply", "label Score: Score 9 (3 won, 0 lost)\n");
             Assert.Contains("label Name: Aki Lv.15\n", Hands.Screen());
 
