@@ -11,14 +11,7 @@ public class BossTests
         Run((server, log) =>
         {
             // The world boss opens at level 10: a GM command in the chat raises the level.
-            Hands.Tap("Chat");
-            Assert.True(Shows("input Input:"));
-            Hands.Type("Input", "&level 10");
-            Hands.Tap("SendBtn");
-            Assert.True(Shows("panel LevelUpPanel"));
-            Hands.Tap("CloseButton");
-            Hands.Tap("BtnClose");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            ToLevel10();
 
             Hands.Tap("WorldBoss");
             Assert.True(Shows("label OpenDuration: Daily 12:00-12:30\n"));
@@ -51,14 +44,7 @@ public class BossTests
         Run((server, log) =>
         {
             // The trial opens at level 10: a GM command in the chat raises the level.
-            Hands.Tap("Chat");
-            Assert.True(Shows("input Input:"));
-            Hands.Type("Input", "&level 10");
-            Hands.Tap("SendBtn");
-            Assert.True(Shows("panel LevelUpPanel"));
-            Hands.Tap("CloseButton");
-            Hands.Tap("BtnClose");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            ToLevel10();
 
             Hands.Tap("Trial");
             Assert.True(Shows("label No: 3\n  label Name: Hero\n  label Score: 640\n"));

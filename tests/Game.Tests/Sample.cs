@@ -61,4 +61,17 @@ public static class Sample
         Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 20000), shows);
         return Hands.Screen();
     }
+
+    /// <summary>Raises the player to level 10 with the GM command in the chat (the sample answers it with level 10), back in the city.</summary>
+    public static void ToLevel10()
+    {
+        Hands.Tap("Chat");
+        Assert.True(Shows("input Input:"));
+        Hands.Type("Input", "&level 10");
+        Hands.Tap("SendBtn");
+        Assert.True(Shows("panel LevelUpPanel"));
+        Hands.Tap("CloseButton");
+        Hands.Tap("BtnClose");
+        Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+    }
 }
