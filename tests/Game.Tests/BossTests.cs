@@ -80,12 +80,8 @@ public class BossTests
     public void GuildBattleRegistrationWantsThreeFightersListsTheMembersAndTheBattleChallengesAnOpponent()
     {
         // The player starts in the guild the sample's creation brings.
-        ServerLog log = new ServerLog();
-        string replies = GuildBuildingTests.InGuildReplies();
-        GameServer server = GuildBuildingTests.StartServer(replies, log);
-        try
+        GuildBuildingTests.RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Hands.Tap("Gang");
             Assert.True(Shows("label Period: Registration\n"));
             Tap("BattleBtn", "label State: Not registered\n");
@@ -124,11 +120,6 @@ public class BossTests
             Tap("BattleBtn", "panel GangBattleInfoPanel");
             Assert.True(Shows("label Score: Score: 15\n  label Text: Won\n"));
             Assert.Contains("label Guild: Night Owls Lv.3\n  label Server: Server: GameServer 2\n  label Leader: Leader: Sho\n  label Score: Score: 9\n  button BtnOpponentMembers", Hands.Screen());
-        }
-        finally
-        {
-            Stop(server);
-            System.IO.File.Delete(replies);
-        }
+        });
     }
 }

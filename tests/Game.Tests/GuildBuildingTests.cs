@@ -11,12 +11,8 @@ public class GuildBuildingTests
     [Fact]
     public void LeaderUpgradesABuildingTillThePointsRunOutAndClaimsTheTimedReward()
     {
-        StringWriter log = new ServerLog();
-        string replies = InGuildReplies();
-        GameServer server = StartServer(replies, log);
-        try
+        RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Gang"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
             Assert.True(Hands.Tap("FunctionsBtn"));
@@ -41,23 +37,14 @@ public class GuildBuildingTests
             Assert.Contains("label Count: x200", Hands.Screen());
             Assert.Contains("button RewardBtn (off)", Hands.Screen());
             Assert.Matches("label Countdown: 0[78]:", Hands.Screen());
-        }
-        finally
-        {
-            Stop(server);
-            File.Delete(replies);
-        }
+        });
     }
 
     [Fact]
     public void MemberGivesToAWishCollectsHisOwnAndPublishesANewOne()
     {
-        StringWriter log = new ServerLog();
-        string replies = InGuildReplies();
-        GameServer server = StartServer(replies, log);
-        try
+        RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Gang"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
             Assert.True(Hands.Tap("FunctionsBtn"));
@@ -85,6 +72,20 @@ public class GuildBuildingTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Progress: 0/10"), 3000));
             Assert.Contains("label Time: Time left 2", Hands.Screen());
             Assert.Single(Regex.Matches(log.ToString(), "request ReqPublishGangPrayMessage"));
+        });
+    }
+
+    /// <summary>The sample replies with what the guild's creation brings pushed at the start instead.</summary>
+    /// <summary>Boots into the city in the guild the sample's creation brings, runs the job, then stops both.</summary>
+    internal static void RunInGuild(System.Action<GameServer, StringWriter> job)
+    {
+        ServerLog log = new ServerLog();
+        string replies = InGuildReplies();
+        GameServer server = StartServer(replies, log);
+        try
+        {
+            BootToCity(server);
+            job(server, log);
         }
         finally
         {
@@ -93,7 +94,6 @@ public class GuildBuildingTests
         }
     }
 
-    /// <summary>The sample replies with what the guild's creation brings pushed at the start instead.</summary>
     internal static string InGuildReplies()
     {
         string sample = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 using static Sample;
@@ -48,12 +47,8 @@ public class InstanceTests
     [Fact]
     public void LeaderOpensTheGuildBossWithActivityPointsFightsItAndSeesTheDamageRanking()
     {
-        StringWriter log = new ServerLog();
-        string replies = GuildBuildingTests.InGuildReplies();
-        GameServer server = GuildBuildingTests.StartServer(replies, log);
-        try
+        GuildBuildingTests.RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Gang"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
             Assert.True(Hands.Tap("FunctionsBtn"));
@@ -68,11 +63,6 @@ public class InstanceTests
             Hands.Tap("DamageRanking/CloseBtn");
             Tap("EnterBtn", "label Tips: No fights left today.\n");
             Assert.Single(Regex.Matches(log.ToString(), "request ReqGangInstanceEnterMessage"));
-        }
-        finally
-        {
-            Stop(server);
-            File.Delete(replies);
-        }
+        });
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 using static Sample;
@@ -10,12 +9,8 @@ public class RedPacketTests
     [Fact]
     public void MemberGivesAGoldBagAndGrabsAnothers()
     {
-        StringWriter log = new ServerLog();
-        string replies = GuildBuildingTests.InGuildReplies();
-        GameServer server = GuildBuildingTests.StartServer(replies, log);
-        try
+        GuildBuildingTests.RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Assert.True(Hands.Tap("Gang"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button FunctionsBtn"), 3000));
             Assert.True(Hands.Tap("FunctionsBtn"));
@@ -42,12 +37,7 @@ public class RedPacketTests
             Assert.True(Hands.Tap("GetBtn", 1));
             Assert.True(Shows("label Player: Player: Hero"));
             Assert.Contains("label Gold: 120", Hands.Screen());
-        }
-        finally
-        {
-            Stop(server);
-            File.Delete(replies);
-        }
+        });
     }
 
     // The event red packets (HongBao, the sample's event 531 of type 20004): Aki's opened, the records, a late grab's tip.
