@@ -11,14 +11,7 @@ public class BossTests
         Run((server, log) =>
         {
             // The world boss opens at level 10: a GM command in the chat raises the level.
-            Hands.Tap("Chat");
-            Assert.True(Shows("input Input:"));
-            Hands.Type("Input", "&level 10");
-            Hands.Tap("SendBtn");
-            Assert.True(Shows("panel LevelUpPanel"));
-            Hands.Tap("CloseButton");
-            Hands.Tap("BtnClose");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            ToLevel10();
 
             Hands.Tap("WorldBoss");
             Assert.True(Shows("label OpenDuration: Daily 12:00-12:30\n"));
@@ -51,14 +44,7 @@ public class BossTests
         Run((server, log) =>
         {
             // The trial opens at level 10: a GM command in the chat raises the level.
-            Hands.Tap("Chat");
-            Assert.True(Shows("input Input:"));
-            Hands.Type("Input", "&level 10");
-            Hands.Tap("SendBtn");
-            Assert.True(Shows("panel LevelUpPanel"));
-            Hands.Tap("CloseButton");
-            Hands.Tap("BtnClose");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            ToLevel10();
 
             Hands.Tap("Trial");
             Assert.True(Shows("label No: 3\n  label Name: Hero\n  label Score: 640\n"));
@@ -94,12 +80,8 @@ public class BossTests
     public void GuildBattleRegistrationWantsThreeFightersListsTheMembersAndTheBattleChallengesAnOpponent()
     {
         // The player starts in the guild the sample's creation brings.
-        ServerLog log = new ServerLog();
-        string replies = GuildBuildingTests.InGuildReplies();
-        GameServer server = GuildBuildingTests.StartServer(replies, log);
-        try
+        GuildBuildingTests.RunInGuild((server, log) =>
         {
-            BootToCity(server);
             Hands.Tap("Gang");
             Assert.True(Shows("label Period: Registration\n"));
             Tap("BattleBtn", "label State: Not registered\n");
@@ -107,6 +89,13 @@ public class BossTests
             // One character of the three: the tip, nothing sent.
             Tap("BtnApply", "label Tips: Choose three fighters first.\n");
             Assert.DoesNotContain("request ReqGangBattleApplyMessage", log.ToString());
+            Hands.Tap("YesButton");
+            // Three fighters chosen in the team selection (C16): registered.
+            Tap("Fighters", "panel CharacterSelectPanel");
+            foreach (string head in new[] { "Grid/0/Head", "Grid/1/Head", "Grid/2/Head" }) Assert.True(Hands.Tap(head));
+            Assert.True(Hands.Tap("BtnConfirm"));
+            Tap("BtnApply", "label State: Registered\n");
+            Assert.Contains("request ReqGangBattleApplyMessage", log.ToString());
             Hands.Tap("YesButton");
             Tap("BtnCheckApply", "label Score: Score 9 (3 won, 0 lost)\n");
             Assert.Contains("label Name: Aki Lv.15\n", Hands.Screen());
@@ -131,11 +120,6 @@ public class BossTests
             Tap("BattleBtn", "panel GangBattleInfoPanel");
             Assert.True(Shows("label Score: Score: 15\n  label Text: Won\n"));
             Assert.Contains("label Guild: Night Owls Lv.3\n  label Server: Server: GameServer 2\n  label Leader: Leader: Sho\n  label Score: Score: 9\n  button BtnOpponentMembers", Hands.Screen());
-        }
-        finally
-        {
-            Stop(server);
-            System.IO.File.Delete(replies);
-        }
+        });
     }
 }
