@@ -11,14 +11,7 @@ public class ArenaTests
         Sample.Run((server, log) =>
         {
             Assert.DoesNotContain("button Arena\n", Hands.Screen());
-            Hands.Tap("Chat");
-            Assert.True(Shows("input Input:"));
-            Hands.Type("Input", "&level 10");
-            Hands.Tap("SendBtn");
-            Assert.True(Shows("label Name: New system: Arena\n"));
-            Hands.Tap("CloseButton");
-            Hands.Tap("BtnClose");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            ToLevel10();
 
             // The arena: the player's standing, the 5-win chest claimed at once, the first three opponents.
             Hands.Tap("Arena");

@@ -5,18 +5,6 @@ using static Sample;
 // the sample replies, from the city; the level 10 they need comes from a GM command in the chat (as F01's).
 public class PvpTests
 {
-    static void ToLevel10()
-    {
-        Hands.Tap("Chat");
-        Assert.True(Shows("input Input:"));
-        Hands.Type("Input", "&level 10");
-        Hands.Tap("SendBtn");
-        Assert.True(Shows("panel LevelUpPanel"));
-        Hands.Tap("CloseButton");
-        Hands.Tap("BtnClose");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 300));
-    }
-
     [Fact]
     public void LimitArenaClaimsItsWinRewardsFindsAnOpponentWinsTheFightAndClosesOutsideItsWindow()
     {

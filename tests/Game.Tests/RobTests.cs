@@ -6,25 +6,13 @@ using static Sample;
 // sample replies, from the city; the level 10 both need comes from a GM command in the chat (as F01's).
 public class RobTests
 {
-    static void ReachLevel10()
-    {
-        Hands.Tap("Chat");
-        Assert.True(Shows("input Input:"));
-        Hands.Type("Input", "&level 10");
-        Hands.Tap("SendBtn");
-        Assert.True(Shows("label Name: New system: "));
-        Hands.Tap("CloseButton");
-        Hands.Tap("BtnClose");
-        Assert.True(Program.RunUntil(() => Program.CityShown, 300));
-    }
-
     [Fact]
     public void ButterflyHuntListsRefreshesRefusesTheTeamOfOneShowsRecordsAndRobsWithATeamOfThree()
     {
         Sample.Run((server, log) =>
         {
             Assert.DoesNotContain("button Butterfly\n", Hands.Screen());
-            ReachLevel10();
+            ToLevel10();
 
             // The hunt: the player's butterflies and what they are worth, the protection, the first three opponents.
             Hands.Tap("Butterfly");
@@ -76,7 +64,7 @@ public class RobTests
         Sample.Run((server, log) =>
         {
             Assert.DoesNotContain("button Escort\n", Hands.Screen());
-            ReachLevel10();
+            ToLevel10();
 
             // The escort: rob stamina, escorts and refreshes left; Aki's cargo on the road checked, robbed: the fight's preparation.
             Hands.Tap("Escort");
