@@ -46,6 +46,10 @@ public class ResonanceTests
             Assert.Contains("label Next: Next star\n  label Hp: HP 200\n", screen);
             Assert.Contains("label EffectTime: The stage 1 effect lasts ", screen);
             Assert.Contains("label Stage: Unlocks at stage 2\n", screen);
+            // Once the preview character (Ichiro's actor) has loaded, the stages browse.
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Loading the character"), 3000));
+            Tap("BtnNext", "label EffectTime: Stage 2's effect (yours: stage 1)");
+            Tap("BtnPre", "label EffectTime: The stage 1 effect lasts ");
             Tap("BtnUpgrade", "label Power: Power 10");
             Assert.Contains("request ReqSoulPressUpgradeMessage", log.ToString());
             screen = Tap("BtnUpgrade", "label Stage: Stage 2\n  label Power: Power 20");

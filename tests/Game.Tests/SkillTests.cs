@@ -16,6 +16,10 @@ public class SkillTests
             Tap("Grid/4", "label Name: Whirlwind");
             string screen = Tap("BtnPreview", "panel SkillPreviewPanel");
             Assert.Contains("label Name: Whirlwind (stage 1)\n  label Desc: Spins, striking all around.\n  label Cd: Cooldown 8s\n  label Mp: Energy 20\n", screen);
+            // Kaito's actor loads (the loading screen closes) and spawns to play the skill.
+            Assert.True(Program.RunUntil(() => Object.FindObjectOfType<ActorAttackState>() != null, 3000));
+            Assert.StartsWith("Kaito(Clone)", Object.FindObjectOfType<ActorAttackState>().name);
+            Assert.DoesNotContain("LoadingResourcePanel", Hands.Screen());
             // Past its only skill the preview closes, back on the character panel.
             Assert.True(Hands.Tap("BtnNext"));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
