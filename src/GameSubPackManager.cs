@@ -744,7 +744,7 @@ public class GameSubPackManager : Singleton<GameSubPackManager>
     private void ResResourceUpdateRewardInitMsg(Message message)
     {
         var msg = message as ResResourceUpdateRewardInitMessage;
-        _hasReward = false;
+        _hasReward = msg.State == 0;
 
         _rewardList = msg.GetRewardList();
 
