@@ -99,6 +99,44 @@ public class LoginScreenTests
     }
 
     [Fact]
+    public void CityDownloadsTheSecondSubPackageAndItsRewardIsTakenFromTheResourceUpdatePanel()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string first = Path.Combine(folder, "zenravan_lhsl_fb1", "a.txt"), second = Path.Combine(folder, "zenravan_lhsl_fb2", "b.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(first));
+        Directory.CreateDirectory(Path.GetDirectoryName(second));
+        File.WriteAllText(first, "first " + Path.GetRandomFileName());
+        File.WriteAllText(second, "second " + Path.GetRandomFileName());
+        StringWriter log = new ServerLog();
+        GameServer server = new GameServer(Path.Combine(Sample.Root(), "stubs/Player/accounts.txt"), Path.Combine(Sample.Root(), "stubs/GameServer/replies.txt"), string.Empty, log, folder);
+        server.Start(0, 0);
+        try
+        {
+            // The launch downloads the first sub-package only; the city's background update the second.
+            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test", true, true);
+            Assert.True(Program.RunUntil(() => Program.CityShown, 1000000));
+            Assert.True(Hands.Tap("ResourceUpdateIcon"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label State: The resources are up to date.\n"), 1000000));
+            Assert.Contains("  label Count: x500\n  label Count: x1\n  button BtnReward\n", Hands.Screen());
+            Sample.Tap("BtnReward", "panel RewardPanel");
+            Assert.DoesNotContain("BtnReward", Hands.Screen());
+            lock (log)
+            {
+                Assert.Single(Regex.Matches(log.ToString(), "GET /update/zenravan_lhsl_fb1/a.txt_"));
+                Assert.Single(Regex.Matches(log.ToString(), "GET /update/zenravan_lhsl_fb2/b.txt_"));
+                Assert.Contains("request ReqGetResourceUpdateRewardMessage", log.ToString());
+            }
+        }
+        finally
+        {
+            Sample.Stop(server);
+            Directory.Delete(folder, true);
+            AppConst.IsDisableUpdate = true;
+            AppConst.ServerGameVersionCache = null;
+        }
+    }
+
+    [Fact]
     public void LoginAnnouncementShowsOnTheLoginScreenAndAPushedRollingOneScrollsInTheCity()
     {
         string root = Application.dataPath + "/../";
