@@ -34,6 +34,19 @@ public class CookingTests
             Tap("YesButton", "label Text: Cooking...");
             Assert.True(Program.RunUntil(() => log.ToString().Split("request ReqCookFoodMessage").Length == 3, 20000));
             Tap("BtnEatSpecial", "Your power must reach 100 to eat it.");
+            // Rin unlocked (C01) raises the power past 100: the special dish is eaten and its gold and energy show.
+            Tap("YesButton", "button BtnEatSpecial");
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Program.RunUntil(() => Program.CityShown, 3000));
+            Tap("Character", "label Name: Ichiro Lv.5");
+            Tap("Grid/3", "button BtnUnlock\n");
+            Tap("BtnUnlock", "label Hp: HP 1040");
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Program.RunUntil(() => Program.CityShown, 3000));
+            Tap("Cook", "button BtnEatSpecial");
+            Tap("BtnEatSpecial", "panel RewardPanel: RewardPanel(Clone)\n  button 2\n  label Count: x500\n  button 7\n  label Count: x30\n");
+            Assert.Contains("request ReqEatSpecialFoodMessage", log.ToString());
+            Assert.DoesNotContain("label Name: Royal feast", Hands.Screen());
         });
     }
 
