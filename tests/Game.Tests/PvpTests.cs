@@ -64,11 +64,7 @@ public class PvpTests
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
             // held out and won: the result shows the match's tally, and OK goes back to the top arena.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
-            Tap("BtnChange", "panel CharacterSelectPanel");
-            Hands.Tap("Grid/0/Head");
-            Hands.Tap("Grid/3/Head");
-            Hands.Tap("Grid/4/Head");
-            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
             Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
@@ -108,11 +104,7 @@ public class PvpTests
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
             // held out and won: the result shows the match's tally, and OK goes back to the warriors.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
-            Tap("BtnChange", "panel CharacterSelectPanel");
-            Hands.Tap("Grid/0/Head");
-            Hands.Tap("Grid/3/Head");
-            Hands.Tap("Grid/4/Head");
-            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
             Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());

@@ -45,10 +45,7 @@ public class RobTests
             // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight, held out in
             // level 1-2's scene, is won, and the result shows the butterflies robbed; OK goes back to the hunt.
             Hands.Tap("Opponent1");
-            Tap("BtnChange", "panel CharacterSelectPanel");
-            Hands.Tap("Grid/3/Head");
-            Hands.Tap("Grid/4/Head");
-            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            ChooseTeamOfThree("Grid/3/Head", "Grid/4/Head");
             Tap("BtnFight", "label Tips: Robbing ends your own protection. Rob anyway?\n");
             Hands.Tap("YesButton");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
@@ -84,11 +81,7 @@ public class RobTests
             // in level 1-2's scene, is won, and the result shows the loot; OK goes back to the escort.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnCargo"), 100));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRob"), 100));
-            Tap("BtnChange", "panel CharacterSelectPanel");
-            Hands.Tap("Grid/0/Head");
-            Hands.Tap("Grid/3/Head");
-            Hands.Tap("Grid/4/Head");
-            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
             Assert.Contains("request ReqStartEscortFightMessage", log.ToString());

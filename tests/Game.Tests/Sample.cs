@@ -61,6 +61,15 @@ public static class Sample
         Assert.True(Hands.Tap("NoButton"));
     }
 
+    /// <summary>From a fight's preparation, chooses Ichiro, Hana and Goro in the character selection (tapping the heads not
+    /// yet picked) and confirms them.</summary>
+    public static void ChooseTeamOfThree(params string[] heads)
+    {
+        Tap("BtnChange", "panel CharacterSelectPanel");
+        foreach (string head in heads) Hands.Tap(head);
+        Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+    }
+
     /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
     public static string Tap(string name, string shows)
     {
