@@ -69,6 +69,7 @@ namespace UnityEngine
             c.m_GameObject = this;
             c.m_Destroyed = m_Destroyed;
             m_Components.Add(c);
+            PlayerLoop.Register(c);
             if (c is MonoBehaviour mb)
             {
                 PlayerLoop.s_Behaviours.Add(mb);

@@ -62,7 +62,8 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (engineType) { f.SetValue(to, Remap(f.GetValue(from), map)); continue; }
+                    // An engine component's run-time state ([NonSerialized]) is its own, as in Unity: not copied.
+                    if (engineType) { if (!f.IsNotSerialized) f.SetValue(to, Remap(f.GetValue(from), map)); continue; }
                     if (!IsSerializedField(f)) continue;
                     if (TryCopy(f.GetValue(from), f.FieldType, map, 0, out object value)) f.SetValue(to, value);
                 }

@@ -15,6 +15,10 @@ namespace UnityEngine
         /// as Unity cleans up what a closing scene leaves behind.</summary>
         internal static bool s_TearingDown;
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        /// <summary>The animators, bodies and 2D colliders made (templates' left out), for Animate and Physics2D.</summary>
+        internal static readonly List<Animator> s_Animators = new List<Animator>();
+        internal static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
+        internal static readonly List<Collider2D> s_Colliders = new List<Collider2D>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<Func<bool>> s_Tickers = new List<Func<bool>>();
         internal static readonly List<Action> s_EndOfFrame = new List<Action>();
@@ -26,7 +30,8 @@ namespace UnityEngine
 
         sealed class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; public bool cancelled; }
 
-        /// <summary>One frame: tickers (loads), Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>One frame: tickers (loads), Start, FixedUpdate (then the 2D physics step), Update, coroutines, Invoke, the
+        /// animators, LateUpdate, end of frame, destroys.</summary>
         internal static void RunFrame()
         {
             double now = s_Clock.Elapsed.TotalSeconds;
@@ -44,10 +49,11 @@ namespace UnityEngine
                 }
                 RunStarts();
                 s_InFixedUpdate = true;
-                try { Send("FixedUpdate"); Resume(Phase.Fixed); } finally { s_InFixedUpdate = false; }
+                try { Send("FixedUpdate"); Resume(Phase.Fixed); Physics2D.Simulate(); } finally { s_InFixedUpdate = false; }
                 Send("Update");
                 Resume(Phase.Update);
                 RunInvokes();
+                Animate();
                 Send("LateUpdate");
                 Resume(Phase.EndOfFrame);
                 FlushDestroys();
@@ -64,6 +70,25 @@ namespace UnityEngine
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
             s_Coroutines.RemoveAll(c => c.m_Done);
             s_Invokes.RemoveAll(i => i.cancelled);
+            s_Animators.RemoveAll(a => a.m_Destroyed);
+            s_Bodies.RemoveAll(b => b.m_Destroyed);
+            s_Colliders.RemoveAll(c => c.m_Destroyed);
+        }
+
+        /// <summary>A new component joins the animators', bodies' or colliders' list.</summary>
+        internal static void Register(Component c)
+        {
+            if (c is Animator a) s_Animators.Add(a);
+            else if (c is Rigidbody2D b) s_Bodies.Add(b);
+            else if (c is Collider2D col) s_Colliders.Add(col);
+        }
+
+        /// <summary>Each active, enabled animator's update of this frame (deltaTime, unscaled for UnscaledTime).</summary>
+        static void Animate()
+        {
+            foreach (Animator a in s_Animators.ToArray())
+                if (!a.m_Destroyed && a.m_Enabled && a.m_GameObject.activeInHierarchy)
+                    a.Step(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
         }
 
         static void RunStarts()
@@ -126,6 +151,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_Components.ToArray())
                 if (c is MonoBehaviour mb) { if (active) mb.Wake(); else mb.Sleep(true); }
+                else if (c is Animator a && active) a.Rebind();
             foreach (Transform child in go.transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf) ActivationChanged(child.m_GameObject, active);
         }
@@ -188,7 +214,13 @@ namespace UnityEngine
             foreach (GameObject go in tree)
             {
                 s_GameObjects.Remove(go);
-                foreach (Component c in go.m_Components) if (c is MonoBehaviour mb) s_Behaviours.Remove(mb);
+                foreach (Component c in go.m_Components)
+                {
+                    if (c is MonoBehaviour mb) s_Behaviours.Remove(mb);
+                    else if (c is Animator a) s_Animators.Remove(a);
+                    else if (c is Rigidbody2D b) s_Bodies.Remove(b);
+                    else if (c is Collider2D col) s_Colliders.Remove(col);
+                }
             }
         }
 
@@ -220,6 +252,10 @@ namespace UnityEngine
             finally { s_TearingDown = false; }
             s_GameObjects.Clear();
             s_Behaviours.Clear();
+            s_Animators.Clear();
+            s_Bodies.Clear();
+            s_Colliders.Clear();
+            Physics2D.Reset();
             s_Coroutines.Clear();
             s_Tickers.Clear();
             s_EndOfFrame.Clear();

@@ -20,12 +20,12 @@ public class CombatTests
             Transform zone = GameObject.Find("BattleZone").transform;
             Assert.True(zone.GetChild(0).gameObject.activeSelf);
 
-            // The first wave cleared: the zone's walls open and the second wave comes beyond them.
+            // The first wave cleared (its dead enemy leaves the field): the zone's walls open and the second wave comes beyond them.
             LevelManager level = Singleton<LevelManager>.Instance;
-            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 2, 3000));
-            Assert.False(enemy.IsAlive);
+            Assert.True(Program.RunUntil(() => !enemy.IsAlive && level.EnemyList.Count == 0, 3000));
+            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 10));
             Assert.False(zone.GetChild(0).gameObject.activeSelf);
-            ActorBasicState second = level.EnemyList[1];
+            ActorBasicState second = level.EnemyList[0];
             Assert.Equal(9f, second.transform.position.x);
             Assert.DoesNotContain("SettlementPanel", Hands.Screen());
 
@@ -47,8 +47,8 @@ public class CombatTests
             enemy.Attack.OnBuffChangedEvent += (buff, type) => events.Add(type + " " + buff.Id);
 
             Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
-            // A tick: 20 + 0.5 of the character's attack (100), two ticks a buff of 2.5 s; 300 HP last five ticks.
-            Assert.Equal("Add 501,hp -70,hp -70,Remove 501,Add 501,hp -70,hp -70,Remove 501,Add 501,hp -20", string.Join(",", events));
+            // A tick: 20 + 0.5 of the character's attack (100), two ticks a buff of 2.5 s; 300 HP last five ticks; dying clears the buffs.
+            Assert.Equal("Add 501,hp -70,hp -70,Remove 501,Add 501,hp -70,hp -70,Remove 501,Add 501,hp -20,Remove 501", string.Join(",", events));
         });
     }
 
