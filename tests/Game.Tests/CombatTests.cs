@@ -6,7 +6,7 @@ using static Sample;
 // Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player
 // boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner groups send one
 // enemy wave (monster 9101) after the other, which the character's passive skill (301: every 3 s a damage-over-time
-// buff 501 on all enemies) wears down.
+// buff 501 on all enemies) wears down; the enemy comes at the character and strikes him.
 public class CombatTests
 {
     [Fact]
@@ -68,22 +68,41 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheEnemyRunsItsFsmsTrackingAndFromDyingToDead()
+    public void TheEnemySeesTheCharacterRunsAtHimAndStrikesTheHudsHpFalls()
     {
         Run((server, log) =>
         {
             ActorBasicState enemy = ToEnemy();
             PlayMakerFSM baseFsm = ActionUtils.GetGameObjectFsm(enemy.gameObject, "CharacterBaseFSM");
             PlayMakerFSM ai = ActionUtils.GetGameObjectFsm(enemy.gameObject, "AutoAttackFSM");
-            Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Idle" && ai.ActiveStateName == "Track", 60));
-            Assert.Equal(ActorBaseState.Idle, enemy.CurState);
-            // Tracking sees no opponent (the stand-in's casts hit nothing): it aims at the spawn point (x 3) or a step left.
-            Assert.Contains(ai.FsmVariables.FindFsmFloat("targetX").Value, new[] { 2f, 3f });
-            Assert.False(ai.FsmVariables.FindFsmBool("isInteract").Value);
+            Assert.Contains("label Value: 1000/1000\n", Hands.Screen());
+            // Its casts find the character 3 to its left (x 0): it runs at him until within 1, then strikes.
+            Assert.True(Program.RunUntil(() => ai.ActiveStateName == "Attack", 120));
+            Assert.InRange(enemy.transform.position.x, 0f, 1f);
+            // The strike's clip event adds its attack, its hit box meets his hurt collider: attack 60 on defence 50, 10 HP.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Value: 990/1000\n"), 60));
 
             Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
             Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Dead", 10));
             Assert.True(enemy.IsDead);
+        });
+    }
+
+    [Fact]
+    public void ACharacterWhoseHpRunsOutLosesTheLevel()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            LevelManager level = Singleton<LevelManager>.Instance;
+            // The character worn down to 5 HP: the enemy's strike (10) ends him, and the level is lost.
+            level.MainPlayer.ModifyHealth(-995f);
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 600));
+            Assert.True(enemy.IsAlive);
+            string screen = Hands.Screen();
+            Assert.Contains("button Again\n  button Home\n  button SelectLevel\n", screen);
+            Assert.DoesNotContain("NextLevel", screen);
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
         });
     }
 
