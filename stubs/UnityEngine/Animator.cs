@@ -245,19 +245,24 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>The first use after activation: the parameters' defaults and the default state.</summary>
+        /// <summary>The default state, on the first use.</summary>
         void Begin()
         {
             if (m_Started) return;
             m_Started = true;
-            m_Values = null;
             string first = !string.IsNullOrEmpty(m_DefaultState) ? m_DefaultState : m_States != null && m_States.Length > 0 ? m_States[0].name : null;
             if (first != null) Enter(Find(FullHash(first)), FullHash(first), 0f);
             else { m_Current = null; m_FullPath = 0; m_Time = 0f; m_Playing = false; }
         }
 
-        /// <summary>Called by the loop when the animator's object becomes active: it starts again from its default state.</summary>
-        internal void Rebind() { m_Started = false; }
+        /// <summary>Called by the loop when the animator's object becomes active: it starts again from its default state, with
+        /// its parameters' defaults.</summary>
+        internal void Rebind()
+        {
+            m_Values = null;
+            m_Started = false;
+            Begin();
+        }
 
         void Enter(StateData state, int hash, float time)
         {
@@ -278,9 +283,14 @@ namespace UnityEngine
             if (m_Playing)
             {
                 float prev = m_Time;
+                bool fresh = m_Fresh;
                 m_Time += deltaTime * speed / Length;
-                if (m_Time > prev || m_Fresh) SendEvents(prev, m_Time, m_Fresh);
-                if (m_Time > prev) m_Fresh = false;
+                if (m_Time > prev || fresh)
+                {
+                    // Events at the entry time go once (an event may enter another state, which is fresh again).
+                    m_Fresh = false;
+                    SendEvents(prev, m_Time, fresh);
+                }
             }
             foreach (Component c in gameObject.m_Components.ToArray())
                 if (c is MonoBehaviour mb && mb.m_Enabled && mb.m_EnableCalled && !mb.m_Destroyed) Messages.Call(mb, "OnAnimatorMove");
