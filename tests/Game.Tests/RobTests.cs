@@ -98,10 +98,10 @@ public class RobTests
 
             // The escort's start: the stars raised, a random team and the start refused with one character.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnEscort"), 100));
-            Assert.True(Shows("label Name: 1-star Iron ore\n  label Time: Escort time: 30 minutes\n  label Reward: Reward: 20 Iron ore\n"));
+            Assert.True(Shows("label Name: 1-star Iron ore\n  label Time: Escort time: 30 minutes 0 seconds\n  label Reward: Reward: 20 Iron ore\n"));
             Hands.Tap("BtnOnceStar");
             Hands.Tap("YesButton");
-            Assert.True(Shows("label Name: 3-star Iron ore\n  label Time: Escort time: 30 minutes\n  label Reward: Reward: 30 Iron ore\n"));
+            Assert.True(Shows("label Name: 3-star Iron ore\n  label Time: Escort time: 30 minutes 0 seconds\n  label Reward: Reward: 30 Iron ore\n"));
             Hands.Tap("BtnRandom");
             Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), "label Power: Power [1-9]"), 300));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGo"), 100));
