@@ -1,5 +1,6 @@
-// Stand-in of PlayMaker's PlayMakerFSM component, FsmTime and ActionHelpers (not the library): steps its Fsm through the player loop;
-// a prefab's FSM (its saved states, actions with their fields, transitions and variables) is built from the component's `fsm` data.
+// Stand-in of PlayMaker's PlayMakerFSM component, FsmTemplate, FsmTime and ActionHelpers (not the library): steps its Fsm through the
+// player loop; a prefab's FSM (its saved states, actions with their fields, transitions and variables) is built from the component's
+// `fsm` data, or from the FsmTemplate asset its `fsmTemplate` names.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,6 +44,8 @@ public class PlayMakerFSM : MonoBehaviour
 
     readonly Fsm _fsm = new Fsm();
     [SerializeField] FsmData fsm;
+    /// <summary>A shared FSM asset ("@Name"): when set, this component runs its own copy of the template's FSM instead of `fsm`.</summary>
+    [SerializeField] FsmTemplate fsmTemplate;
     bool _built;
 
     public Fsm Fsm { get { Build(); return _fsm; } }
@@ -55,6 +58,7 @@ public class PlayMakerFSM : MonoBehaviour
     {
         if (_built) return;
         _built = true;
+        FsmData fsm = fsmTemplate != null ? fsmTemplate.fsm : this.fsm;
         if (fsm == null || fsm.states == null || fsm.states.Length == 0) return;
         _fsm.Name = fsm.name;
         Dictionary<string, NamedVariable> variables = new Dictionary<string, NamedVariable>();
@@ -128,6 +132,12 @@ public class PlayMakerFSM : MonoBehaviour
     void FixedUpdate() { if (_fsm.HandleFixedUpdate) _fsm.FixedUpdate(); }
 
     void LateUpdate() { if (_fsm.HandleLateUpdate) _fsm.LateUpdate(); }
+}
+
+/// <summary>An FSM saved as an asset of its own (src/Resources/NAME.asset, JSON), which PlayMakerFSMs share by reference.</summary>
+public class FsmTemplate : ScriptableObject
+{
+    public PlayMakerFSM.FsmData fsm;
 }
 
 namespace HutongGames.PlayMaker
