@@ -14,6 +14,8 @@ public static class Hands
     static readonly HashSet<PanelType> s_opening = new HashSet<PanelType>();
     static string[] s_script;
     static int s_line, s_wait;
+    /// <summary>The objects held pressed (press, no release yet), in press order, with where the finger is on each.</summary>
+    static readonly List<KeyValuePair<GameObject, Vector3>> s_held = new List<KeyValuePair<GameObject, Vector3>>();
 
     /// <summary>Runs one frame; from the frame UIManager exists, prints its panels as they finish opening and closing. Returns the frames run (0 once quit).</summary>
     public static int Step()
@@ -28,6 +30,9 @@ public static class Hands
             ui.OnPanelFinishOpenEvent += type => { s_opening.Remove(type); Console.WriteLine("[Player] frame " + Frame + ": panel " + type + " opened"); };
             ui.OnPanelFinishCloseEvent += type => Console.WriteLine("[Player] frame " + Frame + ": panel " + type + " closed");
         }
+        // NGUI's camera finds each held touch again every frame: the last one's point is its last world position.
+        s_held.RemoveAll(h => h.Key == null);
+        foreach (KeyValuePair<GameObject, Vector3> held in s_held) UICamera.lastWorldPosition = held.Value;
         Frame++;
         return EngineHost.RunUntilQuit(1);
     }
@@ -66,6 +71,8 @@ public static class Hands
         string[] words = line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (words[0] == "tap" && words.Length > 1) Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
         else if (words[0] == "type" && words.Length > 1) Type(words[1], words.Length > 2 ? words[2] : "");
+        else if (words[0] == "press" && words.Length > 1) Press(words[1], words.Length > 2 ? Position(words[2]) : (Vector3?)null);
+        else if (words[0] == "release" && words.Length > 1) Release(words[1]);
         else if (words[0] == "slide" && words.Length > 2) Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
         else if (words[0] == "screen") Console.Write(Screen());
         else if (words[0] == "pause")
@@ -91,10 +98,54 @@ public static class Hands
         if (go == null) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
+        UICamera.lastWorldPosition = go.transform.position;
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
         UICamera.Notify(go, "OnClick", null);
         return true;
+    }
+
+    /// <summary>Presses the active object named so and keeps it held, the finger at the world position given (x, y; the object's
+    /// own position when none), as NGUI's camera does: the touch's point becomes UICamera.lastWorldPosition, now and every frame
+    /// while held, and the object gets OnPress(true). A disabled button takes nothing. False when there is no such object.</summary>
+    public static bool Press(string name, Vector3? at = null)
+    {
+        GameObject go = Find(name);
+        if (go == null) return false;
+        UIButton button = go.GetComponent<UIButton>();
+        if (button != null && !button.isEnabled) return false;
+        Vector3 point = at ?? go.transform.position;
+        s_held.RemoveAll(h => h.Key == go);
+        s_held.Add(new KeyValuePair<GameObject, Vector3>(go, point));
+        UICamera.lastWorldPosition = point;
+        UICamera.Notify(go, "OnPress", true);
+        return true;
+    }
+
+    /// <summary>Lifts the finger from the held object named so (or whose path ends so), where it was pressed: OnPress(false),
+    /// then OnClick, as NGUI sends it when the touch ends on the object it pressed. False when no such object is held.</summary>
+    public static bool Release(string name)
+    {
+        int i = s_held.FindIndex(h => h.Key != null && (Path(h.Key.transform) == name || Path(h.Key.transform).EndsWith("/" + name)));
+        if (i < 0)
+        {
+            Console.WriteLine("[Player] " + name + " not held");
+            return false;
+        }
+        GameObject go = s_held[i].Key;
+        UICamera.lastWorldPosition = s_held[i].Value;
+        s_held.RemoveAt(i);
+        UICamera.Notify(go, "OnPress", false);
+        UICamera.Notify(go, "OnClick", null);
+        return true;
+    }
+
+    /// <summary>"X Y" as a world position.</summary>
+    static Vector3 Position(string xy)
+    {
+        string[] v = xy.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        System.Globalization.CultureInfo c = System.Globalization.CultureInfo.InvariantCulture;
+        return new Vector3(float.Parse(v[0], c), v.Length > 1 ? float.Parse(v[1], c) : 0f, 0f);
     }
 
     /// <summary>Gives the UIInput named so the text and submits it. False when there is no such input.</summary>
@@ -124,7 +175,7 @@ public static class Hands
     }
 
     /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons, red dots and playing effects;
-    /// while no panel is open, the scene's UI roots instead (the login screen).</summary>
+    /// while no panel is open, the scene's UI roots instead (the login screen); then the level's live actors (name, position, HP, state).</summary>
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder();
@@ -143,6 +194,17 @@ public static class Hands
                     else if (part is OneTimeEffect effect && effect.IsSpawned) sb.Append("  effect ").Append(c.name).Append('\n');
                 }
         }
+        // Then the level's live actors as the battlefield shows them: the player's side first, then the enemies.
+        LevelManager level = LevelManager._instance;
+        if (level != null)
+            foreach (List<ActorBasicState> side in new[] { level.PlayerList, level.EnemyList })
+                foreach (ActorBasicState actor in side)
+                    if (actor != null && actor.gameObject.activeInHierarchy)
+                    {
+                        Vector3 at = actor.CachedTransform.position;
+                        sb.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "actor {0} x={1:0.00} y={2:0.00} hp {3:0}/{4:0} {5}\n",
+                            actor.name.Replace("(Clone)", ""), at.x, at.y, actor.Health, actor.MaxHealth, actor.CurState));
+                    }
         return sb.ToString();
     }
 
@@ -173,12 +235,18 @@ public static class Hands
         foreach (Transform place in places)
             foreach (Transform t in Walk(place))
             {
-                string path = t.name;
-                for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+                string path = Path(t);
                 if ((path == name || path.EndsWith("/" + name)) && nth-- == 0) return t.gameObject;
             }
         Console.WriteLine("[Player] no " + name);
         return null;
+    }
+
+    static string Path(Transform t)
+    {
+        string path = t.name;
+        for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+        return path;
     }
 
     static bool Outermost(Transform t)
