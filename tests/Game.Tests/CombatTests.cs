@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Sample;
@@ -64,6 +65,26 @@ public class CombatTests
             // 70 of 300 HP gone: the bar over the enemy's head, and its damage number (shown within 10% of the hit).
             Assert.True(Program.RunUntil(() => bar.hpBar.value == 230f / 300f, 10));
             Assert.Matches(@"label 0: -(6[3-9]|7[0-7])\n", Hands.Screen());
+        });
+    }
+
+    [Fact]
+    public void TheHeldJoystickWalksTheCharacterAndTheAttackButtonsHitsCountAsTheCombo()
+    {
+        Run((server, log) =>
+        {
+            ToEnemy();
+            Assert.Contains("actor Ichiro001 x=0.00 y=0.00 hp 1000/1000 Idle\n", Hands.Screen());
+            // Held right of the pad's centre, the character runs right towards the slime (at x 3) and stops on release.
+            Assert.True(Hands.Press("Move", new Vector3(30f, 0f, 0f)));
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Ichiro001 x=(1\.[5-9]|2\.)\d* y=0\.00 hp 1000/1000 Run\n"), 120));
+            Assert.True(Hands.Release("Move"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Idle\nactor Slime"), 30));
+            // The attack button held: the character attacks, and its hits on the slime count as the combo.
+            Assert.True(Hands.Press("Attack"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Attack\nactor Slime"), 30));
+            Assert.True(Shows("label Combo: 1\n"));
+            Assert.True(Hands.Release("Attack"));
         });
     }
 
