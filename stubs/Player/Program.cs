@@ -407,25 +407,44 @@ public static class Program
         balls.onLevelStart = new List<EventDelegate>();
     }
 
-    /// <summary>Level 1-1's enemies: two spawner groups of a wave each (monster 9101, Slime); the first comes at the level's
-    /// start inside a battle zone, whose walls open once it is cleared, and the second, beyond them, then.</summary>
+    /// <summary>Level 1-1's enemies and level objects: two areas, each a battle zone with a spawner group of a wave (monster 9101,
+    /// Slime). The first wave comes at the level's start inside the first zone; once it is cleared the zone's walls open and the
+    /// next area's entrance beyond them (a trigger area) takes the character walking in: the second zone closes around him and
+    /// its wave comes.</summary>
     static void Enemies()
     {
-        GameObject zoneGo = Root("BattleZone");
+        BattleZone first = Zone(1, -6f, 6f);
+        first.initialActive = true;
+        BattleZone second = Zone(2, 6f, 17f);
+        SpawnerGroup firstWave = Wave(1, 3f);
+        firstWave.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        SpawnerGroup secondWave = Wave(2, 12f);
+        GameObject entrance = Root("NextArea");
+        entrance.transform.position = new Vector3(7f, 0.5f, 0f);
+        Add<BoxCollider2D>(entrance).isTrigger = true;
+        Collider2DTrigger trigger = Add<Collider2DTrigger>(entrance);
+        trigger.enabled = false;
+        trigger.colliderTag = "Player";
+        trigger.isTriggerOnce = true;
+        trigger.onTriggerEnter = new List<EventDelegate> { new EventDelegate(second.Active), new EventDelegate(secondWave.StartSpawn) };
+        trigger.onTriggerExit = new List<EventDelegate>();
+        firstWave.OnClearedEvent.Add(new EventDelegate(first.Deactive));
+        firstWave.OnClearedEvent.Add(new EventDelegate(trigger.Enable));
+    }
+
+    /// <summary>A battle zone whose walls (colliders tagged BattleZoneCollider) stand at `left` and `right`.</summary>
+    static BattleZone Zone(int id, float left, float right)
+    {
+        GameObject zoneGo = Root("BattleZone" + id);
         BattleZone zone = Add<BattleZone>(zoneGo);
-        zone.initialActive = true;
-        foreach (float x in new[] { -6f, 6f })
+        foreach (float x in new[] { left, right })
         {
             GameObject wall = Child(zoneGo, "Wall");
             wall.tag = "BattleZoneCollider";
             wall.transform.position = new Vector3(x, 0f, 0f);
             Add<BoxCollider2D>(wall);
         }
-        SpawnerGroup first = Wave(1, 3f);
-        first.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
-        SpawnerGroup second = Wave(2, 9f);
-        first.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
-        first.OnClearedEvent.Add(new EventDelegate(second.StartSpawn));
+        return zone;
     }
 
     static SpawnerGroup Wave(int id, float x)

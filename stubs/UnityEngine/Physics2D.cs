@@ -34,6 +34,7 @@ namespace UnityEngine
         [SerializeField] internal bool m_IsTrigger;
 
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 
         internal virtual Vector2 Size { get { return Vector2.zero; } }
 
