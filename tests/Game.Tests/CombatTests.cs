@@ -5,35 +5,78 @@ using Xunit;
 using static Sample;
 
 // Jobs E06 (level objects), E03 (actors, skills, buffs), E05 (HUD) and E04 (enemy FSMs): the game booted as the Player
-// boots it, against the server stand-in with the sample replies, into story level 1-1, whose spawner groups send one
-// enemy wave (monster 9101) after the other, which the character's passive skill (301: every 3 s a damage-over-time
-// buff 501 on all enemies) wears down; the enemy comes at the character and strikes him.
+// boots it, against the server stand-in with the sample replies, into story level 1-1, whose two areas' spawner groups send
+// one enemy wave (monster 9101) after the other, which the character's attacks and skill and his passive skill (301: every
+// 3 s a damage-over-time buff 501 on all enemies) wear down; the enemy comes at the character and strikes him.
 public class CombatTests
 {
     [Fact]
-    public void LevelOneSendsItsEnemyWavesInOrderTheFirstClearedOpensTheZoneTheSecondWinsTheLevel()
+    public void LevelOnesFirstWaveClearedOpensItsZoneAndWalkingIntoTheNextAreaBringsTheSecondWhoseClearingWins()
     {
         Run((server, log) =>
         {
             ActorBasicState enemy = ToEnemy();
-            Assert.StartsWith("Slime", enemy.name);
             Assert.Equal(300f, enemy.MaxHealth);
-            Transform zone = GameObject.Find("BattleZone").transform;
-            Assert.True(zone.GetChild(0).gameObject.activeSelf);
+            Transform first = GameObject.Find("BattleZone1").transform, second = GameObject.Find("BattleZone2").transform;
+            Assert.True(first.GetChild(0).gameObject.activeSelf);
+            Assert.False(second.GetChild(0).gameObject.activeSelf);
 
-            // The first wave cleared (its dead enemy leaves the field): the zone's walls open and the second wave comes beyond them.
+            // The character's attacks clear the first wave: its zone's walls open.
             LevelManager level = Singleton<LevelManager>.Instance;
-            Assert.True(Program.RunUntil(() => !enemy.IsAlive && level.EnemyList.Count == 0, 3000));
-            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 10));
-            Assert.False(zone.GetChild(0).gameObject.activeSelf);
-            ActorBasicState second = level.EnemyList[0];
-            Assert.Equal(9f, second.transform.position.x);
-            Assert.DoesNotContain("SettlementPanel", Hands.Screen());
+            Assert.True(Hands.Press("Attack"));
+            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 0, 600));
+            Assert.True(Hands.Release("Attack"));
+            Assert.True(Program.RunUntil(() => !first.GetChild(0).gameObject.activeSelf, 10));
 
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 3000));
-            Assert.False(second.IsAlive);
+            // Walking right, he comes into the next area: its zone closes around him and its wave comes (x 12).
+            Assert.True(Hands.Press("Move", new Vector3(30f, 0f, 0f)));
+            Assert.True(Program.RunUntil(() => level.EnemyList.Count == 1, 300));
+            Assert.True(Hands.Release("Move"));
+            Assert.InRange(level.MainPlayer.transform.position.x, 6f, 8f);
+            Assert.Equal(12f, level.EnemyList[0].transform.position.x);
+            Assert.True(second.GetChild(0).gameObject.activeSelf);
+
+            // The second wave cleared wins the level.
+            Assert.True(Hands.Press("Attack"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 900));
             Assert.Contains("button NextLevel\n", Hands.Screen());
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void TheCharactersAttackAndSkillHitTheSlimeByTheDamageRuleTheSkillSpendsEnergyAndCoolsDown()
+    {
+        Run((server, log) =>
+        {
+            ActorBasicState enemy = ToEnemy();
+            // Each hit as its attack block names it, with the HP it took (attack 100 on defence 20; a crit, one in a thousand, doubles it).
+            List<string> hits = new List<string>();
+            float taken = 0f;
+            enemy.OnHealthChangedEvent += (delta, type) => taken = delta;
+            enemy.Attack.OnHurtEvent += () => hits.Add(enemy.Attack.AttackBlock.name + " " + taken);
+            // The HUD binds his skill to its button; his energy is full.
+            Assert.True(Shows("button Skill1\n"));
+            Assert.Contains("label Value: 100/100\n", Hands.Screen());
+
+            // The attack button, as the slime comes near: the combo's first strike, 80.
+            Assert.True(Program.RunUntil(() => enemy.transform.position.x < 2f, 60));
+            Assert.True(Hands.Press("Attack"));
+            Assert.True(Program.RunUntil(() => hits.Count == 1, 90));
+            Assert.True(Hands.Release("Attack"));
+            Assert.Contains(hits[0], new[] { "attack1 -80", "attack1 -160" });
+            Assert.True(Shows("label Combo: 1\n"));
+
+            // The skill button: Cross Slash (power 2) strikes at the combo's end; its 20 energy spent, its 6 s cooldown on the button.
+            Assert.True(Hands.Tap("Skill1"));
+            Assert.True(Program.RunUntil(() => hits.Exists(h => h.StartsWith("skill1 ")), 90));
+            string screen = Hands.Screen();
+            Assert.Contains("label Value: 80/100\n", screen);
+            Assert.Matches(@"label CD: [4-6]\.\d\n", screen);
+            // Pressed again, once the skill has ended, while it cools down: its tip.
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Ichiro001 .* Idle\n"), 60));
+            Assert.True(Hands.Tap("Skill1"));
+            Assert.True(Shows(": The skill is cooling down.\n"));
         });
     }
 

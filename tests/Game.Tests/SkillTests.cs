@@ -8,7 +8,7 @@ using static Sample;
 public class SkillTests
 {
     [Fact]
-    public void SkillPreviewReturnsSkillPointsAreBoughtToTheCapAndASkillShowsItsTip()
+    public void SkillPreviewPlaysItsSkillAgainUntilClosedSkillPointsAreBoughtToTheCapAndASkillShowsItsTip()
     {
         Run((server, log) =>
         {
@@ -16,13 +16,21 @@ public class SkillTests
             Tap("Grid/4", "label Name: Whirlwind");
             string screen = Tap("BtnPreview", "panel SkillPreviewPanel");
             Assert.Contains("label Name: Whirlwind (stage 1)\n  label Desc: Spins, striking all around.\n  label Cd: Cooldown 8s\n  label Mp: Energy 20\n", screen);
-            // Kaito's actor loads (the loading screen closes) and spawns to play the skill.
+            // Kaito's actor loads (the loading screen closes) and spawns to play the skill: his control FSM casts it and plays
+            // its animator state to its end; a second later the preview plays it again.
             Assert.True(Program.RunUntil(() => Object.FindObjectOfType<ActorAttackState>() != null, 3000));
-            Assert.StartsWith("Kaito(Clone)", Object.FindObjectOfType<ActorAttackState>().name);
+            ActorAttackState kaito = Object.FindObjectOfType<ActorAttackState>();
+            Assert.StartsWith("Kaito(Clone)", kaito.name);
             Assert.DoesNotContain("LoadingResourcePanel", Hands.Screen());
-            // Past its only skill the preview closes, back on the character panel.
+            int played = 0;
+            SceneSingleton<CharacterPreviewManager>.Instance.SkillFinishedEvent += () => played++;
+            Assert.True(Program.RunUntil(() => kaito.CurSkillId == 30101, 30));
+            Assert.True(Program.RunUntil(() => played == 1 && kaito.CurSkillId == 0, 60));
+            Assert.True(Program.RunUntil(() => kaito.CurSkillId == 30101, 60));
+            // Past its only skill the preview closes, back on the character panel, and the actor leaves.
             Assert.True(Hands.Tap("BtnNext"));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
+            Assert.True(Program.RunUntil(() => !kaito.gameObject.activeSelf, 30));
 
             Tap("Grid/0", "label Name: Ichiro Lv.5");
             Tap("SoulAbilityToggle", "label Count: Skill points 1/10");
