@@ -69,22 +69,24 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheHeldJoystickWalksTheCharacterAndTheAttackButtonsHitsCountAsTheCombo()
+    public void TheAttackButtonsHitCountsAsTheComboAndTheHeldJoystickWalksTheCharacter()
     {
         Run((server, log) =>
         {
             ToEnemy();
             Assert.Contains("actor Ichiro001 x=0.00 y=0.00 hp 1000/1000 Idle\n", Hands.Screen());
-            // Held right of the pad's centre, the character runs right towards the slime (at x 3) and stops on release.
-            Assert.True(Hands.Press("Move", new Vector3(30f, 0f, 0f)));
-            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Ichiro001 x=(1\.[5-9]|2\.)\d* y=0\.00 hp 1000/1000 Run\n"), 120));
-            Assert.True(Hands.Release("Move"));
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Idle\nactor Slime"), 30));
-            // The attack button held: the character attacks, and its hits on the slime count as the combo.
+            // The attack button held as the slime comes near: the character attacks where he stands, and his hit counts as the combo.
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Slime001 x=1\.[0-4]"), 120));
             Assert.True(Hands.Press("Attack"));
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Attack\nactor Slime"), 30));
             Assert.True(Shows("label Combo: 1\n"));
+            Assert.Matches(@"actor Ichiro001 x=0\.00 y=0\.00 hp \d+/1000 Attack\nactor Slime001 ", Hands.Screen());
             Assert.True(Hands.Release("Attack"));
+            // Held left of the pad's centre, the character runs left; released, he stops.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(" Idle\nactor Slime001 "), 120));
+            Assert.True(Hands.Press("Move", new Vector3(-30f, 0f, 0f)));
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Ichiro001 x=-1\.\d\d y=0\.00 hp \d+/1000 Run\n"), 60));
+            Assert.True(Hands.Release("Move"));
+            Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), @"actor Ichiro001 x=-\d\.\d\d y=0\.00 hp \d+/1000 Idle\n"), 30));
         });
     }
 
