@@ -260,10 +260,10 @@ public class SmallGameItem : MonoBehaviour {
             return;
         StartCoroutine(AnimationFly(butterfly.transform, fadeOutSprite));
         for (int i = 0; i < _butterflyInfo.Count; i++) {
-            if (butterfly.transform == _butterflyInfo[i].trans) {
+            if (butterfly.transform == _butterflyInfo[i].trans && _butterflyInfo[i].state != FlyState.Click) {
                 _butterflyInfo[i].state = FlyState.Click;
-                // Every entry matching the clicked transform adds its score and shows a floating
-                // number at the butterfly.
+                // Every entry matching the clicked transform and not caught yet adds its score and
+                // shows a floating number at the butterfly.
                 _score += _butterflyInfo[i].score;
                 score.text = _score.ToString();
                 defaultText.Add(_butterflyInfo[i].score, defaultText.defaultColor, defaultText.defaultFontScale, defaultText.defaultDuration, butterfly.transform.localPosition);

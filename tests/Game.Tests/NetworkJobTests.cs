@@ -51,6 +51,8 @@ public class NetworkJobTests
             Hands.Tap("L1");
             Hands.Tap("R1");
             Hands.Tap("L2");
+            // A caught butterfly fading out counts once.
+            Hands.Tap("L1");
             Assert.Contains("label Score: 80\n", Hands.Screen());
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqSmallGameScoreMessage"), 300));
             Assert.DoesNotContain("LoadingPanel", Hands.Screen());
