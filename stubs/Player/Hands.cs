@@ -14,6 +14,7 @@ public static class Hands
     static readonly HashSet<PanelType> s_opening = new HashSet<PanelType>();
     static string[] s_script;
     static int s_line, s_wait;
+    static GameObject s_dragged;
 
     /// <summary>Runs one frame; from the frame UIManager exists, prints its panels as they finish opening and closing. Returns the frames run (0 once quit).</summary>
     public static int Step()
@@ -29,7 +30,15 @@ public static class Hands
             ui.OnPanelFinishCloseEvent += type => Console.WriteLine("[Player] frame " + Frame + ": panel " + type + " closed");
         }
         Frame++;
-        return EngineHost.RunUntilQuit(1);
+        int run = EngineHost.RunUntilQuit(1);
+        // A drag's finger lifts once its frame has run.
+        if (!ReferenceEquals(s_dragged, null))
+        {
+            EngineHost.Lift();
+            UICamera.Notify(s_dragged, "OnPress", false);
+            s_dragged = null;
+        }
+        return run;
     }
 
     /// <summary>Whether the city shows: the panel with MainScenePanel is open and no panel is still opening.</summary>
@@ -67,6 +76,12 @@ public static class Hands
         if (words[0] == "tap" && words.Length > 1) Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
         else if (words[0] == "type" && words.Length > 1) Type(words[1], words.Length > 2 ? words[2] : "");
         else if (words[0] == "slide" && words.Length > 2) Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+        else if (words[0] == "drag" && words.Length > 2)
+        {
+            string[] delta = words[2].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            Drag(words[1], float.Parse(delta[0], System.Globalization.CultureInfo.InvariantCulture),
+                delta.Length > 1 ? float.Parse(delta[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+        }
         else if (words[0] == "screen") Console.Write(Screen());
         else if (words[0] == "pause")
         {
@@ -123,8 +138,45 @@ public static class Hands
         return true;
     }
 
+    /// <summary>Drags the active object named so by (dx, dy) screen pixels as the device and NGUI deliver a drag: the finger on
+    /// it moves for the next frame (the device's touch, which scripts read through Input), and the object gets OnPress,
+    /// OnDrag(delta) and, once that frame has run, OnPress false. False when there is no such object.</summary>
+    public static bool Drag(string name, float dx, float dy)
+    {
+        GameObject go = Find(name);
+        if (go == null) return false;
+        Vector2 delta = new Vector2(dx, dy);
+        Vector3 at = ScreenPoint(go.transform);
+        EngineHost.Touch(new Vector2(at.x, at.y), TouchPhase.Moved, delta);
+        UICamera.Notify(go, "OnPress", true);
+        UICamera.Notify(go, "OnDrag", delta);
+        s_dragged = go;
+        return true;
+    }
+
+    /// <summary>Where a scene object shows on the screen, through the main camera (the origin without one).</summary>
+    static Vector3 ScreenPoint(Transform t)
+    {
+        Camera camera = Camera.main;
+        return camera != null ? camera.WorldToScreenPoint(t.position) : Vector3.zero;
+    }
+
+    /// <summary>While the city's panel is open, the city's characters and NPCs, as the names over their heads show them, and
+    /// where each stands on the screen (x in pixels).</summary>
+    static void City(StringBuilder sb)
+    {
+        if (s_ui == null || !s_ui.IsPanelOpend(PanelType.MainPanel)) return;
+        foreach (PlayerHeadPanel head in UnityEngine.Object.FindObjectsOfType<PlayerHeadPanel>())
+            if (head.followTarget.Target != null)
+                sb.Append("character ").Append(head.labPlayerName.text).Append(": ").Append(head.labCharacterName.text)
+                    .Append(" x=").Append(Mathf.RoundToInt(ScreenPoint(head.followTarget.Target).x)).Append('\n');
+        foreach (NpcHeadPanel head in UnityEngine.Object.FindObjectsOfType<NpcHeadPanel>())
+            if (head.followTarget.Target != null)
+                sb.Append("npc ").Append(head.labNpcName.text).Append(" x=").Append(Mathf.RoundToInt(ScreenPoint(head.followTarget.Target).x)).Append('\n');
+    }
+
     /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons, red dots and playing effects;
-    /// while no panel is open, the scene's UI roots instead (the login screen).</summary>
+    /// while no panel is open, the scene's UI roots instead (the login screen); then, in the city, its characters and NPCs.</summary>
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder();
@@ -143,6 +195,7 @@ public static class Hands
                     else if (part is OneTimeEffect effect && effect.IsSpawned) sb.Append("  effect ").Append(c.name).Append('\n');
                 }
         }
+        City(sb);
         return sb.ToString();
     }
 

@@ -6,6 +6,8 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
     }
 
     public enum KeyCode
