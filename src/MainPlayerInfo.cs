@@ -216,6 +216,7 @@ public class MainPlayerInfo : MonoBehaviour {
     /// </summary>
     public void ShowEnergyTip()
     {
+        UIManager.Instance.OpenPanel(PanelType.EnergyTipsPanel);
     }
 
     /// <summary>
@@ -223,6 +224,7 @@ public class MainPlayerInfo : MonoBehaviour {
     /// </summary>
     public void HideEnergyTip()
     {
+        UIManager.Instance.ClosePanel(PanelType.EnergyTipsPanel);
     }
 
 

@@ -133,6 +133,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
             mgr.SoulPressMgr.OnSoulPressChangeEvent -= OnOnSoulPressChange;
             mgr.SoulPressMgr.OnSoulPressInfoEvent -= OnSoulPressInfo;
             mgr.SoulPressMgr.EffectStageEchangedEvent -= OnEffectStageEchanged;
+            mgr.MainSceneMgr.OtherPlayerInfoChangedEvent -= SpawnOtherPlayer;
         }
         RemoveListener();
         base.OnDestroy();
@@ -202,6 +203,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
             mgr.SoulPressMgr.OnSoulPressChangeEvent -= OnOnSoulPressChange;
             mgr.SoulPressMgr.OnSoulPressInfoEvent -= OnSoulPressInfo;
             mgr.SoulPressMgr.EffectStageEchangedEvent -= OnEffectStageEchanged;
+            mgr.MainSceneMgr.OtherPlayerInfoChangedEvent -= SpawnOtherPlayer;
         }
         _mainPlayer = null;
         _otherPlayerList.Clear();
@@ -220,6 +222,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
         mgr.SoulPressMgr.OnSoulPressChangeEvent += OnOnSoulPressChange;
         mgr.SoulPressMgr.OnSoulPressInfoEvent += OnSoulPressInfo;
         mgr.SoulPressMgr.EffectStageEchangedEvent += OnEffectStageEchanged;
+        mgr.MainSceneMgr.OtherPlayerInfoChangedEvent += SpawnOtherPlayer;
         // The battle scene id must be resolved before CurSceneType is set, because later moves
         // compare against it to pick a direction.
         InitBattleSceneId();
@@ -232,11 +235,20 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
         _curBattleSceneId= LevelConfigs.GetSceneIdByLevelId(mission.CurLevel);
     }
 
+    /// <summary>
+    /// The main player is spawned on level start; the other players come now if their sync is fresh,
+    /// else when the sync asked for here arrives.
+    /// </summary>
     void OnLevelStart()
     {
         if (!Singleton<LevelManager>.Instance.IsMainLevel)
         {
             return;
+        }
+        SpawnPlayer();
+        if (Singleton<GameManager>.Instance.MainSceneMgr.GetOtherPlayerInfos())
+        {
+            SpawnOtherPlayer();
         }
     }
 
@@ -457,6 +469,12 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
 
     void PlayerMoveToTarget()
     {
+        if (_mainPlayer != null)
+        {
+            // The player's command runs it to playerLocation's x.
+            PlayerCommand command = _mainPlayer.GetComponent<PlayerCommand>();
+            command.DoCommand(PlayerCommandType.Run, GetPlayerPosition().x);
+        }
     }
 
     void OnBattleScenePanningFinished()
@@ -624,6 +642,62 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
 
     void OnSpawnMyPlayer(string safePrefabName, Vector3 position)
     {
+        ActorResourceManager resourceMgr = Singleton<ActorResourceManager>.Instance;
+        _mainPlayer = resourceMgr.SpawnEx(safePrefabName, position);
+        if (_mainPlayer == null)
+        {
+            return;
+        }
+        PlayerBinder playerBinder = _mainPlayer.GetComponentInChildren<PlayerBinder>();
+        if (playerBinder == null)
+        {
+            if (Global.DEBUG)
+            {
+                Debug.LogWarning(string.Format("{0} PlayerBinder not bind!", safePrefabName));
+            }
+        }
+        else
+        {
+            playerBinder.SetCharacter(Camp.Player, PLAYER_SORTING_ORDER, 0, null);
+        }
+
+        ActorBasicStateLite charState = _mainPlayer.GetComponent<ActorBasicStateLite>();
+        if (charState != null)
+        {
+            charState.InitRendererSortingLayer(Camp.Player);
+        }
+        else
+        {
+            if (Global.DEBUG)
+            {
+                Debug.LogError(string.Format("actor:{0} not bind ActorBasicStateLite", safePrefabName));
+            }
+            Renderer charRenderer = _mainPlayer.GetComponent<Renderer>();
+            if (charRenderer != null)
+            {
+                charRenderer.sortingLayerName = LevelManager.GetSortingLayerByCamp(Camp.Player);
+                charRenderer.sortingOrder = Singleton<LevelManager>.Instance.AdvanceSortingOrder(Camp.Player, 1);
+            }
+        }
+        InitCharacterFsm(_mainPlayer.gameObject, true);
+
+        // The command's finish is passed on as OnPlayerDoCommandEvent; a pooled actor spawned again
+        // is not subscribed twice.
+        PlayerCommand command = _mainPlayer.GetComponent<PlayerCommand>();
+        if (command != null)
+        {
+            command.PlayerCommandFinishEvent -= OnPlayerCommandFinish;
+            command.PlayerCommandFinishEvent += OnPlayerCommandFinish;
+        }
+
+        // The main player takes gesture input and is the level's player controller.
+        ActorController ctrl = _mainPlayer.GetComponent<ActorController>();
+        ctrl.ControllMode = ControllMode.Gesture;
+        Singleton<LevelManager>.Instance.PlayerController = ctrl;
+        ActorAttachPoint attachPoint = _mainPlayer.GetComponent<ActorAttachPoint>();
+        attachPoint.FixPosition(position);
+
+        UpdateSoulPressEffect(ActorEffectUpdateMode.Add);
     }
 
     void UpdateSoulPressEffect(Transform actor, ActorEffectUpdateMode mode,

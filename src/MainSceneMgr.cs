@@ -65,6 +65,8 @@ public class MainSceneMgr : GameSystem
 
     private void ReqPlayerSync()
     {
+        _lastSyncPlayerTime = Time.unscaledTime;
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqPlayerSyncMessage());
     }
 
     private static int SortCharacter(CharacterSyncInfo left, CharacterSyncInfo right)
@@ -73,7 +75,30 @@ public class MainSceneMgr : GameSystem
         return left.Fighting > right.Fighting ? -1 : 1;
     }
 
+    /// <summary>
+    /// The list is replaced by the reply's players, each shown with one of its characters (sorted by
+    /// fighting power, one picked at random; each player has at least one).
+    /// </summary>
     private void ResPlayerSync(Message msg)
     {
+        ResPlayerSyncMessage message = msg as ResPlayerSyncMessage;
+        _otherPlayerList.Clear();
+        List<PlayerSyncInfo> syncList = message.GetPlayerSyncInfo();
+        for (int i = 0; i < syncList.Count; ++i)
+        {
+            PlayerSyncInfo player = syncList[i];
+            List<CharacterSyncInfo> characters = player.GetCharacterSyncInfo();
+            characters.Sort(SortCharacter);
+
+            SyncPlayer sync = new SyncPlayer();
+            sync.player = player;
+            sync.character = characters[Random.Range(0, characters.Count)];
+            _otherPlayerList.Add(sync);
+        }
+
+        if (OtherPlayerInfoChangedEvent != null)
+        {
+            OtherPlayerInfoChangedEvent();
+        }
     }
 }

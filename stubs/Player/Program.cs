@@ -311,13 +311,22 @@ public static class Program
         return row;
     }
 
-    /// <summary>The main city: its preload of the city prefab (woken first, so the city hears the level load), then its initializer.</summary>
+    /// <summary>The main city: its camera, its preload of the city prefab (woken before the rest, so the city hears the level load), then
+    /// its initializer.</summary>
     static void BuildMain()
     {
+        // The city's camera sits back from the city on its rig, which the camera's pans move; it wakes first, as the
+        // city's drag (MainCityDrag) takes the main camera when it wakes.
+        GameObject rig = Root("CameraRig");
+        GameObject camera = Child(rig, "Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.localPosition = new Vector3(0f, 0f, -10f);
+        Add<Camera>(camera);
         LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
         preload.preloadPrefabList = new[] { new TagNamePair { tag = string.Empty, name = "MainScene" } };
         preload.preloadVoiceList = new int[0];
-        MainCamera();
+        // The guide's voices.
+        preload.preloadGuideVoice = 1;
         Initializer(UIGroupType.Main, "City");
         Add<SetCurLevelAsMainLevel>(Root("SetCurLevelAsMainLevel"));
         BuildEscort();
@@ -361,6 +370,7 @@ public static class Program
         conditions.isAdhereToCertainTimeWin = !enemies;
         conditions.adhereTime = 10f;
         if (enemies) Enemies();
+        if (enemies) LevelStory();
         // The level's start is a scene event (the HUD shows the win condition then).
         GameObject events = Root("SceneEvents");
         LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
@@ -426,6 +436,47 @@ public static class Program
         SpawnerGroup second = Wave(2, 9f);
         first.OnClearedEvent.Add(new EventDelegate(zone.Deactive));
         first.OnClearedEvent.Add(new EventDelegate(second.StartSpawn));
+    }
+
+    /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 3 shows "Level101Story"): the dialogue
+    /// before the fight (at the level's start) and after it (at its end); the first one over, the guide's hint to run right
+    /// and its prompt open, with the guide's voice, and close when the player runs right; the guide's skip closes them.</summary>
+    static void LevelStory()
+    {
+        GameObject go = Root("Level101Story");
+        ConversationPlayer before = Add<ConversationPlayer>(go);
+        before.conversationId = 2;
+        ConversationPlayer after = Add<ConversationPlayer>(go);
+        after.conversationId = 3;
+        after.onFinished = new List<EventDelegate>();
+        OpenPanelAction hint = Add<OpenPanelAction>(go);
+        hint.panelType = PanelType.FightGuidePanel;
+        hint.paramInfo = new OpenPanelAction.ParamInfo { param1 = (int)PlayerActionType.Run, param2 = (int)MoveDirection.Right };
+        hint.PanelClosedEvent = new List<EventDelegate>();
+        OpenPanelAction prompt = Add<OpenPanelAction>(go);
+        prompt.panelType = PanelType.GuidePromptPanel;
+        prompt.paramInfo = new OpenPanelAction.ParamInfo { param1 = 9009 };
+        prompt.PanelClosedEvent = new List<EventDelegate>();
+        PlayVoice voice = Add<PlayVoice>(go);
+        voice.voice = "voice_guide_run";
+        voice.useGuideVoicePlaylist = true;
+        before.onFinished = new List<EventDelegate> { new EventDelegate(hint.Open), new EventDelegate(prompt.Open), new EventDelegate(voice.Play) };
+        PlayerActionTrigger run = Add<PlayerActionTrigger>(go);
+        run.actionType = PlayerActionType.Run;
+        run.moveDirection = MoveDirection.Right;
+        run.PlayerActionEvent = new List<EventDelegate> { new EventDelegate(hint.Close), new EventDelegate(prompt.Close) };
+        SkipGuideAction skip = Add<SkipGuideAction>(go);
+        skip.needClosePanelList = new PanelType[0];
+        skip.showComponentList = new string[0];
+        SceneEventTrigger trigger = Add<SceneEventTrigger>(go);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(before.Play) };
+        trigger.onLevelEnd = new List<EventDelegate> { new EventDelegate(after.Play) };
+        trigger.onSkipGuide = new List<EventDelegate> { new EventDelegate(skip.ClosePanel) };
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onSpawnFinish = new List<EventDelegate>();
+        // Last: the others wake before it hides the object until the guide shows it.
+        Add<GlobalGameObject>(go);
     }
 
     static SpawnerGroup Wave(int id, float x)

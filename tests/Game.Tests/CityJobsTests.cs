@@ -51,6 +51,34 @@ public class CityJobsTests
     }
 
     [Fact]
+    public void B01_TheCityShowsItsCharactersItsDragMovesTheViewItsWalkReachesTheLevelsAndItsNpcOpensTheShop()
+    {
+        InCity("", log =>
+        {
+            // The other players come with the city's sync.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("character Lv.15 Aki: Kaito x="), 300));
+            lock (log) Assert.Contains("request ReqPlayerSyncMessage\n", log.ToString());
+            int x = HeroX();
+            Assert.True(Hands.Drag("Ground", -100, 0));
+            Assert.True(Program.RunUntil(() => HeroX() < x - 300, 100));
+
+            // The walk on to the battle scene pans there, then shows its chapter's levels.
+            Hands.Tap("NextScene");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Level 1-1\n"), 300));
+            Hands.Tap("Home");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.MainPanel), 300));
+            Hands.Tap("ShopNpc");
+            Assert.True(Program.RunUntil(() => Opened(PanelType.ShopPanel), 100));
+        });
+    }
+
+    // Where the player's own character stands on the screen.
+    static int HeroX()
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(Hands.Screen(), "character Lv.5 Hero: Ichiro x=(-?[0-9]+)").Groups[1].Value);
+    }
+
+    [Fact]
     public void B02_ALevelUpPushOpensTheArenaWithItsNoticeAndARedDotGoesWhenItsRewardIsClaimed()
     {
         // The server pushes exp and level 10 (the arena's level) with its answer to the timed stamina refresh.
@@ -87,6 +115,12 @@ public class CityJobsTests
             // The stamina one short of the cap comes back when the refresh the client asks for answers.
             Assert.Contains("label Stamina: 59/60\n", Hands.Screen());
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Stamina: 60/60\n"), 2000));
+            // The stamina held shows its tip (pressed as NGUI's camera delivers a press), released it goes.
+            UICamera.Notify(GameObject.Find("Stamina"), "OnPress", true);
+            Assert.True(Program.RunUntil(() => Opened(PanelType.EnergyTipsPanel), 100));
+            Assert.Contains("label NextRecover: Stamina is full\n", Hands.Screen());
+            UICamera.Notify(GameObject.Find("Stamina"), "OnPress", false);
+            Assert.True(Program.RunUntil(() => !Opened(PanelType.EnergyTipsPanel), 100));
             Hands.Tap("Head");
             Assert.True(Program.RunUntil(() => Opened(PanelType.ViewPlayerInfoPanel), 100));
             Assert.Contains("label Id: 20001\n", Hands.Screen());

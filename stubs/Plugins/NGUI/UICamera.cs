@@ -38,12 +38,18 @@ public class UIEventTrigger : MonoBehaviour
 {
 	public static UIEventTrigger current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public List<EventDelegate> onPress = new List<EventDelegate>();
+	public List<EventDelegate> onRelease = new List<EventDelegate>();
 
-	void OnClick()
+	void OnClick() { Execute(onClick); }
+
+	void OnPress(bool pressed) { Execute(pressed ? onPress : onRelease); }
+
+	void Execute(List<EventDelegate> list)
 	{
 		if (current != null || !enabled) return;
 		current = this;
-		try { EventDelegate.Execute(onClick); }
+		try { EventDelegate.Execute(list); }
 		finally { current = null; }
 	}
 }
