@@ -1,5 +1,5 @@
 /// <summary>
-/// Finishes on its first Play and does nothing else; Voice is only stored.
+/// Plays its voice from the conversation's voice playlist and finishes on its first Play.
 /// </summary>
 public class ConversationPlayVoice : ConversationAction
 {
@@ -26,6 +26,7 @@ public class ConversationPlayVoice : ConversationAction
 
     public override void Play(bool isFastForward)
     {
+        Singleton<LevelBackgroundMusic>.Instance.PlayVoice(_voice);
         IsPlaying = false;
     }
 

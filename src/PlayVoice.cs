@@ -11,5 +11,19 @@ public class PlayVoice : MonoBehaviour
 
     public void Play()
     {
+        LevelBackgroundMusic lbm = LevelBackgroundMusic.Instance;
+        if (lbm == null)
+        {
+            return;
+        }
+
+        if (useGuideVoicePlaylist)
+        {
+            lbm.PlayGuideVoice(voice);
+        }
+        else
+        {
+            lbm.PlayVoice(voice);
+        }
     }
 }

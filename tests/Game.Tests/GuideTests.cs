@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +45,81 @@ public class GuideTests
             Assert.True(Program.RunUntil(() => Regex.Matches(log.ToString(), "request ReqSaveFreshGuideMessage\n").Count == 2, 300));
         }
         finally { Stop(server); }
+    }
+
+    [Fact]
+    public void NewPlayersFirstLevelHasItsDialogueBeforeItsRunGuideWhoseSkipClosesItAndItsDialogueAtTheEnd()
+    {
+        StringWriter log = new ServerLog();
+        GameServer server = ToCity(log);
+        try
+        {
+            ThroughTheCityGuide();
+            // The guide's arrow points at the battle gate until it opens.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel GuideArrowPanel: GuideArrowPanel(Clone)\n  label Text: Your first fight is waiting\n"), 100));
+            Sample.Tap("LevelChapter", "label Num: Chapter 1");
+            Sample.Tap("Chapter1", "label Name: Level 1-3");
+            Sample.Tap("Level1/LevelItem(Clone)", "label LevelName: Level 1-1");
+            Sample.Fight();
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: Conversation\n  label Name: Ichiro\n  label Text: Slimes are blocking the road ahead.\n"), 3000));
+            Assert.True(Program.RunUntil(() => Hands.Tap("Conversation") && UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel), 600));
+            Assert.Contains("voice_level101_start", PlaylistController.InstanceByName("VoicePlaylistController").Played);
+            string screen = Hands.Screen();
+            Assert.Contains("panel FightGuidePanel: FightGuidePanel(Clone)\n  label RunRight: \n", screen);
+            Assert.Contains("label Text: Tap here to run\n  button BtnSkip\n", screen);
+            Assert.Contains("label Prompt: Tap the right side of the screen to run.\n", screen);
+
+            Sample.Tap("BtnSkip", "label Tips: Skip this guide?");
+            Sample.Tap("YesButton", "label Tips: A skipped guide does not come back. Skip it?");
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => !UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel), 100));
+            Assert.False(UIManager._instance.IsPanelOpend(PanelType.GuidePromptPanel));
+
+            // The level ends (its fight over, or else left through the pause) with its last dialogue; back in the city
+            // its step is saved.
+            const string end = "label Text: The fight is over. Back to the city, young master.\n";
+            if (!Program.RunUntil(() => Hands.Screen().Contains(end), 30) && Program.RunUntil(() => Hands.Tap("Pause"), 100))
+            {
+                Sample.Tap("Exit", "button YesButton");
+                Hands.Tap("YesButton");
+            }
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains(end), 600));
+            Hands.Tap("Conversation");
+            Hands.Tap("Conversation");
+            Sample.Tap("Home", "panel MainPanel");
+            Assert.True(Program.RunUntil(() => Regex.Matches(log.ToString(), "request ReqSaveFreshGuideMessage\n").Count == 4, 300));
+        }
+        finally { Stop(server); }
+    }
+
+    [Fact]
+    public void A11_TheWelcomeDialoguesVoiceTheGuidesVoiceAndACityButtonsSoundPlay()
+    {
+        GameServer server = ToCity(TextWriter.Null);
+        try
+        {
+            Assert.True(Program.RunUntil(() => Hands.Tap("Conversation") && UIManager._instance.IsPanelOpend(PanelType.ForceGuidePanel), 600));
+            PlaylistController voices = PlaylistController.InstanceByName("VoicePlaylistController");
+            Assert.Equal("Voice playlist", voices.PlaylistName);
+            Assert.Equal(new[] { "voice_welcome" }, voices.Played);
+            PlaylistController guide = PlaylistController.InstanceByName("GuideVoicePlaylistController");
+            Assert.Equal("Guide voice playlist", guide.PlaylistName);
+            Assert.Equal(new[] { "voice_guide_mail" }, guide.Played);
+            // The guided Mail button's click sounds in the UI's group (after the login button's).
+            Hands.Tap("HitArea");
+            Assert.Equal(2, MasterAudio.GrabGroup("UIFx").Played.Count);
+        }
+        finally { Stop(server); }
+    }
+
+    // Through the new player's welcome dialogue and mailbox guide, back in the city.
+    static void ThroughTheCityGuide()
+    {
+        Assert.True(Program.RunUntil(() => Hands.Tap("Conversation") && UIManager._instance.IsPanelOpend(PanelType.ForceGuidePanel), 600));
+        Hands.Tap("BubblePanel(Clone)");
+        Hands.Tap("HitArea");
+        Assert.True(Program.RunUntil(() => UIManager._instance.IsPanelOpend(PanelType.MailPanel), 100));
+        Sample.Tap("BtnClose", "panel MainPanel");
     }
 
     static GameServer ToCity(TextWriter log)

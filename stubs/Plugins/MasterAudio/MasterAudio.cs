@@ -65,6 +65,7 @@ namespace DarkTonic.MasterAudio
         public float volume = 1f;
     }
 
+    [Serializable]
     public class Playlist
     {
         public string playlistName;
@@ -80,8 +81,14 @@ namespace DarkTonic.MasterAudio
         void OnDestroy() { MasterAudio.Unregister(this); }
     }
 
-    /// <summary>Brings sound groups (its children) with a prefab; they exist while it does.</summary>
-    public class DynamicSoundGroupCreator : MonoBehaviour { }
+    /// <summary>Brings sound groups (its children) and playlists with a prefab; they exist while it does.</summary>
+    public class DynamicSoundGroupCreator : MonoBehaviour
+    {
+        public List<Playlist> musicPlaylists = new List<Playlist>();
+
+        void Awake() { MasterAudio.MusicPlaylists.AddRange(musicPlaylists); }
+        void OnDestroy() { MasterAudio.MusicPlaylists.RemoveAll(musicPlaylists.Contains); }
+    }
 
     [Serializable]
     public class AudioEventGroup { }
@@ -113,6 +120,9 @@ namespace DarkTonic.MasterAudio
         /// <summary>The clip last triggered (null: none yet).</summary>
         public string ClipName { get; private set; }
 
+        /// <summary>The clips triggered, in order.</summary>
+        public readonly List<string> Played = new List<string>();
+
         void Awake() { s_Instances.Add(this); }
 
         void OnDestroy() { s_Instances.Remove(this); }
@@ -129,7 +139,11 @@ namespace DarkTonic.MasterAudio
             if (callback != null) callback();
         }
 
-        public void TriggerPlaylistClip(string clipName) { ClipName = clipName; }
+        public void TriggerPlaylistClip(string clipName)
+        {
+            ClipName = clipName;
+            Played.Add(clipName);
+        }
 
         public void ForceChangePlaylist(string playlistName) { PlaylistName = playlistName; }
     }
