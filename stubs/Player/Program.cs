@@ -311,8 +311,8 @@ public static class Program
         return row;
     }
 
-    /// <summary>The main city: its camera, its preload of the city prefab (woken before the rest, so the city hears the level load), then
-    /// its initializer.</summary>
+    /// <summary>The main city: its camera, its preload of the city prefab (woken next, before the initializer, so the city hears the
+    /// level load), then its initializer.</summary>
     static void BuildMain()
     {
         // The city's camera sits back from the city on its rig, which the camera's pans move; it wakes first, as the
@@ -438,9 +438,10 @@ public static class Program
         first.OnClearedEvent.Add(new EventDelegate(second.StartSpawn));
     }
 
-    /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 3 shows "Level101Story"): the dialogue
-    /// before the fight (at the level's start) and after it (at its end); the first one over, the guide's hint to run right
-    /// and its prompt open, with the guide's voice, and close when the player runs right; the guide's skip closes them.</summary>
+    /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 3 shows "Level101Story" as the level starts,
+    /// its condition heard before this object's trigger): the dialogue before the fight (at the level's start) and after it (at
+    /// its end); the first one over, the guide's hint to run right and its prompt open, with the guide's voice, and close when
+    /// the player runs right; the guide's skip closes them.</summary>
     static void LevelStory()
     {
         GameObject go = Root("Level101Story");
