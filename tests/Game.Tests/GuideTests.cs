@@ -6,8 +6,9 @@ using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
-// Jobs B06 (tutorials) and B07 (story dialogue): a new player (an account the account file lacks, whose server push
-// after the creation lists no finished guide step) enters the city as the Player boots it; `test` has done the guides.
+// Jobs B06 (tutorials), B07 (story dialogue) and A11's voices: a new player (an account the account file lacks, whose
+// server push after the creation lists no finished guide step) enters the city as the Player boots it, then level 1-1;
+// `test` has done the guides.
 public class GuideTests
 {
     [Fact]
