@@ -16,6 +16,7 @@ public static class Hands
     static int s_line, s_wait;
     /// <summary>The objects held pressed (press, no release yet), in press order, with where the finger is on each.</summary>
     static readonly List<KeyValuePair<GameObject, Vector3>> s_held = new List<KeyValuePair<GameObject, Vector3>>();
+    static GameObject s_dragged;
 
     /// <summary>Runs one frame; from the frame UIManager exists, prints its panels as they finish opening and closing. Returns the frames run (0 once quit).</summary>
     public static int Step()
@@ -34,7 +35,15 @@ public static class Hands
         s_held.RemoveAll(h => h.Key == null);
         foreach (KeyValuePair<GameObject, Vector3> held in s_held) UICamera.lastWorldPosition = held.Value;
         Frame++;
-        return EngineHost.RunUntilQuit(1);
+        int run = EngineHost.RunUntilQuit(1);
+        // A drag's finger lifts once its frame has run.
+        if (!ReferenceEquals(s_dragged, null))
+        {
+            EngineHost.Lift();
+            UICamera.Notify(s_dragged, "OnPress", false);
+            s_dragged = null;
+        }
+        return run;
     }
 
     /// <summary>Whether the city shows: the panel with MainScenePanel is open and no panel is still opening.</summary>
@@ -74,6 +83,12 @@ public static class Hands
         else if (words[0] == "press" && words.Length > 1) Press(words[1], words.Length > 2 ? Position(words[2]) : (Vector3?)null);
         else if (words[0] == "release" && words.Length > 1) Release(words[1]);
         else if (words[0] == "slide" && words.Length > 2) Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+        else if (words[0] == "drag" && words.Length > 2)
+        {
+            string[] delta = words[2].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            Drag(words[1], float.Parse(delta[0], System.Globalization.CultureInfo.InvariantCulture),
+                delta.Length > 1 ? float.Parse(delta[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+        }
         else if (words[0] == "screen") Console.Write(Screen());
         else if (words[0] == "pause")
         {
@@ -174,8 +189,46 @@ public static class Hands
         return true;
     }
 
+    /// <summary>Drags the active object named so by (dx, dy) screen pixels as the device and NGUI deliver a drag: the finger on
+    /// it moves for the next frame (the device's touch, which scripts read through Input), and the object gets OnPress,
+    /// OnDrag(delta) and, once that frame has run, OnPress false. False when there is no such object.</summary>
+    public static bool Drag(string name, float dx, float dy)
+    {
+        GameObject go = Find(name);
+        if (go == null) return false;
+        Vector2 delta = new Vector2(dx, dy);
+        Vector3 at = ScreenPoint(go.transform);
+        EngineHost.Touch(new Vector2(at.x, at.y), TouchPhase.Moved, delta);
+        UICamera.Notify(go, "OnPress", true);
+        UICamera.Notify(go, "OnDrag", delta);
+        s_dragged = go;
+        return true;
+    }
+
+    /// <summary>Where a scene object shows on the screen, through the main camera (the origin without one).</summary>
+    static Vector3 ScreenPoint(Transform t)
+    {
+        Camera camera = Camera.main;
+        return camera != null ? camera.WorldToScreenPoint(t.position) : Vector3.zero;
+    }
+
+    /// <summary>While the city's panel is open, the city's characters and NPCs, as the names over their heads show them, and
+    /// where each stands on the screen (x in pixels).</summary>
+    static void City(StringBuilder sb)
+    {
+        if (s_ui == null || !s_ui.IsPanelOpend(PanelType.MainPanel)) return;
+        foreach (PlayerHeadPanel head in UnityEngine.Object.FindObjectsOfType<PlayerHeadPanel>())
+            if (head.followTarget.Target != null)
+                sb.Append("character ").Append(head.labPlayerName.text).Append(": ").Append(head.labCharacterName.text)
+                    .Append(" x=").Append(Mathf.RoundToInt(ScreenPoint(head.followTarget.Target).x)).Append('\n');
+        foreach (NpcHeadPanel head in UnityEngine.Object.FindObjectsOfType<NpcHeadPanel>())
+            if (head.followTarget.Target != null)
+                sb.Append("npc ").Append(head.labNpcName.text).Append(" x=").Append(Mathf.RoundToInt(ScreenPoint(head.followTarget.Target).x)).Append('\n');
+    }
+
     /// <summary>Each open panel (top last) and under it, in hierarchy order, its active labels, inputs, buttons, red dots and playing effects;
-    /// while no panel is open, the scene's UI roots instead (the login screen); then the level's live actors (name, position, HP, state).</summary>
+    /// while no panel is open, the scene's UI roots instead (the login screen); then the level's live actors (name, position, HP, state)
+    /// or, in the city, its characters and NPCs.</summary>
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder();
@@ -205,6 +258,7 @@ public static class Hands
                         sb.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "actor {0} x={1:0.00} y={2:0.00} hp {3:0}/{4:0} {5}\n",
                             actor.name.Replace("(Clone)", ""), at.x, at.y, actor.Health, actor.MaxHealth, actor.CurState));
                     }
+        City(sb);
         return sb.ToString();
     }
 
