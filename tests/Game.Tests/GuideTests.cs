@@ -63,11 +63,12 @@ public class GuideTests
             Sample.Tap("Level1/LevelItem(Clone)", "label LevelName: Level 1-1");
             Sample.Fight();
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: Conversation\n  label Name: Ichiro\n  label Text: Slimes are blocking the road ahead.\n"), 3000));
-            Assert.True(Program.RunUntil(() => Hands.Tap("Conversation") && UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel), 600));
+            // Each tap shows the next line; the last one over, the hint opens.
+            Assert.True(Program.RunUntil(() => { Hands.Tap("Conversation"); return UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel); }, 600));
             Assert.Contains("voice_level101_start", PlaylistController.InstanceByName("VoicePlaylistController").Played);
+            Assert.True(Shows("label Text: Tap here to run\n  button BtnSkip\n"));
             string screen = Hands.Screen();
             Assert.Contains("panel FightGuidePanel: FightGuidePanel(Clone)\n  label RunRight: \n", screen);
-            Assert.Contains("label Text: Tap here to run\n  button BtnSkip\n", screen);
             Assert.Contains("label Prompt: Tap the right side of the screen to run.\n", screen);
 
             Sample.Tap("BtnSkip", "label Tips: Skip this guide?");
