@@ -10,7 +10,7 @@ using static Sample;
 public class DialogTests
 {
     [Fact]
-    public void B03_AClaimShowsItsRewardsWithTipsAHelpButtonItsHelpAndTheAlertsNoAndYesEachDoTheirPart()
+    public void B03_AClaimShowsItsRewardsWithTipsAHelpButtonItsHelpAnItemWhereItDropsAndTheAlertsNoAndYesEachDoTheirPart()
     {
         StringWriter log = new ServerLog();
         GameServer server = ToCity(log);
@@ -34,6 +34,29 @@ public class DialogTests
             Assert.True(Shows("panel HelpPanel: HelpPanel(Clone)\n  label Text: Sign in once a day to claim the day's reward.\\nA missed day can be made up for souls.\n"));
             Hands.Tap("BtnClose");
             Hands.Tap("BtnClose");
+
+            // The spring ticket's detailed tip lists where it drops; a locked level's link only tips, an open one pans to its chapter.
+            Assert.True(Program.RunUntil(() => Program.CityShown, 100));
+            Tap("HotSpring", "panel HotSpringPrePanel");
+            Tap("Spa1/BtnChose", "button BtnAddTicket");
+            string screen = Tap("BtnAddTicket", "panel ItemTipPanel");
+            Assert.Contains("label Name: Spring ticket\n  label Count: 1\n  label Desc: A ticket for a bath in the spring.\n  button Link\n  label System: Chapter 1\n"
+                + "  label Drop: Drops in Level 1-2\n  button Link(Clone)\n  label System: Chapter 2\n  label Drop: Drops in Level 2-1 (locked)\n", screen);
+            Program.RunUntil(() => false, 5);
+            Tap("Link(Clone)", "label Tips: This level is not open yet.");
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+            Program.RunUntil(() => false, 5);
+            Assert.DoesNotContain("panel ItemTipPanel", Hands.Screen());
+            Hands.Tap("BtnAddTicket");
+            Tap("Link", "panel LevelPanel");
+            Hands.Tap("Home");
+            Assert.True(Program.RunUntil(Hands.CityShown, 100));
+            // A million wheel's prize shows its own tip.
+            Tap("Million", "panel MillionPanel");
+            Tap("Wheel/Slots/2/Icon", "panel SpecialItemTipsPanel: SpecialItemTipsPanel(Clone)\n  button Background\n  label Name: Souls\n  label Desc: Spent on draws");
+            Hands.Tap("Background");
+            Hands.Tap("BtnBack");
 
             Assert.True(Program.RunUntil(() => Program.CityShown, 100));
             Hands.Tap("GameSetting");
