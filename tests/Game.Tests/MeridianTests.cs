@@ -5,7 +5,7 @@ using static Sample;
 public class MeridianTests
 {
     [Fact]
-    public void MeridiansOpenTheNextPointAndItsAttributesGrowThenTheBreakthroughLacksPills()
+    public void MeridiansOpenTheNextPointAndItsAttributesGrowThenTheBreakthroughLacksPillsAndTheCloseGoesBackToTheCity()
     {
         Run((server, log) =>
         {
@@ -19,6 +19,9 @@ public class MeridianTests
             Assert.Contains("label Count: 0/3\n  button BtnLevelUp\n  label Label: Break through\n", screen);
 
             Tap("BtnLevelUp", "label Tips: The conditions are not met.");
+            Hands.Tap("YesButton");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(Hands.CityShown, 100));
         });
     }
 
