@@ -273,7 +273,13 @@ public class SpecialShopPanel : MonoBehaviour
             uiMgr.ClosePanel(PanelType.BuyItemPanel, false);
         }
 
+        // The shop is an exclusive system: the city's main panel opens again, as BackOrMainsSelect.OnOpenMainPanel does.
         _openClose.Close(false);
+        MainSceneUIManager mainSceneUIMgr = MainSceneUIManager.Instance;
+        if (mainSceneUIMgr != null)
+        {
+            mainSceneUIMgr.OpenMainPanel();
+        }
     }
 
     public void BuyShopItem(ShopItemInfo shopItem)

@@ -10,7 +10,7 @@ using static Sample;
 public class SpecialShopTests
 {
     [Fact]
-    public void SpecialShopBuysRefreshesAndRefusesWhatSoulsCannotPay()
+    public void SpecialShopBuysRefreshesRefusesWhatSoulsCannotPayAndItsCloseReturnsToTheCity()
     {
         Run((server, log) =>
         {
@@ -38,6 +38,13 @@ public class SpecialShopTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Soul: 100"), 3000));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("Legendary chest"), 100));
             Assert.Contains("request ReqRefreshSpecialShopMessage", log.ToString());
+
+            // The server closes the shop: its notice, then the city (the shop's button hides).
+            server.Push("SpecialShopClosed");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: The special shop has closed."), 300));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.True(Program.RunUntil(Hands.CityShown, 100));
+            Assert.DoesNotContain("button SpecialShop\n", Hands.Screen());
         });
     }
 
