@@ -7,7 +7,7 @@ using static Sample;
 public class CrushTests
 {
     [Fact]
-    public void CrushSwapScoresAndTheScoreExchangesForAReward()
+    public void CrushSwapScoresAndTheScoreExchangeListsEachGoodAndGivesAReward()
     {
         Run((server, log) =>
         {
@@ -15,7 +15,8 @@ public class CrushTests
             Assert.Contains("label Rule: Swap two tiles to match three.", Hands.Screen());
 
             // 30 points are short of the first good's 50: refused before any request.
-            Assert.True(Hands.Tap("BtnScore"));
+            // The exchange lists the three goods (the third a row the list adds).
+            Tap("BtnScore", "label Times: 0/2\n  label Price: 100\n");
             Tap("Row0/Exchange", "label Tips: Not enough million points.");
             Assert.True(Hands.Tap("YesButton"));
             Assert.True(Hands.Tap("Score/BtnBack"));
@@ -37,7 +38,7 @@ public class CrushTests
     }
 
     [Fact]
-    public void RechargeRankShowsTodaysAndTheEventsRanksAndRewards()
+    public void RechargeRankShowsTodaysAndTheEventsRanksAndRewardsAndTheWholeRankList()
     {
         Run((server, log) =>
         {
@@ -48,7 +49,7 @@ public class CrushTests
 
             screen = Tap("BtnAll", "label MyRank: Charge 200 more to rank.");
             Assert.Contains("label Name: Dave\n  label Count: x10", screen);
-            Tap("BtnRankList", "label Rank: 2\n  label Name: Dave");
+            Tap("BtnRankList", "label Rank: 2\n  label Name: Dave\n  label Rank: 3\n  label Name: Eve\n  label Rank: 4\n  label Name: Finn\n  label Rank: 5\n  label Name: Gina\n  label Rank: 6\n  label Name: Hal\n");
         });
     }
 
