@@ -552,8 +552,8 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
 
     #region 是否解锁
     /// <summary>
-    /// Type 0 (main panel) is always unlocked; Lottery uses param1 as a character quality, and
-    /// Levels use it as a difficulty id.
+    /// Type 0 (main panel) is always unlocked; Lottery uses param1 as a character quality,
+    /// Levels use it as a difficulty id, and Camp its entrance (the low 16 bits).
     /// </summary>
     public static bool IsSystemUnlock(SystemType systemType, int param1)
     {
@@ -572,6 +572,10 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
         else if (systemType == SystemType.Levels)
         {
             isUnlock = MainSceneUIManager.IsLevelUnlocked(param1);
+        }
+        else if (systemType == SystemType.Camp)
+        {
+            isUnlock = unlockMgr.IsSystemUnlock(systemType, param1 & 0xFFFF);
         }
         else if (systemType == 0)
         {

@@ -43,7 +43,7 @@ public class RechargeTests
     }
 
     [Fact]
-    public void VipGiftIsClaimedAtItsLevelAndTheWelfareOnce()
+    public void VipGiftIsClaimedAtItsLevelTheWelfareOnceAndAHeldCardAndTheHighestLevelShow()
     {
         Run((server, log) =>
         {
@@ -76,6 +76,28 @@ public class RechargeTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnClaim (off)"), 100));
             Assert.False(Hands.Tap("BtnClaim"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqGetVipWelfareRewardMessage"));
+
+            // Holding the month and privilege cards and at the highest VIP level (the server's pushes): a card's tip, the max labels.
+            Assert.True(Hands.Tap("BtnClose"));
+            server.Push("MonthCards");
+            server.Push("VipMax");
+            Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.VipMgr.CurVipLv == 2, 3000));
+            Tap("Recharge", "label Level: 2\n  label Max: Highest VIP level\n");
+            Assert.Contains("button 1\n  label Name: Month card\n  button 3\n  label Name: Privilege card\n", Hands.Screen());
+            Tap("Cards/Grid/3", "panel MonthCardTipsPanel: MonthCardTipsPanel(Clone)\n  button Background\n  label Name: Privilege card\n"
+                + "  label Desc: One-key upgrades and a daily reward while the card lasts.\n  label Time: Time left 29");
+            Assert.True(Hands.Tap("Background"));
+            Tap("BtnVip", "label Max: Highest VIP level\n");
+        });
+    }
+
+    [Fact]
+    public void TheRechargeActivitysLinkOpensTheEvents()
+    {
+        Run((server, log) =>
+        {
+            Tap("Recharge", "button Link\n  label Reward: Recharge rewards\n");
+            Tap("Link", "panel CampPanel");
         });
     }
 }
