@@ -10,7 +10,7 @@ using static Sample;
 public class StaminaTests
 {
     [Fact]
-    public void ReadyMealIsClaimedAndSoulsExchangeForGoldWithinTheDaysCount()
+    public void ReadyMealIsClaimedTheDayIsSignedInOnTheSignPageAndSoulsExchangeForGoldWithinTheDaysCount()
     {
         Run((server, log) =>
         {
@@ -43,6 +43,14 @@ public class StaminaTests
             Assert.True(Shows("label Time: 12:00 - 14:00\n  label Eaten: Eaten\n"));
             Assert.DoesNotContain("button BtnReceive", Hands.Screen());
             Assert.Contains("request ReqReceiveStaminaMessage", log.ToString());
+
+            // The sign-in page: the month's calendar; today signed, its button turns off; the close goes back to the city.
+            Tap("SignTab", "label SignCount: 6/28\n");
+            Tap("Sign/BtnSign", "label SignCount: 7/28\n");
+            Assert.Contains("button BtnSign (off)\n  label Label: Signed\n", Hands.Screen());
+            Assert.Contains("request ReqSigninMessage", log.ToString());
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(Hands.CityShown, 100));
         });
     }
 
