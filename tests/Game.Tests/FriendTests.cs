@@ -49,7 +49,7 @@ public class FriendTests
     }
 
     [Fact]
-    public void RankingsListTheRanksAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
+    public void RankingsListTheRanksTheGuildsAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
         Run((server, log) =>
         {
@@ -58,6 +58,10 @@ public class FriendTests
             Assert.Contains("label Rank: 4\n  label Name: Hero\n  label Vip: VIP 0\n  label Guild: -\n  label Power: 1000\n  label Reward: x60\n", Hands.Screen());
             Hands.Tap("WinTab");
             Assert.True(Shows("label Rank: No. 1\n  label Character: Rin\n  label Fights: 120 fights\n"));
+            // The guild battle's ranks (pushed): a row a guild with its rank's rewards; the player's guild unranked.
+            Hands.Tap("GuildTab");
+            Assert.True(Shows("label Rank: No. 3\n  label Name: Ember\n  label Leader: Leader: Bob\n  label Score: Score: 12\n  label Contribution: x100\n  label Points: x50\n"
+                + "  label NoMine: Your guild has no rank yet.\n"));
 
             Hands.Tap("LevelTab");
             Hands.Tap("LevelPanel/Scroll/Wrap/Row");
