@@ -33,6 +33,7 @@ public class SystemUnlockMgr : GameSystem
         // Challenge and Share are unlocked at every init start, with no level check.
         UpdateSystemUnlockState(SystemType.Challenge, true);
         UpdateSystemUnlockState(SystemType.Share, true);
+        UpdateSystemUnlockState((SystemType)TargetSystemType.SpecialPlay, true);
     }
 
     public override void OnLogout()

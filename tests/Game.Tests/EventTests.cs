@@ -55,7 +55,7 @@ public class EventTests
     }
 
     [Fact]
-    public void QuizTakesOneAnswerARoundShowsItsResultAndEnds()
+    public void QuizTakesOneAnswerARoundShowsItsResultAndEndsAndItsBackOpensTheSpecialPlayMenu()
     {
         Sample.Run((server, log) =>
         {
@@ -72,6 +72,13 @@ public class EventTests
             server.Push("FunAskOver");
             Assert.True(Sample.Shows("label Online: Over\n  label Score: 1\n  label Correct: Correct answers: 1\n  label Rank: You did better than 75% of the players\n"));
             Assert.DoesNotContain("button AnswerB", Hands.Screen());
+
+            // Back: the special play menu; a locked mode tells what unlocks it, the quiz's go opens it again.
+            Sample.Tap("BtnBack", "panel EventMenuPanel");
+            Sample.Tap("Arena", "label Tips: The arena opens at level 10.\n");
+            Assert.DoesNotContain("button BtnGo", Hands.Screen());
+            Hands.Tap("FunAsk");
+            Sample.Tap("BtnGo", "panel FunAskPanel");
         });
     }
 }
