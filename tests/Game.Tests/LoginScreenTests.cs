@@ -137,7 +137,7 @@ public class LoginScreenTests
     }
 
     [Fact]
-    public void LoginAnnouncementShowsOnTheLoginScreenAndAPushedRollingOneScrollsInTheCity()
+    public void LoginAnnouncementShowsOnTheLoginScreenTheServersInTheCityAndAPushedRollingOneScrollsOverAnyPanel()
     {
         string root = Application.dataPath + "/../";
         GameServer server = new GameServer(root + "stubs/Player/accounts.txt", root + "stubs/GameServer/replies.txt", "Maintenance at 10:00\nDouble gold this weekend", TextWriter.Null);
@@ -153,6 +153,14 @@ public class LoginScreenTests
             Hands.Type("PassWord", "test");
             Hands.Tap("LoginButton");
             Assert.True(Program.RunUntil(() => Hands.CityShown(), 20000));
+            // The server's announcements (sent with the login) show over the city; the close goes back to it.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel ServerAnnouncePanel: ServerAnnouncementPanel(Clone)\n"
+                + "  label Label: Welcome to the server!\\nMaintenance on Monday at 10:00.\n"), 100));
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel ServerAnnouncePanel") && Hands.CityShown(), 100));
+            // A rolling one that comes while another system's panel is open rolls over it.
+            Assert.True(Hands.Tap("Mail"));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel MailPanel"), 100));
             server.Push("RollingAnnouncement");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
             // Once it has scrolled past the banner, the banner closes (the city's chat preview keeps the line).
