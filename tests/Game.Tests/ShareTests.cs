@@ -1,4 +1,8 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Sample;
@@ -20,6 +24,68 @@ public class ShareTests
             Assert.True(Program.RunUntil(() => !Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.MobilePhone), 3000));
             Assert.DoesNotContain("button MobilePhone\n", Hands.Screen());
         });
+    }
+
+    [Fact]
+    public void A08_ThePlatformsBindingOnOpensThePhoneBindingWhichRefusesABadNumber()
+    {
+        // The platform's service answers that the binding is on (code 0), as the platform would.
+        using (HttpListener platform = PlatformService("{\"code\":0}"))
+            Run((server, log) =>
+            {
+                Assert.True(Program.RunUntil(() => s_platformAnswers > 0, 3000));
+                Program.RunUntil(() => false, 30);
+                Assert.True(Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.MobilePhone));
+                string screen = Tap("MobilePhone", "panel MobilePhonePanel");
+                Assert.Contains("label Rule: Bind your phone to claim the reward.\n  label Count: x20\n  input Phone: \n  button BtnVerify\n"
+                    + "  label Label: Send code\n  input Code: \n  button BtnCommit (off)\n", screen);
+                Hands.Type("Phone", "12345");
+                Tap("BtnVerify", "label Tips: Please enter a valid phone number.\n");
+                Hands.Tap("YesButton");
+                Hands.Tap("BtnClose");
+                Assert.True(Program.RunUntil(Hands.CityShown, 100));
+            });
+    }
+
+    static int s_platformAnswers, s_platformPort;
+
+    /// <summary>Answers the platform's requests (its host, sent here) with the answer.</summary>
+    static HttpListener PlatformService(string answer)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        s_platformPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + s_platformPort + "/");
+        listener.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(answer);
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                    Interlocked.Increment(ref s_platformAnswers);
+                }
+            }
+            catch (HttpListenerException) { }
+            catch (System.ObjectDisposedException) { }
+        }) { IsBackground = true }.Start();
+#pragma warning disable SYSLIB0014
+        WebRequest.RegisterPrefix("http://mg-api.example/", new ToPlatformService());
+#pragma warning restore SYSLIB0014
+        return listener;
+    }
+
+    class ToPlatformService : IWebRequestCreate
+    {
+#pragma warning disable SYSLIB0014
+        public WebRequest Create(System.Uri uri) { return WebRequest.Create("http://127.0.0.1:" + s_platformPort + uri.PathAndQuery); }
+#pragma warning restore SYSLIB0014
     }
 
     [Fact]
