@@ -1,7 +1,8 @@
 using Xunit;
 using static Sample;
 
-// C07 Resonance and reactor and C08 Soul press, run from the city as their user runs them (stubs/Player/scripts/C07.txt, C08.txt).
+// C07 Resonance and reactor and C08 Soul press, run from the city as their user runs them (stubs/Player/scripts/C07.txt, C08.txt);
+// a fight's preparation compares both sides' resonances (C07) and shows the opponent's support (C05).
 public class ResonanceTests
 {
     [Fact]
@@ -34,6 +35,27 @@ public class ResonanceTests
             Assert.Contains("label Count: x4\n  label Count: 1/3\n", screen);
             Tap("BtnOk", "button BtnCompose");
             Tap("BtnCompose", "label Tips: Not enough materials to compose.");
+        });
+    }
+
+    [Fact]
+    public void TheArenasPreparationShowsTheOpponentsFightersAndComparesBothSidesResonances()
+    {
+        Run((server, log) =>
+        {
+            ToLevel10();
+            Tap("Arena", "button BtnOk");
+            Hands.Tap("BtnOk");
+            Tap("Opponent1", "label Tips: No attempts left today.");
+            Tap("YesButton", "label Attempts: Attempts: 1/5");
+            Tap("Opponent1", "button EnemySupport");
+            Tap("EnemySupport", "panel CharacterSupportSkillPanel: CharacterSupportSkillPanel(Clone)\n  button Background\n  label Name: Ichiro\n"
+                + "  label Level: Lv.14\n  label Power: Power 420\n");
+            Hands.Tap("Background");
+            // The player's two selected resonances against the opponent's none; the change opens the selection.
+            Tap("SelfResonance", "panel SoulResonanceComparePanel: SoulResonanceComparePanel(Clone)\n  label Name: Stone Bond\n  label Level: Lv.1\n"
+                + "  label Desc: Defense +10\n  label Name: Iron Bond\n  label Level: Lv.1\n  label Desc: Defense +10\n  label Desc: \n  label Empty: Empty\n");
+            Tap("SoulResonanceComparePanel(Clone)/BtnChange", "panel SoulResonanceSelectPanel");
         });
     }
 
