@@ -50,8 +50,10 @@ public class DialogTests
             Assert.DoesNotContain("panel ItemTipPanel", Hands.Screen());
             Hands.Tap("BtnAddTicket");
             Tap("Link", "panel LevelPanel");
+            // The input mask holds the taps while the city pans home, and goes once it is there.
             Hands.Tap("Home");
-            Assert.True(Program.RunUntil(Hands.CityShown, 100));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel InputMaskPanel: InputMaskPanel(Clone)\n"), 5));
+            Assert.True(Program.RunUntil(() => Hands.CityShown() && !Hands.Screen().Contains("panel InputMaskPanel"), 100));
             // A million wheel's prize shows its own tip.
             Tap("Million", "panel MillionPanel");
             Tap("Wheel/Slots/2/Icon", "panel SpecialItemTipsPanel: SpecialItemTipsPanel(Clone)\n  button Background\n  label Name: Souls\n  label Desc: Spent on draws");
