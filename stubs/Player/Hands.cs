@@ -91,6 +91,7 @@ public static class Hands
         if (go == null) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
+        EngineHost.RunStarts();
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
         UICamera.Notify(go, "OnClick", null);
@@ -107,6 +108,7 @@ public static class Hands
             if (go != null) Console.WriteLine("[Player] no " + name);
             return false;
         }
+        EngineHost.RunStarts();
         input.value = text;
         input.Submit();
         return true;
@@ -119,6 +121,7 @@ public static class Hands
         GameObject go = Find(name);
         UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
         if (slider == null) return false;
+        EngineHost.RunStarts();
         slider.value = value;
         return true;
     }

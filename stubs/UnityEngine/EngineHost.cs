@@ -21,6 +21,10 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) PlayerLoop.RunFrame();
         }
 
+        /// <summary>Starts what was enabled since the last frame's Start phase, as a frame does before its Update, where
+        /// the device's input arrives (the Player's hands deliver between frames).</summary>
+        public static void RunStarts() { PlayerLoop.RunStarts(); }
+
         /// <summary>Runs frames until Application.Quit or maxFrames (0: no limit); returns frames run. On quit, as in Unity,
         /// OnApplicationQuit is sent and then every object is destroyed (OnDisable, OnDestroy).
         /// In real time (FrameStep 0) frames are paced to Application.targetFrameRate (30 when unset, the mobile default).</summary>

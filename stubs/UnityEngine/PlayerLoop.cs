@@ -66,7 +66,7 @@ namespace UnityEngine
             s_Invokes.RemoveAll(i => i.cancelled);
         }
 
-        static void RunStarts()
+        internal static void RunStarts()
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed)

@@ -1,7 +1,11 @@
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+
+// A run that logs an exception does not work: every test fails when the game logged one while it ran (Sample.Run's check).
+[assembly: NoLoggedException]
 
 /// <summary>What the job tests share: the sample server stand-in (stubs/Player/accounts.txt, stubs/GameServer/replies.txt)
 /// and the game booted into the city as the Player boots it.</summary>
@@ -90,4 +94,39 @@ public static class Sample
         Hands.Tap("BtnClose");
         Assert.True(Program.RunUntil(() => Program.CityShown, 300));
     }
+
+    static readonly System.Collections.Generic.List<string> s_exceptions = new System.Collections.Generic.List<string>();
+
+    /// <summary>Hears what the engine logs: an exception (Debug.LogException, a script message's throw) or an error that
+    /// carries one (Debug.LogError of an exception); not what the objects' teardown between tests logs (EngineHost.Reset).</summary>
+    static void OnLog(string text, string stackTrace, LogType type)
+    {
+        if ((type == LogType.Exception || type == LogType.Error && Regex.IsMatch(text, @"\w+Exception\b"))
+            && !new System.Diagnostics.StackTrace().ToString().Contains("EngineHost.Reset"))
+            lock (s_exceptions) s_exceptions.Add(text + "\n" + stackTrace);
+    }
+
+    internal static void HearExceptions()
+    {
+        lock (s_exceptions) s_exceptions.Clear();
+        Application.logMessageReceived -= OnLog;
+        Application.logMessageReceived += OnLog;
+    }
+
+    /// <summary>Fails when the run logged an exception.</summary>
+    internal static void AssertNoLoggedException()
+    {
+        Application.logMessageReceived -= OnLog;
+        lock (s_exceptions)
+            if (s_exceptions.Count > 0)
+                throw new Xunit.Sdk.XunitException("The run logged " + s_exceptions.Count + " exception(s); the first:\n" + s_exceptions[0]);
+    }
+}
+
+/// <summary>Each test (Sample.Run and every other boot) hears the exceptions its run logs and fails on one.</summary>
+[System.AttributeUsage(System.AttributeTargets.Assembly)]
+public class NoLoggedExceptionAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+    public override void Before(System.Reflection.MethodInfo methodUnderTest) { Sample.HearExceptions(); }
+    public override void After(System.Reflection.MethodInfo methodUnderTest) { Sample.AssertNoLoggedException(); }
 }
