@@ -978,7 +978,7 @@ public class CharacterPanel : MonoBehaviour
 
     public void OnShowUpdateEquipPanel()
     {
-        Singleton<UIManager>.Instance.OpenPanel(PanelType.EquipEnhancePanel);
+        Singleton<UIManager>.Instance.OpenPanel(PanelType.EquipEnhancePanel, false, CurCharacter.Info.CharId);
         // The equip enhance panel replaces this one instead of stacking on it.
         _openClosePanel.Close(false);
     }

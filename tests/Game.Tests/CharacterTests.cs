@@ -10,7 +10,7 @@ public class CharacterTests
     [Fact]
     public void CharacterStageUpShowsNewAttributesAndLockedOneNeedsItsPieces()
     {
-        Run(log =>
+        Run((server, log) =>
         {
             string screen = Tap("Character", "label Name: Ichiro Lv.5");
             // HP 1050 and the soul skeleton's 200 (C09)
@@ -26,6 +26,10 @@ public class CharacterTests
             Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
             Tap("YesButton", "label Name: Ichiro Lv.5");
 
+            // Hana's own stages, from her stage 0 (the stage rows of characters 3 to 5).
+            screen = Tap("Grid/1", "label Name: Hana Lv.5");
+            Assert.Contains("label Stage: Stage 0\n  label Growth: Growth x0\n  label Stage: Stage 1\n", screen);
+
             screen = Tap("Grid/4", "label Name: Kaito Lv.5");
             Assert.Contains("label Count: 3/10", screen);
             Assert.Contains("button BtnUnlock (off)", screen);
@@ -39,7 +43,7 @@ public class CharacterTests
     [Fact]
     public void EquipmentUpgradesBreaksThroughAndThenLacksGold()
     {
-        Run(log =>
+        Run((server, log) =>
         {
             Tap("Character", "label Name: Ichiro Lv.5");
             Tap("EquipToggle", "button BtnEquipUpgrade");
@@ -55,25 +59,15 @@ public class CharacterTests
             Assert.Equal(3, log.ToString().Split("request ReqEquipLevelUpMessage").Length - 1);
 
             Tap("BtnUpgrade", "label Tips: Not enough gold. Exchange souls for gold?");
-        });
-    }
 
-    static void Run(System.Action<StringWriter> job)
-    {
-        StringWriter log = new ServerLog();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), Path.Combine(Root(), "stubs/GameServer/replies.txt"),
-            string.Empty, log);
-        server.Start(0, 0);
-        try
-        {
-            Program.Boot("127.0.0.1:" + server.HttpPort, "test", "test");
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
-            job(log);
-        }
-        finally
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
+            // Hana's equipment tab opens her own weapon.
+            Tap("NoButton", "button BtnMain");
+            Tap("BtnMain", "button Character");
+            Tap("Character", "label Name: Ichiro Lv.5");
+            Tap("Grid/1", "label Name: Hana Lv.5");
+            Tap("EquipToggle", "button BtnEquipUpgrade");
+            screen = Tap("BtnEquipUpgrade", "panel EquipEnhancePanel");
+            Assert.Contains("label Name: Oak Staff\n  label Level: Lv.1\n", screen);
+        });
     }
 }

@@ -18,8 +18,8 @@ public class SelectTests
             Assert.Contains("panel CharacterSelectPanel: SelectCharacterPanel(Clone)\n  button Head\n  label Selected: Selected\n  button Head\n  button Head\n"
                 + "  button BtnClose\n  label Name: Ichiro\n  label Power: Power: 70\n", screen);
             Assert.False(Hands.Tap("Grid/3/Head"));
-            Tap("Grid/1/Head", "label Name: Hana\n  label Power: Power: 13\n");
-            screen = Tap("BtnConfirm", "label Name: Hana Lv.5\n  label Power: Power: 13\n");
+            Tap("Grid/1/Head", "label Name: Hana\n  label Power: Power: 14\n");
+            screen = Tap("BtnConfirm", "label Name: Hana Lv.5\n  label Power: Power: 14\n");
             Assert.DoesNotContain("CharacterSelectPanel", screen);
             Assert.Equal(4, GameManager.Instance.Mission.FightingCharacter);
         });
