@@ -34,7 +34,7 @@ public class ExploreTests
             // The next run: three characters or none.
             Tap("BtnDiscovery", "label Tips: Choose three characters first.");
             Tap("YesButton", "label Time: Takes 30 min\n");
-            Tap("BtnRandom", "label Power: Power 205\n  label Time: Takes 30 min\n  label Chance: Treasure chance 6 %\n");
+            Tap("BtnRandom", "label Power: Power 206\n  label Time: Takes 30 min\n  label Chance: Treasure chance 6 %\n");
             Tap("BtnDiscovery", "label Time: 30:00\n");
             Assert.Contains("request ReqBeginDiscoveryMessage", log.ToString());
             Assert.DoesNotContain("button BtnReward", Hands.Screen());

@@ -29,14 +29,15 @@ public class MeridianTests
         {
             Tap("RoleSchema", "label Name: Ichiro\n  button BtnSure");
             string screen = Tap("BtnSure", "label Tips: The plan is activated.");
-            Assert.Contains("label Atk: 20\n", screen);
+            // Ichiro's grade is SSR (the grade's total 1): its bonus of 1.2 raises the plan's attack.
+            Assert.Contains("label SSR: 1\n  label Atk: 24\n", screen);
             Tap("YesButton", "label Hint: Can train");
 
             screen = Tap("Role0", "label Contacts: 2/2");
-            Assert.Contains("label Atk: Attack +20\n  button BtnTrain\n", screen);
+            Assert.Contains("label Atk: Attack +24\n  button BtnTrain\n", screen);
             screen = Tap("BtnTrain", "label Tips: A new portrait is unlocked.");
             Assert.Contains("label Contacts: 1/2\n", screen);
-            Assert.Contains("label Atk: Attack +24\n  label Hp: HP +120\n", screen);
+            Assert.Contains("label Atk: Attack +29\n  label Hp: HP +144\n", screen);
             Assert.Contains("panel RewardPanel", screen);
             Tap("YesButton", "button BtnOk");
             Tap("BtnOk", "label Hint: Can train");

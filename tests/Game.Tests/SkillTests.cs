@@ -72,6 +72,15 @@ public class SkillTests
             server.Push("SkillPointRecover");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Count: Skill points 1/10"), 20000));
             Assert.Contains("request ReqPlayerSkillPointRecoverMessage", log.ToString());
+
+            // The upgrade of all with the privilege card held (the free card claimed first): the soul abilities that are
+            // global buffs go up to their weapons' levels, for the gold and the point asked.
+            Tap("BtnAllUp", "button BtnAllUp");
+            server.Push("PrivilegeCard");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.MonthCardMgr.HasPrivilegeCard, 20000));
+            Tap("BtnAllUp", "button YesButton");
+            Tap("YesButton", "label Level: Lv.3");
+            Assert.Contains("request ReqAllSoulAbilityUpgradeMessage", log.ToString());
         });
     }
 }
