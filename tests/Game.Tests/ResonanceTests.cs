@@ -34,6 +34,15 @@ public class ResonanceTests
             Assert.Contains("label Count: x4\n  label Count: 1/3\n", screen);
             Tap("BtnOk", "button BtnCompose");
             Tap("BtnCompose", "label Tips: Not enough materials to compose.");
+
+            // The decompose page: a stone (4 held) breaks down into 3 shards.
+            Tap("YesButton", "button BtnCompose");
+            screen = Tap("DecomposeToggle", "button BtnDecompose");
+            Assert.Contains("label Count: x4\n  label Count: 4/1\n  label Count: x3\n", screen);
+            Assert.Contains("label Num: 1\n", screen);
+            int sent = log.ToString().Split("request ReqNuclearFusionMessage").Length;
+            Tap("BtnDecompose", "panel RewardPanel");
+            Assert.Equal(sent + 1, log.ToString().Split("request ReqNuclearFusionMessage").Length);
         });
     }
 
