@@ -173,6 +173,16 @@ public class SignPanel : MonoBehaviour {
     }
 
     private void UpdateReplenish() {
+        SignMgr signMgr = Singleton<GameManager>.Instance.Sign;
+        SignInSetting signSetting = Singleton<ConfigManager>.Instance.SignSetting.GetConfigById(1);
+        int soul = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul;
+        // A missed day is made up, for souls, once today is signed (the day after the signed ones, as SignDayItem marks it).
+        _isCanReplenish = signMgr.CanResignBySoul && _isSignedToday && _replenishNum > 0;
+        labReplenishCount.text = _replenishNum.ToString();
+        labCostNum.text = signSetting.Soul.ToString();
+        labCostNum.color = soul >= signSetting.Soul ? Global.UNLOCKED_COLOR : Global.LOCKED_COLOR;
+        labOwnNum.text = soul.ToString();
+        btnReplenish.isEnabled = _isCanReplenish;
     }
 
 

@@ -40,12 +40,21 @@ public class MailTests
             Hands.Tap("Sign");
             Assert.True(Shows("label SignCount: 6/28\n"));
             Assert.Contains("label Label: Day 6\n  label Count: x600\n  label Signed: \n  label Label: Day 7\n  label Count: x1\n  label Today: \n", Hands.Screen());
+            // The month's character, and the make-up: 3 days missed, 50 souls each, not before today is signed.
+            Assert.Contains("label CharName: Kaito\n", Hands.Screen());
+            Assert.Contains("label Count: 3\n  label Cost: 50\n  label Own: 500\n  button BtnReplenish (off)\n", Hands.Screen());
 
             Hands.Tap("BtnSign");
             Assert.True(Shows("label SignCount: 7/28\n"));
             Assert.Contains("label Label: Day 7\n  label Count: x1\n  label Signed: \n", Hands.Screen());
             Assert.Contains("button BtnSign (off)\n  label Label: Signed\n", Hands.Screen());
             Assert.False(Hands.Tap("BtnSign"));
+
+            // Today signed, a missed day is made up for its souls (VIP 1's privilege), after the question.
+            Tap("BtnReplenish", "button YesButton");
+            Tap("YesButton", "label SignCount: 8/28\n");
+            Assert.Contains("label Count: 2\n  label Cost: 50\n", Hands.Screen());
+            Assert.Equal(3, log.ToString().Split("request ReqSigninMessage").Length);
 
             Hands.Tap("BtnClose");
             Program.RunUntil(() => Program.CityShown, 100);
