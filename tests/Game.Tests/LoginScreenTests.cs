@@ -157,6 +157,9 @@ public class LoginScreenTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: [Announcement] Double gold tonight\n"), 20000));
             // Once it has scrolled past the banner, the banner closes (the city's chat preview keeps the line).
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("label Text: [Announcement] Double gold tonight"), 2000));
+            // A system announcement by its id: announcementConfig's text with the pushed names, rolling as well.
+            server.Push("Announcement");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Aki has reached VIP 3!\n"), 20000));
         }
         finally
         {
