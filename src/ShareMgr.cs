@@ -17,11 +17,16 @@ public class ShareMgr : Singleton<ShareMgr>
     {
         base.Awake();
         _ssdk = GetComponent<ShareSDK>();
+        Singleton<GameInitializer>.Instance.GameInitEvent += OnGameInit;
     }
 
     protected override void OnDestroy()
     {
         GameInitializer gameInit = Singleton<GameInitializer>.Instance;
+        if (gameInit != null)
+        {
+            gameInit.GameInitEvent -= OnGameInit;
+        }
         base.OnDestroy();
     }
     /// <summary>
