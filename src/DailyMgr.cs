@@ -728,7 +728,7 @@ public class DailyMgr : GameSystem
             DailyMissionInfo info = FindDailyMissionInfo(monthCardConfigs[i].MissionID);
             if(info != null)
             {
-                if (monthCardMgr.HasMonthCard(MonthCard.MonthCardType.Normal))
+                if (monthCardMgr.HasMonthCard((MonthCard.MonthCardType)monthCardConfigs[i].MonthlyCardTaskID))
                 {
                     info.Status = (int)CondtionRewardMissionStatus.Completion;    
                 }

@@ -76,6 +76,19 @@ public class RechargeTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnClaim (off)"), 100));
             Assert.False(Hands.Tap("BtnClaim"));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqGetVipWelfareRewardMessage"));
+
+            // A card's daily reward is a daily mission (monthCardConfig's mission), done for the card's owner at the day's
+            // change: the month card pushed as held (bought elsewhere), its mission is claimable; the privilege card's is not.
+            Assert.True(Hands.Tap("BtnClose"));
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            server.Push("MonthCard");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.MonthCardMgr.HasMonthCard(MonthCard.MonthCardType.Normal), 20000));
+            server.Push("DailyReset");
+            string screen = Tap("DailyMission", "label Name: Privilege card\n");
+            Assert.Contains("label Name: Month card\n  label Desc: Collect the month card's souls of the day.\n  label Progress: 0/1\n  label Active: x0\n  label Count: x100\n  button Claim\n", screen);
+            Assert.DoesNotMatch("label Name: Privilege card\n(  label (?!Name:).*\n)*  button Claim", screen);
+            Hands.Tap("Claim");
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqDailyMissionRewardMessage"), 300));
         });
     }
 }
