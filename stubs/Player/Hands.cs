@@ -113,6 +113,7 @@ public static class Hands
         if (go == null) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
+        EngineHost.RunStarts();
         UICamera.lastWorldPosition = go.transform.position;
         UICamera.Notify(go, "OnPress", true);
         UICamera.Notify(go, "OnPress", false);
@@ -129,6 +130,7 @@ public static class Hands
         if (go == null) return false;
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
+        EngineHost.RunStarts();
         Vector3 point = at ?? go.transform.position;
         s_held.RemoveAll(h => h.Key == go);
         s_held.Add(new KeyValuePair<GameObject, Vector3>(go, point));
@@ -173,6 +175,7 @@ public static class Hands
             if (go != null) Console.WriteLine("[Player] no " + name);
             return false;
         }
+        EngineHost.RunStarts();
         input.value = text;
         input.Submit();
         return true;
@@ -185,6 +188,7 @@ public static class Hands
         GameObject go = Find(name);
         UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
         if (slider == null) return false;
+        EngineHost.RunStarts();
         slider.value = value;
         return true;
     }

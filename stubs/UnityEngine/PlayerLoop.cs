@@ -91,7 +91,7 @@ namespace UnityEngine
                     a.Step(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
         }
 
-        static void RunStarts()
+        internal static void RunStarts()
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed)

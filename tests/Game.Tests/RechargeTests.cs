@@ -100,4 +100,22 @@ public class RechargeTests
             Tap("Link", "panel CampPanel");
         });
     }
+
+    [Fact]
+    public void AMonthCardsDailyRewardIsADailyMissionOfItsOwner()
+    {
+        Run((server, log) =>
+        {
+            // A card's daily reward is a daily mission (monthCardConfig's mission), done for the card's owner at the day's
+            // change: the month card pushed as held (bought elsewhere), its mission is claimable; the privilege card's is not.
+            server.Push("MonthCard");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.MonthCardMgr.HasMonthCard(MonthCard.MonthCardType.Normal), 20000));
+            server.Push("DailyReset");
+            string screen = Tap("DailyMission", "label Name: Privilege card\n");
+            Assert.Contains("label Name: Month card\n  label Desc: Collect the month card's souls of the day.\n  label Progress: 0/1\n  label Active: x0\n  label Count: x100\n  button Claim\n", screen);
+            Assert.DoesNotMatch("label Name: Privilege card\n(  label (?!Name:).*\n)*  button Claim", screen);
+            Hands.Tap("Claim");
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqDailyMissionRewardMessage"), 300));
+        });
+    }
 }
