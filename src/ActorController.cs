@@ -112,7 +112,7 @@ public class ActorController : MonoBehaviour
     #region Public properties
 
     /// <summary>
-    /// Touch events are subscribed only in Manual mode. Leaving Manual unsubscribes and entering it
+    /// Touch events are subscribed only in Gesture mode. Leaving Gesture unsubscribes and entering it
     /// subscribes, so handlers are never attached twice.
     /// </summary>
     public ControllMode ControllMode
@@ -125,13 +125,13 @@ public class ActorController : MonoBehaviour
                 return;
             }
 
-            if (_controllMode == ControllMode.Manual)
+            if (_controllMode == ControllMode.Gesture)
             {
                 UnsubscribeEvent();
             }
 
             _controllMode = value;
-            if (_controllMode == ControllMode.Manual)
+            if (_controllMode == ControllMode.Gesture)
             {
                 SubscribeEvent();
             }
@@ -502,8 +502,7 @@ public class ActorController : MonoBehaviour
             _timer = null;
         }
 
-        // Disabling falls back to Manual, which re-subscribes touch events if another mode was
-        // active.
+        // Disabling falls back to Manual, which drops the touch events if Gesture was active.
         ControllMode = ControllMode.Manual;
     }
 

@@ -4,7 +4,7 @@
 public enum ControllMode
 {
     /// <summary>
-    /// Gesture is 0 and is the default joystick mode.
+    /// Gesture is 0: the actor's controller takes the touch gestures; Manual uses the joystick.
     /// </summary>
     Gesture,
     Manual

@@ -17,6 +17,9 @@ public static class Hands
     /// <summary>The objects held pressed (press, no release yet), in press order, with where the finger is on each.</summary>
     static readonly List<KeyValuePair<GameObject, Vector3>> s_held = new List<KeyValuePair<GameObject, Vector3>>();
     static GameObject s_dragged;
+    /// <summary>The frames the finger put down by Touch stays on the screen yet, and where.</summary>
+    static int s_touchFrames;
+    static Vector2 s_touchAt;
 
     /// <summary>Runs one frame; from the frame UIManager exists, prints its panels as they finish opening and closing. Returns the frames run (0 once quit).</summary>
     public static int Step()
@@ -42,6 +45,12 @@ public static class Hands
             EngineHost.Lift();
             UICamera.Notify(s_dragged, "OnPress", false);
             s_dragged = null;
+        }
+        // A touch's finger stays still where it went down for its frames, then lifts.
+        if (s_touchFrames > 0)
+        {
+            if (--s_touchFrames == 0) EngineHost.Lift();
+            else EngineHost.Touch(s_touchAt, TouchPhase.Stationary, Vector2.zero);
         }
         return run;
     }
@@ -88,6 +97,11 @@ public static class Hands
             string[] delta = words[2].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             Drag(words[1], float.Parse(delta[0], System.Globalization.CultureInfo.InvariantCulture),
                 delta.Length > 1 ? float.Parse(delta[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+        }
+        else if (words[0] == "touch" && words.Length > 2)
+        {
+            string[] rest = words[2].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            Touch(Position(words[1] + " " + rest[0]), rest.Length > 1 ? int.Parse(rest[1]) : 1);
         }
         else if (words[0] == "screen") Console.Write(Screen());
         else if (words[0] == "pause")
@@ -203,6 +217,15 @@ public static class Hands
         UICamera.Notify(go, "OnDrag", delta);
         s_dragged = go;
         return true;
+    }
+
+    /// <summary>The device's finger goes down on the screen at the point (x, y pixels; the scene there, not the UI) and stays
+    /// still for the frames given (1: a tap), then lifts.</summary>
+    public static void Touch(Vector2 at, int frames)
+    {
+        s_touchAt = at;
+        s_touchFrames = Math.Max(1, frames);
+        EngineHost.Touch(at, TouchPhase.Began, Vector2.zero);
     }
 
     /// <summary>Where a scene object shows on the screen, through the main camera (the origin without one).</summary>

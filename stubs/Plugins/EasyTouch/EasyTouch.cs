@@ -1,4 +1,5 @@
-// Stand-in of Hedgehog Team's EasyTouch and EasyJoystick (not the library): touch input is a device, so these keep plain state; no touch happens here, so their events are not raised.
+// Stand-in of Hedgehog Team's EasyTouch and EasyJoystick (not the library): touch input is a device, so these keep plain state; EasyTouch reports the
+// device's one finger (the host's, see EngineHost.Touch) as a touch's start, down each frame after and up; no swipe or two-finger gesture happens here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -58,6 +59,31 @@ public class EasyTouch : MonoBehaviour
     public static event GestureHandler On_SwipeStart;
     public static event GestureHandler On_Swipe;
     public static event GestureHandler On_SwipeEnd;
+
+    Gesture _touch;
+
+    /// <summary>The finger the host puts down is on the scene (NGUI's widgets get their touches as messages), so none is
+    /// kept for the UI.</summary>
+    void Update()
+    {
+        if (Input.touchCount > 0)
+        {
+            Touch finger = Input.GetTouch(0);
+            bool isStart = _touch == null;
+            if (isStart) _touch = new Gesture { startPosition = finger.position, actionTime = -Time.unscaledDeltaTime };
+            _touch.position = finger.position;
+            _touch.actionTime += Time.unscaledDeltaTime;
+            _touch.swipeLength = (_touch.position - _touch.startPosition).magnitude;
+            GestureHandler handler = isStart ? On_TouchStart : On_TouchDown;
+            if (handler != null) handler(_touch);
+        }
+        else if (_touch != null)
+        {
+            Gesture up = _touch;
+            _touch = null;
+            if (On_TouchUp != null) On_TouchUp(up);
+        }
+    }
 }
 
 namespace twn.easyJoystick
