@@ -51,14 +51,18 @@ public class CityJobsTests
     }
 
     [Fact]
-    public void B01_TheCityShowsItsCharactersItsDragMovesTheViewItsWalkReachesTheLevelsAndItsNpcOpensTheShop()
+    public void B01_TheCityShowsItsCharactersTheOwnWalksWhereTouchedItsDragMovesTheViewItsWalkReachesTheLevelsAndItsNpcOpensTheShop()
     {
         InCity("", log =>
         {
             // The other players come with the city's sync.
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("character Lv.15 Aki: Kaito x="), 300));
             lock (log) Assert.Contains("request ReqPlayerSyncMessage\n", log.ToString());
+            // A finger held on the screen's right half: the own figure runs right while it is held.
             int x = HeroX();
+            Hands.Touch(new Vector2(1000f, 300f), 30);
+            Assert.True(Program.RunUntil(() => HeroX() > x + 100, 30));
+            x = HeroX();
             Assert.True(Hands.Drag("Ground", -100, 0));
             Assert.True(Program.RunUntil(() => HeroX() < x - 300, 100));
 
