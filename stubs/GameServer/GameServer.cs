@@ -24,7 +24,10 @@ using LitJson;
 /// Replies file, one reply a line: RequestClass ReplyClass Property=value ... (values URL-escaped,
 /// %20 for a space; a list or a bean as JSON, e.g. Mails=[{"MailId":1}]). The replies of "GameStart"
 /// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
-/// A line "Key Close" closes the connection after the replies before it.
+/// A line "Key Close" closes the connection after the replies before it. A request class may be
+/// keyed by one of its fields: "RequestClass:Field=value" (a dotted path for a bean's field, e.g.
+/// ReqEndBattleMessage:FightResultInfo.Success=4245); a request whose field has that value gets
+/// those lines, taken before (instead of) the class's plain lines.
 ///
 /// Update folder (optional): the launch update's files. "…GameVersion" answers the version (app 1,
 /// resources 1), "update/GameResVersion1.gif" lists the folder's files (name|version|size|crc, the
@@ -451,7 +454,7 @@ public class GameServer
             replies.Add(new ResGuestLoginMessage());
         }
 
-        AddReplies(request.GetType().Name, replies);
+        AddReplies(ReplyKey(request), replies);
         if (isGameStart)
         {
             AddReplies("GameStart", replies);
@@ -466,6 +469,34 @@ public class GameServer
             replies.Add(new ResGameStartMessage());
         }
         return replies;
+    }
+
+    /// <summary>
+    /// The replies' key of a request: the first "Class:Field=value" key of its class whose field
+    /// holds that value, else the class name.
+    /// </summary>
+    private string ReplyKey(Message request)
+    {
+        string name = request.GetType().Name;
+        foreach (string key in _replies.Keys)
+        {
+            int split = key.IndexOf('=');
+            if (!key.StartsWith(name + ":") || split < 0)
+            {
+                continue;
+            }
+            object value = request;
+            foreach (string field in key.Substring(name.Length + 1, split - name.Length - 1).Split('.'))
+            {
+                PropertyInfo property = value != null ? value.GetType().GetProperty(field) : null;
+                value = property != null ? property.GetValue(value) : null;
+            }
+            if (value != null && Convert.ToString(value, CultureInfo.InvariantCulture) == key.Substring(split + 1))
+            {
+                return key;
+            }
+        }
+        return name;
     }
 
     private void AddReplies(string key, List<Message> replies)

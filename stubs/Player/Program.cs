@@ -97,7 +97,7 @@ public static class Program
     public static bool LoginShown { get { return s_shown; } }
 
     static string s_state;
-    static bool s_typed, s_shown, s_city, s_logIn, s_updated;
+    static bool s_typed, s_shown, s_city, s_logIn, s_updated, s_home;
     static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
@@ -144,6 +144,13 @@ public static class Program
             Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
             Hands.Tap("CreateCharacterButton");
         }
+        // A new player: the game starts him in the first level; once its result shows, the user goes home to the city.
+        if (s_logIn && s_createWait > 0 && !s_home && UIManager._instance != null && UIManager._instance.IsPanelOpend(PanelType.SettlementPanel)
+            && Hands.Tap("Home"))
+        {
+            s_home = true;
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": first level over; home to the city");
+        }
         if (!s_city && Hands.CityShown())
         {
             Console.WriteLine("[Player] frame " + Hands.Frame + ": city shown");
@@ -176,7 +183,9 @@ public static class Program
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
-        init.gameStartPreloadConfigList = new List<string>();
+        // The game's start finds the levels' scenes (LevelResourceConfig) in the city's resource config, made at the start: a
+        // player who has not cleared the first level starts it from the login scene.
+        init.gameStartPreloadConfigList = new List<string> { "Main Resource Config" };
         init.gameStartPreloadPrefabList = new List<string>();
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = !s_update;
@@ -198,7 +207,7 @@ public static class Program
     static void BuildLogin()
     {
         // Each time the login screen comes (the start, a logout), the user logs in again.
-        s_typed = s_shown = s_city = s_updated = false;
+        s_typed = s_shown = s_city = s_updated = s_home = false;
         s_createWait = 0;
         Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
@@ -252,8 +261,6 @@ public static class Program
         retrieve.failMessageLabel = Add<UILabel>(Child(retrieve.reconnectPanel.gameObject, "FailMessage"));
         retrieve.confirmBtn = Add<UIButton>(Child(retrieve.reconnectPanel.gameObject, "ConfirmButton"));
         retrieve.confirmBtnLabel = Add<UILabel>(Child(retrieve.confirmBtn.gameObject, "Label"));
-        LoginSuccessHandler success = Add<LoginSuccessHandler>(Root("LoginSuccessHandler"));
-        success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
     }
 
     /// <summary>The server list (on the login UI's ServerPanel): group tabs, server rows and the rows of the servers played on.</summary>
