@@ -357,7 +357,8 @@ public static class Program
     static void BuildBattle(string level)
     {
         MainCamera();
-        Initializer(UIGroupType.Battle, "Battle");
+        // The damage statistics load with the level, to gather the fight's damage as it ends (the result's Damage opens them).
+        Initializer(UIGroupType.Battle, "Battle").preloadPanelList.Add(PanelType.DamageStatisticsPanel);
         // Story level 1-1 is won by clearing its enemy waves; the other sample levels (and the modes' fights in level 1-1's
         // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
         bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
