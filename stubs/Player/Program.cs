@@ -369,17 +369,7 @@ public static class Program
         conditions.isAdhereToCertainTimeWin = !enemies;
         conditions.adhereTime = 10f;
         if (enemies) Enemies();
-        // The level's start is a scene event (the HUD shows the win condition then).
-        GameObject events = Root("SceneEvents");
-        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
-        start.levelSceneEventType = LevelSceneEventType.Start;
-        SceneEventTrigger trigger = Add<SceneEventTrigger>(events);
-        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
-        trigger.onLevelEnd = new List<EventDelegate>();
-        trigger.onBossAppear = new List<EventDelegate>();
-        trigger.onBossDead = new List<EventDelegate>();
-        trigger.onSkipGuide = new List<EventDelegate>();
-        trigger.onSpawnFinish = new List<EventDelegate>();
+        StartEvent();
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
@@ -400,19 +390,51 @@ public static class Program
     }
 
     /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
-    /// group), its finish conditions (the trial's time), the player's spawn point and the balls' manager on three roads, which
-    /// asks the server for each second's balls.</summary>
+    /// group), its finish conditions (the trial's time), its start event (the trial's countdown starts), the player's spawn
+    /// point, the ground and the balls' manager on three roads 2 apart (the middle one over the player), which asks the
+    /// server for each second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball.</summary>
     static void BuildIchigoTrial()
     {
         MainCamera();
         Initializer(UIGroupType.IchigoTrial, "IchigoTrial").preloadPanelList.Add(PanelType.FightQuitPanel);
         Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        StartEvent();
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
+        GameObject ground = Root("Ground");
+        ground.layer = LayerMask.NameToLayer("Ground");
+        ground.transform.position = new Vector3(0f, -1.5f, 0f);
+        Add<BoxCollider2D>(ground).size = new Vector2(20f, 1f);
         IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
         balls.totalRoad = 3;
+        balls.firstBallLocation = -2f;
+        balls.defaultSpace = 2f;
+        balls.defaultHight = 6f;
+        balls.normalDistence = 6;
+        balls.timeBallLeft = -4f;
+        balls.timeBallHight = 1f;
         balls.onLevelStart = new List<EventDelegate>();
+        ActorSpecialConfig actors = Add<ActorSpecialConfig>(Root("IchigoTrialActors"));
+        actors.type = ActorSpecialConfig.ResourceType.IchigoTrialBall;
+        List<ActorSpecialConfig.Config> configs = new List<ActorSpecialConfig.Config>();
+        for (int ball = 1; ball <= (int)IchigoTrialBallManager.BallType.Bomb; ball++) configs.Add(new ActorSpecialConfig.Config(ball, "IchigoTrialBall"));
+        actors.configList = configs.ToArray();
+    }
+
+    /// <summary>The level's start is a scene event (the HUD shows the win condition then, the ball trial starts its countdown).</summary>
+    static void StartEvent()
+    {
+        GameObject events = Root("SceneEvents");
+        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
+        start.levelSceneEventType = LevelSceneEventType.Start;
+        SceneEventTrigger trigger = Add<SceneEventTrigger>(events);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
+        trigger.onLevelEnd = new List<EventDelegate>();
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onSkipGuide = new List<EventDelegate>();
+        trigger.onSpawnFinish = new List<EventDelegate>();
     }
 
     /// <summary>Level 1-1's enemies: two spawner groups of a wave each (monster 9101, Slime); the first comes at the level's
