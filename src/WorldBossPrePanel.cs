@@ -231,7 +231,7 @@ public class WorldBossPrePanel : MonoBehaviour {
 
 	void OnOpenShop()
 	{
-		UIManager.Instance.OpenPanel(PanelType.WorldBossShopPanel, false, null, _openClosePanel);
+		UIManager.Instance.OpenPanel(PanelType.WorldBossShopPanel, false, ShopType.WorldBossShop, _openClosePanel);
 	}
 	
 	void OnOpenRankPanel()
