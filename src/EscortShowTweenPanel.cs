@@ -78,6 +78,7 @@ public class EscortShowTweenPanel : MonoBehaviour
 
         _openClosePanel = GetComponent<OpenClosePanel>();
         _openClosePanel.OnOpenStartEvent += OnPanelOpenStart;
+        _openClosePanel.OnCloseStartEvent += OnPanelStartClose;
 
         EventDelegate.Add(allStartBtn.onClick, AllStartBtnClick);
         EventDelegate.Add(onceBtn.onClick, OnceStartClick);
@@ -96,6 +97,7 @@ public class EscortShowTweenPanel : MonoBehaviour
         if (_openClosePanel != null)
         {
             _openClosePanel.OnOpenStartEvent -= OnPanelOpenStart;
+            _openClosePanel.OnCloseStartEvent -= OnPanelStartClose;
         }
 
         var gameMgr = Singleton<GameManager>.Instance;
@@ -354,6 +356,18 @@ public class EscortShowTweenPanel : MonoBehaviour
         if (uiMgr.IsPanelOpend(PanelType.EscortPanel))
         {
             uiMgr.OpenPanel(PanelType.CharacterSelectPanel, false, null, null);
+        }
+    }
+
+    /// <summary>
+    /// The team selection the cargo opened (UpDateShoseCharater) closes with it.
+    /// </summary>
+    private void OnPanelStartClose()
+    {
+        UIManager uiMgr = Singleton<UIManager>.Instance;
+        if (uiMgr != null && uiMgr.IsPanelOpend(PanelType.CharacterSelectPanel))
+        {
+            uiMgr.ClosePanel(PanelType.CharacterSelectPanel, false);
         }
     }
 

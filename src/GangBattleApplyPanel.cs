@@ -165,6 +165,8 @@ public class GangBattleApplyPanel : MonoBehaviour
         }
 
         GameManager gameManager = Singleton<GameManager>.Instance;
+        // The selection is the guild battle's, not a leftover battle preparation's.
+        gameManager.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.GangBattle, 0, 0, null);
         SelectCharacterMgr selectCharacterMgr = gameManager.SelectCharacterMgr;
         // 显示添加下次使用状态
         selectCharacterMgr.Init(SelectCharacterShowType.ShowUnlockUsedLimit, gameManager.GangBattleMgr.ApplyCharacterList, null, true, false, 3);

@@ -59,6 +59,8 @@ public class SingleBattlePanel : MonoBehaviour
     {
         BattlePrepareMgr bpMgr = GameManager.Instance.BattlePrepareMgr;
         _systemType = bpMgr.SystemType;
+        // The assists' states are read against the selection (SelectCharacterMgr.Selected): it holds the preparation's fighter.
+        GameManager.Instance.SelectCharacterMgr.Init(SelectCharacterShowType.Normal, bpMgr.SelfFighterId);
 
         // Every sub-panel is either opened or closed, so one left open by an earlier mode never
         // stays visible.
