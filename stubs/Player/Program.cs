@@ -352,27 +352,93 @@ public static class Program
         actors.configList = configs.ToArray();
     }
 
-    /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
-    /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
+    /// <summary>A level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer (the
+    /// battle UI group), what the level's and the mode's data name, its finish conditions, its start event and the player's
+    /// spawn point, which spawns the character the battle gave. A story level is won by clearing its enemy waves (level
+    /// 1-1's two areas; another level's one wave of the monster its levelConfig row names); a mode's fight by beating its
+    /// opponents (Opponents); each is lost when its time runs out or the main player dies.</summary>
     static void BuildBattle(string level)
     {
         MainCamera();
         // The damage statistics load with the level, to gather the fight's damage as it ends (the result's Damage opens them).
         Initializer(UIGroupType.Battle, "Battle").preloadPanelList.Add(PanelType.DamageStatisticsPanel);
-        // Story level 1-1 is won by clearing its enemy waves; the other sample levels (and the modes' fights in level 1-1's
-        // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
-        bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
+        GameManager game = Singleton<GameManager>.Instance;
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
-        conditions.isClearEnemyGroupWin = enemies;
-        conditions.requiredEnemyGroup = 2;
-        conditions.isAdhereToCertainTimeWin = !enemies;
-        conditions.adhereTime = 10f;
-        if (enemies) Enemies();
+        if (game.Battle.CurBattleSystemType == BattleSystemType.Mission)
+        {
+            conditions.isClearEnemyGroupWin = true;
+            conditions.requiredEnemyGroup = level == BattleLevel + "101" ? 2 : 1;
+            if (level == BattleLevel + "101") Enemies();
+            else
+            {
+                int monster = Singleton<ConfigManager>.Instance.Level.GetConfigById(game.Mission.CurLevel).EnemyId;
+                Group("SpawnerGroup1", 3f, false, new Spawner.Spawn { id = monster, miscType = ActorMiscType.Normal });
+            }
+        }
+        else
+        {
+            conditions.isKillAllBossWin = true;
+            Opponents(2f);
+        }
         StartEvent();
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
+    }
+
+    /// <summary>A mode's opponents, as bosses at x: the team the server sent (its enemy attributes, spawned by their index),
+    /// else the enemy the mode's data names (the battle preparation's: destiny's monster, the activity stage's or the trial's
+    /// boss, the guild's boss). Characters among them fight with the characters' AI (the Normal AI, ActorAIOverrideConfig),
+    /// monsters with their own.</summary>
+    static void Opponents(float x)
+    {
+        GameManager game = Singleton<GameManager>.Instance;
+        List<CharacterAttributeInfo> team = game.Battle.EnemyAttributeList;
+        List<Spawner.Spawn> spawns = new List<Spawner.Spawn>();
+        bool characters = true;
+        if (team.Count > 0)
+        {
+            for (int i = 0; i < team.Count; i++)
+            {
+                spawns.Add(new Spawner.Spawn { id = i, miscType = ActorMiscType.Boss });
+                characters &= Singleton<ConfigManager>.Instance.Character.FindConfigById(team[i].CharacterId) != null;
+            }
+        }
+        else
+        {
+            foreach (FighterMin fighter in game.BattlePrepareMgr.EnemyGroup.FighterList)
+            {
+                spawns.Add(new Spawner.Spawn { id = fighter.Id, miscType = ActorMiscType.Boss });
+                characters &= Singleton<ConfigManager>.Instance.Character.FindConfigById(fighter.Id) != null;
+            }
+        }
+        // The last of them is the final boss: the fight is won once it and every other boss are beaten.
+        Spawner.Spawn last = spawns[spawns.Count - 1];
+        last.miscType = ActorMiscType.FinalBoss;
+        spawns[spawns.Count - 1] = last;
+        Group("Opponents", x, team.Count > 0, spawns.ToArray());
+        if (characters)
+        {
+            ActorAIOverrideConfig ai = Add<ActorAIOverrideConfig>(Root("ActorAIOverrideConfig"));
+            ai.playerAiType = ActorAIType.Invalid;
+            ai.bossAiType = ActorAIType.Normal;
+        }
+    }
+
+    /// <summary>A spawner group whose one spawner (at x, of the enemy camp) sends its spawns once at the level's start.</summary>
+    static SpawnerGroup Group(string name, float x, bool byIndex, params Spawner.Spawn[] spawns)
+    {
+        GameObject groupGo = Root(name);
+        SpawnerGroup group = Add<SpawnerGroup>(groupGo);
+        group.id = 1;
+        group.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        GameObject spawnerGo = Child(groupGo, "Spawner");
+        spawnerGo.transform.position = new Vector3(x, 0f, 0f);
+        Spawner spawner = Add<Spawner>(spawnerGo);
+        spawner.spawnByIndex = byIndex;
+        spawner.spawnList = spawns;
+        return group;
     }
 
     /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
