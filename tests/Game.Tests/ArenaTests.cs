@@ -65,7 +65,7 @@ public class ArenaTests
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
             Assert.Contains("request ReqStartArenaMessage", log.ToString());
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ArenaResult"), 900));
+            Strike("scene: ArenaResult");
             Assert.True(Shows("label LastRank: Rank 120\n  label Rank: Rank 80\n  label RankUp: \n  label Count: x500\n"));
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
             Tap("BtnReturn", "panel ArenaPanel");

@@ -16,10 +16,12 @@ public class BattleTests
         try
         {
             Fight();
-            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            // The level's monster (its levelConfig row's, a slime) comes at the character; his passive skill wears it down.
+            Assert.True(Shows("label Condition: Defeat all enemies\n"));
+            Assert.True(Shows("actor Slime001 "));
             Assert.Contains("request ReqEnterLevelMessage", log.ToString());
 
-            // Held out: the end of the battle goes to the server, and its reply (two stars, rewards) shows.
+            // The slime beaten: the end of the battle goes to the server, and its reply (two stars, rewards) shows.
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 900));
             Assert.True(Shows("label Condition: Clear within 60 seconds\n  label Count: x1\n  label Count: x200\n  label Count: x20\n  label Count: x100\n"));
             Assert.DoesNotContain("Lose no more than", Hands.Screen());
@@ -40,7 +42,7 @@ public class BattleTests
         {
             Fight();
             // Pause works once the level has started (its win condition shows then).
-            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            Assert.True(Shows("label Condition: Defeat all enemies\n"));
             Hands.Tap("Pause");
             Assert.True(Shows("panel FightPausePanel: FightPausePanel\n  label Condition: Clear the level\n"));
             Assert.Contains("button Pause (off)\n", Hands.Screen());

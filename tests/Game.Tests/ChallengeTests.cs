@@ -3,7 +3,7 @@ using static Sample;
 
 // Jobs E11 (memory road), E12 (unlimit) and E13 (advance trial): the game booted as the Player boots it, against the
 // server stand-in with the sample replies, from the city's system button to the mode's panel, its preparation
-// (SingleBattlePanel) and its fight in the story levels' scene, held out and won, and back.
+// (SingleBattlePanel) and its fight in the story levels' scene against the stage's enemy, won, and back.
 public class ChallengeTests
 {
     [Fact]
@@ -30,12 +30,19 @@ public class ChallengeTests
             Hands.Tap("Stage/Item2");
             Assert.True(Shows("label Count: x600\n  label Count: x1\n  label Gold: 200\n  label Souls: 10\n  button Fight\n"));
             Hands.Tap("Fight");
-            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            // The stage's enemy (Rin, with the attributes the server sent) comes at the character, who strikes her down.
+            Assert.True(Shows("label Condition: Defeat all enemies\n"));
+            Assert.True(Shows("actor Rin001 "));
             Assert.Contains("request ReqStartMemoryRoadBattleMessage", log.ToString());
+            Strike("scene: ChallengeResult");
 
-            // Held out: won, the stage's rewards, and OK goes back to the road (the next pass's stage).
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
-            Assert.True(Shows("label Count: x600\n  label Count: x1\n  button OK\n"));
+            // Won: the stage's rewards; the fight's damage statistics (the character's damage, the enemy fallen); OK goes
+            // back to the road (the next pass's stage).
+            Assert.True(Shows("label Count: x600\n  label Count: x1\n  button OK\n  button Damage\n"));
+            Hands.Tap("Damage");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Ichiro Lv.5\n  label Damage: 300\n  label Percent: 1\n"), 100));
+            Assert.Contains("label Name: Rin Lv.0\n  label Damage: 0\n  label Percent: 0\n  label Injured: Fell after ", Hands.Screen());
+            Hands.Tap("BtnClose");
             Hands.Tap("OK");
             Assert.True(Shows("label Gold: 200 to claim (600 in all)\n"));
         });
@@ -74,8 +81,9 @@ public class ChallengeTests
             Assert.True(Shows("panel BattleMainHudPanel"));
             Assert.Contains("request ReqStartUnlimitFightBattleMessage", log.ToString());
 
-            // Held out: won, its rewards; OK goes back to Rin's preparation, beaten now.
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            // Rin comes at the character, who strikes her down: won, its rewards; OK goes back to Rin's preparation, beaten now.
+            Assert.True(Shows("actor Rin001 "));
+            Strike("scene: ChallengeResult");
             Assert.True(Shows("label Count: x800\n  button OK\n"));
             Hands.Tap("OK");
             Assert.True(Shows("label Boss: Rin\n  label LuckDescription: Each fight raises the luck; at full luck the special boss comes.\n"));
@@ -107,11 +115,13 @@ public class ChallengeTests
             Hands.Tap("Trial");
             Assert.True(Shows("label Count: x300\n  label LeftTimes: Attempts: 1/3\n"));
             Hands.Tap("Fight");
-            Assert.True(Shows("label Condition: Hold out for 10 seconds\n"));
+            Assert.True(Shows("label Condition: Defeat all enemies\n"));
             Assert.Contains("request ReqStartAdvanceTrialBattleMessage", log.ToString());
 
-            // Held out: won, the stage's rewards; OK goes back to the trials, Kaito's at stage 3 with 3 stars.
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("scene: ChallengeResult"), 2000));
+            // The trial's boss, Kaito, struck down: won, the stage's rewards; OK goes back to the trials, Kaito's at stage 3
+            // with 3 stars.
+            Assert.True(Shows("actor Kaito001 "));
+            Strike("scene: ChallengeResult");
             Assert.True(Shows("label Count: x300\n  button OK\n"));
             Hands.Tap("OK");
             Assert.True(Shows("label Stage: Stage 3\n  label Recommend: Recommended power: 42\n  label Stars: Stars: 3/6\n"));

@@ -36,7 +36,9 @@ public class InstanceTests
             Tap("ActivityInstance", "label Name: Demon hunt\n  label Count: 1/2\n");
             Tap("1/Buttons/FightBtn", "label Recommend: Recommended power: 60\n");
             Hands.Tap("Fight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Win: Victory\n  label Count: x300\n  label Count: x2\n"), 3000));
+            // The stage's boss (character 1, with the attributes the server sent) comes at the character and is struck down.
+            Assert.True(Shows("actor Ichiro002 "));
+            Strike("label Win: Victory\n  label Count: x300\n  label Count: x2\n");
             Assert.Contains("request ReqActivityInstanceChallengeMessage\n", log.ToString());
 
             Tap("OK", "label Count: 0/2\n");
@@ -56,8 +58,11 @@ public class InstanceTests
             Tap("OpenBtn", "label Times: Fights left today: 1/1\n");
             Assert.Contains("request ReqGangInstanceActiveMessage\n", log.ToString());
 
+            // The Ogre King (monster 9001, the slime's shape, 100000 HP) fought until the fight's time runs out: the result shows
+            // the damage, the rank, the boss's damage bar and the reward.
             Hands.Tap("EnterBtn");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Damage: Damage 20000\n  label Rank: Rank 1\n  label Progress: 20%\n  label Count: x1000\n"), 3000));
+            Assert.True(Shows("actor Slime001 "));
+            Strike("label Damage: Damage 20000\n  label Rank: Rank 1\n  label Progress: 20%\n  label Count: x1000\n");
             Tap("OK", "label Times: Fights left today: 0/1\n");
             Tap("DamageBtn", "label Rank: No.1\n  label Name: Hero Lv.1\n  label Power: Power 1200\n  label Damage: Damage 20%\n");
             Hands.Tap("DamageRanking/CloseBtn");

@@ -22,12 +22,12 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The search finds Kenji (after the wall's animation); the fight's preparation has the team of the round's types
-            // (Ichiro and Goro attack, Hana defence; Rin and Kaito are neither), whose fight is held out and won: the win's reward.
+            // (Ichiro and Goro attack, Hana defence; Rin and Kaito are neither), whose fight against his team is won: the win's reward.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnSearch"), 100));
             Assert.True(Shows("label Name: Kenji (GameServer 2)\n  label Power: Power 1140\n"));
             Tap("BtnFight", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
             Hands.Tap("BtnFight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartLimitArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Count: x100\n  button OK\n"));
             Tap("OK", "label Wins: Wins: 1\n");
@@ -62,11 +62,11 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
-            // held out and won: the result shows the match's tally, and OK goes back to the top arena.
+            // strikes its three down and wins: the result shows the match's tally, and OK goes back to the top arena.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Result: This match: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");
@@ -102,11 +102,11 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
-            // held out and won: the result shows the match's tally, and OK goes back to the warriors.
+            // strikes its three down and wins: the result shows the match's tally, and OK goes back to the warriors.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());
             Assert.True(Shows("label Result: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");

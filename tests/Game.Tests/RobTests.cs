@@ -42,13 +42,13 @@ public class RobTests
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRecord"), 100));
             Assert.True(Shows("label Result: Lost\n  label Time: 1 h ago\n  label Name: Opponent: Aki\n  label Power: Power 450\n  label Change: Lost 6 butterflies\n"));
 
-            // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight, held out in
-            // level 1-2's scene, is won, and the result shows the butterflies robbed; OK goes back to the hunt.
+            // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight in level 1-2's
+            // scene against his team is won, and the result shows the butterflies robbed; OK goes back to the hunt.
             Hands.Tap("Opponent1");
             ChooseTeamOfThree("Grid/3/Head", "Grid/4/Head");
             Tap("BtnFight", "label Tips: Robbing ends your own protection. Rob anyway?\n");
             Hands.Tap("YesButton");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartButterflyMessage", log.ToString());
             Assert.True(Shows("button OK\n  label Count: x10\n"));
             Tap("OK", "panel ButterflyPanel");
@@ -77,13 +77,13 @@ public class RobTests
             Hands.Tap("YesButton");
             Hands.Tap("BtnClose");
 
-            // Robbed again with the team of three chosen in the character selection (Ichiro, Hana, Goro): the fight, held out
-            // in level 1-2's scene, is won, and the result shows the loot; OK goes back to the escort.
+            // Robbed again with the team of three chosen in the character selection (Ichiro, Hana, Goro): the fight
+            // in level 1-2's scene against Aki's team is won, and the result shows the loot; OK goes back to the escort.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnCargo"), 100));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRob"), 100));
             ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
             Hands.Tap("BtnFight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ChallengeResult"), 3000));
+            Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartEscortFightMessage", log.ToString());
             Assert.True(Shows("label Description: Loot\n  label Count: x10\n"));
             Tap("OK", "panel EscortPanel");

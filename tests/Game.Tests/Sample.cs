@@ -51,7 +51,9 @@ public static class Sample
     /// <summary>Runs the game until the screen shows the text.</summary>
     public static bool Shows(string text)
     {
-        return Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
+        bool ok = Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
+        if (!ok) System.IO.File.AppendAllText("/tmp/tmp-modes/fail.txt", "WANT " + text + "\nSCREEN\n" + Hands.Screen() + "\n----\n");
+        return ok;
     }
 
     /// <summary>Taps a story fight's Fight and declines the question about free assist slots (C05) as a player would.</summary>
@@ -68,6 +70,19 @@ public static class Sample
         Tap("BtnChange", "panel CharacterSelectPanel");
         foreach (string head in heads) Hands.Tap(head);
         Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+    }
+
+    /// <summary>In a fight, presses the attack button again and again (the character strikes the opponents who come at him;
+    /// a hit he takes breaks his combo) until the screen shows the text (the fight's result).</summary>
+    public static void Strike(string shows, int frames = 3000)
+    {
+        for (int run = 0; run < frames && !Hands.Screen().Contains(shows); run += 20)
+        {
+            bool pressed = Hands.Press("Attack");
+            Program.RunUntil(() => false, 20);
+            if (pressed) Hands.Release("Attack");
+        }
+        Assert.True(Hands.Screen().Contains(shows), shows);
     }
 
     /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>

@@ -47,6 +47,11 @@ public class SelectTests
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
             Assert.Contains("request ReqStartSoulTrialMessage", log.ToString());
+            // Aki's fighter, Kaito, comes at Hana, who strikes him down: the trial's win, and OK goes back to the road.
+            Assert.True(Shows("actor Kaito001 "));
+            Strike("scene: ChallengeResult");
+            Assert.True(Shows("label Win: Victory\n"));
+            Tap("OK", "label ResetTimes: 0 left");
         });
     }
 
@@ -77,6 +82,15 @@ public class SelectTests
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
             Assert.Contains("request ReqDestinyFightMessage", log.ToString());
+            // The destiny's monster (the shade) comes at Ichiro, who does not fight back: he falls, the destiny is lost; the
+            // lose panel's Again fights it again, struck down this time: the win's rewards, and the way back to the destiny.
+            Assert.True(Shows("actor Slime001 "));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button Again\n  button Home\n  button SelectLevel\n"), 3000));
+            Hands.Tap("Again");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("actor Slime001 "), 3000));
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqDestinyFightMessage").Count);
+            Strike("label Win: Victory\n");
+            Tap("OK", "label Name: Goro");
         });
     }
 }
