@@ -51,9 +51,7 @@ public static class Sample
     /// <summary>Runs the game until the screen shows the text.</summary>
     public static bool Shows(string text)
     {
-        bool ok = Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
-        if (!ok) System.IO.File.AppendAllText("/tmp/tmp-modes/fail.txt", "WANT " + text + "\nSCREEN\n" + Hands.Screen() + "\n----\n");
-        return ok;
+        return Program.RunUntil(() => Hands.Screen().Contains(text), 3000);
     }
 
     /// <summary>Taps a story fight's Fight and declines the question about free assist slots (C05) as a player would.</summary>
