@@ -111,10 +111,16 @@ public class BossTests
             Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
             Assert.True(Hands.Tap("BtnFight"));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
+            // Yui's team (the server's enemy attributes) comes at Ichiro in the guild battle's level, and is struck down: the
+            // win's reward (gangBattleSetting), and OK goes back to the guild battle.
+            Assert.True(Shows("actor Kaito001 "));
+            Strike("scene: ChallengeResult");
+            Assert.True(Shows("label Count: x500\n"));
+            Tap("OK", "panel GangBattleFightingPanel");
 
             // The battle is over (pushed): the entry shows both guilds, the player's the winner.
             server.Push("GangBattleFinish");
-            Hands.Tap("GangBattlePreparePanel(Clone)/BtnClose");
+            Hands.Tap("GangBattleFightingPanel(Clone)/BtnClose");
             Hands.Tap("BtnGang");
             Assert.True(Shows("label Period: Finished\n"));
             Tap("BattleBtn", "panel GangBattleInfoPanel");
