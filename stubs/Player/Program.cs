@@ -457,8 +457,8 @@ public static class Program
 
     /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
     /// group), its finish conditions (the trial's time), its start event (the trial's countdown starts), the player's spawn
-    /// point, the ground and the balls' manager on three roads 2 apart (the middle one over the player), which asks the
-    /// server for each second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball.</summary>
+    /// point and the balls' manager on three roads 2 apart (the middle one over the player), which asks the server for each
+    /// second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball.</summary>
     static void BuildIchigoTrial()
     {
         MainCamera();
@@ -468,10 +468,6 @@ public static class Program
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
-        GameObject ground = Root("Ground");
-        ground.layer = LayerMask.NameToLayer("Ground");
-        ground.transform.position = new Vector3(0f, -1.5f, 0f);
-        Add<BoxCollider2D>(ground).size = new Vector2(20f, 1f);
         IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
         balls.totalRoad = 3;
         balls.firstBallLocation = -2f;
@@ -481,6 +477,8 @@ public static class Program
         balls.timeBallLeft = -4f;
         balls.timeBallHight = 1f;
         balls.onLevelStart = new List<EventDelegate>();
+        // No hit or bomb effect (the inspector's empty strings: nothing is drawn).
+        balls.normalPlusFx = balls.bombFx = string.Empty;
         ActorSpecialConfig actors = Add<ActorSpecialConfig>(Root("IchigoTrialActors"));
         actors.type = ActorSpecialConfig.ResourceType.IchigoTrialBall;
         List<ActorSpecialConfig.Config> configs = new List<ActorSpecialConfig.Config>();
