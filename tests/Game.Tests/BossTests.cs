@@ -63,15 +63,14 @@ public class BossTests
             Hands.Tap("YesButton");
             Hands.Tap("TrialShopPanel(Clone)/BtnClose");
 
-            // The trial: a ball's hit scores (pushed), the pause leaves, the game's end shows its rewards.
+            // The trial: the balls falling on the player score (the server's answer to each hit), and the trial's time running
+            // out ends the game (the battle's end, lost, answered with the game's end): its rewards.
             Tap("BtnStart", "label Time: 2:00\n");
-            server.Push("TrialScore");
-            Assert.True(Shows("label Score: 120\n"));
-            Tap("Pause", "button Exit");
-            Tap("Exit", "label Tips: Leave the battle? This counts as a loss.\n");
-            Tap("YesButton", "panel TrialSettlemenPanel");
-            Assert.True(Shows("label Count: x3000\n"));
-            Assert.Contains("request ReqIchigoTrialGameOverMessage", log.ToString());
+            Assert.True(Shows("label Score: 10\n"));
+            Assert.Contains("request ReqScoreHpChangedMessage", log.ToString());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel TrialSettlemenPanel"), 4000));
+            Assert.True(Shows("label Count: x1000\n"));
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
             Tap("BtnBack", "panel TrialPanel");
         });
     }
