@@ -442,17 +442,34 @@ public static class Program
     }
 
     /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
-    /// group), its finish conditions (the fight lasts until the server ends it, or its time runs out) and the player's spawn
-    /// point. No boss actor comes (no enemies yet), so the boss's HP bar has nothing to show.</summary>
+    /// group), its finish conditions (the boss beaten, or the fight lost by its time or the player's death; the server ends
+    /// it), its start event (the world boss's scene events), the player's spawn point, the boss the event names (the
+    /// preparation's enemy, Opponents) and the sync manager that reports the player's damage to the boss (and health) and
+    /// takes the boss's HP the server sends.</summary>
     static void BuildWorldBoss()
     {
         MainCamera();
         // The pause that only asks to leave loads with the scene, to hear its first opening.
         Initializer(UIGroupType.WorldBoss, "WorldBoss").preloadPanelList.Add(PanelType.FightQuitPanel);
         Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        GameObject events = Root("SceneEvents");
+        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
+        start.levelSceneEventType = LevelSceneEventType.Start;
+        WorldBossSceneEventTrigger trigger = Add<WorldBossSceneEventTrigger>(events);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
+        trigger.onLevelEnd = new List<EventDelegate>();
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onFightStart = new List<EventDelegate>();
         PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
         spawner.isMainPlayer = true;
         spawner.isFacingRight = true;
+        Opponents(2f);
+        WorldBossSyncManager sync = Add<WorldBossSyncManager>(Root("WorldBossSyncManager"));
+        sync.leftBorder = -4f;
+        sync.rightBorder = 4f;
+        sync.playerPosDataList = new List<WorldBossSyncManager.PlayerPosData>();
+        sync.onLevelStart = new List<EventDelegate>();
     }
 
     /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI

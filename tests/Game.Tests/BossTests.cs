@@ -28,6 +28,12 @@ public class BossTests
             Hands.Tap("YesButton");
             Assert.True(Shows("label Tips: Not enough gold.\n"));
             Assert.DoesNotContain("request ReqWorldBossBuyBuffMessage", log.ToString());
+            Hands.Tap("YesButton");
+            // The boss (the event's, monster 9002) comes at the player, who strikes it: the blows are reported to the server
+            // (with the player's health), and the boss's HP is the one the server answers.
+            Assert.True(Shows("actor Slime001 "));
+            Strike(" hp 999000/1000000 ");
+            Assert.Contains("request ReqCharatorDamageMessage", log.ToString());
 
             // The server ends the fight: the final ranking, whose close leads back to the city.
             server.Push("WorldBossEnd");
