@@ -25,7 +25,7 @@ using LitJson;
 /// %20 for a space; a list or a bean as JSON, e.g. Mails=[{"MailId":1}]). The replies of "GameStart"
 /// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
 /// A line "Key Close" closes the connection after the replies before it. A request class may be
-/// keyed by one of its fields: "RequestClass:Field=value" (a dotted path for a bean's field, e.g.
+/// keyed by one of its fields: "RequestClass:Field=value" (URL-escaped; a dotted path for a bean's field, e.g.
 /// ReqEndBattleMessage:FightResultInfo.Success=4245); a request whose field has that value gets
 /// those lines, taken before (instead of) the class's plain lines.
 ///
@@ -491,7 +491,7 @@ public class GameServer
                 PropertyInfo property = value != null ? value.GetType().GetProperty(field) : null;
                 value = property != null ? property.GetValue(value) : null;
             }
-            if (value != null && Convert.ToString(value, CultureInfo.InvariantCulture) == key.Substring(split + 1))
+            if (value != null && Convert.ToString(value, CultureInfo.InvariantCulture) == Uri.UnescapeDataString(key.Substring(split + 1)))
             {
                 return key;
             }

@@ -64,21 +64,22 @@ public class PvpTests
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
             // strikes its three down and wins: the result shows the match's tally, and OK goes back to the top arena.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
-            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
+            ChooseTeamOfThree();
             Hands.Tap("BtnFight");
             Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Result: This match: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");
 
-            // The give-up loses the two teams not fought (1200 to 1170); then the search view, whose search needs 9 characters.
+            // The give-up loses the two teams not fought (1200 to 1170); then the search view, whose search (the player has the
+            // nine characters it needs, recruited by the GM command) finds Mio.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
             Assert.True(Shows("label Tips: Give up? The 2 teams not fought count as lost.\n"));
             Tap("YesButton", "label Result: Won 1, lost 2\n  label Score: -30\n");
             Assert.Contains("request ReqTopArenaGiveUpMessage", log.ToString());
             Tap("GiveUp/BtnOk", "label Score: 1170\n");
-            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
-            Assert.DoesNotContain("request ReqTopArenaOpponentMessage", log.ToString());
+            Tap("BtnSearch", "label Name: Mio\n");
+            Assert.Contains("request ReqTopArenaOpponentMessage", log.ToString());
         });
     }
 
@@ -104,7 +105,7 @@ public class PvpTests
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
             // strikes its three down and wins: the result shows the match's tally, and OK goes back to the warriors.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
-            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
+            ChooseTeamOfThree();
             Hands.Tap("BtnFight");
             Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());
@@ -123,13 +124,19 @@ public class PvpTests
             Hands.Tap("Background");
             Hands.Tap("BtnBack");
 
-            // The give-up loses the two teams not fought (1500 to 1470); then the search view, whose search needs 9 characters.
+            // The give-up loses the two teams not fought (1500 to 1470); then the search view, whose search (the nine
+            // characters) finds Mio. The finals end (the server's push): the views close for the next season's preparation and
+            // the tips tell the finals are over.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGiveUp"), 100));
             Assert.True(Shows("label Tips: Give up?"));
             Tap("YesButton", "label Result: Won 1, lost 2\n  label Score: -30\n");
             Tap("GiveUp/BtnOk", "label Fights: Fights left today: 2/5\n");
-            Tap("BtnSearch", "label Tips: Finding an opponent needs 9 characters.\n");
-            Assert.DoesNotContain("request ReqPeerlessOpponentMessage", log.ToString());
+            Tap("BtnSearch", "label Name: Mio\n");
+            Assert.Contains("request ReqPeerlessOpponentMessage", log.ToString());
+            server.Push("WarriorsFinalsOver");
+            Assert.True(Shows("panel WarriorsTipsPanel"));
+            Assert.Contains("label Label: The next season is being prepared.\n", Hands.Screen());
+            Assert.DoesNotContain("label Name: Mio\n", Hands.Screen());
         });
     }
 }

@@ -45,7 +45,7 @@ public class RobTests
             // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight in level 1-2's
             // scene against his team is won, and the result shows the butterflies robbed; OK goes back to the hunt.
             Hands.Tap("Opponent1");
-            ChooseTeamOfThree("Grid/3/Head", "Grid/4/Head");
+            ChooseTeamOfThree();
             Tap("BtnFight", "label Tips: Robbing ends your own protection. Rob anyway?\n");
             Hands.Tap("YesButton");
             Strike("scene: ChallengeResult");
@@ -77,11 +77,14 @@ public class RobTests
             Hands.Tap("YesButton");
             Hands.Tap("BtnClose");
 
-            // Robbed again with the team of three chosen in the character selection (Ichiro, Hana, Goro): the fight
-            // in level 1-2's scene against Aki's team is won, and the result shows the loot; OK goes back to the escort.
+            // Robbed again with the team of three chosen in the character selection (Ichiro, Rin, recruited by the GM command
+            // with her support ability, and Hana): the fight in level 1-2's scene against Aki's team is won, and the result
+            // shows the loot; OK goes back to the escort.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnCargo"), 100));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRob"), 100));
-            ChooseTeamOfThree("Grid/0/Head", "Grid/3/Head", "Grid/4/Head");
+            Tap("BtnChange", "panel CharacterSelectPanel");
+            foreach (string head in new[] { "Grid/0/Head", "Grid/2/Head", "Grid/3/Head" }) Assert.True(Hands.Tap(head));
+            Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Rin\n  label Fighter3: Hana\n");
             Hands.Tap("BtnFight");
             Strike("scene: ChallengeResult");
             Assert.Contains("request ReqStartEscortFightMessage", log.ToString());
@@ -106,7 +109,10 @@ public class RobTests
             Assert.True(Program.RunUntil(() => Regex.IsMatch(Hands.Screen(), "label Power: Power [1-9]"), 300));
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnGo"), 100));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartTransportMessage"), 300));
+            // The team selection the cargo opened closes with it.
+            Assert.Contains("panel CharacterSelectPanel", Hands.Screen());
             Hands.Tap("Cargo/BtnClose");
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel CharacterSelectPanel"), 100));
 
             // The records.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRecord"), 100));

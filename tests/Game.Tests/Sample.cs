@@ -61,12 +61,16 @@ public static class Sample
         Assert.True(Hands.Tap("NoButton"));
     }
 
-    /// <summary>From a fight's preparation, chooses Ichiro, Hana and Goro in the character selection (tapping the heads not
-    /// yet picked) and confirms them.</summary>
-    public static void ChooseTeamOfThree(params string[] heads)
+    /// <summary>From a fight's preparation, chooses Ichiro, Hana and Goro in the character selection (tapping the heads of
+    /// those not yet picked, where the selection's order puts them) and confirms them.</summary>
+    public static void ChooseTeamOfThree()
     {
         Tap("BtnChange", "panel CharacterSelectPanel");
-        foreach (string head in heads) Hands.Tap(head);
+        SelectCharacterMgr selection = GameManager.Instance.SelectCharacterMgr;
+        foreach (int id in new[] { 1, 4, 5 })
+        {
+            if (!selection.IsCharacterSelected(id)) Assert.True(Hands.Tap("Grid/" + selection.CharacterList.FindIndex(c => c.CharId == id) + "/Head"));
+        }
         Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
     }
 
