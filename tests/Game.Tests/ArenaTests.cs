@@ -51,17 +51,12 @@ public class ArenaTests
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnRanking"), 100));
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
 
-            // The team of three chosen in the character selection (Ichiro picked, Hana and Goro added) starts the fight, held
-            // out in level 1-2's scene: the server's win shows the ranks and the victory reward, and the way back is the arena.
+            // The team of three chosen in the character selection (Ichiro picked, Hana and Goro added) fights the opponent's
+            // team in level 1-2's scene: the server's win shows the ranks and the victory reward, and the way back is the arena.
             Hands.Tap("BtnClose");
             Assert.True(Program.RunUntil(() => Hands.Tap("Opponent1"), 100));
             Assert.True(Shows("panel MulitipleBattlePanel"));
-            Hands.Tap("BtnChange");
-            Assert.True(Shows("panel CharacterSelectPanel: SelectCharacterPanel(Clone)\n  button Head\n  label Selected: Selected\n  button Head\n"));
-            Hands.Tap("Grid/3/Head");
-            Hands.Tap("Grid/4/Head");
-            Assert.True(Shows("label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n"));
-            Hands.Tap("BtnConfirm");
+            ChooseTeamOfThree();
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
             Assert.Contains("request ReqStartArenaMessage", log.ToString());
