@@ -27,6 +27,12 @@ public class BattleTests
             Assert.DoesNotContain("Lose no more than", Hands.Screen());
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
 
+            // The next level (1-3), a second fight in the run, from the settlement: its slime beaten, its own settlement.
+            Hands.Tap("NextLevel");
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("actor Slime001 "), 600));
+            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel SettlementPanel"), 900));
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqEnterLevelMessage").Count);
+
             Hands.Tap("Home");
             Assert.True(Program.RunUntil(() => Program.CityShown, 600));
         }
