@@ -97,7 +97,7 @@ public static class Program
     public static bool LoginShown { get { return s_shown; } }
 
     static string s_state;
-    static bool s_typed, s_shown, s_city, s_logIn, s_updated;
+    static bool s_typed, s_shown, s_city, s_logIn, s_updated, s_home;
     static int s_createWait;
 
     /// <summary>One frame, then the user's part: once the login screen shows the server, type the account in and press
@@ -144,6 +144,13 @@ public static class Program
             Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
             Hands.Tap("CreateCharacterButton");
         }
+        // A new player: the game starts him in the first level; once its result shows, the user goes home to the city.
+        if (s_logIn && s_createWait > 0 && !s_home && UIManager._instance != null && UIManager._instance.IsPanelOpend(PanelType.SettlementPanel)
+            && Hands.Tap("Home"))
+        {
+            s_home = true;
+            Console.WriteLine("[Player] frame " + Hands.Frame + ": first level over; home to the city");
+        }
         if (!s_city && Hands.CityShown())
         {
             Console.WriteLine("[Player] frame " + Hands.Frame + ": city shown");
@@ -176,7 +183,9 @@ public static class Program
         init.firstLevel = LoginLevel;
         init.loginLevel = LoginLevel;
         init.gameStartAsyncPreloadConfigList = new List<string>();
-        init.gameStartPreloadConfigList = new List<string>();
+        // The game's start finds the levels' scenes (LevelResourceConfig) in the city's resource config, made at the start: a
+        // player who has not cleared the first level starts it from the login scene.
+        init.gameStartPreloadConfigList = new List<string> { "Main Resource Config" };
         init.gameStartPreloadPrefabList = new List<string>();
         GameSubPackManager subPack = Add<GameSubPackManager>(Root("GameSubPackManager"));
         subPack.disableUpdate = !s_update;
@@ -198,7 +207,7 @@ public static class Program
     static void BuildLogin()
     {
         // Each time the login screen comes (the start, a logout), the user logs in again.
-        s_typed = s_shown = s_city = s_updated = false;
+        s_typed = s_shown = s_city = s_updated = s_home = false;
         s_createWait = 0;
         Initializer(UIGroupType.Login, "Login");
         GameObject root = Root("UI Root Login");
@@ -252,8 +261,6 @@ public static class Program
         retrieve.failMessageLabel = Add<UILabel>(Child(retrieve.reconnectPanel.gameObject, "FailMessage"));
         retrieve.confirmBtn = Add<UIButton>(Child(retrieve.reconnectPanel.gameObject, "ConfirmButton"));
         retrieve.confirmBtnLabel = Add<UILabel>(Child(retrieve.confirmBtn.gameObject, "Label"));
-        LoginSuccessHandler success = Add<LoginSuccessHandler>(Root("LoginSuccessHandler"));
-        success.onLoginScuccessCallBack = new EventDelegate(success.LoadMainScene);
     }
 
     /// <summary>The server list (on the login UI's ServerPanel): group tabs, server rows and the rows of the servers played on.</summary>
@@ -354,24 +361,164 @@ public static class Program
         actors.configList = configs.ToArray();
     }
 
-    /// <summary>A story level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer
-    /// (the battle UI group), its finish conditions and the player's spawn point, which spawns the character the battle gave.</summary>
+    /// <summary>A level's scene (`Level` and the level's id, as LevelResourceConfig names it): its camera, its initializer (the
+    /// battle UI group), what the level's and the mode's data name, its finish conditions, its start event and the player's
+    /// spawn point, which spawns the character the battle gave. A story level is won by clearing its enemy waves (level
+    /// 1-1's two areas; another level's one wave of the monster its levelConfig row names); a mode's fight by beating its
+    /// opponents (Opponents); each is lost when its time runs out or the main player dies.</summary>
     static void BuildBattle(string level)
     {
         MainCamera();
-        Initializer(UIGroupType.Battle, "Battle");
-        // Story level 1-1 is won by clearing its enemy waves; the other sample levels (and the modes' fights in level 1-1's
-        // scene) by holding out 10 s (no enemy comes); they are lost when time runs out or the main player dies.
-        bool enemies = level == BattleLevel + "101" && Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission;
+        // The damage statistics load with the level, to gather the fight's damage as it ends (the result's Damage opens them).
+        Initializer(UIGroupType.Battle, "Battle").preloadPanelList.Add(PanelType.DamageStatisticsPanel);
+        GameManager game = Singleton<GameManager>.Instance;
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
-        conditions.isClearEnemyGroupWin = enemies;
-        conditions.requiredEnemyGroup = 2;
-        conditions.isAdhereToCertainTimeWin = !enemies;
-        conditions.adhereTime = 10f;
-        if (enemies) Enemies();
-        if (enemies) LevelStory();
-        // The level's start is a scene event (the HUD shows the win condition then).
+        if (game.Battle.CurBattleSystemType == BattleSystemType.Mission)
+        {
+            conditions.isClearEnemyGroupWin = true;
+            conditions.requiredEnemyGroup = level == BattleLevel + "101" ? 2 : 1;
+            if (level == BattleLevel + "101")
+            {
+                Enemies();
+                LevelStory();
+            }
+            else
+            {
+                int monster = Singleton<ConfigManager>.Instance.Level.GetConfigById(game.Mission.CurLevel).EnemyId;
+                Group("SpawnerGroup1", 3f, false, new Spawner.Spawn { id = monster, miscType = ActorMiscType.Normal });
+            }
+        }
+        else
+        {
+            conditions.isKillAllBossWin = true;
+            Opponents(2f);
+        }
+        StartEvent();
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+    }
+
+    /// <summary>A mode's opponents, as bosses at x: the team the server sent (its enemy attributes, spawned by their index),
+    /// else the enemy the mode's data names (the battle preparation's: destiny's monster, the activity stage's or the trial's
+    /// boss, the guild's boss). Characters among them fight with the characters' AI (the Normal AI, ActorAIOverrideConfig),
+    /// monsters with their own.</summary>
+    static void Opponents(float x)
+    {
+        GameManager game = Singleton<GameManager>.Instance;
+        List<CharacterAttributeInfo> team = game.Battle.EnemyAttributeList;
+        List<Spawner.Spawn> spawns = new List<Spawner.Spawn>();
+        bool characters = true;
+        if (team.Count > 0)
+        {
+            for (int i = 0; i < team.Count; i++)
+            {
+                spawns.Add(new Spawner.Spawn { id = i, miscType = ActorMiscType.Boss });
+                characters &= Singleton<ConfigManager>.Instance.Character.FindConfigById(team[i].CharacterId) != null;
+            }
+        }
+        else
+        {
+            foreach (FighterMin fighter in game.BattlePrepareMgr.EnemyGroup.FighterList)
+            {
+                spawns.Add(new Spawner.Spawn { id = fighter.Id, miscType = ActorMiscType.Boss });
+                characters &= Singleton<ConfigManager>.Instance.Character.FindConfigById(fighter.Id) != null;
+            }
+        }
+        // The last of them is the final boss: the fight is won once it and every other boss are beaten.
+        Spawner.Spawn last = spawns[spawns.Count - 1];
+        last.miscType = ActorMiscType.FinalBoss;
+        spawns[spawns.Count - 1] = last;
+        Group("Opponents", x, team.Count > 0, spawns.ToArray());
+        if (characters)
+        {
+            ActorAIOverrideConfig ai = Add<ActorAIOverrideConfig>(Root("ActorAIOverrideConfig"));
+            ai.playerAiType = ActorAIType.Invalid;
+            ai.bossAiType = ActorAIType.Normal;
+        }
+    }
+
+    /// <summary>A spawner group whose one spawner (at x, of the enemy camp) sends its spawns once at the level's start.</summary>
+    static SpawnerGroup Group(string name, float x, bool byIndex, params Spawner.Spawn[] spawns)
+    {
+        GameObject groupGo = Root(name);
+        SpawnerGroup group = Add<SpawnerGroup>(groupGo);
+        group.id = 1;
+        group.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        GameObject spawnerGo = Child(groupGo, "Spawner");
+        spawnerGo.transform.position = new Vector3(x, 0f, 0f);
+        Spawner spawner = Add<Spawner>(spawnerGo);
+        spawner.spawnByIndex = byIndex;
+        spawner.spawnList = spawns;
+        return group;
+    }
+
+    /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
+    /// group), its finish conditions (the boss beaten, or the fight lost by its time or the player's death; the server ends
+    /// it), its start event (the world boss's scene events), the player's spawn point, the boss the event names (the
+    /// preparation's enemy, Opponents) and the sync manager that reports the player's damage to the boss (and health) and
+    /// takes the boss's HP the server sends.</summary>
+    static void BuildWorldBoss()
+    {
+        MainCamera();
+        // The pause that only asks to leave loads with the scene, to hear its first opening.
+        Initializer(UIGroupType.WorldBoss, "WorldBoss").preloadPanelList.Add(PanelType.FightQuitPanel);
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        GameObject events = Root("SceneEvents");
+        LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
+        start.levelSceneEventType = LevelSceneEventType.Start;
+        WorldBossSceneEventTrigger trigger = Add<WorldBossSceneEventTrigger>(events);
+        trigger.onLevelStart = new List<EventDelegate> { new EventDelegate(start.LevelSceneEvent) };
+        trigger.onLevelEnd = new List<EventDelegate>();
+        trigger.onBossAppear = new List<EventDelegate>();
+        trigger.onBossDead = new List<EventDelegate>();
+        trigger.onFightStart = new List<EventDelegate>();
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+        Opponents(2f);
+        WorldBossSyncManager sync = Add<WorldBossSyncManager>(Root("WorldBossSyncManager"));
+        sync.leftBorder = -4f;
+        sync.rightBorder = 4f;
+        sync.playerPosDataList = new List<WorldBossSyncManager.PlayerPosData>();
+        sync.onLevelStart = new List<EventDelegate>();
+    }
+
+    /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
+    /// group), its finish conditions (the trial's time), its start event (the trial's countdown starts), the player's spawn
+    /// point and the balls' manager on three roads 2 apart (the middle one over the player), which asks the server for each
+    /// second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball.</summary>
+    static void BuildIchigoTrial()
+    {
+        MainCamera();
+        Initializer(UIGroupType.IchigoTrial, "IchigoTrial").preloadPanelList.Add(PanelType.FightQuitPanel);
+        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
+        StartEvent();
+        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
+        spawner.isMainPlayer = true;
+        spawner.isFacingRight = true;
+        IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
+        balls.totalRoad = 3;
+        balls.firstBallLocation = -2f;
+        balls.defaultSpace = 2f;
+        balls.defaultHight = 6f;
+        balls.normalDistence = 6;
+        balls.timeBallLeft = -4f;
+        balls.timeBallHight = 1f;
+        balls.onLevelStart = new List<EventDelegate>();
+        // No hit or bomb effect (the inspector's empty strings: nothing is drawn).
+        balls.normalPlusFx = balls.bombFx = string.Empty;
+        ActorSpecialConfig actors = Add<ActorSpecialConfig>(Root("IchigoTrialActors"));
+        actors.type = ActorSpecialConfig.ResourceType.IchigoTrialBall;
+        List<ActorSpecialConfig.Config> configs = new List<ActorSpecialConfig.Config>();
+        for (int ball = 1; ball <= (int)IchigoTrialBallManager.BallType.Bomb; ball++) configs.Add(new ActorSpecialConfig.Config(ball, "IchigoTrialBall"));
+        actors.configList = configs.ToArray();
+    }
+
+    /// <summary>The level's start is a scene event (the HUD shows the win condition then, the ball trial starts its countdown).</summary>
+    static void StartEvent()
+    {
         GameObject events = Root("SceneEvents");
         LevelSceneEventAction start = Add<LevelSceneEventAction>(events);
         start.levelSceneEventType = LevelSceneEventType.Start;
@@ -382,39 +529,6 @@ public static class Program
         trigger.onBossDead = new List<EventDelegate>();
         trigger.onSkipGuide = new List<EventDelegate>();
         trigger.onSpawnFinish = new List<EventDelegate>();
-        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
-        spawner.isMainPlayer = true;
-        spawner.isFacingRight = true;
-    }
-
-    /// <summary>The world boss's scene (E17, LevelResourceConfig's `WorldBoss`): its camera, its initializer (the world boss UI
-    /// group), its finish conditions (the fight lasts until the server ends it, or its time runs out) and the player's spawn
-    /// point. No boss actor comes (no enemies yet), so the boss's HP bar has nothing to show.</summary>
-    static void BuildWorldBoss()
-    {
-        MainCamera();
-        // The pause that only asks to leave loads with the scene, to hear its first opening.
-        Initializer(UIGroupType.WorldBoss, "WorldBoss").preloadPanelList.Add(PanelType.FightQuitPanel);
-        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
-        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
-        spawner.isMainPlayer = true;
-        spawner.isFacingRight = true;
-    }
-
-    /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
-    /// group), its finish conditions (the trial's time), the player's spawn point and the balls' manager on three roads, which
-    /// asks the server for each second's balls.</summary>
-    static void BuildIchigoTrial()
-    {
-        MainCamera();
-        Initializer(UIGroupType.IchigoTrial, "IchigoTrial").preloadPanelList.Add(PanelType.FightQuitPanel);
-        Add<LevelFinishConditions>(Root("LevelFinishConditions")).isKillFinalBossWin = false;
-        PlayerSpawner spawner = Add<PlayerSpawner>(Root("PlayerSpawner"));
-        spawner.isMainPlayer = true;
-        spawner.isFacingRight = true;
-        IchigoTrialBallManager balls = Add<IchigoTrialBallManager>(Root("IchigoTrialBallManager"));
-        balls.totalRoad = 3;
-        balls.onLevelStart = new List<EventDelegate>();
     }
 
     /// <summary>Level 1-1's enemies and level objects: two areas, each a battle zone with a spawner group of a wave (monster 9101,

@@ -28,6 +28,12 @@ public class BossTests
             Hands.Tap("YesButton");
             Assert.True(Shows("label Tips: Not enough gold.\n"));
             Assert.DoesNotContain("request ReqWorldBossBuyBuffMessage", log.ToString());
+            Hands.Tap("YesButton");
+            // The boss (the event's, monster 9002) comes at the player, who strikes it: the blows are reported to the server
+            // (with the player's health), and the boss's HP is the one the server answers.
+            Assert.True(Shows("actor Slime001 "));
+            Strike(" hp 999000/1000000 ");
+            Assert.Contains("request ReqCharatorDamageMessage", log.ToString());
 
             // The server ends the fight: the final ranking, whose close leads back to the city.
             server.Push("WorldBossEnd");
@@ -63,15 +69,14 @@ public class BossTests
             Hands.Tap("YesButton");
             Hands.Tap("TrialShopPanel(Clone)/BtnClose");
 
-            // The trial: a ball's hit scores (pushed), the pause leaves, the game's end shows its rewards.
+            // The trial: the balls falling on the player score (the server's answer to each hit), and the trial's time running
+            // out ends the game (the battle's end, lost, answered with the game's end): its rewards.
             Tap("BtnStart", "label Time: 2:00\n");
-            server.Push("TrialScore");
-            Assert.True(Shows("label Score: 120\n"));
-            Tap("Pause", "button Exit");
-            Tap("Exit", "label Tips: Leave the battle? This counts as a loss.\n");
-            Tap("YesButton", "panel TrialSettlemenPanel");
-            Assert.True(Shows("label Count: x3000\n"));
-            Assert.Contains("request ReqIchigoTrialGameOverMessage", log.ToString());
+            Assert.True(Shows("label Score: 10\n"));
+            Assert.Contains("request ReqScoreHpChangedMessage", log.ToString());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel TrialSettlemenPanel"), 4000));
+            Assert.True(Shows("label Count: x1000\n"));
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
             Tap("BtnBack", "panel TrialPanel");
         });
     }
@@ -111,10 +116,16 @@ public class BossTests
             Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
             Assert.True(Hands.Tap("BtnFight"));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
+            // Yui's team (the server's enemy attributes) comes at Ichiro in the guild battle's level, and is struck down: the
+            // win's reward (gangBattleSetting), and OK goes back to the guild battle.
+            Assert.True(Shows("actor Kaito001 "));
+            Strike("scene: ChallengeResult");
+            Assert.True(Shows("label Count: x500\n"));
+            Tap("OK", "panel GangBattleFightingPanel");
 
             // The battle is over (pushed): the entry shows both guilds, the player's the winner.
             server.Push("GangBattleFinish");
-            Hands.Tap("GangBattlePreparePanel(Clone)/BtnClose");
+            Hands.Tap("GangBattleFightingPanel(Clone)/BtnClose");
             Hands.Tap("BtnGang");
             Assert.True(Shows("label Period: Finished\n"));
             Tap("BattleBtn", "panel GangBattleInfoPanel");

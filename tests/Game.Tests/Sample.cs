@@ -65,13 +65,30 @@ public static class Sample
         Assert.True(Hands.Tap("NoButton"));
     }
 
-    /// <summary>From a fight's preparation, chooses Ichiro, Hana and Goro in the character selection (tapping the heads not
-    /// yet picked) and confirms them.</summary>
-    public static void ChooseTeamOfThree(params string[] heads)
+    /// <summary>From a fight's preparation, chooses Ichiro, Hana and Goro in the character selection (tapping the heads of
+    /// those not yet picked, where the selection's order puts them) and confirms them.</summary>
+    public static void ChooseTeamOfThree()
     {
         Tap("BtnChange", "panel CharacterSelectPanel");
-        foreach (string head in heads) Hands.Tap(head);
+        SelectCharacterMgr selection = GameManager.Instance.SelectCharacterMgr;
+        foreach (int id in new[] { 1, 4, 5 })
+        {
+            if (!selection.IsCharacterSelected(id)) Assert.True(Hands.Tap("Grid/" + selection.CharacterList.FindIndex(c => c.CharId == id) + "/Head"));
+        }
         Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
+    }
+
+    /// <summary>In a fight, presses the attack button again and again (the character strikes the opponents who come at him;
+    /// a hit he takes breaks his combo) until the screen shows the text (the fight's result).</summary>
+    public static void Strike(string shows, int frames = 3000)
+    {
+        for (int run = 0; run < frames && !Hands.Screen().Contains(shows); run += 20)
+        {
+            bool pressed = Hands.Press("Attack");
+            Program.RunUntil(() => false, 20);
+            if (pressed) Hands.Release("Attack");
+        }
+        Assert.True(Hands.Screen().Contains(shows), shows);
     }
 
     /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
