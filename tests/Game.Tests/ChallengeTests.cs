@@ -40,8 +40,8 @@ public class ChallengeTests
             // back to the road (the next pass's stage).
             Assert.True(Shows("label Count: x600\n  label Count: x1\n  button OK\n  button Damage\n"));
             Hands.Tap("Damage");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Ichiro Lv.5\n  label Damage: 300\n  label Percent: 1\n"), 100));
-            Assert.Contains("label Name: Rin Lv.0\n  label Damage: 0\n  label Percent: 0\n  label Injured: Fell after ", Hands.Screen());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Ichiro Lv.5\n  label Damage: 300\n  label Percent: 100 %\n"), 100));
+            Assert.Contains("label Name: Rin Lv.0\n  label Damage: 0\n  label Percent: 0 %\n  label Injured: Fell after ", Hands.Screen());
             Hands.Tap("BtnClose");
             Hands.Tap("OK");
             Assert.True(Shows("label Gold: 200 to claim (600 in all)\n"));
