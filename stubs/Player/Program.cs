@@ -365,15 +365,23 @@ public static class Program
     /// battle UI group), what the level's and the mode's data name, its finish conditions, its start event and the player's
     /// spawn point, which spawns the character the battle gave. A story level is won by clearing its enemy waves (level
     /// 1-1's two areas; another level's one wave of the monster its levelConfig row names); a mode's fight by beating its
-    /// opponents (Opponents); each is lost when its time runs out or the main player dies.</summary>
+    /// opponents (Opponents); each is lost when its time runs out or the main player dies. A fight of teams (Teams) is the
+    /// code's 3v3 scene instead.</summary>
     static void BuildBattle(string level)
     {
         MainCamera();
-        // The damage statistics load with the level, to gather the fight's damage as it ends (the result's Damage opens them).
-        Initializer(UIGroupType.Battle, "Battle").preloadPanelList.Add(PanelType.DamageStatisticsPanel);
         GameManager game = Singleton<GameManager>.Instance;
+        bool teams = SystemGlobalConfigs.GetSystemGlobalConfig(game.Battle.CurBattleSystemType).IsPVP3 == 1;
+        // The damage statistics load with the level, to gather the fight's damage as it ends (the result's Damage opens them).
+        Initializer(teams ? UIGroupType.PVP3 : UIGroupType.Battle, "Battle").preloadPanelList.Add(PanelType.DamageStatisticsPanel);
         LevelFinishConditions conditions = Add<LevelFinishConditions>(Root("LevelFinishConditions"));
         conditions.isKillFinalBossWin = false;
+        if (teams)
+        {
+            Teams(conditions);
+            StartEvent();
+            return;
+        }
         if (game.Battle.CurBattleSystemType == BattleSystemType.Mission)
         {
             conditions.isClearEnemyGroupWin = true;
@@ -436,6 +444,51 @@ public static class Program
             ActorAIOverrideConfig ai = Add<ActorAIOverrideConfig>(Root("ActorAIOverrideConfig"));
             ai.playerAiType = ActorAIType.Invalid;
             ai.bossAiType = ActorAIType.Normal;
+        }
+    }
+
+    /// <summary>A fight of teams (the mode's SystemGlobalConfig row is PVP3: the arena's, limit arena's, top arena's, warriors',
+    /// butterfly hunt's, escort rob's and guild battle's), as the code's 3v3 scene has it: both teams come at once at the
+    /// level's start (LevelManager counts six for the spawn's end), each fighter from its own spawner (the spawner of one,
+    /// by the fighter's index in the server's list, whose loading mark the team's bar shows and whose skeleton it spawns):
+    /// the player's team at the left facing right, its first the main player, the opponents at the right, bosses (the last
+    /// the final boss), whom the enemy team's bar follows; 0.3 apart, the two fronts 1.2 apart, so that each fighter starts
+    /// within the characters' AI reach (2) of an opponent. Both sides fight
+    /// with the characters' AI (ActorAIOverrideConfig, which every player spawn and boss takes); the team UI group (UI Root
+    /// PVP3) shows the two teams' bars and has no joystick. Won when every opponent is beaten, lost when the whole team has
+    /// fallen or the time runs out.</summary>
+    static void Teams(LevelFinishConditions conditions)
+    {
+        BattleMgr battle = Singleton<GameManager>.Instance.Battle;
+        conditions.isKillAllBossWin = true;
+        conditions.isMainPlayerDeadLose = false;
+        conditions.isAllPlayerDeadLose = true;
+        Team("Team", 1, Camp.Player, battle.PlayerAttributeList.Count, -0.6f, -0.3f);
+        Team("OpponentTeam", 2, Camp.Enemy, battle.EnemyAttributeList.Count, 0.6f, 0.3f);
+        ActorAIOverrideConfig ai = Add<ActorAIOverrideConfig>(Root("ActorAIOverrideConfig"));
+        ai.playerAiType = ActorAIType.Normal;
+        ai.bossAiType = ActorAIType.Normal;
+    }
+
+    /// <summary>A team's spawner group: a spawner for each of its `count` fighters, the first at x, each next `step` further.</summary>
+    static void Team(string name, int id, Camp camp, int count, float x, float step)
+    {
+        GameObject groupGo = Root(name);
+        SpawnerGroup group = Add<SpawnerGroup>(groupGo);
+        group.id = id;
+        group.spawnType = SpawnerGroup.AutoSpawnType.SpawnOnLevelStart;
+        for (int i = 0; i < count; i++)
+        {
+            GameObject spawnerGo = Child(groupGo, "Spawner" + (i + 1));
+            spawnerGo.transform.position = new Vector3(x + step * i, 0f, 0f);
+            Spawner spawner = Add<Spawner>(spawnerGo);
+            spawner.camp = camp;
+            spawner.spawnByIndex = true;
+            spawner.spawnType = Spawner.SpawnType.PVP3;
+            spawner.isFacingRight = camp == Camp.Player;
+            ActorMiscType misc = camp == Camp.Player ? (i == 0 ? ActorMiscType.MainPlayer : ActorMiscType.Player)
+                : (i == count - 1 ? ActorMiscType.FinalBoss : ActorMiscType.Boss);
+            spawner.spawnList = new[] { new Spawner.Spawn { id = i, miscType = misc } };
         }
     }
 
