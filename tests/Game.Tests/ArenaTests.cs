@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Sample;
 
@@ -52,18 +54,72 @@ public class ArenaTests
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
 
             // The team of three chosen in the character selection (Ichiro picked, Hana and Goro added) fights the opponent's
-            // team in level 1-2's scene: the server's win shows the ranks and the victory reward, and the way back is the arena.
+            // team in level 1-2's scene, all six at once with the characters' AI: the server's win shows the ranks and the
+            // victory reward, and the way back is the arena.
             Hands.Tap("BtnClose");
             Assert.True(Program.RunUntil(() => Hands.Tap("Opponent1"), 100));
             Assert.True(Shows("panel MulitipleBattlePanel"));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
+            TeamFight("Sho", "Goro Hana Ichiro", "Hana Kaito Rin", "scene: ArenaResult");
             Assert.Contains("request ReqStartArenaMessage", log.ToString());
-            Strike("scene: ArenaResult");
             Assert.True(Shows("label LastRank: Rank 120\n  label Rank: Rank 80\n  label RankUp: \n  label Count: x500\n"));
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
             Tap("BtnReturn", "panel ArenaPanel");
         });
+    }
+
+    [Fact]
+    public void ATeamFightGoesOnWhenTheMainFighterFallsAndIsLostOnceTheWholeTeamHas()
+    {
+        // The sample's arena, but Ichiro, the team's first (the main player), comes in with 1 HP, Hana and Goro with 6000,
+        // and the opponents are strong.
+        string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));
+        int fighter = 0;
+        replies = Regex.Replace(replies, @"(?<=ReqStartArenaMessage ResPlayerFightAttributeMessage .*)""Hp"":1000,""MaxHp"":1000",
+            m => fighter++ == 0 ? "\"Hp\":1,\"MaxHp\":1000" : "\"Hp\":6000,\"MaxHp\":6000");
+        replies = Regex.Replace(replies, @"(ReqStartArenaMessage ResEnemyFightAttributeMessage .*)", m => m.Value.Replace("\"Atk\":60", "\"Atk\":600").Replace("\"Hp\":300,\"MaxHp\":300", "\"Hp\":20000,\"MaxHp\":20000"));
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, replies);
+        ServerLog log = new ServerLog();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), file, string.Empty, log);
+        server.Start(0, 0);
+        File.Delete(file);
+        try
+        {
+            BootToCity(server);
+            ToLevel10();
+            Hands.Tap("Arena");
+            Assert.True(Shows("panel RewardPanel"));
+            Hands.Tap("BtnOk");
+            Tap("Opponent1", "label Tips: No attempts left today. Buy one for 50 souls?\n");
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label Attempts: Attempts: 1/5\n"));
+            Tap("Opponent1", "panel MulitipleBattlePanel");
+            ChooseTeamOfThree();
+            Hands.Tap("BtnFight");
+
+            // Ichiro falls first: the fight goes on with the two left (past the time a lost fight takes to end); it is lost once
+            // they have fallen too.
+            Assert.True(Program.RunUntil(() => LevelManager.Instance.PlayerList.Count == 3, 3000));
+            Assert.True(Program.RunUntil(() => Fallen("Ichiro"), 3000));
+            Program.RunUntil(() => false, 150);
+            Assert.False(Fallen("Hana") && Fallen("Goro"));
+            Assert.DoesNotContain("scene: ArenaResult", Hands.Screen());
+            Assert.Contains("scene: SelfTeam", Hands.Screen());
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("scene: ArenaResult"), 3000));
+            Assert.True(Fallen("Hana") && Fallen("Goro"));
+            Assert.DoesNotContain("label Rank: Rank 80", Hands.Screen());
+            Assert.Contains("request ReqEndBattleMessage", log.ToString());
+            Tap("BtnReturn", "panel ArenaPanel");
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>The player's fighter of that character is down (dead, or gone from the field).</summary>
+    static bool Fallen(string character)
+    {
+        ActorBasicState actor = LevelManager.Instance.PlayerList.Find(a => a.name.StartsWith(character + "("));
+        return actor == null || !actor.IsAlive;
     }
 }

@@ -22,12 +22,13 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The search finds Kenji (after the wall's animation); the fight's preparation has the team of the round's types
-            // (Ichiro and Goro attack, Hana defence; Rin and Kaito are neither), whose fight against his team is won: the win's reward.
+            // (Ichiro and Goro attack, Hana defence; Rin and Kaito are neither), whose fight against his team (both teams at once,
+            // with the characters' AI) is won: the win's reward.
             Assert.True(Program.RunUntil(() => Hands.Tap("BtnSearch"), 100));
             Assert.True(Shows("label Name: Kenji (GameServer 2)\n  label Power: Power 1140\n"));
             Tap("BtnFight", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
             Hands.Tap("BtnFight");
-            Strike("scene: ChallengeResult");
+            TeamFight("Kenji", "Goro Hana Ichiro", "Goro Hana Kaito", "scene: ChallengeResult");
             Assert.Contains("request ReqStartLimitArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Count: x100\n  button OK\n"));
             Tap("OK", "label Wins: Wins: 1\n");
@@ -62,11 +63,11 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
-            // strikes its three down and wins: the result shows the match's tally, and OK goes back to the top arena.
+            // all six at once with the characters' AI, and wins: the result shows the match's tally, and OK goes back.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            Strike("scene: ChallengeResult");
+            TeamFight("Sora", "Goro Hana Ichiro", "Goro Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Result: This match: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");
@@ -103,11 +104,11 @@ public class PvpTests
             Hands.Tap("BtnClose");
 
             // The team of three chosen in the character selection (Ichiro, Hana, Goro) fights team 3 in level 1-2's scene,
-            // strikes its three down and wins: the result shows the match's tally, and OK goes back to the warriors.
+            // all six at once with the characters' AI, and wins: the result shows the match's tally, and OK goes back.
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            Strike("scene: ChallengeResult");
+            TeamFight("Kaede", "Goro Hana Ichiro", "Hana Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());
             Assert.True(Shows("label Result: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");

@@ -91,6 +91,26 @@ public static class Sample
         Assert.True(Hands.Screen().Contains(shows), shows);
     }
 
+    /// <summary>A fight of teams, watched: the team HUD shows the player's team and the opponent's, and both teams' fighters
+    /// (named as the screen names them, in order of name) are on the field at once, fought by the characters' AI with no
+    /// joystick; runs, hands off, until the screen shows the text (the fight's result).</summary>
+    public static void TeamFight(string opponent, string team, string opponents, string shows)
+    {
+        Assert.True(Shows("scene: SelfTeam\n  label Name: Hero's team\n"));
+        Assert.Contains("scene: EnemyTeam\n  label Name: " + opponent + "'s team\n", Hands.Screen());
+        Assert.True(Program.RunUntil(() => Side(LevelManager.Instance.PlayerList) == team && Side(LevelManager.Instance.EnemyList) == opponents, 300),
+            Side(LevelManager.Instance.PlayerList) + " | " + Side(LevelManager.Instance.EnemyList));
+        Assert.DoesNotContain("panel BattleMainHudPanel", Hands.Screen());
+        Assert.True(Program.RunUntil(() => Hands.Screen().Contains(shows), 3000), shows);
+    }
+
+    static string Side(System.Collections.Generic.List<ActorBasicState> side)
+    {
+        System.Collections.Generic.List<string> names = side.ConvertAll(actor => Regex.Replace(actor.name, @"\(Clone\)\d*$", ""));
+        names.Sort(System.StringComparer.Ordinal);
+        return string.Join(" ", names);
+    }
+
     /// <summary>Taps the object and runs the game until the screen shows the text; returns the screen.</summary>
     public static string Tap(string name, string shows)
     {
