@@ -17,7 +17,7 @@ public class CrushTests
             // 30 points are short of the first good's 50: refused before any request.
             // The exchange lists the three goods (the third a row the list adds).
             Tap("BtnScore", "label Times: 0/2\n  label Price: 100\n");
-            Tap("Row0/Exchange", "label Tips: Not enough million points.");
+            Tap("Row0/Exchange", "label Tips: Not enough points.");
             Assert.True(Hands.Tap("YesButton"));
             Assert.True(Hands.Tap("Score/BtnBack"));
 

@@ -78,7 +78,7 @@ public class SpecialShopTests
             Assert.True(Hands.Tap("Item(Clone)"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Golden statue x1"), 100));
             Assert.True(Hands.Tap("BtnBuy"));
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough million points."), 100));
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough points."), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqExchangeMillionItemMessage"));
 
             Assert.True(Hands.Tap("YesButton"));
