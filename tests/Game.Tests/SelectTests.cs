@@ -87,8 +87,9 @@ public class SelectTests
             Assert.True(Shows("actor Slime001 "));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button Again\n  button Home\n  button SelectLevel\n"), 3000));
             Hands.Tap("Again");
-            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("actor Slime001 "), 3000));
-            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqDestinyFightMessage").Count);
+            // The lost fight's shade still shows until the level loads again: wait for the second fight's request as the server logs it.
+            Assert.True(Program.RunUntil(() => System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqDestinyFightMessage").Count == 2
+                && Hands.Screen().Contains("actor Slime001 "), 3000));
             Strike("label Win: Victory\n");
             Tap("OK", "label Name: Goro");
         });
