@@ -571,12 +571,17 @@ public static class Program
         return zone;
     }
 
-    /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 3 shows "Level101Story" as the level starts,
+    /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 1 shows "Level101Story" as the level starts,
     /// its condition heard before this object's trigger): the dialogue before the fight (at the level's start) and after it (at
     /// its end); the first one over, the guide's hint to run right and its prompt open, with the guide's voice, and close when
-    /// the player runs right; the guide's skip closes them.</summary>
+    /// the player runs right; the guide's skip closes them. The level preloads the guide's voices (a new player plays it
+    /// before the city, whose preload has them too).</summary>
     static void LevelStory()
     {
+        LevelPreload preload = Add<LevelPreload>(Root("LevelPreload"));
+        preload.preloadPrefabList = new TagNamePair[0];
+        preload.preloadVoiceList = new int[0];
+        preload.preloadGuideVoice = 1;
         GameObject go = Root("Level101Story");
         ConversationPlayer before = Add<ConversationPlayer>(go);
         before.conversationId = 2;
