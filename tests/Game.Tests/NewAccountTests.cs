@@ -5,7 +5,7 @@ using Xunit;
 public class NewAccountTests
 {
     [Fact]
-    public void NewAccountCreatesItsCharacterAndEntersTheCity()
+    public void NewAccountCreatesItsCharacterPlaysTheFirstLevelAndEntersTheCity()
     {
         // No account file: every account is new; the start's sample replies push the player at GameStart.
         StringWriter log = new ServerLog();
@@ -20,7 +20,14 @@ public class NewAccountTests
             Assert.True(Program.RunUntil(() => LoginManager._instance.State == LoginState.CreatingPlayer, 100));
             string name = Object.FindObjectOfType<CreateCharacterPanel>().nameInput.value;
 
-            Assert.True(Program.RunUntil(() => Program.CityShown, 20000));
+            // The game's own start: the new player (no level cleared) plays level 1-1 first, its story's dialogue showing.
+            Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Text: Slimes are blocking the road ahead.\n"), 3000));
+            Assert.False(Program.CityShown);
+            // The dialogue tapped through, the level left through the pause: the user taps Home at its result, and the city shows.
+            Assert.True(Program.RunUntil(() => { Hands.Tap("Conversation"); return Hands.Tap("Pause"); }, 600));
+            Sample.Tap("Exit", "button YesButton");
+            Hands.Tap("YesButton");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 3000));
             Program.RunUntil(() => false, 2);
             lock (log) Assert.Contains("request ReqCreatePlayerMessage\n", log.ToString().Replace("\r", ""));
             Assert.Contains("label Name: " + name + "\n", Hands.Screen());
