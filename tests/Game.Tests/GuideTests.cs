@@ -21,6 +21,9 @@ public class GuideTests
         {
             // The speaker and the line; a tap shows the next line, the last tap ends the dialogue.
             Assert.True(Shows("scene: Conversation\n  label Name: Ichiro\n  label Text: Slimes are blocking the road ahead.\n"));
+            // While it shows, the level's actors hold: the slime come at the level's start neither runs nor strikes.
+            Program.RunUntil(() => false, 150);
+            Assert.Contains("actor Ichiro001 x=0.00 y=0.00 hp 1000/1000 Idle\nactor Slime001 x=3.00 y=0.00 hp 300/300 Idle\n", Hands.Screen());
             Hands.Tap("Conversation");
             Assert.True(Shows("label Name: Elder\n  label Text: Clear them out and the road is yours.\n"));
             Hands.Tap("Conversation");
