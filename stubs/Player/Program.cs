@@ -144,7 +144,10 @@ public static class Program
             Console.WriteLine("[Player] frame " + Hands.Frame + ": creating the character named '" + create.nameInput.value + "'");
             Hands.Tap("CreateCharacterButton");
         }
-        // A new player: the game starts him in the first level; once its result shows, the user goes home to the city.
+        // A new player: the game starts him in the first level; the user taps through its dialogues (a line a second) and,
+        // once its result shows, goes home to the city.
+        if (s_logIn && s_createWait > 0 && !s_home && Hands.Frame % 30 == 0 && Hands.Screen().Contains("scene: Conversation\n"))
+            Hands.Tap("Conversation");
         if (s_logIn && s_createWait > 0 && !s_home && UIManager._instance != null && UIManager._instance.IsPanelOpend(PanelType.SettlementPanel)
             && Hands.Tap("Home"))
         {
