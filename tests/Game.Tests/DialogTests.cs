@@ -49,7 +49,10 @@ public class DialogTests
             Program.RunUntil(() => false, 5);
             Assert.DoesNotContain("panel ItemTipPanel", Hands.Screen());
             Hands.Tap("BtnAddTicket");
-            Tap("Link", "panel LevelPanel");
+            // The open level's link goes straight to the battle gate: its chapter with its levels, the city's main panel closed.
+            screen = Tap("Link", "panel LevelPanel: LevelPanel(Clone)\n  label ChapterName: Chapter 1   The Outskirts\n  button LevelItem(Clone)\n  label Name: Level 1-1\n");
+            Assert.Contains("label Name: Level 1-2\n", screen);
+            Assert.DoesNotContain("panel MainPanel", screen);
             // The input mask holds the taps while the city pans home, and goes once it is there.
             Hands.Tap("Home");
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel InputMaskPanel: InputMaskPanel(Clone)\n"), 5));
