@@ -30,7 +30,7 @@ public class SystemUnlockMgr : GameSystem
             return;
         }
 
-        // Challenge and Share are unlocked at every init start, with no level check.
+        // Challenge, Share and the special play menu are unlocked at every init start, with no level check.
         UpdateSystemUnlockState(SystemType.Challenge, true);
         UpdateSystemUnlockState(SystemType.Share, true);
         UpdateSystemUnlockState((SystemType)TargetSystemType.SpecialPlay, true);
