@@ -59,7 +59,7 @@ public class ResonanceTests
             Tap("YesButton", "label Attempts: Attempts: 1/5");
             Tap("Opponent1", "button EnemySupport");
             Tap("EnemySupport", "panel CharacterSupportSkillPanel: CharacterSupportSkillPanel(Clone)\n  button Background\n  label Name: Ichiro\n"
-                + "  label Level: Lv.14\n  label Power: Power 420\n");
+                + "  label Level: Lv.14\n  label Power: Power 420\n  label Assist: When this fighter enters the fight, every enemy burns for a short time.\n");
             Hands.Tap("Background");
             // The player's two selected resonances against the opponent's none; the change opens the selection.
             Tap("SelfResonance", "panel SoulResonanceComparePanel: SoulResonanceComparePanel(Clone)\n  label Name: Stone Bond\n  label Level: Lv.1\n"
