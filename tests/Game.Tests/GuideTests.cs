@@ -6,7 +6,7 @@ using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
-// Jobs B06 (tutorials), B07 (story dialogue) and A11's voices: a new player (an account the account file lacks, whose
+// Jobs B06 (tutorials), B07 (story dialogue) and A11's voices and hit sounds: a new player (an account the account file lacks, whose
 // server push after the creation lists no finished guide step) logs in and rolls his name by the test's hands; the game
 // starts him in level 1-1 (its story and its run guide), then the city (its welcome and mailbox guide); `test` has done
 // the guides.
@@ -92,6 +92,14 @@ public class GuideTests
             PlaylistController guide = PlaylistController.InstanceByName("GuideVoicePlaylistController");
             Assert.Equal("Guide voice playlist", guide.PlaylistName);
             Assert.Equal(new[] { "voice_guide_run" }, guide.Played);
+            // A hit sounds in the battle's group as the hit sound rows name it by the attack's weapon and strength and the
+            // sufferer's armour, a variation of the group: the slime's bare strike on the character, his sword on the slime.
+            MasterAudioGroup battleFx = MasterAudio.GrabGroup("BattleFx");
+            Assert.True(Program.RunUntil(() => battleFx.Played.Contains("hit_unarmed_tap_flesh"), 600));
+            Assert.True(Hands.Press("Attack"));
+            Assert.True(Program.RunUntil(() => battleFx.Played.Contains("hit_sword_tap_flesh"), 300));
+            Assert.True(Hands.Release("Attack"));
+            Assert.All(battleFx.Played, sound => Assert.NotNull(battleFx.transform.Find(sound)));
             LeaveTheFirstLevel();
             // In the city the welcome dialogue's voice, then the mailbox guide's.
             Assert.True(Program.RunUntil(() => Hands.Tap("Conversation") && UIManager._instance.IsPanelOpend(PanelType.ForceGuidePanel), 600));
