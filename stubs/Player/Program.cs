@@ -630,7 +630,7 @@ public static class Program
     /// <summary>Level 1-1's story, shown while the guide's step shows it (GuideConfig step 1 shows "Level101Story" as the level starts,
     /// its condition heard before this object's trigger): the dialogue before the fight (at the level's start) and after it (at
     /// its end); the first one over, the guide's hint to run right and its prompt open, with the guide's voice, and close when
-    /// the player runs right; the guide's skip closes them. The level preloads the guide's voices (a new player plays it
+    /// the player runs right (the run's trigger, enabled as they open: the player spawns after the level's start); the guide's skip closes them. The level preloads the guide's voices (a new player plays it
     /// before the city, whose preload has them too).</summary>
     static void LevelStory()
     {
@@ -660,6 +660,8 @@ public static class Program
         run.actionType = PlayerActionType.Run;
         run.moveDirection = MoveDirection.Right;
         run.PlayerActionEvent = new List<EventDelegate> { new EventDelegate(hint.Close), new EventDelegate(prompt.Close) };
+        run.enabled = false;
+        before.onFinished.Add(new EventDelegate(run.Enable));
         SkipGuideAction skip = Add<SkipGuideAction>(go);
         skip.needClosePanelList = new PanelType[0];
         skip.showComponentList = new string[0];

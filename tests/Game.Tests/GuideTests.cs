@@ -28,6 +28,12 @@ public class GuideTests
             Assert.True(Shows("label Name: Elder\n  label Text: Clear them out and the road is yours.\n"));
             Hands.Tap("Conversation");
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("scene: Conversation"), 100));
+            // B06: the run hint and its prompt open; the pad held right runs the character right, which closes them.
+            Assert.True(Program.RunUntil(() => UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel), 30));
+            Assert.True(Hands.Press("Move", new Vector3(30f, 0f, 0f)));
+            Assert.True(Program.RunUntil(() => !UIManager._instance.IsPanelOpend(PanelType.FightGuidePanel), 30));
+            Assert.False(UIManager._instance.IsPanelOpend(PanelType.GuidePromptPanel));
+            Hands.Release("Move");
             LeaveTheFirstLevel();
             // In the city the level's step is saved, then the welcome dialogue plays line by line, and its step is saved.
             Assert.True(Shows("scene: Conversation\n  label Name: Elder\n  label Text: Welcome to the city, young master!\n"));
