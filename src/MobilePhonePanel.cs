@@ -192,9 +192,11 @@ public class MobilePhonePanel : MonoBehaviour
 		if (!_openClosePanel.IsOpened)
 			return;
 
-		Singleton<AlertMgr>.Instance.OpenSimpleTips(LanUtil.GetLanStr(5631));
+		// The panel is exclusive: its close opens the city's main panel again, which closes the main group's panels, so the
+		// tip opens after it.
+		MainSceneUIManager.Instance.ClosePanel(PanelType.MobilePhonePanel);
 
-		_openClosePanel.ClosePanel();
+		Singleton<AlertMgr>.Instance.OpenSimpleTips(LanUtil.GetLanStr(5631));
 	}
 
 	void OnVerifyResult(MobilePhoneMgr.VerifyResult result)

@@ -27,10 +27,12 @@ public class ShareTests
     }
 
     [Fact]
-    public void A08_ThePlatformsBindingOnOpensThePhoneBindingWhichRefusesABadNumber()
+    public void A08_ThePlatformsBindingOnOpensThePhoneBindingWhichRefusesABadNumberAndBindsBackToTheCity()
     {
-        // The platform's service answers that the binding is on (code 0), as the platform would.
-        using (HttpListener platform = PlatformService("{\"code\":0}"))
+        // The platform's services answer as the platform would: the binding is on (code 0), the code is sent and the phone
+        // registered (code 1), and the game's binding is done (code 1).
+        using (HttpListener platform = PlatformService(path => path.EndsWith("isReg") ? "{\"code\":0}" : path.EndsWith("reg") ? "{\"code\":1}"
+            : "{\"status\":\"1\",\"code\":\"1\",\"info\":\"\",\"uId\":\"u1\"}"))
             Run((server, log) =>
             {
                 Assert.True(Program.RunUntil(() => s_platformAnswers > 0, 3000));
@@ -44,13 +46,25 @@ public class ShareTests
                 Hands.Tap("YesButton");
                 Hands.Tap("BtnClose");
                 Assert.True(Program.RunUntil(Hands.CityShown, 100));
+                // Opened again, a good number gets its code; the code sent, the phone is bound (the server is told), and the
+                // city's main panel comes back.
+                Tap("MobilePhone", "panel MobilePhonePanel");
+                Hands.Type("Phone", "13812345678");
+                Hands.Tap("BtnVerify");
+                Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnCommit\n"), 300));
+                Hands.Type("Code", "123456");
+                Hands.Tap("BtnCommit");
+                Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqPhoneRegSuccessMessage"), 300));
+                Assert.True(Shows("label Tips: Your phone is bound. The reward is on its way.\n"));
+                Assert.True(Program.RunUntil(Hands.CityShown, 100));
+                Assert.DoesNotContain("button MobilePhone\n", Hands.Screen());
             });
     }
 
     static int s_platformAnswers, s_platformPort;
 
-    /// <summary>Answers the platform's requests (its host, sent here) with the answer.</summary>
-    static HttpListener PlatformService(string answer)
+    /// <summary>Answers the platform's requests (its hosts, sent here) with the answer to each path.</summary>
+    static HttpListener PlatformService(System.Func<string, string> answer)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -66,7 +80,7 @@ public class ShareTests
                 while (true)
                 {
                     HttpListenerContext context = listener.GetContext();
-                    byte[] body = Encoding.UTF8.GetBytes(answer);
+                    byte[] body = Encoding.UTF8.GetBytes(answer(context.Request.Url.AbsolutePath));
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                     Interlocked.Increment(ref s_platformAnswers);
@@ -77,6 +91,7 @@ public class ShareTests
         }) { IsBackground = true }.Start();
 #pragma warning disable SYSLIB0014
         WebRequest.RegisterPrefix("http://mg-api.example/", new ToPlatformService());
+        WebRequest.RegisterPrefix("http://sdk-api.example/", new ToPlatformService());
 #pragma warning restore SYSLIB0014
         return listener;
     }
