@@ -230,9 +230,10 @@ public class RoleSchemaMgr : GameSystem
         for (int i = 0, i_max = _roleSchemaDataList.Count; i < i_max; i++)
         {
             RoleSchemaData data_ = _roleSchemaDataList[i];
-            // This is the shared instance owned by the data object, so MultiplyBy changes the
-            // stored attributes in place and repeated calls compound the multiplier.
-            CharacterAttributesMin tmpAttributes = data_.CurAttributes;
+            // A copy of the data object's attributes takes the multiplier, so the stored ones stay
+            // as they are and each call gives the same totals.
+            CharacterAttributesMin tmpAttributes = new CharacterAttributesMin();
+            tmpAttributes.Set(data_.CurAttributes);
             switch ((CharacterGradeType)Enum.ToObject(typeof(CharacterGradeType), data_.CharacterConfig.RoleGrade))
             {
                 case CharacterGradeType.C:

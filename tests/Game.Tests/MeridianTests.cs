@@ -35,12 +35,18 @@ public class MeridianTests
             // Ichiro's grade is SSR (the grade's total 1): its bonus of 1.2 raises the plan's attack.
             Assert.Contains("label SSR: 1\n  label Atk: 24\n", screen);
             Tap("YesButton", "label Hint: Can train");
+            // Each read gives the same totals: the SSR and All tabs, the panel closed and opened again.
+            Assert.Contains("label SSR: 1\n  label Atk: 24\n", Tap("BtnSSR", "label Hint: Can train"));
+            Assert.Contains("label SSR: 1\n  label Atk: 24\n", Tap("BtnAll", "label Hint: Can train"));
+            Tap("BtnClose", "panel MainPanel");
+            Assert.Contains("label SSR: 1\n  label Atk: 24\n", Tap("RoleSchema", "label Hint: Can train"));
 
             screen = Tap("Role0", "label Contacts: 2/2");
-            Assert.Contains("label Atk: Attack +24\n  button BtnTrain\n", screen);
+            Assert.Contains("label Atk: Attack +20\n  button BtnTrain\n", screen);
             screen = Tap("BtnTrain", "label Tips: A new portrait is unlocked.");
             Assert.Contains("label Contacts: 1/2\n", screen);
-            Assert.Contains("label Atk: Attack +29\n  label Hp: HP +144\n", screen);
+            Assert.Contains("label SSR: 1\n  label Atk: 29\n  label Def: 0\n  label Hp: 144\n", screen);
+            Assert.Contains("label Atk: Attack +24\n  label Hp: HP +120\n", screen);
             Assert.Contains("panel RewardPanel", screen);
             Tap("YesButton", "button BtnOk");
             Tap("BtnOk", "label Hint: Can train");
