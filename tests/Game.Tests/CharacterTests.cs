@@ -15,14 +15,23 @@ public class CharacterTests
             string screen = Tap("Character", "label Name: Ichiro Lv.5");
             // HP 1050 and the soul skeleton's 200 (C09)
             Assert.Contains("label Hp: HP 1250", screen);
+            // Each stage's skills: stage 1 has his slot 1's, stage 2 (the next) those of slots 1 to 3; an icon previews its skill.
+            Assert.Contains("label Stage: Stage 1\n  label Growth: Growth x0.01\n  button SkillIcon0\n  label Stage: Stage 2\n  label Growth: Growth x0.02\n  button SkillIcon0\n  button SkillIcon1\n  button SkillIcon2\n", screen);
+            Tap("SkillIcon1", "label Name: Rising Slash (stage 2)\n");
+            Assert.True(Hands.Tap("BtnNext"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
 
             screen = Tap("BtnRankUp", "panel StageUpAttributePanel");
             Assert.Contains("request ReqCharacterStageUpMessage", log.ToString());
             Assert.Contains("label CurStage: Stage 2", screen);
             Assert.Contains("label CurHp: HP 1300", screen);
 
+            // The stage-up's skills previewed (SkillTests steps through them), then the panel again.
+            Tap("Attributes", "panel SkillPreviewPanel");
+            Assert.True(Hands.Tap("BtnNext") && Hands.Tap("BtnNext"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
+
             // Stage 2 needs 5 of item 3001; the player has 2.
-            Tap("Attributes", "label Hp: HP 1300");
             Tap("BtnRankUp", "label Tips: Not enough materials to raise the stage.");
             Tap("YesButton", "label Name: Ichiro Lv.5");
 

@@ -173,7 +173,7 @@ public class CombatTests
     }
 
     // From the city through the battle gate to level 1-1, started (its goal is its enemies), to its enemy's spawn.
-    static ActorBasicState ToEnemy()
+    internal static ActorBasicState ToEnemy()
     {
         Hands.Tap("LevelChapter");
         Assert.True(Shows("label Num: Chapter 1\n"));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -8,13 +9,16 @@ using static Sample;
 public class SkillTests
 {
     [Fact]
-    public void SkillPreviewPlaysItsSkillAgainUntilClosedSkillPointsAreBoughtToTheCapAndASkillShowsItsTip()
+    public void SkillPreviewPlaysEachSkillAgainUntilNextSkillPointsAreBoughtToTheCapASkillShowsItsTipAndSkill2CastsInAFight()
     {
         Run((server, log) =>
         {
             Tap("Character", "label Name: Ichiro Lv.5");
-            Tap("Grid/4", "label Name: Whirlwind");
-            string screen = Tap("BtnPreview", "panel SkillPreviewPanel");
+            // Kaito's skills, a row each (slots 1 to 3).
+            string screen = Tap("Grid/4", "label Name: Whirlwind");
+            Assert.Contains("label Name: Whirlwind\n  label Info: Spins, striking all around.\n  button BtnPreview\n  label Name: Piercing Thrust\n", screen);
+            Assert.Contains("button BtnPreview\n  label Name: Spear Rain\n", screen);
+            screen = Tap("BtnPreview", "panel SkillPreviewPanel");
             Assert.Contains("label Name: Whirlwind (stage 1)\n  label Desc: Spins, striking all around.\n  label Cd: Cooldown 8s\n  label Mp: Energy 20\n", screen);
             // Kaito's actor loads (the loading screen closes) and spawns to play the skill: his control FSM casts it and plays
             // its animator state to its end; a second later the preview plays it again.
@@ -27,12 +31,26 @@ public class SkillTests
             Assert.True(Program.RunUntil(() => kaito.CurSkillId == 30101, 30));
             Assert.True(Program.RunUntil(() => played == 1 && kaito.CurSkillId == 0, 60));
             Assert.True(Program.RunUntil(() => kaito.CurSkillId == 30101, 60));
-            // Past its only skill the preview closes, back on the character panel, and the actor leaves.
+            // Past the row's one skill the preview closes, back on the character panel, and the actor leaves.
             Assert.True(Hands.Tap("BtnNext"));
             Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
             Assert.True(Program.RunUntil(() => !kaito.gameObject.activeSelf, 30));
 
+            // Ichiro's stage-up brings his skills of slots 2 and 3: its preview plays the first in its animator state
+            // (Skill 2), BtnNext the second (Skill 3), and past the last it closes.
             Tap("Grid/0", "label Name: Ichiro Lv.5");
+            Tap("BtnRankUp", "panel StageUpAttributePanel");
+            Tap("Attributes", "label Name: Rising Slash (stage 2)\n  label Desc: Cuts upward through the enemies in front.\n  label Cd: Cooldown 10s\n  label Mp: Energy 30\n");
+            Assert.True(Program.RunUntil(() => Object.FindObjectOfType<ActorAttackState>() != null, 3000));
+            ActorAttackState ichiro = Object.FindObjectOfType<ActorAttackState>();
+            Assert.StartsWith("Ichiro(Clone)", ichiro.name);
+            Animator animator = ichiro.GetComponent<Animator>();
+            Assert.True(Program.RunUntil(() => ichiro.CurSkillId == 10202 && animator.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Skill Attack.Skill 2"), 60));
+            Tap("BtnNext", "label Name: Blade Storm (stage 2)");
+            Assert.True(Program.RunUntil(() => ichiro.CurSkillId == 10302 && animator.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Skill Attack.Skill 3"), 120));
+            Assert.True(Hands.Tap("BtnNext"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel SkillPreviewPanel"), 100));
+
             Tap("SoulAbilityToggle", "label Count: Skill points 1/10");
             Tap("BtnAddPoint", "label Notice: Skill points: 1. Buy 5 for 50 souls?");
             Tap("BtnOk", "label Count: Skill points 6/10");
@@ -45,6 +63,17 @@ public class SkillTests
             Tap("BtnEquipUpgrade", "label Name: Unlocks Iron Will");
             screen = Tap("Skill", "panel SimpleSkillTipsPanel");
             Assert.Contains("label Name: Iron Will\n  label Desc: Raises the defense.\n", screen);
+
+            // In level 1-1's fight the HUD's Skill2 casts his slot-2 skill: its 30 energy spent, it strikes the slime.
+            Tap("BtnMain", "button LevelChapter");
+            ActorBasicState enemy = CombatTests.ToEnemy();
+            List<string> hits = new List<string>();
+            enemy.Attack.OnHurtEvent += () => hits.Add(enemy.Attack.AttackBlock.name);
+            Assert.True(Shows("button Skill3\n"));
+            Assert.True(Program.RunUntil(() => enemy.transform.position.x < 2f, 60));
+            Assert.True(Hands.Tap("Skill2"));
+            Assert.True(Program.RunUntil(() => hits.Contains("skill2"), 90));
+            Assert.Contains("label Value: 70/100\n", Hands.Screen());
         });
     }
 
