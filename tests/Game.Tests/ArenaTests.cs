@@ -54,14 +54,14 @@ public class ArenaTests
             Assert.True(Shows("label Rank: No. 1\n  label Name: Zed VIP3\n  label Guild: Guild: Dawn\n  label Power: Power 2750\n  label RewardSoul: 60\n"));
 
             // The team of three chosen in the character selection (Ichiro picked, Hana and Goro added) fights the opponent's
-            // team in level 1-2's scene, all six at once with the characters' AI: the server's win shows the ranks and the
-            // victory reward, and the way back is the arena.
+            // team (Sho's one, Kaito) in level 1-2's scene, all at once with the characters' AI: the server's win shows the
+            // ranks and the victory reward, and the way back is the arena.
             Hands.Tap("BtnClose");
             Assert.True(Program.RunUntil(() => Hands.Tap("Opponent1"), 100));
             Assert.True(Shows("panel MulitipleBattlePanel"));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            TeamFight("Sho", "Goro Hana Ichiro", "Hana Kaito Rin", "scene: ArenaResult");
+            TeamFight("Sho", "Goro Hana Ichiro", "Kaito", "scene: ArenaResult");
             Assert.Contains("request ReqStartArenaMessage", log.ToString());
             Assert.True(Shows("label LastRank: Rank 120\n  label Rank: Rank 80\n  label RankUp: \n  label Count: x500\n"));
             Assert.Contains("request ReqEndBattleMessage", log.ToString());

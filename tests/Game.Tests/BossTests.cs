@@ -116,9 +116,9 @@ public class BossTests
             Tap("Opponents/1", "label Name: Yui's team Lv.11\n");
             Assert.True(Hands.Tap("BtnFight"));
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqStartGangBattleMessage"), 300));
-            // The registered team and Yui's (the server's fight attributes) fight in the guild battle's level, all six at once
-            // with the characters' AI, and Yui's is beaten: the win's reward (gangBattleSetting), and OK goes back.
-            TeamFight("Yui", "Goro Hana Ichiro", "Hana Ichiro Kaito", "scene: ChallengeResult");
+            // The registered team and Yui's (her Ichiro; the server's fight attributes) fight in the guild battle's level, all
+            // at once with the characters' AI, and Yui's is beaten: the win's reward (gangBattleSetting), and OK goes back.
+            TeamFight("Yui", "Goro Hana Ichiro", "Ichiro", "scene: ChallengeResult");
             Assert.True(Shows("label Count: x500\n"));
             Tap("OK", "panel GangBattleFightingPanel");
 

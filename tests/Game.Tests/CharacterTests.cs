@@ -29,6 +29,9 @@ public class CharacterTests
             // Hana's own stages, from her stage 0 (the stage rows of characters 3 to 5).
             screen = Tap("Grid/1", "label Name: Hana Lv.5");
             Assert.Contains("label Stage: Stage 0\n  label Growth: Growth x0\n  label Stage: Stage 1\n", screen);
+            // Her stage-up raises her own stage.
+            Tap("BtnRankUp", "label PreStage: Stage 0\n  label CurStage: Stage 1\n");
+            Hands.Tap("Attributes");
 
             screen = Tap("Grid/4", "label Name: Kaito Lv.5");
             Assert.Contains("label Count: 3/10", screen);

@@ -27,7 +27,7 @@ public class EventTests
             Assert.True(Sample.Shows("label Tips: Spend 50 souls on this exchange?\n"));
             Hands.Tap("YesButton");
             Assert.True(Program.RunUntil(() => Regex.Matches(log.ToString(), "request ReqCampRewardMessage").Count == 2, 300));
-            Assert.True(Sample.Shows("panel RewardPanel"));
+            Assert.True(Sample.Shows("panel RewardPanel: RewardPanel(Clone)\n  button 2\n  label Count: x8000\n"));
 
             Hands.Tap("BtnOk");
             Hands.Tap("Tab2");

@@ -28,7 +28,7 @@ public class PvpTests
             Assert.True(Shows("label Name: Kenji (GameServer 2)\n  label Power: Power 1140\n"));
             Tap("BtnFight", "label Fighter1: Ichiro\n  label Fighter2: Hana\n  label Fighter3: Goro\n");
             Hands.Tap("BtnFight");
-            TeamFight("Kenji", "Goro Hana Ichiro", "Goro Hana Kaito", "scene: ChallengeResult");
+            TeamFight("Kenji", "Goro Hana Ichiro", "Ichiro Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartLimitArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Count: x100\n  button OK\n"));
             Tap("OK", "label Wins: Wins: 1\n");
@@ -67,7 +67,7 @@ public class PvpTests
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            TeamFight("Sora", "Goro Hana Ichiro", "Goro Kaito Rin", "scene: ChallengeResult");
+            TeamFight("Sora", "Goro Hana Ichiro", "Ichiro Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartTopArenaBattleMessage", log.ToString());
             Assert.True(Shows("label Result: This match: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");
@@ -108,7 +108,7 @@ public class PvpTests
             Assert.True(Program.RunUntil(() => Hands.Tap("Team3"), 100));
             ChooseTeamOfThree();
             Hands.Tap("BtnFight");
-            TeamFight("Kaede", "Goro Hana Ichiro", "Hana Kaito Rin", "scene: ChallengeResult");
+            TeamFight("Kaede", "Goro Hana Ichiro", "Ichiro Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartPeerlessBattleMessage", log.ToString());
             Assert.True(Shows("label Result: Won 1, lost 0\n"));
             Tap("OK", "label Won: 1\n  label Lost: 0\n");

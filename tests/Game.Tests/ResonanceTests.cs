@@ -32,17 +32,18 @@ public class ResonanceTests
             Tap("BtnAdd", "label Count: 7/6\n  label Count: x2\n  label Num: 2\n");
             screen = Tap("BtnCompose", "panel RewardPanel");
             Assert.Contains("request ReqNuclearFusionMessage", log.ToString());
-            Assert.Contains("label Count: x4\n  label Count: 1/3\n", screen);
+            Assert.Contains("label Count: x2\n  label Count: 1/3\n", screen);
             Tap("BtnOk", "button BtnCompose");
             Tap("BtnCompose", "label Tips: Not enough materials to compose.");
 
-            // The decompose page: a stone (4 held) breaks down into 3 shards.
+            // The decompose page: a stone (2 held) breaks down into 3 shards.
             Tap("YesButton", "button BtnCompose");
             screen = Tap("DecomposeToggle", "button BtnDecompose");
-            Assert.Contains("label Count: x4\n  label Count: 4/1\n  label Count: x3\n", screen);
+            Assert.Contains("label Count: x2\n  label Count: 2/1\n  label Count: x3\n", screen);
             Assert.Contains("label Num: 1\n", screen);
             int sent = log.ToString().Split("request ReqNuclearFusionMessage").Length;
-            Tap("BtnDecompose", "panel RewardPanel");
+            // Its answer is the decompose's own: 3 shards.
+            Tap("BtnDecompose", "label Count: x3\n  button BtnOk\n");
             Assert.Equal(sent + 1, log.ToString().Split("request ReqNuclearFusionMessage").Length);
         });
     }

@@ -43,13 +43,13 @@ public class RobTests
             Assert.True(Shows("label Result: Lost\n  label Time: 1 h ago\n  label Name: Opponent: Aki\n  label Power: Power 450\n  label Change: Lost 6 butterflies\n"));
 
             // The team of three chosen in the character selection (Hana and Goro join Ichiro) robs Sho: the fight in level 1-2's
-            // scene against his team, all six at once with the characters' AI, is won, and the result shows the butterflies
+            // scene against his team (Kaito), all at once with the characters' AI, is won, and the result shows the butterflies
             // robbed; OK goes back to the hunt.
             Hands.Tap("Opponent1");
             ChooseTeamOfThree();
             Tap("BtnFight", "label Tips: Robbing ends your own protection. Rob anyway?\n");
             Hands.Tap("YesButton");
-            TeamFight("Sho", "Goro Hana Ichiro", "Goro Kaito Rin", "scene: ChallengeResult");
+            TeamFight("Sho", "Goro Hana Ichiro", "Kaito", "scene: ChallengeResult");
             Assert.Contains("request ReqStartButterflyMessage", log.ToString());
             Assert.True(Shows("button OK\n  label Count: x10\n"));
             Tap("OK", "panel ButterflyPanel");
@@ -87,7 +87,7 @@ public class RobTests
             foreach (string head in new[] { "Grid/0/Head", "Grid/2/Head", "Grid/3/Head" }) Assert.True(Hands.Tap(head));
             Tap("BtnConfirm", "label Fighter1: Ichiro\n  label Fighter2: Rin\n  label Fighter3: Hana\n");
             Hands.Tap("BtnFight");
-            TeamFight("Aki", "Hana Ichiro Rin", "Hana Kaito Rin", "scene: ChallengeResult");
+            TeamFight("Aki", "Hana Ichiro Rin", "Ichiro Kaito Rin", "scene: ChallengeResult");
             Assert.Contains("request ReqStartEscortFightMessage", log.ToString());
             Assert.True(Shows("label Description: Loot\n  label Count: x10\n"));
             Tap("OK", "panel EscortPanel");

@@ -22,6 +22,11 @@ public class SelectTests
             screen = Tap("BtnConfirm", "label Name: Hana Lv.5\n  label Power: Power: 14\n");
             Assert.DoesNotContain("CharacterSelectPanel", screen);
             Assert.Equal(4, GameManager.Instance.Mission.FightingCharacter);
+            // She fights, with her own attributes.
+            Tap("Fight", "label Tips: Assist slots are free. Choose assist characters?");
+            Tap("NoButton", "label Tips: Your power is far below the recommended power. Fight anyway?");
+            Hands.Tap("YesButton");
+            Assert.True(Shows("actor Hana001 "));
         });
     }
 
