@@ -34,6 +34,10 @@ public class IncreaseApproachPanel : MonoBehaviour
     {
         _openClosePanel = GetComponent<OpenClosePanel>();
         _openClosePanel.OnOpenStartEvent += OnPanelOpenStart;
+        for (int i = 0; i < increaseApproach.Length; i++)
+        {
+            UIEventListener.Get(increaseApproach[i].gameObject).onClick = OnIncreaseItemClick;
+        }
     }
 
     private void OnDestroy()
@@ -95,6 +99,11 @@ public class IncreaseApproachPanel : MonoBehaviour
         increaseGrid.repositionNow = true;
     }
 
+    private void OnIncreaseItemClick(GameObject go)
+    {
+        OnIncrease(go.GetComponent<IncreaseItem>().systemType);
+    }
+
     /// <summary>
     /// Routes into the target system. Character, Equip and SoulAbility all open the character
     /// system, encoded as charId*1000 plus a tab offset of 0, 1 or 2. For example, char 12 with
@@ -144,6 +153,7 @@ public class IncreaseApproachPanel : MonoBehaviour
 public class IncreaseItem : MonoBehaviour
 {
     public UISprite increaseImg;
+    public SystemType systemType;
 
     private void Awake()
     {
@@ -153,11 +163,9 @@ public class IncreaseItem : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Only the sprite is applied. systemType is not stored.
-    /// </summary>
     public void SetIncreaseInfo(SystemType systemType, string img)
     {
+        this.systemType = systemType;
         increaseImg.spriteName = img;
     }
 }

@@ -50,7 +50,9 @@ public class LosePanel : MonoBehaviour
         characterInfos.SetPortraitByCharacterId(characterId, skinStage);
         characterInfos.gameObject.SetActive(true);
 
-        againBtn.gameObject.SetActive(true);
+        // Again only where RestartLevelUtility restarts the battle: story levels and destiny.
+        BattleSystemType type = Singleton<GameManager>.Instance.Battle.CurBattleSystemType;
+        againBtn.gameObject.SetActive(type == BattleSystemType.Mission || type == BattleSystemType.Destiny);
         homeBtn.gameObject.SetActive(true);
         selectLevelBtn.gameObject.SetActive(true);
     }

@@ -74,6 +74,9 @@ public class BossTests
             Tap("BtnStart", "label Time: 2:00\n");
             Assert.True(Shows("label Score: 10\n"));
             Assert.Contains("request ReqScoreHpChangedMessage", log.ToString());
+            // Each second's balls, a Plus (4) and a Reduction (8) down the middle lane, fall by their rows' drop times (6 in 2 s).
+            foreach (int id in new[] { 4, 8 })
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<IchigoTrialBall>(), ball => ball.BallId == id && ball.rb2d.velocity.y == -3f);
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel TrialSettlemenPanel"), 4000));
             Assert.True(Shows("label Count: x1000\n"));
             Assert.Contains("request ReqEndBattleMessage", log.ToString());

@@ -3,7 +3,8 @@ using static Sample;
 
 // Jobs E11 (memory road), E12 (unlimit) and E13 (advance trial): the game booted as the Player boots it, against the
 // server stand-in with the sample replies, from the city's system button to the mode's panel, its preparation
-// (SingleBattlePanel) and its fight in the story levels' scene against the stage's enemy, won, and back.
+// (SingleBattlePanel) and its fight in the story levels' scene against the stage's enemy, won, and back; a lost one's lose
+// page (E11's, shared).
 public class ChallengeTests
 {
     [Fact]
@@ -91,7 +92,7 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void AdvanceTrialShowsTheTrialsAndTheirRankingBuysAnAttemptAndStartsAStageInTheLevelScene()
+    public void AdvanceTrialShowsTheTrialsAndTheirRankingBuysAnAttemptWinsAStageAndLosesTheNext()
     {
         Sample.Run((server, log) =>
         {
@@ -125,6 +126,20 @@ public class ChallengeTests
             Assert.True(Shows("label Count: x300\n  button OK\n"));
             Hands.Tap("OK");
             Assert.True(Shows("label Stage: Stage 3\n  label Recommend: Recommended power: 42\n  label Stars: Stars: 3/6\n"));
+
+            // Another attempt, lost: Ichiro, worn down to 10 HP, falls to Kaito. The lose page offers no Again (nothing restarts
+            // this mode's stage), and the tap on a way to grow stronger leaves the fight for its system's panel in the city.
+            Tap("BtnBuyTimes", "label Tips: Buy an attempt for 100 souls? (1 purchases left today)\n");
+            Hands.Tap("YesButton");
+            Assert.True(Shows("label LeftTimes: 1 left\n"));
+            Tap("Trial", "button Fight\n");
+            Tap("Fight", "actor Kaito001 ");
+            LevelManager.Instance.MainPlayer.ModifyHealth(-990f);
+            Assert.True(Shows("scene: ChallengeResult\n  button OK\n  button Damage\n  button Home\n  button SelectLevel\n"));
+            Assert.DoesNotContain("Again", Hands.Screen());
+            SystemType system = System.Array.Find(UnityEngine.Object.FindObjectsOfType<IncreaseItem>(), item => item.name == "Item1").systemType;
+            Hands.Tap("Item1");
+            Assert.True(Shows("panel " + (system == SystemType.SpecialTraining ? "SpecialTrainingPanel" : system == SystemType.DeathPower ? "DeathPowerPanel" : "CharacterPanel")));
         });
     }
 }

@@ -26,7 +26,7 @@ public class SelectTests
     }
 
     [Fact]
-    public void E07_TheTrialRoadKeepsTheFightersHpRestartsOnceAndStartsTheFight()
+    public void E07_TheTrialRoadKeepsTheFightersHpRestartsOnceAndItsChoiceOpensAfterALostFight()
     {
         Run((server, log) =>
         {
@@ -52,6 +52,18 @@ public class SelectTests
             Strike("scene: ChallengeResult");
             Assert.True(Shows("label Win: Victory\n"));
             Tap("OK", "label ResetTimes: 0 left");
+            // Hana picked and lost: worn down to 10 HP, she falls to Kaito; the server's answer has her fallen, so the choice
+            // opens again on the strongest fighter left, Ichiro.
+            Tap("BtnSetting", "label Selected: Selected");
+            Tap("Grid/1/Head", "label Name: Hana");
+            Hands.Tap("BtnConfirm");
+            Hands.Tap("BtnFight");
+            Assert.True(Shows("actor Kaito001 "));
+            LevelManager.Instance.MainPlayer.ModifyHealth(-990f);
+            Assert.True(Shows("scene: ChallengeResult\n  button OK\n"));
+            Assert.DoesNotContain("Victory", Hands.Screen());
+            Tap("OK", "label ResetTimes: 0 left");
+            Tap("BtnSetting", "label Name: Ichiro\n");
         });
     }
 
