@@ -349,9 +349,9 @@ public class LotteryPanel : MonoBehaviour
             goldTenPreferentialObj.gameObject.SetActive(false);
             // The discount number is in ten-thousandths of full price, shown scaled to tenths:
             // 8000 becomes 8000 * 0.0001 * 10 = 8. Exactly 10000 means no discount, so the plain
-            // badge is shown instead. This path formats the raw float, unlike UpdateTenGoldCost,
-            // which rounds it.
-            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), lotteryMgr.GoldTenDiscountNum * 0.0001f * 10);
+            // badge is shown instead. This path formats the float to 7 digits, unlike
+            // UpdateTenGoldCost, which rounds it.
+            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.GoldTenDiscountNum * 0.0001f * 10).ToString("G7"));
         }
 
         if (lotteryMgr.SoulTenDiscountNum == 10000)

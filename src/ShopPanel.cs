@@ -398,7 +398,7 @@ public class ShopPanel : MonoBehaviour {
             discountSpr.gameObject.SetActive(false);
         } else {
             discountSpr.gameObject.SetActive(true);
-            discountText.text = string.Format(LanUtil.GetLanStr(3706), (_curShop.DiscountNum * Mathf.Pow(10f, -4f) * 10f));
+            discountText.text = string.Format(LanUtil.GetLanStr(3706), (_curShop.DiscountNum * Mathf.Pow(10f, -4f) * 10f).ToString("G7"));
         }
 
         // Called last, after _curShop has been set, because it reads the refresh state from

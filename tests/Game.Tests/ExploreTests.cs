@@ -76,16 +76,27 @@ public class ExploreTests
     [Fact]
     public void ABathWithATicketMeetsTheLuckyGirlsRenewsTheSpaBuffAndWithoutTicketOrSoulIsRefused()
     {
-        Run((server, log) =>
+        // The test's push: the player goes up to VIP 2.
+        Run("Vip2 ResPlayerAttrChangeMessage AttrbuteId=12 AttrbuteValue=2\n", (server, log) =>
         {
             Tap("HotSpring", "label NormalNum: 1\n  label SpecialNum: 0\n  button BtnChose\n  label Property: Attack +50\n  button BtnChose\n  label Property: Defense +30\n");
-            // The special spring: no ticket, and its 600 souls are more than the player has.
-            Tap("Spa2/BtnChose", "label Name: Special spring\n  label Tickets: x0\n  label TicketCost: x600\n");
+            // VIP 1: the special spring has no ticket and no bath for souls (VIP 2's); ten baths (VIP 1's) lack the
+            // tickets.
+            Tap("Spa2/BtnChose", "label Name: Special spring\n  label Tickets: x0\n  label TicketCost: x1\n");
+            Assert.Contains("label RewardDes: Meet these girls for the reward\n", Hands.Screen());
+            Tap("BtnEnterSpa", "label Tips: Not enough tickets.");
+            Hands.Tap("YesButton");
+            Tap("BtnTenBath", "label Tips: You need 10 more tickets for ten baths.");
+            Hands.Tap("YesButton");
+            // VIP 2: the bath for souls asks 600 souls, more than the player has.
+            server.Push("Vip2");
+            Assert.True(Shows("label TicketCost: x600\n"));
             Tap("BtnEnterSpa", "label Tips: No ticket: bathe for 600 souls?");
             Tap("YesButton", "label Tips: Not enough souls. Recharge?");
             Hands.Tap("NoButton");
             Tap("BtnReturn", "button BtnChose");
-            // The normal spring with its ticket: Mei and Sora met, the lucky combination's reward.
+            // The normal spring with its ticket (VIP 2's lucky plays, as VIP 1's): Mei and Sora met, the lucky
+            // combination's reward.
             Tap("Spa1/BtnChose", "label Name: Normal spring\n  label Tickets: x1\n  label TicketCost: x1\n  button BtnAddTicket\n  label LuckyTimes: Lucky plays left: 3/3\n");
             Tap("BtnEnterSpa", "button BtnNext");
             Assert.Contains("request ReqEnterSpringMessage", log.ToString());

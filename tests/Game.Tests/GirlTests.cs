@@ -43,6 +43,8 @@ public class GirlTests
             Assert.True(Hands.Tap("BtnFastDating"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnFastDating\n  button AssistSkill"), 20000));
             Assert.Contains("request ReqFastDateGirlMessage", log.ToString());
+            // Mei's dates are used up: her date button shows off.
+            Assert.Contains("button BtnDate (off)\n", Tap("Mei", "label Today: Dates today: 3/3\n"));
         }
         finally
         {

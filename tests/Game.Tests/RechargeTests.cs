@@ -82,7 +82,8 @@ public class RechargeTests
             server.Push("MonthCards");
             server.Push("VipMax");
             Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.VipMgr.CurVipLv == 5, 3000));
-            Tap("Recharge", "label Level: 5\n  label Max: Highest VIP level\n");
+            // The next level's labels hide, its need with them.
+            Assert.DoesNotContain("label Need:", Tap("Recharge", "label Level: 5\n  label Max: Highest VIP level\n"));
             Assert.Contains("button 1\n  label Name: Month card\n  button 3\n  label Name: Privilege card\n", Hands.Screen());
             Tap("Cards/Grid/3", "panel MonthCardTipsPanel: MonthCardTipsPanel(Clone)\n  button Background\n  label Name: Privilege card\n"
                 + "  label Desc: One-key upgrades and a daily reward while the card lasts.\n  label Time: Time left 29");

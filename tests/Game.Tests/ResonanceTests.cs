@@ -41,6 +41,7 @@ public class ResonanceTests
             screen = Tap("DecomposeToggle", "button BtnDecompose");
             Assert.Contains("label Count: x4\n  label Count: 4/1\n  label Count: x3\n", screen);
             Assert.Contains("label Num: 1\n", screen);
+            Assert.Contains("label Desc: Each Resonance stone gives 3 Resonance shards.\n", screen);
             int sent = log.ToString().Split("request ReqNuclearFusionMessage").Length;
             Tap("BtnDecompose", "panel RewardPanel");
             Assert.Equal(sent + 1, log.ToString().Split("request ReqNuclearFusionMessage").Length);
@@ -65,6 +66,11 @@ public class ResonanceTests
             Tap("SelfResonance", "panel SoulResonanceComparePanel: SoulResonanceComparePanel(Clone)\n  label Name: Stone Bond\n  label Level: Lv.1\n"
                 + "  label Desc: Defense +10\n  label Name: Iron Bond\n  label Level: Lv.1\n  label Desc: Defense +10\n  label Desc: \n  label Empty: Empty\n");
             Tap("SoulResonanceComparePanel(Clone)/BtnChange", "panel SoulResonanceSelectPanel");
+            // A third resonance chosen (Swift Bond) shows in the third slot.
+            Tap("Item3", "label Mark: Chosen\n  button BtnFinish");
+            Hands.Tap("BtnFinish");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.SoulResonanceMgr.SelectSoulResonanceList.Count == 3, 300));
+            Tap("SelfResonance", "label Name: Swift Bond\n  label Level: Lv.1\n  label Desc: Crit +2 %\n");
         });
     }
 
@@ -87,6 +93,8 @@ public class ResonanceTests
             Assert.DoesNotContain("Unlocks at stage 2", screen);
             Assert.Contains("1/3\n  button BtnUpgrade", screen);
             Tap("BtnUpgrade", "label Tips: It can't be raised further for now.");
+            Hands.Tap("YesButton");
+            Tap("BtnHelp", "button BtnHelp\n  label Text: Raise the soul press with materials");
         });
     }
 }

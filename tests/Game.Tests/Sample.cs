@@ -52,6 +52,23 @@ public static class Sample
         finally { Stop(server); }
     }
 
+    /// <summary>As Run, with reply lines added to the sample's (e.g. a push of the test's own).</summary>
+    public static void Run(string extra, System.Action<GameServer, StringWriter> job)
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")) + extra);
+        ServerLog log = new ServerLog();
+        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), file, string.Empty, log);
+        server.Start(0, 0);
+        File.Delete(file);
+        try
+        {
+            BootToCity(server);
+            job(server, log);
+        }
+        finally { Stop(server); }
+    }
+
     /// <summary>Runs the game until the screen shows the text.</summary>
     public static bool Shows(string text)
     {

@@ -9,10 +9,17 @@ using static Sample;
 // sample replies, from the city to the job's panel.
 public class ShopTests
 {
+    // The test's push: a sale (camps of the shop and lottery discounts, 8000 ten-thousandths) for the dandelion shop and
+    // the ten gold draw.
+    const string Sale = "Sale ResReceiveCampMessage InfoList=[{\"Id\":901,\"Type\":106,\"MainGroup\":90,\"SubGroup\":1,\"Generalize\":2,"
+        + "\"SystenParam\":\"[{\\\"condition\\\":1,\\\"value\\\":8000}]\",\"StartTime\":1739145600,\"OverTime\":1893456000},{\"Id\":902,"
+        + "\"Type\":107,\"MainGroup\":91,\"SubGroup\":1,\"Generalize\":2,\"SystenParam\":\"[{\\\"condition\\\":1,\\\"value\\\":8000}]\","
+        + "\"StartTime\":1739145600,\"OverTime\":1893456000}]\n";
+
     [Fact]
     public void ShopRefreshesBuysARefreshCardAndRefusesWhatGoldCannotPay()
     {
-        Run((server, log) =>
+        Run(Sale, (server, log) =>
         {
             int shopInfos = 0;
             MessageEvent.MessageDelegate counted = msg => shopInfos++;
@@ -40,13 +47,21 @@ public class ShopTests
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqShopBuyMessage"));
             Assert.Contains("request ReqShopRefreshMessage", log.ToString());
+
+            // On sale, the shop asked again shows its discount.
+            Hands.Tap("NoButton");
+            Hands.Tap("BtnClose");
+            server.Push("Sale");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.CampMgr.GetOpenedSystemParam(CampType.ShopDiscount, 1) == 8000, 5000));
+            Tap("GangTab", "label Name: Guild banner");
+            Tap("PuyuanTab", "label Text: 8/10 of the price\n");
         });
     }
 
     [Fact]
     public void LotteryTenGoldDrawShowsTheRewardsAndIsRefusedWithoutTheGold()
     {
-        Run((server, log) =>
+        Run(Sale, (server, log) =>
         {
             Assert.True(Hands.Tap("Lottery"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Cost: x9000"), 100));
@@ -67,6 +82,13 @@ public class ShopTests
             Assert.True(Hands.Tap("BtnGoldTen"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqStartLotteryMessage"));
+
+            // On sale, the lottery opened again shows the ten gold draw's discount.
+            Hands.Tap("NoButton");
+            server.Push("Sale");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.Lottery.GoldTenDiscountNum == 8000, 5000));
+            Hands.Tap("BtnBack");
+            Tap("Lottery", "label Discount: 8/10 of the price\n");
         });
     }
 }
