@@ -363,7 +363,7 @@ public class LotteryPanel : MonoBehaviour
         {
             soulTenDiscountObj.gameObject.SetActive(true);
             soulTenPreferentialObj.gameObject.SetActive(false);
-            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), lotteryMgr.SoulTenDiscountNum * 0.0001f * 10);
+            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.SoulTenDiscountNum * 0.0001f * 10).ToString("G7"));
         }
     }
     

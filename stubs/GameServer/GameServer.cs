@@ -26,8 +26,8 @@ using LitJson;
 /// are the player data pushed before ResGameStartMessage; the player's name there is the account's.
 /// A line "Key Close" closes the connection after the replies before it. A request class may be
 /// keyed by one of its fields: "RequestClass:Field=value" (URL-escaped; a dotted path for a bean's field, e.g.
-/// ReqEndBattleMessage:FightResultInfo.Success=4245); a request whose field has that value gets
-/// those lines, taken before (instead of) the class's plain lines.
+/// ReqEndBattleMessage:FightResultInfo.Success=4245; "&Field=value" adds a field that must hold its value too); a
+/// request whose fields have those values gets those lines, taken before (instead of) the class's plain lines.
 ///
 /// Update folder (optional): the launch update's files. "…GameVersion" answers the version (app 1,
 /// resources 1), "update/GameResVersion1.gif" lists the folder's files (name|version|size|crc, the
@@ -473,30 +473,36 @@ public class GameServer
 
     /// <summary>
     /// The replies' key of a request: the first "Class:Field=value" key of its class whose field
-    /// holds that value, else the class name.
+    /// holds that value (with "&Field=value" more fields that must hold theirs too), else the class name.
     /// </summary>
     private string ReplyKey(Message request)
     {
         string name = request.GetType().Name;
         foreach (string key in _replies.Keys)
         {
-            int split = key.IndexOf('=');
-            if (!key.StartsWith(name + ":") || split < 0)
-            {
-                continue;
-            }
-            object value = request;
-            foreach (string field in key.Substring(name.Length + 1, split - name.Length - 1).Split('.'))
-            {
-                PropertyInfo property = value != null ? value.GetType().GetProperty(field) : null;
-                value = property != null ? property.GetValue(value) : null;
-            }
-            if (value != null && Convert.ToString(value, CultureInfo.InvariantCulture) == Uri.UnescapeDataString(key.Substring(split + 1)))
+            if (key.StartsWith(name + ":") && Array.TrueForAll(key.Substring(name.Length + 1).Split('&'), condition => Holds(request, condition)))
             {
                 return key;
             }
         }
         return name;
+    }
+
+    /// <summary>Whether the request's field (a dotted path) holds the value of "Field=value".</summary>
+    private static bool Holds(Message request, string condition)
+    {
+        int split = condition.IndexOf('=');
+        if (split < 0)
+        {
+            return false;
+        }
+        object value = request;
+        foreach (string field in condition.Substring(0, split).Split('.'))
+        {
+            PropertyInfo property = value != null ? value.GetType().GetProperty(field) : null;
+            value = property != null ? property.GetValue(value) : null;
+        }
+        return value != null && Convert.ToString(value, CultureInfo.InvariantCulture) == Uri.UnescapeDataString(condition.Substring(split + 1));
     }
 
     private void AddReplies(string key, List<Message> replies)
