@@ -19,7 +19,7 @@ public class ShopTests
     [Fact]
     public void ShopRefreshesBuysARefreshCardAndRefusesWhatGoldCannotPay()
     {
-        Run(Sale, (server, log) =>
+        Run(Sale + "Vip2 ResPlayerAttrChangeMessage AttrbuteId=12 AttrbuteValue=2\n", (server, log) =>
         {
             int shopInfos = 0;
             MessageEvent.MessageDelegate counted = msg => shopInfos++;
@@ -33,6 +33,9 @@ public class ShopTests
             Assert.True(Hands.Tap("BtnFreeRefresh"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Name: Shop refresh card"), 3000));
             Assert.Contains("label CardNum:  x0", Hands.Screen());
+            // Neither a free refresh nor a card, and the soul refresh is VIP 2's: the dandelion shop's refusal.
+            Tap("BtnRefresh", "label Tips: You have no shop refresh card.");
+            Hands.Tap("YesButton");
             Assert.True(Hands.Tap("Goods/0"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Label: Buy (5 left)"), 100));
             Assert.True(Hands.Tap("BtnBuy"));
@@ -46,10 +49,15 @@ public class ShopTests
             Assert.True(Hands.Tap("BtnBuy"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Tips: Not enough gold. Exchange souls for gold?"), 100));
             Assert.Single(Regex.Matches(log.ToString(), "request ReqShopBuyMessage"));
-            Assert.Contains("request ReqShopRefreshMessage", log.ToString());
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqShopRefreshMessage"));
+            // At VIP 2 the refresh goes (a card or souls).
+            Hands.Tap("NoButton");
+            server.Push("Vip2");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.Shop.GetShopInfo(ShopType.PuyuanShop).IsEnableSoulRefresh, 3000));
+            Assert.True(Hands.Tap("BtnRefresh"));
+            Assert.True(Program.RunUntil(() => Regex.Matches(log.ToString(), "request ReqShopRefreshMessage").Count == 2, 3000));
 
             // On sale, the shop asked again shows its discount.
-            Hands.Tap("NoButton");
             Hands.Tap("BtnClose");
             server.Push("Sale");
             Assert.True(Program.RunUntil(() => GameManager.Instance.CampMgr.GetOpenedSystemParam(CampType.ShopDiscount, 1) == 8000, 5000));
