@@ -52,7 +52,9 @@ public class SelectTests
             Hands.Tap("BtnFight");
             Assert.True(Program.RunUntil(() => Hands.Screen().StartsWith("panel BattleMainHudPanel"), 3000));
             Assert.Contains("request ReqStartSoulTrialMessage", log.ToString());
-            // Aki's fighter, Kaito, comes at Hana, who strikes him down: the trial's win, and OK goes back to the road.
+            // The reset put the choice back on Ichiro: Aki's fighter, Kaito, comes at him and is struck down: the trial's win,
+            // and OK goes back to the road.
+            Assert.True(Shows("actor Ichiro001 "));
             Assert.True(Shows("actor Kaito001 "));
             Strike("scene: ChallengeResult");
             Assert.True(Shows("label Win: Victory\n"));
