@@ -34,7 +34,8 @@ public class PlatformTests
 
             Assert.False(assets.HaveAsset("Battle"));
             Assert.Null(assets.FindSpawnPool("Battle"));
-            Assert.False(prefab.IsAlive);
+            // The level's start collects the garbage (MemoryManager.GCCollect), which may come a few frames after the load.
+            Assert.True(Program.RunUntil(() => !prefab.IsAlive, 300));
         }
         finally { server.Stop(); }
     }

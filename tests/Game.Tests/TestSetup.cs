@@ -11,10 +11,12 @@ public class ServerLog : System.IO.StringWriter
     public override string ToString() { lock (this) return base.ToString(); }
 }
 
-/// <summary>Each test starts as a fresh app would: the one static of the city that a fresh process starts empty, and that a
-/// boot in the same process keeps (the system the city opens at its next start), is cleared.</summary>
+/// <summary>Each test starts as a fresh app would: no objects of an earlier test's game (a test that ends without
+/// EngineHost.Reset leaves its game, whose handlers would hear this test's network), and the one static of the city that a
+/// fresh process starts empty, and that a boot in the same process keeps (the system the city opens at its next start),
+/// cleared.</summary>
 [System.AttributeUsage(System.AttributeTargets.Assembly)]
 public class FreshStartAttribute : Xunit.Sdk.BeforeAfterTestAttribute
 {
-    public override void Before(System.Reflection.MethodInfo methodUnderTest) { MainSceneUIManager.SetCurSystem(SystemType.None); }
+    public override void Before(System.Reflection.MethodInfo methodUnderTest) { UnityEngine.EngineHost.Reset(); MainSceneUIManager.SetCurSystem(SystemType.None); }
 }
