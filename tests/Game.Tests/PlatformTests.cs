@@ -34,8 +34,9 @@ public class PlatformTests
 
             Assert.False(assets.HaveAsset("Battle"));
             Assert.Null(assets.FindSpawnPool("Battle"));
-            // The level's start collects the garbage (MemoryManager.GCCollect), which may come a few frames after the load.
-            Assert.True(Program.RunUntil(() => !prefab.IsAlive, 300));
+            // Nothing holds it once the level has changed: a collection (the game's own come at moments of the load that the
+            // test's frames don't fix) frees it.
+            Assert.True(Program.RunUntil(() => { GC.Collect(); return !prefab.IsAlive; }, 300));
         }
         finally { server.Stop(); }
     }
