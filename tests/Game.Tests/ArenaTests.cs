@@ -79,13 +79,7 @@ public class ArenaTests
         replies = Regex.Replace(replies, @"(?<=ReqStartArenaMessage ResPlayerFightAttributeMessage .*)""Hp"":1000,""MaxHp"":1000",
             m => fighter++ == 0 ? "\"Hp\":1,\"MaxHp\":1000" : "\"Hp\":6000,\"MaxHp\":6000");
         replies = Regex.Replace(replies, @"(ReqStartArenaMessage ResEnemyFightAttributeMessage .*)", m => m.Value.Replace("\"Atk\":60", "\"Atk\":600").Replace("\"Hp\":300,\"MaxHp\":300", "\"Hp\":20000,\"MaxHp\":20000"));
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, replies);
-        ServerLog log = new ServerLog();
-        GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), file, string.Empty, log);
-        server.Start(0, 0);
-        File.Delete(file);
-        try
+        RunWithReplies(replies, (server, log) =>
         {
             BootToCity(server);
             ToLevel10();
@@ -112,8 +106,7 @@ public class ArenaTests
             Assert.DoesNotContain("label Rank: Rank 80", Hands.Screen());
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
             Tap("BtnReturn", "panel ArenaPanel");
-        }
-        finally { Stop(server); }
+        });
     }
 
     /// <summary>The player's fighter of that character is down (dead, or gone from the field).</summary>

@@ -55,8 +55,14 @@ public static class Sample
     /// <summary>As Run, with reply lines added to the sample's (e.g. a push of the test's own).</summary>
     public static void Run(string extra, System.Action<GameServer, StringWriter> job)
     {
+        RunWithReplies(File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")) + extra, job);
+    }
+
+    /// <summary>As Run, against a server with these replies in place of the sample's.</summary>
+    public static void RunWithReplies(string replies, System.Action<GameServer, StringWriter> job)
+    {
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt")) + extra);
+        File.WriteAllText(file, replies);
         ServerLog log = new ServerLog();
         GameServer server = new GameServer(Path.Combine(Root(), "stubs/Player/accounts.txt"), file, string.Empty, log);
         server.Start(0, 0);
