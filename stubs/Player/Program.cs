@@ -544,7 +544,8 @@ public static class Program
     /// <summary>The ball trial's scene (E16, LevelResourceConfig's `IchigoTrial`): its camera, its initializer (the trial's UI
     /// group), its finish conditions (the trial's time), its start event (the trial's countdown starts), the player's spawn
     /// point and the balls' manager on three roads 2 apart (the middle one over the player), which asks the server for each
-    /// second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball.</summary>
+    /// second's balls: each falls 6 from its height in its drop time, the ball actor for every lane ball, its time ball variant for
+    /// the time ball.</summary>
     static void BuildIchigoTrial()
     {
         MainCamera();
@@ -569,6 +570,7 @@ public static class Program
         actors.type = ActorSpecialConfig.ResourceType.IchigoTrialBall;
         List<ActorSpecialConfig.Config> configs = new List<ActorSpecialConfig.Config>();
         for (int ball = 1; ball <= (int)IchigoTrialBallManager.BallType.Bomb; ball++) configs.Add(new ActorSpecialConfig.Config(ball, "IchigoTrialBall"));
+        configs.Add(new ActorSpecialConfig.Config((int)IchigoTrialBallManager.BallType.Time, "IchigoTrialBall-Time"));
         actors.configList = configs.ToArray();
     }
 

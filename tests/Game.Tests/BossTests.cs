@@ -47,7 +47,9 @@ public class BossTests
     [Fact]
     public void BallTrialBuysAnAttemptExchangesPointsPlaysWithTheScoreAndEndsWithTheRewards()
     {
-        Run((server, log) =>
+        // Each second's balls bring a time ball (10) from the right too; its hit is answered with the time left.
+        Run("ReqRefreshNormalBallMessage ResRefreshNormalBallMessage IsRefreshTimeBall=1 LeftOrRight=1 TimeBallUid=b10\n"
+            + "ReqScoreHpChangedMessage:BallUId=b10 ResSynIchigoTimeMessage LeftTime=130\n", (server, log) =>
         {
             // The trial opens at level 10: a GM command in the chat raises the level.
             ToLevel10();
@@ -77,6 +79,9 @@ public class BossTests
             // Each second's balls, a Plus (4) and a Reduction (8) down the middle lane, fall by their rows' drop times (6 in 2 s).
             foreach (int id in new[] { 4, 8 })
                 Assert.Contains(UnityEngine.Object.FindObjectsOfType<IchigoTrialBall>(), ball => ball.BallId == id && ball.rb2d.velocity.y == -3f);
+            // The time ball rolls in at its height (2 a second) onto the player: its click, and the HUD shows the server's time.
+            Assert.True(Program.RunUntil(() => System.Array.Exists(UnityEngine.Object.FindObjectsOfType<IchigoTrialBall>(), ball => ball.BallId == 10 && ball.rb2d.velocity.x == -2f), 60));
+            Assert.True(Shows("label Time: 2:10\n"));
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("panel TrialSettlemenPanel"), 4000));
             Assert.True(Shows("label Count: x1000\n"));
             Assert.Contains("request ReqEndBattleMessage", log.ToString());
