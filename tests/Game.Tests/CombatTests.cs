@@ -147,6 +147,13 @@ public class CombatTests
             Assert.InRange(enemy.transform.position.x, 0f, 1f);
             // The strike's clip event adds its attack, its hit box meets his hurt collider: attack 60 on defence 50, 10 HP.
             Assert.True(Program.RunUntil(() => Hands.Screen().Contains("label Value: 990/1000\n"), 60));
+            // Walked past it (him at 1.15, it at 0.88), behind it: it turns to him (TurnAction by the signed distance) and strikes.
+            ActorBasicState him = Singleton<LevelManager>.Instance.MainPlayer;
+            Assert.True(Hands.Press("Move", new Vector3(30f, 0f, 0f)));
+            Assert.True(Program.RunUntil(() => him.transform.position.x > enemy.transform.position.x, 60));
+            Assert.True(Hands.Release("Move"));
+            float hp = him.Health;
+            Assert.True(Program.RunUntil(() => him.Health < hp, 120));
 
             Assert.True(Program.RunUntil(() => !enemy.IsAlive, 3000));
             Assert.True(Program.RunUntil(() => baseFsm.ActiveStateName == "Dead", 10));
