@@ -66,6 +66,8 @@ public class CrushTests
             Tap("RechargeBingoPanel(Clone)/BtnBingo", "label Tips: Draw a recharge multiple now?");
             Tap("YesButton", "label Tips: No draws left. A higher VIP level gives more.");
             Assert.Single(Regex.Matches(log.ToString(), "request ReqRechargeSoulBingoMessage"));
+            Assert.True(Hands.Tap("YesButton"));
+            Assert.DoesNotContain("panel RechargeBingoPanel", Tap("RechargeBingoPanel(Clone)/BtnClose", "panel ReChargeSoulPanel"));
         });
     }
 
