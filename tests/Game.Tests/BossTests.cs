@@ -47,9 +47,7 @@ public class BossTests
     [Fact]
     public void BallTrialBuysAnAttemptExchangesPointsPlaysWithTheScoreAndEndsWithTheRewards()
     {
-        // Each second's balls bring a time ball (10) from the right too; its hit is answered with the time left.
-        Run("ReqRefreshNormalBallMessage ResRefreshNormalBallMessage IsRefreshTimeBall=1 LeftOrRight=1 TimeBallUid=b10\n"
-            + "ReqScoreHpChangedMessage:BallUId=b10 ResSynIchigoTimeMessage LeftTime=130\n", (server, log) =>
+        Run((server, log) =>
         {
             // The trial opens at level 10: a GM command in the chat raises the level.
             ToLevel10();

@@ -58,11 +58,12 @@ public class ShareTests
                 Assert.True(Shows("label Tips: Your phone is bound. The reward is on its way.\n"));
                 Assert.True(Program.RunUntil(Hands.CityShown, 100));
                 Assert.DoesNotContain("button MobilePhone\n", Hands.Screen());
-                // The server answers the binding with the reward's mail (20 of item 2002), the first the city's mail lists.
+                // The server answers the binding with the reward's mail (20 of item 2002), the first the city's mail lists and opens.
                 Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.MailMgr.GetMailInfoById(4) != null, 100));
                 ItemInfo reward = Assert.Single(Singleton<GameManager>.Instance.MailMgr.GetMailInfoById(4).GetAttachInfo());
                 Assert.Equal((2002, 20), (reward.ItemId, reward.ItemCount));
                 Tap("Mail", "button BtnDelAll\n  button Back\n  label Title: Bind your phone to claim the reward.\n");
+                Assert.True(Shows("label Content: Your phone is bound. The reward is on its way.\n  label Count: x20\n"));
             });
     }
 
