@@ -379,6 +379,7 @@ public class ActivityInstanceMgr : GameSystem {
         }
         IsInBattle = false;
         _isInstanceFinished = false;
+        _isResultConfirmed = false;
     }
 
     //===========get/set==============
