@@ -99,7 +99,7 @@ public class ActorAIState : MonoBehaviour {
             int i = 0;
             for (; i < _aiFsmList.Length; i++) {
                 PlayMakerFSM fsm = _aiFsmList[i];
-                if (fsm.enabled && fsm.FsmName == "AutoAttackFSM") {
+                if (fsm != null && fsm.enabled && fsm.FsmName == "AutoAttackFSM") {
                     break;
                 }
             }
