@@ -26,6 +26,15 @@ public class ActorAnimations : MonoBehaviour
 
     public AnimationClip GetAnimation(string name)
     {
+        for (int i = 0; i < _animationsList.Count; ++i)
+        {
+            var loaded = _animationsList[i];
+            if (loaded != null && loaded.name.Equals(name))
+            {
+                return loaded;
+            }
+        }
+
         if (_animationList == null)
         {
             if (Global.DEBUG)
