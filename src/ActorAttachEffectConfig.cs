@@ -35,6 +35,7 @@ public class ActorAttachEffectConfig : SceneSingleton<ActorAttachEffectConfig>, 
         // Awake runs here as well as from Unity.
         Awake();
 
+        _configDict.Clear();
         for (int i = 0; i < this.configList.Length; ++i)
         {
             Config config = this.configList[i];
@@ -43,13 +44,18 @@ public class ActorAttachEffectConfig : SceneSingleton<ActorAttachEffectConfig>, 
             _configDict.Add(id, config);
         }
 
-        // The array is dropped after indexing, so later reads of configList see null and GetConfig
-        // is the only access.
+        // The array is dropped after indexing and rebuilt only for serialization, so reads of
+        // configList see null and GetConfig is the only access.
         configList = null;
     }
 
     public void OnBeforeSerialize()
     {
+        if (configList == null)
+        {
+            configList = new Config[_configDict.Count];
+            _configDict.Values.CopyTo(configList, 0);
+        }
     }
 
     /// <summary>
