@@ -11,7 +11,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public class ActorAttackAttributes
 {
     public float atk = 100f;
-    private float _atk = 100.0f;
+    private float _atk = ObscuredInt.Encrypt(100);
 
     /// <summary>
     /// Final attack without additional attack
@@ -25,7 +25,7 @@ public class ActorAttackAttributes
     }
 
     public float abilityCrit = 0f;
-    private float _abilityCrit = 0f;
+    private float _abilityCrit = ObscuredInt.Encrypt(0);
 
     public float AbilityCrit
     {
