@@ -204,6 +204,10 @@ public class ActorAttackState : BaseAttackState
         // Default is mapped to Actor, so an unset type still counts as an actor attacker.
         _type = type == AttackerType.Default ? AttackerType.Actor : type;
 
+        _actor = GetComponent<ActorBasicState>();
+        // This is removed again in OnDestroy.
+        _actor.OnDyingEvent += this.OnDying;
+
         Animator animator = GetComponent<Animator>();
         if (animator == null)
         {
@@ -212,8 +216,7 @@ public class ActorAttackState : BaseAttackState
                 Debug.LogWarning("Animator not bind!");
             }
             // When there is no Animator or override controller, Awake returns early. _actor is
-            // then never cached and OnDying is never subscribed, so later code that reads _actor
-            // directly sees null.
+            // already cached and OnDying already subscribed above; _animatorController stays null.
             return;
         }
 
@@ -236,10 +239,6 @@ public class ActorAttackState : BaseAttackState
         List<KeyValuePair<AnimationClip, AnimationClip>> overrides = new List<KeyValuePair<AnimationClip, AnimationClip>>();
         ctrlOverride.GetOverrides(overrides);
         _animatorController.ApplyOverrides(overrides);
-
-        _actor = GetComponent<ActorBasicState>();
-        // This is removed again in OnDestroy.
-        _actor.OnDyingEvent += this.OnDying;
     }
 
 
@@ -451,8 +450,9 @@ public class ActorAttackState : BaseAttackState
 
     private void SetupSkills()
     {
-        // If the character resource, the prefab name or its animations are missing, SetupSkills
-        // returns before any clips are applied.
+        // If the override controller, the character resource, the prefab name or its animations
+        // are missing, SetupSkills returns before any clips are applied.
+        if (_animatorController == null) { return; }
         CharacterResourceConfig.CharacterResource cinfo = CharacterResourceConfig.GetResource(_actor.PrefabId, _actor.Stage);
         if (cinfo == null || string.IsNullOrEmpty(cinfo.prefab)) { return; }
 
