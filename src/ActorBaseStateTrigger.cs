@@ -45,7 +45,8 @@ public class ActorBaseStateTrigger : MonoBehaviour
     {
         // OnEnable is called directly here, so binding to the player happens whether the level
         // start comes before or after enabling.
-        OnEnable();
+        if (isActiveAndEnabled)
+            OnEnable();
     }
 
     void OnEnable()

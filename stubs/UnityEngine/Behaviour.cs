@@ -11,6 +11,8 @@ namespace UnityEngine
             set { if (m_Enabled == value) return; m_Enabled = value; OnEnabledChanged(); }
         }
 
+        public bool isActiveAndEnabled { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
+
         internal virtual void OnEnabledChanged() { }
     }
 }
