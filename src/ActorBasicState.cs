@@ -565,6 +565,10 @@ public class ActorBasicState : MonoBehaviour
         _lastTickTime = Singleton<TimeManager>.Instance.FixedTime;
         // Ticks every 0.05 s on unscaled time, so slow motion does not slow invincibility
         // countdown or stamina regen. Elapsed time is measured with FixedTime.
+        if (_tickEvent != null)
+        {
+            _tickEvent.Cancel();
+        }
         _tickEvent = Singleton<TimerEventMgr>.Instance.Add(0f, Tick, 0, TICK_INTERVAL, TimeType.Unscaled);
 
         _curAnimatorStateNameHash = _animator.GetCurrentAnimatorStateInfo(0).nameHash;
