@@ -149,9 +149,9 @@ public class ActorBattleHudEffect : MonoBehaviour
         // A cooling flag in the skill state picks the cooldown message. Any other failure gets the
         // generic one.
         string skillStateStr = (skillState & SkillState.Cooling) != 0 ? LanUtil.GetLanStr(51) : LanUtil.GetLanStr(50);
-        // The arguments pass duration before scale, which is the reverse of the other Add calls in
+        // The arguments pass scale before duration, matching the other Add calls in
         // this file.
-        hudText.Add(skillStateStr, hudManager.actionFailedColor, hudManager.actionFailedDuration, hudManager.actionFailedScale, position);
+        hudText.Add(skillStateStr, hudManager.actionFailedColor, hudManager.actionFailedScale, hudManager.actionFailedDuration, position);
     }
 
     private void OnDashFailed(DashFailedType failedType)
@@ -160,6 +160,6 @@ public class ActorBattleHudEffect : MonoBehaviour
         UnifiedHudText hudText = hudManager.castSkillFailedHudText;
         Vector3 position = _cachedTransform.position;
         int langId = (failedType == DashFailedType.Cooling) ? 3851 : 3852;
-        hudText.Add(LanUtil.GetLanStr(langId), hudManager.actionFailedColor, hudManager.actionFailedDuration, hudManager.actionFailedScale, position);
+        hudText.Add(LanUtil.GetLanStr(langId), hudManager.actionFailedColor, hudManager.actionFailedScale, hudManager.actionFailedDuration, position);
     }
 }
