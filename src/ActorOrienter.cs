@@ -15,7 +15,7 @@ public class ActorOrienter : MonoBehaviour
     void OnEnable()
     {
         // 重置状态
-        _isFacingRight = true;
+        _isFacingRight = !(isFacingRight ^ isFlip);
         // The backing field is reset first so the setter does not skip when the value is unchanged
         // and fires the event again.
         IsFacingRight = isFacingRight;
@@ -36,8 +36,12 @@ public class ActorOrienter : MonoBehaviour
         {
             return;
         }
+        if (_parent != null)
+        {
+            _parent.OnFacingChangedEvent -= OnParentFacingChanged;
+        }
         _parent = parent;
-        // A replaced parent stays subscribed, and only the current one is unsubscribed on destroy.
+        // A replaced parent is unsubscribed, and the current one is unsubscribed on destroy.
         // Passing null throws here.
         _parent.OnFacingChangedEvent += OnParentFacingChanged;
     }
