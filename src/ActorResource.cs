@@ -272,23 +272,21 @@ public class ActorResource
         }
 
         ResourcesManager resourcesManager = ResourcesManager.Instance;
-        // These getters call Load when the field is still null, which adds the base name back as a
-        // reference; the list is not cleared again afterwards, so a resource unloaded before its
-        // async callbacks fired can end up holding a reference after unloading.
-        ActorAnimations animations = GetAnimations();
+        // The fields are read directly, so unloading never starts a load or adds a reference.
+        ActorAnimations animations = _animations;
         if (animations != null)
         {
             animations.UnLoad();
             resourcesManager.UnloadAsset(_animationPrefab);
         }
 
-        ActorTextures textures = GetTextureList();
+        ActorTextures textures = _textures;
         if (textures != null)
         {
             textures.Unload();
             resourcesManager.UnloadAsset(_texturePrefab);
         }
-        ActorSoundList soundList = GetSoundList();
+        ActorSoundList soundList = _sounds;
         if (soundList != null)
         {
             resourcesManager.UnloadAsset(_soundListPrefab);
@@ -823,11 +821,9 @@ public class ActorResource
             {
                 ActorSharedResource sharedRes = sharedResList[i];
                 ActorResource shareResource = actorManager.GetActorResource(sharedRes.actor);
-                // Once a shared entry is resource-only, prefabs are excluded for it and for every
-                // later entry in the list, because the flag is combined into the shared variable
-                // rather than reset per entry.
-                isIncludePrefabs &= !sharedRes.isOnlyResource;
-                finish =  shareResource.IsLoaded(isIncludePrefabs, isPreloadResource);
+                // Prefabs are excluded only for the shared entry that is resource-only.
+                bool includeSharedPrefabs = isIncludePrefabs && !sharedRes.isOnlyResource;
+                finish =  shareResource.IsLoaded(includeSharedPrefabs, isPreloadResource);
                 if (!finish)
                 {
                     break;
@@ -910,10 +906,18 @@ public class ActorResource
         {
             return -1;
         }
+        if (l.PrefabPriority > r.PrefabPriority)
+        {
+            return 1;
+        }
 
         if (l.LastUsedTime < r.LastUsedTime)
         {
             return -1;
+        }
+        if (l.LastUsedTime > r.LastUsedTime)
+        {
+            return 1;
         }
 
         return 0;
