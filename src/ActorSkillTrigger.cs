@@ -114,7 +114,7 @@ public class ActorSkillTrigger : MonoBehaviour
 
     void OnPlayerSpawn(ActorBasicState actor)
     {
-        if (isPlayer == false)
+        if (isPlayer == false || !isActiveAndEnabled)
             return;
         Attack = actor.Attack;
     }
@@ -122,7 +122,7 @@ public class ActorSkillTrigger : MonoBehaviour
     void OnBossAppear(ActorBasicState actor, bool isAppear)
     {
         // A boss disappearing (isAppear false) leaves the current binding as it is.
-        if (isPlayer || isAppear == false)
+        if (isPlayer || isAppear == false || !isActiveAndEnabled)
             return;
         Attack = actor.Attack;
     }
