@@ -788,6 +788,14 @@ public sealed class ArenaMgr : GameSystem
 
         _leftOpponetCount = _arenaOpponetInfos.Count;
 
+        if (_leftOpponetCount == 0)
+        {
+            _opponentList.Clear();
+            if (OnArenaInfoChangedEvent != null)
+                OnArenaInfoChangedEvent(ArenaInfoType.OpponentList);
+            return;
+        }
+
         RefreshOpponentList();
     }
 
