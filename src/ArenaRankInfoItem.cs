@@ -67,7 +67,7 @@ public class ArenaRankInfoItem  : BaseListItem
 		int power = ArenaMgr.GetFightAbility(characters);
 		// For the player's own row, the server power is capped by the current local characters'
 		// power, so an outdated server value never shows higher.
-		if(beanInfo.Rank == GameManager.Instance.ArenaMgr.SelfArenaInfo.Rank)
+		if(beanInfo.PlayerId == GameManager.Instance.MainPlayer.PlayerInfo.PlayerId)
 		{
 			//如果是自己
 			float localPower = GetLocalFightPower(beanInfo); 
@@ -85,8 +85,7 @@ public class ArenaRankInfoItem  : BaseListItem
 		SetCharacterHead(characters);
 		SetRankReward(beanInfo.Rank);
 		long selfPlayerId = GameManager.Instance.MainPlayer.PlayerInfo.PlayerId;
-		// Rows are matched to the local player by PlayerId here, while the power cap above matches
-		// by Rank.
+		// Rows are matched to the local player by PlayerId here, as is the power cap above.
 		int colorId = beanInfo.PlayerId == selfPlayerId ? 67 : 66;
 		backgroundSpr.color = SceneSingleton<ColorConfig>.Instance.GetColor(colorId);
 	}
