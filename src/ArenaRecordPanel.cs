@@ -76,7 +76,7 @@ public class ArenaRecordPanel : MonoBehaviour
 			{
 				item.gameObject.SetActive(true);
 				// Naming rows by index keeps the grid's name-based ordering in history order.
-				item.name = i.ToString();
+				item.name = i.ToString().PadLeft(infoList.Count.ToString().Length, '0');
 				item.InitArenaDefendItem(infoList[i]);
 			}
 			else
