@@ -52,6 +52,10 @@ public class AssetBundleConfig : ScriptableObject, ISerializationCallbackReceive
 
     public void OnBeforeSerialize()
     {
+        if (assetBundleList == null && _assetBundleInfoDict != null)
+        {
+            assetBundleList = new List<AssetBundleInfo>(_assetBundleInfoDict.Values);
+        }
     }
 
     /// <summary>
