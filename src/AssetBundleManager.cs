@@ -365,6 +365,11 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
         AddToCache(assetBundleCache);
         assetBundleCache.LoadAssetBundle(assetBundleName, isResident, LoadAssetBundleAyncFailed, LoadAssetBundleAyncFinished);
 
+        if (_failedList.Contains(assetBundleName))
+        {
+            return null;
+        }
+
         return assetBundleCache;
     }
 
@@ -444,16 +449,37 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     }
 
     /// <summary>
-    /// Walks one level of dependencies and releases each before the bundle itself. The entries stay
+    /// Walks the whole dependency tree and releases each dependency before the bundle itself. The entries stay
     /// cached until Tick finds them expired.
     /// </summary>
     void ReleaseAssetBundel(string assetName)
     {
         string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
         
+        Dictionary<string, int> checkloop = new Dictionary<string, int>();
         foreach (string str in deps)
         {
-            ReleaseAssetBundleImpl(str);
+            if (!checkloop.ContainsKey(str))
+            {
+                checkloop.Add(str, 1);
+                ReleaseAssetBundleTree(str, checkloop);
+            }
+        }
+
+        ReleaseAssetBundleImpl(assetName);
+    }
+
+    void ReleaseAssetBundleTree(string assetName, Dictionary<string, int> checkloop)
+    {
+        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
+
+        foreach (string str in deps)
+        {
+            if (!checkloop.ContainsKey(str))
+            {
+                checkloop.Add(str, 1);
+                ReleaseAssetBundleTree(str, checkloop);
+            }
         }
 
         ReleaseAssetBundleImpl(assetName);
@@ -509,19 +535,42 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
 
+        Dictionary<string, int> checkloop = new Dictionary<string, int>();
         foreach (string str in deps)
         {
+            if (checkloop.ContainsKey(str))
+            {
+                continue;
+            }
+            checkloop.Add(str, 1);
+
             if( Global.LOG )
             {
                 Debug.Log(string.Format("UnloadAssetBundel assetName:{0}, dependencies:{1}", assetName, str));
             }
 
-            UnloadAssetBundleImpl(str);
+            UnloadAssetBundleTree(str, checkloop);
         }
 
         if (Global.LOG)
         {
             Debug.Log(string.Format("UnloadAssetBundel assetName:{0}", assetName));
+        }
+
+        UnloadAssetBundleImpl(assetName);
+    }
+
+    void UnloadAssetBundleTree(string assetName, Dictionary<string, int> checkloop)
+    {
+        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
+
+        foreach (string str in deps)
+        {
+            if (!checkloop.ContainsKey(str))
+            {
+                checkloop.Add(str, 1);
+                UnloadAssetBundleTree(str, checkloop);
+            }
         }
 
         UnloadAssetBundleImpl(assetName);
