@@ -245,6 +245,12 @@ public class AssistCharacterMgr : GameSystem
 			}
 		}
 
+		if (assistList == null)
+		{
+			assistList = new List<AssistCharacter>();
+			_assistCharacterListDic.Add(AssistCharacterGroup.SelfCharacter, assistList);
+		}
+
 		CharacterConfig charConfig = Singleton<ConfigManager>.Instance.Character.GetConfigById(characterId);
 		if (GameManager.Instance.SoulAbilityMgr.GetSoulAbilityInfo(characterId, charConfig.SupportAbilityId) != null)
 			assistList.Add(new SelfAssistCharacter(characterId));
