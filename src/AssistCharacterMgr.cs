@@ -337,7 +337,7 @@ public class SystemAssistFightCharacter
 	public void RefreshCurFighters(int fightCharacterId)
 	{
 		_isFightCharacterChange = false;
-		if (FilterAssistFightCharacter(fightCharacterId) ||
+		if (FilterAssistFightCharacter(fightCharacterId) |
 		    FilterGangAssistFightCharacter())
 		{
 			_isFightCharacterChange = true;
