@@ -88,7 +88,7 @@ public class AssistFightCharacter : MonoBehaviour
         if (index != -1)
         {
             AssistCharacterMgr assistCharacterMgr = Singleton<GameManager>.Instance.AssistCharacterMgr;
-            List<AssistCharacter> list = assistCharacterMgr.GetAssistFightCharacterList(_curSystemType);
+            List<AssistCharacter> list = assistCharacterMgr.GetAssistTempFightCharacterList();
             if (list != null && list.Count > index)
             {
                 assistCharacterMgr.DelAssistFightCharacter(list[index]);
