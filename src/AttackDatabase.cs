@@ -18,11 +18,13 @@ public class AttackDatabase : MonoBehaviour, ISerializationCallbackReceiver {
     }
 
     /// <summary>
-    /// Unity may deserialise the same object more than once, and each call adds it to the registry
-    /// again.
+    /// Unity may deserialise the same object more than once; it is added to the registry only
+    /// once.
     /// </summary>
     public void OnAfterDeserialize() {
-        _databaseList.Add(this);
+        if (!_databaseList.Contains(this)) {
+            _databaseList.Add(this);
+        }
     }
 
     public void OnBeforeSerialize() {}
