@@ -219,9 +219,10 @@ public class BagPanel : MonoBehaviour
             return;
         }
 
-        // When an item runs out its slot must go away and the later items shift, so the whole list
-        // is rebuilt; other count changes only patch the one row holding the item.
-        if (item.ItemCount == 0)
+        // When an item runs out or first appears its slot must go away or be added and the later
+        // items shift, so the whole list is rebuilt; other count changes only patch the one row
+        // holding the item.
+        if (item.ItemCount == 0 || oldCount == 0)
         {
             UpdateItems();
             return;
