@@ -262,6 +262,7 @@ public class BagTipsPanel : MonoBehaviour
 		{
 			_levelBtnList[i].gameObject.SetActive(false);
 		}
+		gridLink.gameObject.SetActive(true);
 		gridLink.Reposition();
 	}
 
