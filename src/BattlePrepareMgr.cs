@@ -303,6 +303,7 @@ public class BattlePrepareMgr : GameSystem
             // existed none is added. Later ids then shift down one index.
             if (ch == null) continue;           
             FighterMin minFighter;
+            int slot = i;
             if (originCount > i)
             {
                 minFighter = originFighterList[i];
@@ -311,6 +312,7 @@ public class BattlePrepareMgr : GameSystem
             {
                 minFighter = new FighterMin();
                 originFighterList.Add(minFighter);
+                slot = originFighterList.Count - 1;
             }
 
             SoulAbilityConfig soulAbility = SoulAbilityMgr.GetCharacterAssistSoulAbility(charId);
@@ -319,7 +321,7 @@ public class BattlePrepareMgr : GameSystem
             minFighter.Set(_selfFighterIds[i],ch.Stage, ch.GrowthLevel, ch.FightAbility, soulAbility.EffectId, info.SoulAbilityLevel);
             // The write-back keeps the update if FighterMin is a value type. If it is a reference
             // type, the write does nothing.
-            originFighterList[i] = minFighter;
+            originFighterList[slot] = minFighter;
         }
 
         _selfGroup.SetFigherInfo(player.PlayerInfo.PlayerLevel, player.PlayerInfo.PlayerName, game.SoulSkeletonMgr.CurStage);
