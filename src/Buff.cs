@@ -350,16 +350,15 @@ public abstract class Buff : IDeepCloneable<Buff>
 	{
 		for (int i = 0, n = values.Length; i < n; ++i)
 		{
-			values[i] = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(values[i]);
+			values[i] = BitConverter.ToSingle(BitConverter.GetBytes(CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(values[i])), 0);
 		}
 	}
 
 	public static float Decrypt(float value)
 	{
-		// The float holds encrypted bits that were stored by casting the int result of Encrypt to
-		// float. Casting back to int recovers them only while the value survives the float round
-		// trip.
-		return CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt((int)value);
+		// The float holds the raw bits of the int result of Encrypt. Reading those bits back as an
+		// int recovers them exactly.
+		return CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value), 0));
 	}
 
 	public static void Encrypt(BuffValue[] values)
@@ -371,16 +370,16 @@ public abstract class Buff : IDeepCloneable<Buff>
 			BuffValue value = values[i];
 			// Encrypt runs over the array in place. Calling it twice on the same array encrypts
 			// the values twice, and a single Decrypt will not undo that.
-			value.baseValue = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(value.baseValue);
-			value.increment = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(value.increment);
+			value.baseValue = BitConverter.ToSingle(BitConverter.GetBytes(CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(value.baseValue)), 0);
+			value.increment = BitConverter.ToSingle(BitConverter.GetBytes(CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Encrypt(value.increment)), 0);
 			values[i] = value;
 		}
 	}
 	
 	public static BuffValue Decrypt(BuffValue value)
 	{
-		value.baseValue = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt((int)value.baseValue);
-		value.increment = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt((int)value.increment);
+		value.baseValue = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.baseValue), 0));
+		value.increment = CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.increment), 0));
 		return value;
 	}
 }
