@@ -5,8 +5,8 @@ using UnityEngine;
 /// TweenScale.
 /// </summary>
 public class BuildingTween : MonoBehaviour {
-	Vector2 _from;
-	Vector2 _to;
+	Vector3 _from;
+	Vector3 _to;
 	TweenScale _ts;
 
 	public float scaleRate = 0.9f;
@@ -18,8 +18,8 @@ public class BuildingTween : MonoBehaviour {
 	void Start()
 	{
 		_from = transform.localScale;
-		// For example, a scale of (2, 2) with scaleRate 0.9 presses down to (1.8, 1.8). Only x and
-		// y are kept, because the fields are Vector2.
+		// For example, a scale of (2, 2, 2) with scaleRate 0.9 presses down to (1.8, 1.8, 1.8). All
+		// three axes are kept, because the fields are Vector3.
 		_to = _from * scaleRate;
 		
 		_ts = GetComponent<TweenScale>();
