@@ -16,7 +16,7 @@ public class CameraPerfect : MonoBehaviour {
 		}
 
 		Camera camera = GetComponent<Camera> ();
-		float result = System.Convert.ToSingle (defuatHeight / resolutionHeight);
+		float result = System.Convert.ToSingle (defuatHeight) / resolutionHeight;
 		camera.fieldOfView = camera.fieldOfView*result;
 	}
 }
