@@ -108,6 +108,7 @@ public class CampMainTabItem : MonoBehaviour
 
         //tab是否有红点
         bool havReward = campMgr.CanGetReward(_mainGroup, 0);
+        _canGetReward = havReward;
         canGetReward.SetActive(havReward);
 
         //获取1活动组中的所有奖励，如果已经全部领取，imgGetted显示，否则隐藏
