@@ -356,6 +356,7 @@ public class CampMgr : GameSystem
             DeleteCamp(deleteId);
         }
 
+        UpdateCanGetRewardState();
         UpdateSystemOpenState();
     }
 
