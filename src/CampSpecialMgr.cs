@@ -308,6 +308,11 @@ public class CampSpecialMgr : GameSystem
 		// message.
 		if ((Time.realtimeSinceStartup - _lastTime) > _addCampInterval)
 		{
+			if (_timer != null)
+			{
+				ClearTimer();
+				AddCampVo(_infoList);
+			}
 			_infoList.Clear();
 			ClearTimer();
 			// This timer has a zero interval, so Tick polls every frame until the window measured
@@ -354,6 +359,7 @@ public class CampSpecialMgr : GameSystem
 			DeleteCamp(id);
 		}
 
+		UpdateCanGetRewardState();
 		UpdateSystemOpenState();
 	}
 
