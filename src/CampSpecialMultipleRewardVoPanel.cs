@@ -147,6 +147,8 @@ public class CampSpecialMultipleRewardVoPanel : CampBasePanel
 		if (type != CampTypeExtend.CharacterPower && type != CampTypeExtend.CharacterPowerRecharge)
 		{
 			labelMaxNumerator.gameObject.SetActive(false);
+			noteRoot.SetActive(true);
+			desTable.Reposition();
 			return;
 		}
 		List<CampVoExtend> campVoList = Singleton<GameManager>.Instance.CampSpecialMgr.GetCampVoList(_mainGroup, _subGroup);
