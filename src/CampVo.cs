@@ -516,12 +516,15 @@ public class RewardCampVo: CampVo
 /// </summary>
 public class SystemCampVo : CampVo
 {
-    private List<SystemCampParam> _rewardParam;
+    private List<SystemCampParam> _rewardParam = new List<SystemCampParam>();
 
     public SystemCampVo(CampInfo data)
         : base(data)
     {
-        _rewardParam = JsonMapper.ToObject<List<SystemCampParam>>(data.SystenParam);
+        if (!string.IsNullOrEmpty(data.SystenParam))
+        {
+            _rewardParam = JsonMapper.ToObject<List<SystemCampParam>>(data.SystenParam);
+        }
     }
 
     /// <summary>
