@@ -324,8 +324,8 @@ public class CharAttributeOffsetBuff : Buff
             actorAttrSnap.MaxHealth = ActorInitializer.Encrypt(actorAttrInit.MaxHealth * attrHpRatio * _attributesOffset + (isAdd ? actorAttrSnap.MaxHealth : 0));
 			actorAttrSnap.MaxMana = ActorInitializer.Encrypt(actorAttrInit.MaxMana * attrMpRatio * _attributesOffset + (isAdd ? actorAttrSnap.MaxMana : 0));
 
-            // The × 10000 binds only to the Add term, so the parent-based part is not scaled.
-            float calcValue = actorAtkInit.AbilityCrit * attrCritHpRatio * _attributesOffset + (isAdd ? actorAtkAttrSnap.AbilityCrit : 0) * 10000f;
+            // The × 10000 scales the whole sum, parent-based part and Add term together.
+            float calcValue = (actorAtkInit.AbilityCrit * attrCritHpRatio * _attributesOffset + (isAdd ? actorAtkAttrSnap.AbilityCrit : 0)) * 10000f;
             actorAtkAttrSnap.AbilityCrit = ActorInitializer.Encrypt(calcValue);
 
             // Stamina is written unencrypted, unlike the other stats.
