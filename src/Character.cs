@@ -224,6 +224,7 @@ public class Character : IDestroy
         UpdateSoulPress();
         UpdateSoulSkeletonAttributes();
         UpdateStaticBloodAttributes();
+        UpdateMeridians();
 
         // Flags are raised before the recompute so the pre-unlock snapshot is taken from the
         // still-empty stats.
