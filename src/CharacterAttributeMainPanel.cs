@@ -237,8 +237,8 @@ public class CharacterAttributeMainPanel : MonoBehaviour
     void UpdateUpgradeToggle()
     {
         upgradeToggle.enabled = _curCharacter.IsUnlocked;
-        soulAbilityToggle.enabled = _curCharacter.IsUnlocked;
-        equipStrengthToggle.enabled = _curCharacter.IsUnlocked;
+        soulAbilityToggle.enabled = _curCharacter.IsUnlocked && Singleton<GameManager>.Instance.SoulAbilityMgr.IsSoulAbilityOpen;
+        equipStrengthToggle.enabled = _curCharacter.IsUnlocked && Singleton<GameManager>.Instance.Equipment.IsStrengthenOpen;
         characterpreviewToggle.value = true;
         characterpreviewToggle.Set(true);
         upgradeToggle.value = false;
