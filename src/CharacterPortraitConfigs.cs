@@ -40,7 +40,13 @@ public class CharacterPortraitConfigs : MonoBehaviour, ISerializationCallbackRec
 
 		_configsList.Add(this);
 	}
-	public void OnBeforeSerialize() { }
+	public void OnBeforeSerialize()
+	{
+		if (_portraitConfigs != null)
+		{
+			portraitConfigs = _portraitConfigs;
+		}
+	}
 
 	private static List<CharacterPortraitConfigs> _configsList  = new List<CharacterPortraitConfigs>();
 	private List<PortraitConfig> _portraitConfigs;
