@@ -612,6 +612,7 @@ public class CharacterPreviewManager : SceneSingleton<CharacterPreviewManager>
             }
             return;
         }
+        DespawnCharacter();
         SpawnCharacterImpl();
     }
 
