@@ -35,9 +35,15 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 
 	public void OnAfterDeserialize()
 	{
-		// Runs during deserialization, possibly off the main thread; OnEnable also adds the
-		// instance, but only if it is not already listed.
-		_configList.Add(this);
+		// Runs during deserialization, possibly off the main thread, so the list is locked; like
+		// OnEnable it adds the instance only if it is not already listed.
+		lock (_configList)
+		{
+			if (!_configList.Contains(this))
+			{
+				_configList.Add(this);
+			}
+		}
 	}
 	public void OnBeforeSerialize() { }
 
@@ -45,20 +51,23 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 
     private void OnDestroy()
     {
-        _configList.Remove(this);
+        lock (_configList) { _configList.Remove(this); }
     }
 
     // 为方便测试，由于CharacterPortraitConfigs组件位于prefab中，所以无法确保进入播放状态时即执行awake
     private void OnEnable()
     {
-        if (!_configList.Contains(this))
+        lock (_configList)
         {
-            _configList.Add(this);
+            if (!_configList.Contains(this))
+            {
+                _configList.Add(this);
+            }
         }
     }
     private void OnDisable()
     {
-        _configList.Remove(this);
+        lock (_configList) { _configList.Remove(this); }
     }
 
     //-------------------------------------------------
@@ -82,6 +91,8 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
     public static CharacterResourceConfig GetResourceConfig(int groupId)
     {
 		var configList = ConfigList;
+		lock (_configList)
+		{
 		for (int i = 0; i < configList.Count; i++)
 		{
 			var config = configList[i];
@@ -89,6 +100,7 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 			{
 				return config;
 			}
+		}
 		}
 
         if (Global.LOG)
@@ -121,6 +133,8 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
     public static CharacterResource GetResource(int id,  int stage = 0)
     {
 		var configList = ConfigList;
+		lock (_configList)
+		{
 		for (int i = 0; i < configList.Count; i++)
 		{
 			CharacterResource resource = configList[i].FindResource(id, stage);
@@ -128,6 +142,7 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 			{
 				return resource;
 			}
+		}
 		}
 
         if (Global.DEBUG)
@@ -145,6 +160,8 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 	{
 		resourceConfig = null;
 		var configList = ConfigList;
+		lock (_configList)
+		{
 		for (int i = 0; i < configList.Count; i++)
 		{
 			CharacterResourceConfig config = configList[i];
@@ -154,6 +171,7 @@ public class CharacterResourceConfig : MonoBehaviour, ISerializationCallbackRece
 				resourceConfig = config;
 				return resource;
 			}
+		}
 		}
 
 		if (Global.DEBUG)
