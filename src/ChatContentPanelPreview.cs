@@ -182,7 +182,10 @@ public class ChatContentPanelPreview : MonoBehaviour
 			OnUpdateScrollBarComplete, UPDATE_SCROLL_BAR_ITERATIONS, UPDATE_SCROLL_BAR_INTERVAL, TimeType.Unscaled);
 		_lastRefreshTime = Time.unscaledTime;
 
-		ResetStrollView();
+		if (_shouldResetScrollBarValue)
+		{
+			ResetStrollView();
+		}
 	}
 
 	void UpdateScrollBar()
