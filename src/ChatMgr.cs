@@ -506,7 +506,7 @@ public class ChatMgr : GameSystem
     public void GetWhipserCachedRecentChatList()
     {
         _chatWhisperList.Clear();
-        _chatMsgDic[ChatInnerChannel.Whisper].Clear();
+        _chatMsgDic[ChatInnerChannel.Whisper] = new List<ChatMsg>();
         long myPlayerId = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId;
         if (_cachedRencentChatMsgListDict.ContainsKey(myPlayerId))
         {
@@ -707,7 +707,15 @@ public class ChatMgr : GameSystem
     {
         // Voice content is plain json with no type names, so type handling is turned off here. A
         // null result drops the message in AddChatMsg.
-        VoiceMsg voiceMsg = JsonConvert.DeserializeObject<VoiceMsg>(content, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None });
+        VoiceMsg voiceMsg = null;
+        try
+        {
+            voiceMsg = JsonConvert.DeserializeObject<VoiceMsg>(content, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None });
+        }
+        catch (JsonException)
+        {
+            voiceMsg = null;
+        }
         if (voiceMsg == null)
         {
             if (Global.DEBUG)
