@@ -68,7 +68,7 @@ public class ClearNegativeBuff : Buff
         }
 
         _intervalLeft = _buffValue.interval;
-        _durationLeft = _buffValue.duration;
+        _durationLeft = _buffValue.interval > 0 ? 0 : _buffValue.duration;
     }
 
     protected override void OnEnable()
@@ -108,9 +108,9 @@ public class ClearNegativeBuff : Buff
         {
             _intervalLeft -= delta;
 
-            // The check is strictly below zero, so the window opens on the tick after the interval
-            // reaches zero.
-            if (_intervalLeft < 0)
+            // The window opens on the tick the interval runs out, including when it lands on
+            // exactly zero.
+            if (_intervalLeft <= 0)
             {
                 _durationLeft = _buffValue.duration;
 
@@ -122,7 +122,7 @@ public class ClearNegativeBuff : Buff
         {
             _durationLeft -= delta;
 
-            if (_durationLeft < 0)
+            if (_durationLeft <= 0)
             {
                 _intervalLeft = _buffValue.interval;
 
