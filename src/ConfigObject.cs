@@ -270,6 +270,7 @@ public class ConfigObject : ScriptableObject, ISerializationCallbackReceiver {
 		this.SkeletonRighteousnessConfig.OnAfterDeserialize();
 		this.SpiritSkeletonSetting.OnAfterDeserialize();
 		warriorsSetting.OnAfterDeserialize();
+		warriorsRatioKConfig.OnAfterDeserialize();
 		staticBloodConfig.OnAfterDeserialize();
 		ichigoTrialSetting.OnAfterDeserialize();
 		ichigoTrialSphereConfig.OnAfterDeserialize();
@@ -292,6 +293,7 @@ public class ConfigObject : ScriptableObject, ISerializationCallbackReceiver {
 		scenceStarRewardConfig.OnAfterDeserialize();
     }
     public void OnBeforeSerialize() {
+        if (characterConfig == null) { return; }
         characterConfig.OnBeforeSerialize();
         characterStageConfigs.OnBeforeSerialize();
         friendShipConfig.OnBeforeSerialize();
@@ -415,6 +417,7 @@ public class ConfigObject : ScriptableObject, ISerializationCallbackReceiver {
 		this.SkeletonRighteousnessConfig.OnBeforeSerialize();
 		this.SpiritSkeletonSetting.OnBeforeSerialize();
 		warriorsSetting.OnBeforeSerialize();
+		warriorsRatioKConfig.OnBeforeSerialize();
 		staticBloodConfig.OnBeforeSerialize();
 		ichigoTrialSetting.OnBeforeSerialize();
 		ichigoTrialSphereConfig.OnBeforeSerialize();
