@@ -27,12 +27,16 @@ public class ConversationGuildAction : TaskAction {
 
 		if(conversationMgr != null)
 		{
+			conversationMgr.OnConversationFinishedEvent += OnConversationFinish;
 			// If the manager is absent or refuses to start, the action never succeeds on its own,
 			// since no finish event is awaited.
 			if(conversationMgr.StartConversation(_conversationId))
 			{
-				conversationMgr.OnConversationFinishedEvent += OnConversationFinish;
 				_isRegistEvent = true;
+			}
+			else
+			{
+				conversationMgr.OnConversationFinishedEvent -= OnConversationFinish;
 			}
 		}
 	}
