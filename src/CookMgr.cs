@@ -571,6 +571,7 @@ public sealed class CookMgr : GameSystem
 		_curRestUpLevelExp = 0;
 		_cookLevel = 1;
 		_isSpecialCanEat = false;
+		_curSpecialFoodId = 0;
 		_visitedFoodList = null;
 
 		if (_eatFoodTimesTimer != null)
