@@ -221,6 +221,11 @@ public class CrushGameItem : MonoBehaviour
             GetSwapeList();
             Singleton<GameManager>.Instance.CrushMgr.SendSwapMessage(_sendChosiceList);
         }
+        else if (_moveCount == 0 && _booming)
+        {
+            _booming = false;
+            OnCrushMapUpdate();
+        }
     }
 
     private void GetSwapeList()
@@ -262,8 +267,8 @@ public class CrushGameItem : MonoBehaviour
         CrushMgr mgr = Singleton<GameManager>.Instance.CrushMgr;
         stepNumLabel.text = mgr.CrushInfomation._stepNum.ToString();
 
-        // _booming is set before the branch, so BoomOk waits. On a failed swap nothing clears it
-        // here, so the board stays locked.
+        // _booming is set before the branch, so BoomOk waits. On a failed swap it is cleared once
+        // the swap-back has settled, or at once when no tiles move back.
         _booming = true;
         if (result == CrushMgr.SwapeResult.Success)
         {
@@ -273,6 +278,10 @@ public class CrushGameItem : MonoBehaviour
         else
         {
             ShowSwapBackEffect();
+            if (_moveCount == 0)
+            {
+                _booming = false;
+            }
             _choiceList.Clear();
             switch (result)
             {
