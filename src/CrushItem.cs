@@ -37,6 +37,7 @@ public class CrushItem : MonoBehaviour
 
     private Tweener _activityTweener;
     private Tweener _sourceTweener;
+    private bool _isDropTween;
 
     private float _MoveDuration = 0.1f;
     private Ease activityRollEase = Ease.Linear;
@@ -185,6 +186,7 @@ public class CrushItem : MonoBehaviour
         // point at the destination during the tween.
         Index = index;
 
+        _isDropTween = false;
         _activityTweener = transform.DOLocalMove(targetPosion, _MoveDuration).SetEase(activityRollEase).SetAutoKill(true).OnComplete(OnComplete);
     }
 
@@ -204,6 +206,7 @@ public class CrushItem : MonoBehaviour
         // Drop time grows with distance. For example, 160 units at speed 80 gives 160 / 80 * 0.15
         // = 0.3 seconds.
         float time = Mathf.Abs(targetPosion.y - transform.localPosition.y) / speed * 0.15f;
+        _isDropTween = true;
         _activityTweener = transform.DOLocalMove(targetPosion, time).SetEase(activityRollEase).SetAutoKill(true).OnComplete(OnDropComplete);
     }
 
@@ -214,6 +217,7 @@ public class CrushItem : MonoBehaviour
 
     void OnComplete()
     {
+        _activityTweener = null;
         SetDepth(StandDepth);
         if (OnMoveComplateEvent != null)
         {
@@ -223,6 +227,7 @@ public class CrushItem : MonoBehaviour
 
     void OnDropComplete()
     {
+        _activityTweener = null;
         if (OnDropComplateEvent != null)
         {
             OnDropComplateEvent();
@@ -244,6 +249,7 @@ public class CrushItem : MonoBehaviour
         {
             SetDepth(MoveBackDepth);
         }
+        _isDropTween = false;
         _activityTweener = transform.DOLocalMove(Postion, _MoveDuration).SetEase(activityRollEase).SetAutoKill(true).OnComplete(OnComplete);
     }
 
@@ -253,12 +259,9 @@ public class CrushItem : MonoBehaviour
     {
         _isShow = false;
         boomTrans = Singleton<EffectManager>.Instance.PlayEffect(boomEffectName, transform.position, transform.rotation, null);
-        if (boomTrans != null)
-        {
-            // The completion callback is only scheduled when the effect spawned. Without it,
-            // OnBoomComplateEvent never fires and the board's counter stays above zero.
-            _timer = Singleton<TimerEventMgr>.Instance.Add(1, OnBoomComplete,TimeType.Unscaled);
-        }
+        // The completion callback is scheduled even when the effect did not spawn, so
+        // OnBoomComplateEvent always fires and the board's counter reaches zero.
+        _timer = Singleton<TimerEventMgr>.Instance.Add(1, OnBoomComplete,TimeType.Unscaled);
     }
 
     private void PlaySoruceEffect()
@@ -314,6 +317,7 @@ public class CrushItem : MonoBehaviour
 
     private void OnSourComplate()
     {
+        _sourceTweener = null;
         if (sourceTrans != null)
         {
             sourceTrans.GetComponent<AutoDespawn>().Despawn();
@@ -341,7 +345,14 @@ public class CrushItem : MonoBehaviour
         {
             _activityTweener.Kill();
             _activityTweener = null;
-            OnComplete();
+            if (_isDropTween)
+            {
+                OnDropComplete();
+            }
+            else
+            {
+                OnComplete();
+            }
         }
 
         if (_timer != null)
