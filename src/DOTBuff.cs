@@ -1,3 +1,4 @@
+using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -172,8 +173,8 @@ public class DOTBuff : Buff
       for (int index = 0; index < length; ++index)
       {
         DOTBuff.Values values1 = values[index];
-        values1.absIncrement = ObscuredFloat.Encrypt(values1.absIncrement);
-        values1.relativeIncrement = ObscuredFloat.Encrypt(values1.relativeIncrement);
+        values1.absIncrement = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(values1.absIncrement)), 0);
+        values1.relativeIncrement = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(values1.relativeIncrement)), 0);
         values[index] = values1;
       }
     }
@@ -183,9 +184,9 @@ public class DOTBuff : Buff
     /// </summary>
     public DOTBuff.Values Decrypt(DOTBuff.Values value)
     {
-      // The obscured form is stored in a float field, so it is cast back to int before decrypting.
-      value.absIncrement = ObscuredFloat.Decrypt((int) value.absIncrement);
-      value.relativeIncrement = ObscuredFloat.Decrypt((int) value.relativeIncrement);
+      // The obscured form is stored bit for bit in a float field, so its bits are read back as an int before decrypting.
+      value.absIncrement = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.absIncrement), 0));
+      value.relativeIncrement = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.relativeIncrement), 0));
       return value;
     }
 
