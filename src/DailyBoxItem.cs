@@ -31,8 +31,8 @@ public class DailyBoxItem : MonoBehaviour {
         if (scaleTween == null)
         {
             scaleTween = gameObject.AddComponent<TweenScale>();
-            scaleTween.from = Vector2.one;
-            Vector2 val = scaleTween.to;
+            scaleTween.from = Vector3.one;
+            Vector3 val = scaleTween.to;
             val.x = 1.2f;
             val.y = 1.2f;
             scaleTween.to = val;
