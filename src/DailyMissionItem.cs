@@ -118,7 +118,7 @@ public class DailyMissionItem : MonoBehaviour {
 
     }
 
-    void OnEable()
+    void OnEnable()
     {
         gridReward.repositionNow = true;
         gridReward.Reposition();
