@@ -251,12 +251,12 @@ public class DeathPowerMgr : GameSystem {
         _curCostStar = 0;
         var curPowerId = info.CurPowerId;
         DeathPowerConfigs deathPowerCfgs = Singleton<ConfigManager>.Instance.DeathPowerConfig;
-        // The target is capped at MaxPowerId. The loop stops one below it, matching the local id
-        // being one lower than the server's.
-        int maxPowerId = Mathf.Min(curPowerId, deathPowerCfgs.MaxPowerId);
+        // The target is the server's id minus one, matching the local id being one lower than the
+        // server's, and is capped at MaxPowerId.
+        int maxPowerId = Mathf.Min(curPowerId - 1, deathPowerCfgs.MaxPowerId);
         // For example, with a current id of 2, a server id of 6 and a max of 10, the loop visits
         // 3, 4 and 5. The cost becomes the sum of the ConsumptionInPower of those three configs.
-        while(CurDeathPowerId < maxPowerId - 1) {
+        while(CurDeathPowerId < maxPowerId) {
             CurDeathPowerId++;
             DeathPowerConfig cfg = deathPowerCfgs.GetConfigById(CurDeathPowerId);
             _curCostStar += cfg.ConsumptionInPower;
