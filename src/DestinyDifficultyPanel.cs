@@ -110,6 +110,8 @@ public class DestinyDifficultyPanel : MonoBehaviour
         }
         mgr.FightDifficult = difficulty;
         UpdateReward();
+        UpdateCharacterInfo();
+        PrepareFight();
         EventDelegate.Execute(onChangeDifficulty);
     }
 
