@@ -626,6 +626,10 @@ public class DestinyMgr : GameSystem
         }
 
         DestinyInfo info = GetDestinyInfo(CharacterId);
+        if (info == null)
+        {
+            return StartDestinyResult.DifficultyIsLocked;
+        }
         // Any recorded LastDifficulty means this character's challenge is already done for the
         // current cycle.
         if (info.LastDifficulty > 0)
