@@ -102,6 +102,7 @@ public class DiscoveryLevelNameBack : MonoBehaviour
             var box = _boxList[i];
             if (box != null)
             {
+                box.gameObject.SetActive(i < totalBoxCount);
                 // The first openedBoxCount boxes are unlocked; with 5 chests and 2 opened, boxes 0
                 // and 1 unlock and 2 to 4 stay locked.
                 box.SetLock(i < openedBoxCount ? false : true);
