@@ -215,6 +215,7 @@ public class DiscoveryPanel : MonoBehaviour
         if (rewards.Count == 0 && boxRewards.Count == 0)
         {
             Singleton<UIManager>.Instance.ClosePanel(PanelType.RewardPanel, false);
+            _isShowingReward = false;
             return;
         }
 
@@ -328,7 +329,11 @@ public class DiscoveryPanel : MonoBehaviour
         // Cleared before the wait so a status change during the delay does not start a second
         // coroutine.
         _shouldPlayOpenDoorAnimation = false;
-        yield return 1f;
+        float waitUntil = Time.time + 1f;
+        while (Time.time < waitUntil)
+        {
+            yield return 0f;
+        }
         UpdateDiscoveryBasicState(false, false);
         OpenDoor(false);
     }
