@@ -64,6 +64,10 @@ public class EasyJoystickController : MonoBehaviour
 		{
 			if(_isMoving == value)
 			{
+				if(!value)
+				{
+					_pressStart = 0;
+				}
 				return;
 			}
 
@@ -108,6 +112,11 @@ public class EasyJoystickController : MonoBehaviour
 
 	void Awake()
 	{
+	}
+
+	void OnDestroy()
+	{
+		UnInit();
 	}
 
 	/// <summary>
