@@ -1474,9 +1474,9 @@ public class EscortMgr : GameSystem
             return;
         }
         IsInBattle = false;
-        // Only _isBattleFinish is reset here. _isResultConfirmed stays true after the first
-        // confirmed battle.
+        // Both flags are reset here, so the next battle waits for its own server result.
         _isBattleFinish = false;
+        _isResultConfirmed = false;
     }
 
     /// <summary>
