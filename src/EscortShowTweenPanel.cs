@@ -242,7 +242,7 @@ public class EscortShowTweenPanel : MonoBehaviour
             // whether or not the player confirms.
             selectSoulResonanceMgr.ConfirmSelectEvent += OnConfimSelectSoulResonance;
 
-            Singleton<UIManager>.Instance.OpenPanel(PanelType.SoulResonanceSelectPanel, false, gameMgr.GangBattleMgr.SoulResonanceIds, null);
+            Singleton<UIManager>.Instance.OpenPanel(PanelType.SoulResonanceSelectPanel, false, gameMgr.EscortMgr.SoulResonanceIds, null);
         }
         else
         {
