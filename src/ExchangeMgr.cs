@@ -208,9 +208,10 @@ public sealed class ExchangeMgr : GameSystem
     private ExchangeConfig GetExchangeConfig(ExchangeType type)
     {
         int exchangeTimes = type == ExchangeType.ExchangeGold ? _exchangeInfo.GoldTimes : _exchangeInfo.HealthTimes;
+        ExchangeConfigs configs = Singleton<ConfigManager>.Instance.ExchangeConfig;
         // Config ids start at 1 and are keyed by the next exchange, so cost rises with count; with
-        // 0 used, row 1 applies.
-        ExchangeConfig config = Singleton<ConfigManager>.Instance.ExchangeConfig.GetConfigById(exchangeTimes + 1);
+        // 0 used, row 1 applies, and an exchange past the last row costs as that row.
+        ExchangeConfig config = configs.GetConfigById(Mathf.Min(exchangeTimes + 1, configs.Configs.Count));
         return config;
 
     }
