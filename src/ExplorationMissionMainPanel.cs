@@ -326,6 +326,7 @@ public class ExplorationMissionMainPanel : MonoBehaviour
 			Singleton<GameManager>.Instance.ExplorationMissionMgr.OnDoingTimeUpdateEvent -= new Callback(this.OnDoingTimeUpdate);
 			Singleton<GameManager>.Instance.ExplorationMissionMgr.OnGetRewardEvent -= new Callback<List<ItemInfo>>(this.OnGetReward);
 			Singleton<GameManager>.Instance.ExplorationMissionMgr.OnErrorEvent -= new Callback<int>(this.OnResErrorEvent);
+			Singleton<GameManager>.Instance.ExplorationMissionMgr.OnRefreshTimeUpdateEvent -= new Callback(this.OnRefreshTimeUpdate);
 		}
 	}
 
