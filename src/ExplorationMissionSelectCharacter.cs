@@ -399,7 +399,10 @@ public class ExplorationMissionSelectCharacter : MonoBehaviour
             EarningsPlusRadio e = GameManager.Instance.ExplorationMissionMgr.GetEarningsPlusRatioByScore(score);
             _teamQualityLbl.text = LanUtil.GetLanStr(e.Config.NameID);
             additionLbl.text = string.Format(LanUtil.GetLanStr(4004), e.Radio.ToString());
-            countDownLbl.text = string.Format(LanUtil.GetLanStr(200034), _data.MissionConfig.Time.ToString());
+            if (_data != null)
+            {
+                countDownLbl.text = string.Format(LanUtil.GetLanStr(200034), _data.MissionConfig.Time.ToString());
+            }
         }
     }
 
