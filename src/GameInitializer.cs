@@ -222,7 +222,7 @@ public class GameInitializer : Singleton<GameInitializer>
                     Debug.LogWarning(string.Format("Finish wait async task {0}!", _id));
                 }
             }
-            else
+            else if (!IsFinished)
             {
                 // A job not yet started runs inline here. IsRunning stays false, so later Begin
                 // and Excute calls see it as finished and skip it.
@@ -234,8 +234,8 @@ public class GameInitializer : Singleton<GameInitializer>
         private void CallBack(object state)
         {
             _callBack(_state);
-            IsRunning = false;
             IsFinished = true;
+            IsRunning = false;
             _finishEvent.Set();
         }
     }
@@ -402,7 +402,7 @@ public class GameInitializer : Singleton<GameInitializer>
             // 资源加载管理器初始化
             IPathCreater pathCreater = null;
 
-            if (AppConst.IsSeparate)
+            if (pathCreater == null)
             {
                 if (AppConst.IsSeparate)
                 {
