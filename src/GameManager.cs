@@ -1450,6 +1450,7 @@ public class GameManager : Singleton<GameManager>
         _limitTimeChallengeMgr.Save();
         _memoryRoadMgr.Save();
         _reactorMgr.Save();
+        _soulResonanceMgr.Save();
         _unlimitMgr.Save();
         _vipWelfareMgr.Save();
         _gangLevelMgr.Save();
