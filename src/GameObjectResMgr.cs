@@ -106,10 +106,16 @@ public class GameObjectResMgr : IResMgr
             cache = GetCacheGameObject(name);
             cacheMap.Add(name,cache);
 
-            // Takes one prefab reference, given back in Release(CacheGameObject). If the cache
-            // already existed unfinished, Get gives an empty GameObject named after it.
+            // Takes one prefab reference, given back in Release(CacheGameObject).
             GameObject prefab = prefabMgr.LoadAsset(name);
             cache.LoadSuccess(prefab);
+        }
+        else if (!cache.IsFinish)
+        {
+            // Loading now finishes the pending async load, whose callback fills the cache and
+            // keeps that load's reference; this load's own is given back.
+            prefabMgr.LoadAsset(name);
+            prefabMgr.Release(name);
         }
 
         return GetGameObjOver(name, cache, parent);
