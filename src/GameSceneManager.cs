@@ -334,6 +334,13 @@ public class GameSceneManager : Singleton<GameSceneManager>
 
         _panAndZoomTween.SetOnFinished(_panDelegate);
 
+        // A zero or negative duration may never raise the tween finish callback, so the finish
+        // is scheduled on the next timer tick instead.
+        if (duration <= 0.0f)
+        {
+            Singleton<TimerEventMgr>.Instance.Add(0.0f, OnPanningFinished, TimeType.Unscaled);
+        }
+
         return true;
     }
 
