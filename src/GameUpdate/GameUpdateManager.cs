@@ -189,8 +189,21 @@ namespace GameUpdate
 				return;
 			}
 
-			JObject jObj = JObject.Parse(content);
-			int code = (int)jObj["code"];
+			JObject jObj;
+			int code;
+			try
+			{
+				jObj = JObject.Parse(content);
+				code = (int)jObj["code"];
+			}
+			catch(Exception exp)
+			{
+				Debug.LogWarning("OnDownloadedGameVersion parse error: "+exp.Message);
+				_updateResult = GameUpdateResult.VerifyFailed;
+				_verifyFailedType = VerifyFailedType.DownloadServerGameVerionError;
+				UpdateState = GameUpdateState.Finished;
+				return;
+			}
 			if (code!=0)
 			{
 				Debug.LogWarningFormat("OnDownloadedGameVersion code:{0}", code);
