@@ -69,8 +69,12 @@ namespace GameUpdate
 				{
 					return 0;
 				}
-				// A mismatch always returns -1, whichever side differs.
-				return -1;
+				// A mismatch orders by size, then by CRC.
+				if(_size != other.Size)
+				{
+					return _size.CompareTo(other.Size);
+				}
+				return string.CompareOrdinal(_crc, other.CRC);
 			}
 			return _resourceFileName.CompareTo(other.ResourceFileName);
 		}
