@@ -755,7 +755,7 @@ public class ResourceUpdateManager : Singleton<ResourceUpdateManager>
 				}else{
 					_resourceMgr.AddExternalResourceFileName(_gameUpdateConfig.ExternalDirectory, server, fileName, resource);
 					//从子包中减去不再需要更新的部分
-					_subUpdateResResource[subKey].Remove(resource.ResourceFileName);
+					if(_subUpdateResResource.ContainsKey(subKey)) _subUpdateResResource[subKey].Remove(resource.ResourceFileName);
 				}
 
 				if(isEqualSize)	//文件大小一致，说明下载完成，该文件可以进行操作
@@ -778,13 +778,13 @@ public class ResourceUpdateManager : Singleton<ResourceUpdateManager>
 					//文件信息加入
 					_resourceMgr.AddAssetsResourceFileName(_gameUpdateConfig.AssetsDirectory, server, validResource.ResourceFileName, resource);
 					//从子包中减去不再需要更新的部分
-					_subUpdateResResource[subKey].Remove(resource.ResourceFileName);
+					if(_subUpdateResResource.ContainsKey(subKey)) _subUpdateResResource[subKey].Remove(resource.ResourceFileName);
 				}
 			}else{
 				//文件信息加入
 				_resourceMgr.AddExternalResourceFileName(_gameUpdateConfig.ExternalDirectory,server,fileName, resource);
 				//从子包中减去不再需要更新的部分
-				_subUpdateResResource[subKey].Remove(resource.ResourceFileName);
+				if(_subUpdateResResource.ContainsKey(subKey)) _subUpdateResResource[subKey].Remove(resource.ResourceFileName);
 			}
 		}
 		// Downloads started later are counted against this value to decide when the update is
