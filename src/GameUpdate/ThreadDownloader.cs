@@ -235,7 +235,7 @@ namespace GameUpdate
                 else
                 {
                    _destStream.Flush();
-                   FinishDownload(_bytesRead == _totalBytes);
+                   FinishDownload(_totalBytes < 0 || _bytesRead == _totalBytes);
                 }
             }
             catch (Exception e)
