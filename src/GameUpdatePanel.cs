@@ -116,6 +116,7 @@ public class GameUpdatePanel : MonoBehaviour
         if (gameMgr != null)
         {
             gameMgr.OnGameUpdateStateChangedEvent -= OnGameUpdateStateChanged;
+            gameMgr.OnAppUpdateProgressEvent -= OnAppUpdateProgress;
 
             gameMgr.OnRestartGameEvemt -= OnRestartGame;
             gameMgr.OnCfgLDNotFundEvent -= OnCfgLDNotFund;
