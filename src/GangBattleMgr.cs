@@ -817,6 +817,7 @@ public class GangBattleMgr : GameSystem
         // The raw integer is cast directly. Values outside the enum are kept as they are.
         _selfGangBaseInfo.battleResult = (GangBattleResult)info.GangBattleResult;
         _selfGangBaseInfo.score = info.GangBattleScore;
+        UpdateCanApplyOrFightState();
         RequestApplyOrOpponentListInfo();
         if (InitEvent != null)
         {
