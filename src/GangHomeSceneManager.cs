@@ -67,8 +67,7 @@ public class GangHomeSceneManager : SceneSingleton<GangHomeSceneManager>
     }
 
     /// <summary>
-    /// Events are bound once here and stay bound across level loads; OnLevelUnload unbinds them
-    /// only when leaving the guild level, and OnDestroy unbinds again.
+    /// Events are bound once here and stay bound across level loads; OnDestroy unbinds them.
     /// </summary>
     protected override void Awake()
     {
@@ -134,8 +133,6 @@ public class GangHomeSceneManager : SceneSingleton<GangHomeSceneManager>
         }
 
         gameObject.SetActive(false);
-
-        UnBindEvent();
 
         // The main player transform is only dropped here, not despawned; the next SpawnPlayer call
         // sees null and skips the despawn step.
