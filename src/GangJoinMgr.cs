@@ -457,7 +457,7 @@ public class GangJoinMgr : GameSystem
             return right.Active - left.Active;
         }
 
-        return left.GangId < right.GangId ? -1 : 1;
+        return left.GangId.CompareTo(right.GangId);
     }
 
     /// <summary>
