@@ -118,13 +118,15 @@ public class GangLogPanel : MonoBehaviour
         // The list is cleared and rebuilt in full instead of appending only new entries.
         this.textList.Clear();
         // Walks backwards so the last entry in GangLogList is added first.
-        for (int i = gangLogList.Count - 1; i >= 0; i--)
+        int shownCount = 0;
+        for (int i = gangLogList.Count - 1; i >= 0 && shownCount < this.textList.paragraphHistory; i--)
         {
             string gangLog = gangLogMgr.GetLogString(gangLogList[i]);
             // Entries that format to an empty or null string are left out.
             if (!string.IsNullOrEmpty(gangLog))
             {
                 this.textList.Add(gangLog);
+                shownCount++;
             }
         }
     }
