@@ -861,13 +861,12 @@ public class GangManager : GameSystem
     private static int SortGangMembers(GangMemberInfo a, GangMemberInfo b)
     {
         // The captain always sorts first, whichever side of the comparison it is on. Two members
-        // with job 1 would give an inconsistent order, so at most one captain is expected in the
-        // list.
-        if (a.Job == CAPTAION_JOB)
+        // with job 1 (or a captain compared with itself) are ordered like ordinary members.
+        if (a.Job == CAPTAION_JOB && b.Job != CAPTAION_JOB)
         {
             return -1;
         }
-        else if (b.Job == CAPTAION_JOB)
+        else if (b.Job == CAPTAION_JOB && a.Job != CAPTAION_JOB)
         {
             return 1;
         }
