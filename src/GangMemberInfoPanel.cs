@@ -177,9 +177,8 @@ public class GangMemberInfoPanel : MonoBehaviour
             EnableWorship(false);
         }
 
-        // Marks the card as "self" whenever the member's job equals the viewer's, not by player
-        // id.
-        selfTagObj.SetActive(job == _job);
+        // Marks the card as "self" only when the member is the viewing player.
+        selfTagObj.SetActive(gangMgr.SelfMemberInfo.PlayerId == _playerID);
     }
 
     private void SetTitleIcon(int job)
