@@ -42,6 +42,15 @@ public class GangMemberWishInfoPanel : MonoBehaviour
         EventDelegate.Add(memberDetailBtn.onClick, OnMemberDetailClick);
     }
 
+    private void OnDestroy()
+    {
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.GangMgr.OnGangMemberCharactersInfoChangedEvent -= OnGangMemberCharactersInfoChanged;
+        }
+    }
+
     public void SetGangMemberWishInfo(GangWishMgr.GangPray gangPray)
     {
         GameManager gameMgr = Singleton<GameManager>.Instance;
@@ -112,8 +121,9 @@ public class GangMemberWishInfoPanel : MonoBehaviour
         }
         else
         {
-            // Each click without current data adds another subscription; the handler removes one
-            // per matching event.
+            // A click without current data keeps a single subscription; the handler removes it
+            // on the matching event.
+            Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent -= OnGangMemberCharactersInfoChanged;
             Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent += OnGangMemberCharactersInfoChanged;
         }
     }
