@@ -27,6 +27,10 @@ public class GangNpcHeadPanel : MonoBehaviour
     /// </summary>
     public void SetNpcInfo(UIEventTrigger bodyTrigger, GangSystemType systemInformType, Transform target, Vector3 targetOffset)
     {
+        if (_trigger != null)
+        {
+            EventDelegate.Remove(_trigger.onClick, OnNpcClicked);
+        }
         _trigger = bodyTrigger;
         string labelTitle = string.Empty;
         switch (systemInformType)
@@ -60,8 +64,8 @@ public class GangNpcHeadPanel : MonoBehaviour
 
         if (_trigger != null)
         {
-            // Each call adds another click handler to the trigger; only OnDestroy removes it, and
-            // only from the last trigger set.
+            // Each call moves the click handler from any previous trigger to this one; OnDestroy
+            // removes it from the current trigger.
             EventDelegate.Add(_trigger.onClick, OnNpcClicked);
         }
         
