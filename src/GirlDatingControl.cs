@@ -123,7 +123,7 @@ public class GirlDatingControl : MonoBehaviour
         // shows 115 and 15.
         if (entity.Attributes.atk > 0)
         {
-            float fashionadd = entity.Attributes.atk * entity.Enhence;
+            float fashionadd = (float)((decimal)entity.Attributes.atk * (decimal)entity.Enhence);
             atked.text = string.Format(LanUtil.GetLanStr(2602), Mathf.CeilToInt(entity.Attributes.atk + fashionadd), Mathf.CeilToInt(fashionadd));
             atked.gameObject.SetActive(true);
         }
@@ -134,7 +134,7 @@ public class GirlDatingControl : MonoBehaviour
 
         if (entity.Attributes.def > 0)
         {
-            float fashionadd = entity.Attributes.def * entity.Enhence;
+            float fashionadd = (float)((decimal)entity.Attributes.def * (decimal)entity.Enhence);
             defed.text = string.Format(LanUtil.GetLanStr(2603), Mathf.CeilToInt(entity.Attributes.def + fashionadd), Mathf.CeilToInt(fashionadd));
             defed.gameObject.SetActive(true);
         }
@@ -145,7 +145,7 @@ public class GirlDatingControl : MonoBehaviour
 
         if (entity.Attributes.hp > 0)
         {
-            float fashionadd = entity.Attributes.hp * entity.Enhence;
+            float fashionadd = (float)((decimal)entity.Attributes.hp * (decimal)entity.Enhence);
             hped.text = string.Format(LanUtil.GetLanStr(2604), Mathf.CeilToInt(entity.Attributes.hp + fashionadd), Mathf.CeilToInt(fashionadd));
             hped.gameObject.SetActive(true);
         }
@@ -156,7 +156,7 @@ public class GirlDatingControl : MonoBehaviour
 
         if (entity.Attributes.sta > 0)
         {
-            float fashionadd = entity.Attributes.sta * entity.Enhence;
+            float fashionadd = (float)((decimal)entity.Attributes.sta * (decimal)entity.Enhence);
             sped.text = string.Format(LanUtil.GetLanStr(2605), Mathf.CeilToInt(entity.Attributes.sta + fashionadd), Mathf.CeilToInt(fashionadd));
             sped.gameObject.SetActive(true);
         }
