@@ -198,8 +198,8 @@ public class GirlFashionControl : MonoBehaviour
         for (int i = 0; i < girlConfig.Fashion.Length; i++)
         {         
             ItemIconInfo fashion = null;
-            // Icons are reused by index. Cached icons past this girl's fashion count are not
-            // hidden here.
+            // Icons are reused by index. Cached icons past this girl's fashion count are hidden
+            // after this loop.
             if (i < _cacheFashion.Count)
             {
                 fashion = _cacheFashion[i];
@@ -234,6 +234,11 @@ public class GirlFashionControl : MonoBehaviour
             fashion.gameObject.SetActive(true);
         }
         
+        for (int i = girlConfig.Fashion.Length; i < _cacheFashion.Count; ++i)
+        {
+            _cacheFashion[i].gameObject.SetActive(false);
+        }
+
         // 效果描述
         sb.Clear();
         if (entity.ExtraFashionEnhence > 0)
