@@ -36,8 +36,8 @@ public class GrowthCardConfirmPanel : MonoBehaviour {
   private int _conditionCount;
 
   /// <summary>
-  /// MatchedCondition as of the last full rebuild. Tiers above this value and up to the new
-  /// MatchedCondition are the ones animated after a use.
+  /// MatchedCondition as of the last full rebuild, or the condition of the last tier animated since.
+  /// Tiers above this value and up to the new MatchedCondition are the ones animated after a use.
   /// </summary>
   private int _preMeetCondition;
   /// <summary>
@@ -225,6 +225,7 @@ public class GrowthCardConfirmPanel : MonoBehaviour {
     labelGotReward.UpdateAttibute(gotRewardNum, LanUtil.GetLanStr(46015), 1, _preGotRewardNum);
 
     _preGotRewardNum = gotRewardNum;
+    _preMeetCondition = conditionItem.condition;
     rewardItem.UpdateItem(_commodityId, conditionItem);
 
     UpdateScrollViewPosition(_conditionIndex);
