@@ -502,16 +502,17 @@ public class HongBaoMgr : GameSystem
 
     public int SortTime(MainRedPacketInfo left, MainRedPacketInfo right)
     {
-        // This comparer never returns 0, even for equal SendTime or for an item compared with
-        // itself, so equal times have no fixed order. Newer envelopes sort first.
+        // Equal SendTime, including an item compared with itself, returns 0. Newer envelopes sort
+        // first.
         if (left.SendTime < right.SendTime)
         {
             return 1;
         }
-        else
+        else if (left.SendTime > right.SendTime)
         {
             return -1;
         }
+        return 0;
     }
 
     //初始化自己发送红包列表
