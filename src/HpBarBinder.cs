@@ -50,4 +50,12 @@ public class HpBarBinder : MonoBehaviour
             _hpBarGo.SetActive(false);
         }
     }
+
+    void OnDestroy()
+    {
+        if (_hpBarGo != null)
+        {
+            Destroy(_hpBarGo);
+        }
+    }
 }
