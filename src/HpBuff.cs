@@ -1,3 +1,4 @@
+using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -129,17 +130,17 @@ public class HpBuff : Buff
       for (int index = 0; index < length; ++index)
       {
         HpBuff.Values values1 = values[index];
-        values1.value = ObscuredFloat.Encrypt(values1.value);
-        values1.maxValue = ObscuredFloat.Encrypt(values1.maxValue);
+        values1.value = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(values1.value)), 0);
+        values1.maxValue = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(values1.maxValue)), 0);
         values[index] = values1;
       }
     }
 
     public HpBuff.Values Decrypt(HpBuff.Values value)
     {
-      // The obscured form is stored in the float fields, so it is cast to int before decrypting.
-      value.value = ObscuredFloat.Decrypt((int) value.value);
-      value.maxValue = ObscuredFloat.Decrypt((int) value.maxValue);
+      // The obscured form is stored bit for bit in the float fields, so its bits are read back as an int before decrypting.
+      value.value = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.value), 0));
+      value.maxValue = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.maxValue), 0));
       return value;
     }
 
