@@ -117,14 +117,14 @@ public class HttpSynRequestMgr : Singleton<HttpSynRequestMgr> {
                     // POST is two-stage: first get the request stream, then write the body, then
                     // ask for the response inside BeginPostRequestStreamCallBack. Each stage has
                     // its own timeout wait.
-                    var result = _webRequest.BeginGetRequestStream(BeginPostRequestStreamCallBack, null);
+                    var result = _webRequest.BeginGetRequestStream(BeginPostRequestStreamCallBack, _webRequest);
                     // executeOnlyOnce is true, so the wait fires a single time: either when the
                     // async handle is signalled (isTimeOut false, ignored) or after MAX_WAIT_TIME
                     // (abort).
                     ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, new WaitOrTimerCallback(BeginGetResponseTimeOut),
                         _webRequest, MAX_WAIT_TIME, true);
                 } else {
-                    var result = _webRequest.BeginGetResponse(ResCallback, null);
+                    var result = _webRequest.BeginGetResponse(ResCallback, _webRequest);
                     ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, new WaitOrTimerCallback(BeginGetResponseTimeOut),
                         _webRequest, MAX_WAIT_TIME, true);
                 }
@@ -152,12 +152,15 @@ public class HttpSynRequestMgr : Singleton<HttpSynRequestMgr> {
         }
 
         private void BeginPostRequestStreamCallBack(IAsyncResult asyncResult) {
+            if (asyncResult.AsyncState != _webRequest) {
+                return;
+            }
             Stream postStream = null;
             try {
                 postStream = _webRequest.EndGetRequestStream(asyncResult);
                 postStream.Write(_content, 0, _content.Length);
                 postStream.Close();
-                var result = _webRequest.BeginGetResponse(ResCallback, null);
+                var result = _webRequest.BeginGetResponse(ResCallback, _webRequest);
                 ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, new WaitOrTimerCallback(BeginGetResponseTimeOut),
                     _webRequest, MAX_WAIT_TIME, true);
             } catch (Exception) {
@@ -175,13 +178,16 @@ public class HttpSynRequestMgr : Singleton<HttpSynRequestMgr> {
                 return;
             }
             // Abort makes the pending EndGetResponse throw, so ResCallback then reaches
-            // FinishRequest(false). That call returns early because IsRequesting is already false
-            // here.
+            // FinishRequest(false), or returns at once if this object was already reused. That
+            // call returns early because IsRequesting is already false here.
             _webRequest.Abort();
             IsRequesting = false;
         }
 
         private void ResCallback(IAsyncResult asyncResult) {
+            if (asyncResult.AsyncState != _webRequest) {
+                return;
+            }
             try {
                 _webResponse = (HttpWebResponse)_webRequest.EndGetResponse(asyncResult);
                 StreamReader sr = new StreamReader(_webResponse.GetResponseStream());
