@@ -42,7 +42,7 @@ namespace HutongGames.PlayMaker.Actions {
         }
 
         public override void OnExit() {
-            if (!this._isExpired) {
+            if (this._actor != null && !this._isExpired) {
                 this._actor.RemoveAdditionalTenacity(this.tempTenacity.Value);
             }
         }
