@@ -73,8 +73,8 @@ namespace HutongGames.PlayMaker.Actions
         public bool everyFrame;
 
         /// <summary>
-        /// Looked up once and cached. The event handlers below are subscribed only on the first
-        /// successful lookup, so entering the state again does not add them a second time.
+        /// Looked up once and cached. The event handlers below are subscribed on each entry and
+        /// removed again in OnExit.
         /// </summary>
         private ActorSpecialState _specialState;
  
@@ -110,13 +110,14 @@ namespace HutongGames.PlayMaker.Actions
                     Finish();
                     return;
                 }
-                // The handlers are subscribed once for each action instance. Each one refreshes
-                // its variable from the component, then sends its event if one is assigned.
-                _specialState.OnTimeStopEvent += OnHold;
-                _specialState.OnFreezeEvent += OnFreezed;
-                _specialState.OnStunEvent += OnStuning;
-                _specialState.OnSpeedChanged += OnSpeedChanged;
             }
+
+            // The handlers are subscribed on each entry and removed in OnExit. Each one refreshes
+            // its variable from the component, then sends its event if one is assigned.
+            _specialState.OnTimeStopEvent += OnHold;
+            _specialState.OnFreezeEvent += OnFreezed;
+            _specialState.OnStunEvent += OnStuning;
+            _specialState.OnSpeedChanged += OnSpeedChanged;
 
             // Initial values are read on every entry, so the variables match the component even
             // when no change event has fired in between.
@@ -131,6 +132,20 @@ namespace HutongGames.PlayMaker.Actions
             {
                 Finish();
             }            
+        }
+
+        /// <summary>
+        /// Raises the exit event.
+        /// </summary>
+        public override void OnExit()
+        {
+            if (_specialState != null)
+            {
+                _specialState.OnTimeStopEvent -= OnHold;
+                _specialState.OnFreezeEvent -= OnFreezed;
+                _specialState.OnStunEvent -= OnStuning;
+                _specialState.OnSpeedChanged -= OnSpeedChanged;
+            }
         }
 
         /// <summary>
