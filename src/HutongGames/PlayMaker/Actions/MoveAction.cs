@@ -132,6 +132,7 @@ namespace HutongGames.PlayMaker.Actions
 					{
 						LogWarning("Actor components not bind properly!");
 					}
+					_cachedTransform = null;
 					Finish();
 					return;
 				}
@@ -256,7 +257,10 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnExit()
 		{
 			// Stops the actor on exit, in both axes.
-			rigidbody2d.velocity = Vector2.zero;
+			if (rigidbody2d != null)
+			{
+				rigidbody2d.velocity = Vector2.zero;
+			}
 		}
 	}
 }
