@@ -37,6 +37,11 @@ namespace HutongGames.PlayMaker.Actions
         private ActorBasicState _basic;
 
         /// <summary>
+        /// True while the state that holds this action is active.
+        /// </summary>
+        private bool _entered;
+
+        /// <summary>
         /// Reset fsm custom variables.
         /// </summary>
         public override void Reset()
@@ -72,6 +77,15 @@ namespace HutongGames.PlayMaker.Actions
             {
                 isStandUp.Value = false;
             }
+            _entered = true;
+        }
+
+        /// <summary>
+        /// Raises the exit event.
+        /// </summary>
+        public override void OnExit()
+        {
+            _entered = false;
         }
 
         /// <summary>
@@ -79,8 +93,11 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         void OnStandUp1()
         {
-            // The handler has no active-state check. It sets isStandUp and sends onStandUp
-            // whenever the component raises its event.
+            // The handler sets isStandUp and sends onStandUp only while the state is active.
+            if (!_entered)
+            {
+                return;
+            }
             if (!isStandUp.IsNone)
             {
                 isStandUp.Value = true;
