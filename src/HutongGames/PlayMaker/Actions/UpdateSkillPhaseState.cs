@@ -211,12 +211,13 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				
 				// Ends the phase early once the minimum time has passed and its condition holds;
-				// OnUpdate still continues below in the same call.
+				// OnUpdate then returns without checking the animation.
 				if(timeFinish)
 				{
 					isEnterNextPhase.Value = !_isLastPhase;
 					isFinished.Value = true;
 					Finish();
+					return;
 				}
 			}
 			
