@@ -293,9 +293,13 @@ public class IchigoTrialBallManager : SceneSingleton<IchigoTrialBallManager>
         {
             float distenceX = transform.position.x;
             // Maps an x position to a lane with floor(x / defaultSpace), e.g. x 5.5 and spacing 2
-            // gives lane 2; a lane with no stored ball throws.
+            // gives lane 2; a lane with no stored ball is ignored.
             int roadId = Mathf.FloorToInt(distenceX / defaultSpace);
-            RoadBall ball = _allRoadInfo[roadId];
+            RoadBall ball;
+            if (!_allRoadInfo.TryGetValue(roadId, out ball))
+            {
+                return;
+            }
             bool isDefending = Singleton<LevelManager>.Instance.MainPlayer.IsDefending;
             Singleton<GameManager>.Instance.TrialMgr.ReqNormalBallClick(ball.Uid, isDefending);
         }
