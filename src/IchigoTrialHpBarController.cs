@@ -71,13 +71,17 @@ public class IchigoTrialHpBarController : MonoBehaviour
 
     void Update()
     {
-        // The trailing bar only ever moves down. When health rises it snaps to nothing and stays
-        // above the main bar until health falls below it again.
+        // The trailing bar drains gradually when health falls. When health rises it snaps up to
+        // the main bar so later damage is shown as a trailing drain.
         if (hpGradualBar != null && hpGradualBar.value > _hpPercent)
         {
             // With a speed of 0.1 per second, a full-width drop takes ten seconds; the lower limit
             // stops it from passing the current percentage.
             hpGradualBar.value = Mathf.Max(hpGradualBar.value - hpGradualSpeed * Time.deltaTime, _hpPercent);
+        }
+        else if (hpGradualBar != null && hpGradualBar.value < _hpPercent)
+        {
+            hpGradualBar.value = _hpPercent;
         }
     }
 }
