@@ -38,6 +38,15 @@ public class IntervalPlayAnimator : MonoBehaviour
         _timer = Singleton<TimerEventMgr>.Instance.Add(interval, StartPlay, TimeType.Unscaled);
     }
 
+    void OnDestroy()
+    {
+        if (_timer != null)
+        {
+            _timer.Cancel();
+            _timer = null;
+        }
+    }
+
     public void StopPlay()
     {
         animator.Stop();
