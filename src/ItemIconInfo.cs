@@ -276,15 +276,16 @@ public class ItemIconInfo : MonoBehaviour
     public void OnShowTips()
     {
         List<RewardItem> _rewardList = null;
+        ItemTipsType showTipsType = tipsType;
         if (tipsType == ItemTipsType.SimpleRewardListTips)
         {
             _rewardList = _rewardItemList;
         }
-        if (tipsType != ItemTipsType.None)
+        if (tipsType == ItemTipsType.SimpleRewardListTips && _rewardItemList.Count == 0)
         {
-            tipsType = ItemTipsType.SimpleTips;
+            showTipsType = ItemTipsType.SimpleTips;
         }
-        ShowTipsPanel(tipsType, _itemId, _validity, _rewardList);
+        ShowTipsPanel(showTipsType, _itemId, _validity, _rewardList);
     }
 
     public void UpdateItem()
