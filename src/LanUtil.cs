@@ -41,6 +41,7 @@ public class LanUtil : ScriptableObject, ISerializationCallbackReceiver
     /// </summary>
     public void OnAfterDeserialize()
     {
+        _globalString.Clear();
         for (int i = 0; i < _globalStringList.Count; i++)
         {
             StringPair p = _globalStringList[i];
