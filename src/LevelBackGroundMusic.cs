@@ -189,7 +189,10 @@ public class LevelBackgroundMusic : Singleton<LevelBackgroundMusic>
 
     private void OnLevelLoaded()
     {
-    	_backGroundMusicPlaylistController.ForceChangePlaylist("Background playlist");
+        if (_backGroundMusicPlaylistController != null)
+        {
+    	    _backGroundMusicPlaylistController.ForceChangePlaylist("Background playlist");
+        }
     }
 
     private void OnLevelStartLoading(string levelName)
@@ -329,7 +332,7 @@ public class LevelBackgroundMusic : Singleton<LevelBackgroundMusic>
         }
 
         // If same playlist has already played.
-        if (_curVoicePlaylist != null && _curVoicePlaylist.name.Contains(voicePrefab))
+        if (_curVoicePlaylist != null && _curVoicePlaylist.name == voicePrefab)
         {
             return true;
         }
@@ -344,7 +347,7 @@ public class LevelBackgroundMusic : Singleton<LevelBackgroundMusic>
 
         // Check if a equal playlist is already exist.
         _curVoicePlaylist = _voicePlaylists.Find((Transform playlist)=>{
-            return playlist.name.Contains(voicePrefab);
+            return playlist.name == voicePrefab;
         });
 
         if(_curVoicePlaylist != null)
@@ -358,6 +361,7 @@ public class LevelBackgroundMusic : Singleton<LevelBackgroundMusic>
             if(voicePlaylistAsset != null)
             {
                 var go = ResourceManager.CreateInstance<GameObject>(voicePlaylistAsset);
+                go.name = voicePrefab;
                 _curVoicePlaylist = go.transform;
                 // Cached so that switching back to this id later reuses the instance.
                 _voicePlaylists.Add(_curVoicePlaylist);
