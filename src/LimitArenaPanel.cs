@@ -163,6 +163,9 @@ public class LimitArenaPanel : MonoBehaviour
 
 	private void OnPlayWarning()
 	{
+		if (this == null) {
+			return;
+		}
 		warnEffect.PlayEffect();
 		oppenentEffectShow.PlayForward();
 		TimerEventMgr.Instance.Add(wallAnimatorTime, OpponetAppear, TimeType.Unscaled);
@@ -170,9 +173,15 @@ public class LimitArenaPanel : MonoBehaviour
 
 	private void OpponetAppear()
 	{
+		if (this == null) {
+			return;
+		}
 		limitArenaWall.enabled = false;
 
 		LimitArenaMgr limitArenaMgr = GameManager.Instance.LimitArenaMgr;
+		if (!limitArenaMgr.HasOpponent) {
+			return;
+		}
 		LimitArenaOpponentInfo opponent = limitArenaMgr.OpponetInfo;
 		List<ArenaFightCharacterInfo> characters = opponent.GetFightCharacters();
 		if (portraitList.Count != characters.Count && Global.DEBUG) {
