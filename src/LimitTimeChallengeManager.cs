@@ -221,6 +221,7 @@ public class LimitTimeChallengeManager : GameSystem
             isAddNew = true;
             _newChallengeList.Add(challengeId);
             _challengeList.Add(challengeInfo);
+            UpdateChallengeTimeInfo(challengeInfo);
             _challengeList.Sort(SortChallenge);
 
             if (challengeInfo.Status == 1)       // 新增的挑战因为有外部事件累积进度而导致状态可以直接变为可领取奖励
@@ -250,6 +251,7 @@ public class LimitTimeChallengeManager : GameSystem
             originalInfo.ReduceSeconds = challengeInfo.ReduceSeconds;
             originalInfo.IsOverSee = challengeInfo.IsOverSee;
             originalInfo.Total = challengeInfo.Total;
+            UpdateChallengeTimeInfo(challengeInfo);
 
             // A progress-only change does not alter sort keys, so it skips the re-sort.
             // IsNeedSortChallengeList follows the same rule for listeners.
