@@ -42,6 +42,11 @@ public class LockMsgPanel : MonoBehaviour {
         {
             unityNetWork.OnLockMsgStatusChangeEvent -= OnLockMsgStatusChange;
         }
+        if (_timer != null)
+        {
+            _timer.Cancel();
+            _timer = null;
+        }
     }
 
     private void OnOpenStart(object param)
