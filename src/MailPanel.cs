@@ -100,7 +100,7 @@ public class MailPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// After a list refresh, an empty list clears the content; otherwise the mail in the first row
+    /// After a list refresh, an empty list clears the content; otherwise the first mail in the list
     /// is opened and its toggle selected.
     /// </summary>
     void OnUpdateMailList()
@@ -120,9 +120,9 @@ public class MailPanel : MonoBehaviour
         }
         else
         { 
-            // _mailList holds recycled wrap rows, not mails in list order, so the first row's mail
+            // _mailList holds recycled wrap rows, not mails in list order, so the first mail's id
             // is matched across all rows.
-            long firstMailId = _mailList[0].MailId; 
+            long firstMailId = Singleton<GameManager>.Instance.MailMgr.MailInfo[0].MailId; 
             for (int i = 0; i < _mailList.Count; i++)
             {     
                 if(firstMailId == _mailList[i].MailId)
