@@ -24,6 +24,7 @@ public class MainSceneBubble : MonoBehaviour
 
     void OnDestroy()
     {
+        UnRegisterEvent();
     }
 
 	/// <summary>
