@@ -395,6 +395,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
             {
                 Debug.LogWarning(string.Format("Invalid scene id :{0}", sceneId));
             }
+            OnSceneChanged();
             return;
         }
         int preSceneId = _curBattleSceneId;
@@ -588,8 +589,8 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
                 Debug.LogError(string.Format("actor:{0} not bind ActorBasicStateLite", safePrefabName));
             }
 
-            // Fallback when the prefab lacks ActorBasicStateLite; the aura call below still reads
-            // charState and needs it.
+            // Fallback when the prefab lacks ActorBasicStateLite; the aura call below then uses
+            // default sorting values.
             Renderer charRenderer = charTransform.GetComponent<Renderer>();
             if (charRenderer != null)
             {
@@ -606,7 +607,9 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
         _otherPlayerList.Add(charTransform);
 
         UpdateSoulPressEffect(charTransform, ActorEffectUpdateMode.Add,
-            playerInfo.player.SoulPressStage, charState.SortingLayerName, charState.SortingOrder + 1);
+            playerInfo.player.SoulPressStage,
+            charState != null ? charState.SortingLayerName : "EffectFront",
+            charState != null ? charState.SortingOrder + 1 : 0);
     }
 
     void SpawnPlayer()
