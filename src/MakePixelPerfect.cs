@@ -24,9 +24,9 @@ public class MakePixelPerfect : MonoBehaviour
 		}
 		else 
 		{
-			Transform camTrans = transform;
+			Transform camTrans = targetCamera.transform;
 			Vector3 pos = camTrans.position;
-			pos.z = -(curMaxHeight * 0.005f) / Mathf.Tan(Mathf.Deg2Rad * targetCamera.fieldOfView * 0.7f);
+			pos.z = -(curMaxHeight * 0.005f) / Mathf.Tan(Mathf.Deg2Rad * targetCamera.fieldOfView * 0.5f);
 			camTrans.position = pos;
 			if (Global.LOG) 
 			{
