@@ -72,10 +72,15 @@ public class MeridiansMgr : GameSystem
 	//根据起始Id获取对应的List
 	public List<MeridiansData> GetDataListByStartId(int startId)
 	{
-		// Uses the same hundreds grouping as the info response. Throws KeyNotFoundException if no
-		// info message has built this stage yet.
+		// Uses the same hundreds grouping as the info response. Returns an empty list if no
+		// info message has built this stage.
 		int stage = startId / 100;
-		return _meridiansStageDic[stage];
+		List<MeridiansData> meridiansDataList;
+		if(!_meridiansStageDic.TryGetValue(stage, out meridiansDataList))
+		{
+			return new List<MeridiansData>();
+		}
+		return meridiansDataList;
 	}
 
 	public MeridiansData GetDataById(int id)
