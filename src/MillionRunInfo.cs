@@ -103,7 +103,7 @@ public class MillionRunInfo : MonoBehaviour {
         _isSpecialReward = isSpecialReward;
 
         _millionaPanel = millionPanel;
-        SetCurMillionIndex(startMillionIndex, true);
+        SetCurMillionIndex(startMillionIndex % millionCount, true);
 
         // Angles are slot index times CellAngle; a target past the last slot means extra full
         // turns.
