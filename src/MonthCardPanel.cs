@@ -38,7 +38,7 @@ public class MonthCardPanel : MonoBehaviour
         this.gameObject.SetActive(false);
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         GameManager mgr = Singleton<GameManager>.Instance;
         if (mgr != null)
