@@ -16,6 +16,8 @@ public class MultipleBattleHudManager : SceneSingleton<MultipleBattleHudManager>
     public OpenClosePanel enemySkeletonSkillBubble;
     public float openDelay = 7f;
 
+    private TimerEvent _openTimer;
+
     #endregion
 
     #region Mono
@@ -50,6 +52,7 @@ public class MultipleBattleHudManager : SceneSingleton<MultipleBattleHudManager>
             levelMgr.LevelFinishedEvent -= OnLevelFinished;
             levelMgr.LevelStartEvent -= OnLevelStart;
         }
+        CancelOpenTimer();
         base.OnDestroy();
     }
 
@@ -72,7 +75,7 @@ public class MultipleBattleHudManager : SceneSingleton<MultipleBattleHudManager>
         enemySkeletonSkillBubble.OpenPanel();
         // The opponent-changed notice is shown openDelay seconds (7 by default) after start in
         // unscaled time, so pausing or slowing the game does not delay it.
-        Singleton<TimerEventMgr>.Instance.Add(openDelay, OpenOpponentChangedPanel, TimeType.Unscaled);
+        _openTimer = Singleton<TimerEventMgr>.Instance.Add(openDelay, OpenOpponentChangedPanel, TimeType.Unscaled);
     }
 
     private void OpenOpponentChangedPanel()
@@ -98,6 +101,7 @@ public class MultipleBattleHudManager : SceneSingleton<MultipleBattleHudManager>
 
     private void OnLevelFinished()
     {
+        CancelOpenTimer();
         if (!gameObject.activeInHierarchy)
         {
             return;
@@ -112,6 +116,15 @@ public class MultipleBattleHudManager : SceneSingleton<MultipleBattleHudManager>
         UIManager uiMgr = Singleton<UIManager>.Instance;
         uiMgr.ClosePanel(PanelType.CharacterSupportSkillPanel, false);
         uiMgr.ClosePanel(PanelType.PassiveSkillTips, false);
+    }
+
+    private void CancelOpenTimer()
+    {
+        if (_openTimer != null)
+        {
+            _openTimer.Cancel();
+            _openTimer = null;
+        }
     }
 
     #endregion
