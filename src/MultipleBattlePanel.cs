@@ -172,8 +172,8 @@ public class MultipleBattlePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Works as a toggle: a second press closes the selector. Each open adds a fresh pair of
-    /// handlers, and OnSelectionConfirmed removes them again.
+    /// Works as a toggle: a second press closes the selector. Each open replaces any earlier pair of
+    /// handlers with a fresh one, and OnSelectionConfirmed removes them again.
     /// </summary>
     public void OnOpenCharacterSelectPanel()
     {
@@ -199,6 +199,8 @@ public class MultipleBattlePanel : MonoBehaviour
         SelectCharacterMgr selectCharacterMgr = gameMgr.SelectCharacterMgr;
         BattlePrepareMgr battleMgr = gameMgr.BattlePrepareMgr;
         selectCharacterMgr.Init(type, battleMgr.SelfFighterIds, battleMgr.SelectCharacterExtra, true, false, maxSelectNum);
+        selectCharacterMgr.SelectCharacterChangedEvent -= OnCharacterSelected;
+        selectCharacterMgr.SelectionConfirmedEvent -= OnSelectionConfirmed;
         selectCharacterMgr.SelectCharacterChangedEvent += OnCharacterSelected;
         selectCharacterMgr.SelectionConfirmedEvent += OnSelectionConfirmed;
         uiMgr.OpenPanel(PanelType.CharacterSelectPanel);
