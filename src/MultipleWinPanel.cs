@@ -64,8 +64,9 @@ public class MultipleWinPanel : MonoBehaviour
 
         List<ItemInfo> list = GameManager.Instance.ArenaMgr.FixedReward;
         fixedRewardPanel.SetReward(list);
-        Vector2 position = fixedRewardPanel.transform.localPosition;
+        Vector3 position = fixedRewardPanel.transform.localPosition;
         position.x = enableRankRewardPanel ? -rewardPanelPos : 0;
+        fixedRewardPanel.transform.localPosition = position;
         rankUpRewardPanel.gameObject.SetActive(enableRankRewardPanel);
     }
 
