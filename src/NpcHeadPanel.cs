@@ -28,6 +28,10 @@ public class NpcHeadPanel : MonoBehaviour
 
     public void SetNpcInfo(UIEventTrigger bodyTrigger, SystemType systemInformType, Transform target, Vector3 targetOffset)
     {
+        if (_trigger != null)
+        {
+            EventDelegate.Remove(_trigger.onClick, OnNpcClicked);
+        }
         _trigger = bodyTrigger;
         _systemInfo = SceneSingleton<MainSceneUIManager>.Instance.GetSystemInfo(systemInformType);
         // The NPC config is looked up by the panel type's int value; with no config the label
@@ -39,8 +43,8 @@ public class NpcHeadPanel : MonoBehaviour
         }
         if (_trigger != null)
         {
-            // Adds the click handler on every SetNpcInfo, and OnDestroy removes it only from the
-            // last trigger, so a reused label can stay on earlier NPCs' triggers.
+            // Adds the click handler on every SetNpcInfo; the previous trigger's handler is removed
+            // first, so OnDestroy only needs to remove it from the last trigger.
             EventDelegate.Add(_trigger.onClick, OnNpcClicked);
         }
 
