@@ -181,6 +181,11 @@ public class ObbDownloaderUI : MonoBehaviour
     void GetInternalGameVersion()
     {
         string currentVersionText = ResourceManager.LoadTextFile("Cache/ObbVersion", ".txt");
+        if (_obbState == null)
+        {
+            m_UnompressCurStep = UnCompressState.Error;
+            return;
+        }
         // The saved version text must match the bundled config's version exactly. Any difference,
         // including a missing cache file, triggers a full re-unpack.
         if (currentVersionText == _obbState.version.ToString())
@@ -394,10 +399,10 @@ public class ObbDownloaderUI : MonoBehaviour
         m_DownloadAverageSpeed.text = jd["speedStr"].ToString();
         m_DownloadProgressFraction.text = jd["fractionStr"].ToString();
 
-        int overallTotal;
-        int overallProgress;
-        overallTotal = int.Parse(jd["overallTotal"].ToString());
-        overallProgress = int.Parse(jd["overallProgress"].ToString()) * 100;
+        long overallTotal;
+        long overallProgress;
+        overallTotal = long.Parse(jd["overallTotal"].ToString());
+        overallProgress = long.Parse(jd["overallProgress"].ToString()) * 100;
 
         Debug.Log(string.Format("OnDownloadProgressChangedCallback overallTotal:{0}   overallProgress:{1}", jd["overallTotal"].ToString(), jd["overallProgress"].ToString()));
         m_DownloadProgress.value =(float) Math.Round((overallProgress / overallTotal*0.01f),2);
