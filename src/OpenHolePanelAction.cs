@@ -25,6 +25,16 @@ public class OpenHolePanelAction : MonoBehaviour
     TimerEvent _timerEvent;
 
     bool _isRegistEvent;
+    bool _isOpenPending;
+
+    void OnEnable()
+    {
+        if (_isOpenPending)
+        {
+            _isOpenPending = false;
+            Open();
+        }
+    }
 
     void Awake()
     {
@@ -67,6 +77,12 @@ public class OpenHolePanelAction : MonoBehaviour
             }
         }
         _isRegistEvent = false;
+        if (_timerEvent != null)
+        {
+            _timerEvent.Cancel();
+            _timerEvent = null;
+            _isOpenPending = true;
+        }
     }
 
     /// <summary>
@@ -139,10 +155,12 @@ public class OpenHolePanelAction : MonoBehaviour
         // OnDisable, so registration is valid only while this object stays enabled.
         if (holeTriggerType == HoleTriggerType.Click)
         {
+            _holePanel.OnHitAreaClickEvent -= OnTargetAreaClick;
             _holePanel.OnHitAreaClickEvent += OnTargetAreaClick;
         }
         else if (holeTriggerType == HoleTriggerType.Press)
         {
+            _holePanel.OnHitAreaPressEvent -= OnTargetAreaPress;
             _holePanel.OnHitAreaPressEvent += OnTargetAreaPress;
         }
         _isRegistEvent = true;
