@@ -420,8 +420,8 @@ public abstract class PassiveSkill : IDeepCloneable<PassiveSkill>
 
     /// <summary>
     /// Mirrors the targeting of AddBuffImpl, except Sufferer and Attacker, which are not kept after
-    /// the grant and so cannot be undone here. Skeleton and Weakness targets fall into the list
-    /// branch, where list stays null.
+    /// the grant and so cannot be undone here. Skeleton and Weakness targets are looked up again
+    /// at removal.
     /// </summary>
     protected void RemoveBuff()
     {
@@ -449,8 +449,32 @@ public abstract class PassiveSkill : IDeepCloneable<PassiveSkill>
             {
                 list = manager.GetActorList(camp == Camp.Self ? Camp.Enemy : Camp.Self);
             }
+            else if (TargetType == PassiveSkill.AffectTarget.SelfSkeleton)
+            {
+                var skeleton = manager.FindSkeleton(camp);
+                if (skeleton != null)
+                {
+                    RemoveBuff(skeleton.Attack);
+                }
+            }
+            else if (TargetType == PassiveSkill.AffectTarget.EnemySkeleton)
+            {
+                var skeleton = manager.FindSkeleton(camp == Camp.Self ? Camp.Enemy : Camp.Self);
+                if (skeleton != null)
+                {
+                    RemoveBuff(skeleton.Attack);
+                }
+            }
+            else if (TargetType == PassiveSkill.AffectTarget.Weakness)
+            {
+                var actor = manager.FindFrailestActor(camp);
+                if (actor != null)
+                {
+                    RemoveBuff(actor.Attack);
+                }
+            }
 
-            var cnt = list.Count;
+            var cnt = list == null ? 0 : list.Count;
             for (var i = 0; i < cnt; ++i)
             {
                 RemoveBuff(list[i].Attack);
