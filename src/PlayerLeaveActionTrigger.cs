@@ -20,9 +20,11 @@ public class PlayerLeaveActionTrigger : MonoBehaviour
 
     private void OnLevelStart()
     {
-        // Runs even while disabled, and unlike PlayerActionTrigger has no guard, so each level
-        // start adds one more subscription.
-        OnEnable();
+        // Runs even while disabled, so only subscribe when the component is enabled.
+        if (enabled)
+        {
+            OnEnable();
+        }
     }
 
     void OnDestroy()
@@ -57,6 +59,7 @@ public class PlayerLeaveActionTrigger : MonoBehaviour
             return;
         }
 
+        player.OnBaseStateChangedEvent -= OnStateChanged;
         player.OnBaseStateChangedEvent += OnStateChanged;
     }
 
