@@ -11,7 +11,7 @@ public class ActorBasicAttributes
     public int id;
 
     public float initialHealth = 1000;
-    private float _initialHealth = 1000;
+    private float _initialHealth = ObscuredInt.Encrypt(1000);
 
     public float InitialHealth
     {
@@ -22,7 +22,7 @@ public class ActorBasicAttributes
     }
 
     public float maxHealth = 1000;
-    private float _maxHealth = 1000;
+    private float _maxHealth = ObscuredInt.Encrypt(1000);
 
     public float MaxHealth
     {
@@ -54,7 +54,7 @@ public class ActorBasicAttributes
     /// Maximum mana
     /// </summary>
     public float maxMana = 1000;
-    private float _maxMana = 1000;
+    private float _maxMana = ObscuredInt.Encrypt(1000);
 
     /// <summary>
     /// Prefab id
@@ -126,7 +126,7 @@ public class ActorBasicAttributes
     public float maxFloatingValue = 100f;
 
     public float defence;
-    private float _defence;
+    private float _defence = ObscuredInt.Encrypt(0);
 
     public float Defence
     {
