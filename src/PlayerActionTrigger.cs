@@ -24,9 +24,9 @@ public class PlayerActionTrigger : MonoBehaviour
 
     private void OnLevelStart()
     {
-        // Calls OnEnable directly even if this component is disabled, so it subscribes to the
-        // player regardless of the enabled flag.
-        OnEnable();
+        // Runs even while disabled, so only subscribe when the component is active and enabled.
+        if (isActiveAndEnabled)
+            OnEnable();
     }
 
     void OnDestroy()
