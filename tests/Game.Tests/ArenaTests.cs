@@ -109,6 +109,27 @@ public class ArenaTests
         });
     }
 
+    [Fact]
+    public void AnEmptyOpponentListIsAskedForOnceAndAnotherPlayersRowAtTheOwnRankKeepsItsPower()
+    {
+        // The sample's arena, but the server has no opponents to offer, and the player's rank (2) is newer than the pushed
+        // ranking, where Rin still holds it.
+        string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"));
+        replies = Regex.Replace(replies, @"(?<=ReqChangeArenaOpponentMessage ResArenaOpponentInfoMessage ArenaOpponetInfo=).*", "[]");
+        replies = replies.Replace("ArenaInfo={\"Rank\":120,", "ArenaInfo={\"Rank\":2,");
+        RunWithReplies(replies, (server, log) =>
+        {
+            ToLevel10();
+            Hands.Tap("Arena");
+            Assert.True(Shows("panel RewardPanel"));
+            Hands.Tap("BtnOk");
+            Program.RunUntil(() => false, 100);
+            Assert.Single(Regex.Matches(log.ToString(), "request ReqChangeArenaOpponentMessage\n"));
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnRanking"), 100));
+            Assert.True(Shows("label Rank: No. 2\n  label Name: Rin VIP2\n  label Guild: Guild: Dawn\n  label Power: Power 800\n"));
+        });
+    }
+
     /// <summary>The player's fighter of that character is down (dead, or gone from the field).</summary>
     static bool Fallen(string character)
     {
