@@ -1,3 +1,4 @@
+using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
@@ -182,11 +183,11 @@ public class HurtAndCyclicalBuff : Buff
 
 	public static Values Decrypt(Values value)
 	{
-		// Each field holds an encrypted int bit pattern stored in a float, so the cast to int
-		// recovers it before decoding.
-		value.immediatePct = ObscuredFloat.Decrypt((int)value.immediatePct);
-		value.maxSusValue = ObscuredFloat.Decrypt((int)value.maxSusValue);
-		value.sustainedPct = ObscuredFloat.Decrypt((int)value.sustainedPct);
+		// Each field holds the raw bits of an encrypted int stored in a float, so its bits are read
+		// back as an int before decoding.
+		value.immediatePct = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.immediatePct), 0));
+		value.maxSusValue = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.maxSusValue), 0));
+		value.sustainedPct = ObscuredFloat.Decrypt(BitConverter.ToInt32(BitConverter.GetBytes(value.sustainedPct), 0));
 		return value;
 	}
 
@@ -293,9 +294,9 @@ public class HurtAndCyclicalBuff : Buff
 		for (int i = 0; i <values.Length ; i++)
 		{
 			Values value = values[i];
-			value.immediatePct = ObscuredFloat.Encrypt(value.immediatePct);
-			value.sustainedPct = ObscuredFloat.Encrypt(value.sustainedPct);
-			value.maxSusValue = ObscuredFloat.Encrypt(value.maxSusValue);
+			value.immediatePct = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(value.immediatePct)), 0);
+			value.sustainedPct = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(value.sustainedPct)), 0);
+			value.maxSusValue = BitConverter.ToSingle(BitConverter.GetBytes(ObscuredFloat.Encrypt(value.maxSusValue)), 0);
 			values[i] = value;
 		}
 	}
