@@ -113,4 +113,17 @@ public class SelectTests
             Tap("OK", "label Name: Goro");
         });
     }
+
+    [Fact]
+    public void E08_AnotherDifficultyShowsItsOwnRecommendedPower()
+    {
+        Run((server, log) =>
+        {
+            Tap("Destiny", "label Name: Goro");
+            Tap("Hero1/Portrait", "label Recommend: Recommended power: 60\n");
+            // Difficulty 1 (recommended 30, config 101) replaces difficulty 2's opponent info, not only its rewards.
+            Tap("Levels/1", "label Count: x300\n");
+            Assert.Contains("label MonsterName: Destiny Shade\n  label Recommend: Recommended power: 30\n", Hands.Screen());
+        });
+    }
 }
