@@ -84,4 +84,22 @@ public class BagTests
             Assert.Single(Regex.Matches(log.ToString(), "request ReqStrengthenDeathpowerMessage"));
         });
     }
+
+    [Fact]
+    public void DeathPowerFastStrengthenedToTheTopTierCountsTheTopTier()
+    {
+        string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"))
+            .Replace("ResFastStrengthenDeathpowerMessage Result=0 CurPowerId=4", "ResFastStrengthenDeathpowerMessage Result=0 CurPowerId=5");
+        RunWithReplies(replies, (server, log) =>
+        {
+            Tap("DeathPower", "label Next: Death power II");
+            Tap("BtnFastUpgrade", "label Tips: Your free privilege card is being claimed.");
+            server.Push("PrivilegeCard");
+            Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.MonthCardMgr.HasPrivilegeCard, 3000));
+            Tap("YesButton", "label Next: Death power II");
+            // The server's 5 is the top tier, 4: tiers II, III and IV are strengthened, 2 + 3 + 8 stars.
+            string screen = Tap("BtnFastUpgrade", "label Text: Fast strengthening done");
+            Assert.Contains("label StarCost: Stars spent: 13\n", screen);
+        });
+    }
 }
