@@ -540,8 +540,10 @@ public class RetrieveMgr : GameSystem
 
     public static ExchangeConfig GetExchangConfig(int id)
     {
-        // Exchange config ids start at 1, so a BuyTimes of 0 maps to id 1.
-        return Singleton<ConfigManager>.Instance.ExchangeConfig.GetConfigById(id + 1);
+        ExchangeConfigs configs = Singleton<ConfigManager>.Instance.ExchangeConfig;
+        // Exchange config ids start at 1, so a BuyTimes of 0 maps to id 1; a BuyTimes past the last
+        // row costs as that row.
+        return configs.GetConfigById(Mathf.Min(id + 1, configs.Configs.Count));
     }
 
     public static ExchangeSetting GetExchangeSetting()
