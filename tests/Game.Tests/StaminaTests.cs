@@ -55,6 +55,27 @@ public class StaminaTests
     }
 
     [Fact]
+    public void AtVip2TheSixthStaminaExchangeAndItsRetrieveCostAsTheExchangeTablesLastRow()
+    {
+        // The test's push: VIP 2 (six stamina exchanges a day), five of them made today and five on 9 February; the
+        // exchange table (exchangeConfig) has five rows.
+        Run("Bought5 ResPlayerAttrChangeMessage AttrbuteId=12 AttrbuteValue=2\n"
+            + "Bought5 ResExchangeInfoMessage ExchangeInfo={\"GoldTimes\":1,\"GoldTotalTimes\":2,\"HealthTimes\":5,\"HealthTotalTimes\":6}\n"
+            + "Bought5 ResRetrieveInfoMessage RetrieveInfo=[{\"Time\":\"2-9\",\"HealthTimes\":1,\"Exp\":0,\"BuyTimes\":5}]\n", (server, log) =>
+        {
+            server.Push("Bought5");
+            Program.RunUntil(() => false, 2);
+            Hands.Tap("Stamina/Add");
+            Assert.True(Shows("label SoulCost:  x1600\n  label Chance: Exchanges left today: 1\n"));
+            Hands.Tap("BtnExchange");
+            Assert.True(Shows("label Tips: Not enough souls. Recharge?\n"));
+            Hands.Tap("NoButton");
+            Hands.Tap("Retrieve");
+            Assert.True(Shows("label Tips: 2/9: 1 missed stamina exchanges, 60 stamina each.\n  label Price: x1600\n"));
+        });
+    }
+
+    [Fact]
     public void MissedStaminaIsBoughtBackAndExpBeyondTheSoulsIsRefused()
     {
         Run((server, log) =>
