@@ -74,6 +74,29 @@ public class ExploreTests
     }
 
     [Fact]
+    public void ATeamPickedForAMissionAndLeftUnsentLetsThePowerChangeLater()
+    {
+        // The test's push: a character recruited (the power changes).
+        Run("Recruit8 ResUnLockCharacterMessage Result=0 CharId=8\n", (server, log) =>
+        {
+            Recruit();
+            Tap("ExplorationMission", "label Title: Herb hunt\n");
+            Tap("Doing1/Icon", "label Count: x45");
+            Assert.True(Program.RunUntil(() => { Hands.Tap("BtnOk"); return !Hands.Screen().Contains("panel RewardPanel"); }, 20000));
+            // A random team is picked, then the selection is closed without sending it.
+            Tap("Mission1/BtnAccept", "button BtnExploration");
+            Tap("BtnRandom", "label Quality: Good team\n");
+            Hands.Tap("Select/BtnClose");
+            Hands.Tap("BtnHome");
+            Assert.True(Program.RunUntil(Hands.CityShown, 300));
+            server.Push("Recruit8");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.MainPlayer.GetCharacterById(8).IsUnlocked, 300));
+            Program.RunUntil(() => false, 10);
+            Assert.DoesNotContain("request ReqAcceptExplorationMissionsMessage", log.ToString());
+        });
+    }
+
+    [Fact]
     public void ABathWithATicketMeetsTheLuckyGirlsRenewsTheSpaBuffAndWithoutTicketOrSoulIsRefused()
     {
         // The test's push: the player goes up to VIP 2.
