@@ -29,7 +29,7 @@ public class MonthCardTipsPanel : MonoBehaviour
         _openClose.OnCloseStartEvent += OnPanelCloseStart;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         GameManager mgr = Singleton<GameManager>.Instance;
         if (mgr != null && _isRegist)
