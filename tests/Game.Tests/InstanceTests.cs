@@ -29,6 +29,18 @@ public class InstanceTests
     }
 
     [Fact]
+    public void PushedChallengeIsListedAfterTheOneWithLessTimeLeft()
+    {
+        Run((server, log) =>
+        {
+            // Night watch (two hours) goes after Swift hands (5 seconds): the list is ordered by the time left.
+            server.Push("LimitTimeChallenge");
+            string screen = Tap("LimitTimeChallenge", "label Name: Night watch\n");
+            Assert.Matches("label Name: Gold rush\n(.*\n)*  label Name: Swift hands\n(.*\n)*  label Name: Night watch\n", screen);
+        });
+    }
+
+    [Fact]
     public void ActivityStageIsFoughtAndWonWithItsRewardsThenRefusedPastTheDaysCount()
     {
         Run((server, log) =>
