@@ -310,6 +310,11 @@ public class CampMgr : GameSystem
         // within the window only append to _infoList and are merged together once Tick fires.
         if (Time.realtimeSinceStartup - _lastTime > _addCampInterval)
         {
+            if (_timer != null)
+            {
+                ClearTimer();
+                AddCampVo(_infoList);
+            }
             _infoList.Clear();
             ClearTimer();
             _timer = Singleton<TimerEventMgr>.Instance.Add(0, Tick, 0, 0, TimeType.Unscaled);
