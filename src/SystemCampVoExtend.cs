@@ -7,8 +7,8 @@ public class SystemCampVoExtend : CampVoExtend
 
     public SystemCampVoExtend(CampInfoExtend data) : base(data)
     {
-        // The SystenParam JSON is parsed once; a null result would make GetSystemParam throw.
-        _rewardParam = JsonMapper.ToObject<List<SystemCampParamExtend>>(data.SystenParam);
+        // The SystenParam JSON is parsed once; an empty one leaves the list empty.
+        _rewardParam = JsonMapper.ToObject<List<SystemCampParamExtend>>(data.SystenParam) ?? new List<SystemCampParamExtend>();
     }
 
     public override int GetSystemParam(int condition)
