@@ -113,6 +113,7 @@ public class CampSpecialMainTabItem : MonoBehaviour
 		CampSpecialMgr campSpecialMgr = Singleton<GameManager>.Instance.CampSpecialMgr;
 		// Group 0 as the second argument is passed to the manager as is.
 		bool flag = campSpecialMgr.CanGetReward(_mainGroup, 0);
+		_canGetReward = flag;
 		canGetReward.SetActive(flag);
 		imgGetted.SetActive(campSpecialMgr.IsGetAllRewardByMainGroupId(_mainGroup));
 	}
