@@ -58,6 +58,22 @@ public class BagTests
     }
 
     [Fact]
+    public void AnItemGainedWhileItsTabIsShownJoinsTheList()
+    {
+        // The server sends a trial outfit (the player has none once the pushed one's run-out time is given back) while the
+        // bag shows the fashion tab: it shows at once.
+        Run("OutfitGift ResUpdateItemInfoMessage ItemList=[{\"ItemId\":15103,\"ItemCount\":1,\"Validity\":2000000000}]\n", (server, log) =>
+        {
+            Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqItemValidityOverMessage"), 3000));
+            Tap("Bag", "label Name: Rin's soul piece");
+            string screen = Tap("FashionTab", "button OtherTab\n  button BtnClose\n");
+            Assert.DoesNotContain("label Count:", screen);
+            server.Push("OutfitGift");
+            Assert.True(Shows("button OtherTab\n  button 0\n  label Count: x1\n"));
+        });
+    }
+
+    [Fact]
     public void DeathPowerStrengthensNormallyAndFastAndRefusesWithoutTheStars()
     {
         Run((server, log) =>
