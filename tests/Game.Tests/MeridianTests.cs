@@ -26,6 +26,25 @@ public class MeridianTests
     }
 
     [Fact]
+    public void ACharacterUnlockedAfterAPointOpensHasItsAttributesToo()
+    {
+        Run((server, log) =>
+        {
+            Tap("Meridians", "panel MeridiansPanel");
+            Tap("BtnLevelUp", "label Value: 20");
+            Hands.Tap("BtnClose");
+            Assert.True(Program.RunUntil(Hands.CityShown, 100));
+            // Rin, unlocked now, adds the open point's HP 100, attack 20 and defense 10 to her own 1040, 146 and 52.
+            Tap("Character", "label Name: Ichiro Lv.5");
+            Tap("Grid/3", "button BtnUnlock\n");
+            string screen = Tap("BtnUnlock", "label Hp: HP 1");
+            Assert.Contains("label Hp: HP 1140\n", screen);
+            Assert.Contains("label Atk: Attack 166\n", screen);
+            Assert.Contains("label Def: Defense 62\n", screen);
+        });
+    }
+
+    [Fact]
     public void RoleSchemaActivatesTrainsUntilTheDayIsOverSwitchesThePortraitAndTheResetRenewsTheContacts()
     {
         Run((server, log) =>
