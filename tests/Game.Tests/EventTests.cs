@@ -55,6 +55,18 @@ public class EventTests
     }
 
     [Fact]
+    public void AnEventsEndTakesItsClaimableRewardsDotOffTheCity()
+    {
+        // The server ends the festival (its tasks and exchanges, "Log in 3 days" not yet claimed) while the city shows.
+        Sample.Run("CampEnd ResDeleteCampMessage List=[101,102,201,202]\n", (server, log) =>
+        {
+            Assert.Contains("button Camp\n  dot Camp\n", Hands.Screen());
+            server.Push("CampEnd");
+            Assert.True(Sample.Shows("button Camp\n  button CampSpecil\n"));
+        });
+    }
+
+    [Fact]
     public void QuizTakesOneAnswerARoundShowsItsResultAndEndsAndItsBackOpensTheSpecialPlayMenu()
     {
         Sample.Run((server, log) =>
