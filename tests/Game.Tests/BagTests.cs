@@ -74,6 +74,20 @@ public class BagTests
     }
 
     [Fact]
+    public void AnItemsTipInTheBagListsWhereItDrops()
+    {
+        Run((server, log) =>
+        {
+            Tap("Bag", "label Name: Rin's soul piece");
+            Assert.True(Hands.Tap("OtherTab"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("label Name: Rin's soul piece"), 300));
+            for (int i = 0; i < 20 && !Hands.Screen().Contains("label Name: Spring ticket"); i++)
+                if (Hands.Tap("Row1/" + i) || Hands.Tap("Row2/" + i)) Program.RunUntil(() => false, 5);
+            Assert.Contains("button Link\n  label System: Chapter 1\n  label Drop: Drops in Level 1-2\n", Hands.Screen());
+        });
+    }
+
+    [Fact]
     public void DeathPowerStrengthensNormallyAndFastAndRefusesWithoutTheStars()
     {
         Run((server, log) =>
