@@ -42,6 +42,24 @@ public class PvpTests
     }
 
     [Fact]
+    public void LimitArenaRestartedDuringTheSearchsWallAnimationShowsNoOpponent()
+    {
+        Sample.Run((server, log) =>
+        {
+            ToLevel10();
+            Tap("LimitArena", "label Wins: Wins: 0\n");
+            Assert.True(Program.RunUntil(() => Hands.Tap("BtnSearch"), 100));
+            Assert.True(Shows("button BtnFight\n"));
+            // The restart clears the round and its opponent before the wall's animation (6 s) ends.
+            Tap("BtnRestart", "button YesButton");
+            Hands.Tap("YesButton");
+            Assert.True(Shows("button BtnFight (off)"));
+            Program.RunUntil(() => false, 240);
+            Assert.DoesNotContain("label Name: Kenji", Hands.Screen());
+        });
+    }
+
+    [Fact]
     public void TopArenaShowsTheOpponentsTeamsWinsATeamsFightGivesUpAndSearches()
     {
         Sample.Run((server, log) =>
