@@ -28,7 +28,7 @@ public class GrowthTests
     [Fact]
     public void TheGrowthCardIsBoughtAndClaimsItsTierAndTheGrowthLevelIsExceededOnceWithItsStone()
     {
-        Run((server, log) =>
+        Run("GrowthCardTier10 ResUseGrowthCardMessage CardId=301 UsedValue=10\n", (server, log) =>
         {
             string screen = Tap("GrowthCardMgr", "label Name: Growth card");
             Assert.Contains("label Description: Buy it and claim 600 souls as you level up.\n", screen);
@@ -42,6 +42,10 @@ public class GrowthTests
             Assert.Contains("label Description: Level 5: claimed\n", screen);
             Tap("BtnPurchase", "label Tips: The next reward needs a higher level.");
             Tap("YesButton", "label Label: Claim");
+            // The next claim's answer (level 10's tier of 200) while the panel stays open adds that tier only.
+            server.Push("GrowthCardTier10");
+            Program.RunUntil(() => false, 120);
+            Assert.Contains("label Got: Claimed: 300 souls\n", Hands.Screen());
             Tap("BtnClose", "button ExceedGrowth");
 
             Tap("ExceedGrowth", "label Name: Ichiro Lv.5");
