@@ -129,7 +129,7 @@ public class ButterflyRecordPanel : MonoBehaviour
             item.gameObject.SetActive(true);
             // Rows are named by index, which keeps the grid's name-based order matching the list
             // order.
-            item.gameObject.name = i.ToString();
+            item.gameObject.name = i.ToString("D" + defendList.Count.ToString().Length);
         }
 
         //隐藏未用记录
