@@ -55,9 +55,20 @@ namespace HutongGames.PlayMaker.Actions
                     Finish();
                     return;
                 }
-                // Subscribed once. The handler has no active-state check, so it reacts whenever
-                // the component raises its hurt event.
-                _attackState.OnHurtEvent += OnHurt;
+            }
+            // Subscribed while this state is active and removed again in OnExit, so the handler
+            // only reacts to hurt events raised while the state is active.
+            _attackState.OnHurtEvent += OnHurt;
+        }
+
+        /// <summary>
+        /// Raises the exit event.
+        /// </summary>
+        public override void OnExit()
+        {
+            if (_attackState != null)
+            {
+                _attackState.OnHurtEvent -= OnHurt;
             }
         }
         
