@@ -77,8 +77,8 @@ public class PortraitController : MonoBehaviour
             }
         }
         // Half type takes the strip icon keyed by character.Id rather than resourceId, so a
-        // monster id reaching this branch dereferences a null character.
-        if (portraitType != PortraitType.Half)
+        // monster id uses the regular portrait path instead.
+        if (portraitType != PortraitType.Half || character == null)
         {
             SetPortrait(ResourceConfigType.CharacterResourceConfig, ResourceConfig.ResourceType.None, resourceId, stage, nameId, isDesaturate);
         }
