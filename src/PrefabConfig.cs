@@ -42,13 +42,17 @@ public class PrefabConfig : SceneSingleton<PrefabConfig>, ISerializationCallback
             Config config = configList[i];
             string prefab = config.prefab;
             // Dictionary.Add throws if two entries share a prefab name. configList is then set to
-            // null, so the dictionary becomes the only copy of the data.
+            // null and rebuilt only for serialization, so GetConfig reads the dictionary.
             _configDict.Add(prefab, config);
         }
         configList = null;
     }
 
     public void OnBeforeSerialize() {
+        if (configList == null) {
+            configList = new Config[_configDict.Count];
+            _configDict.Values.CopyTo(configList, 0);
+        }
     }
 
     public Config GetConfig(string prefab) {
