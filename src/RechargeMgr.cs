@@ -575,6 +575,7 @@ public class RechargeMgr : GameSystem
         }
 
         InitCommodity();
+        InitNormalCommodityInfo();
         UpdateCommidityOnSellList();
         UpdateCommidityTypeList();
         UpdateCommodityBaseRewardRatio();
