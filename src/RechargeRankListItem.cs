@@ -97,8 +97,12 @@ public class RechargeRankListItem : MonoBehaviour
     //刷新排行榜排名
     public void FlushRankList()
     {
-        // Assumes the rank data exists; unlike OnInitializeItem there is no null check here.
+        // Like OnInitializeItem, skip the refresh while the rank data is not available.
         RechargeRankBean bean = Singleton<GameManager>.Instance.RechargeRankMgr.GetRankListByTypeAndShowType(rechargePanel.RankType, rechargePanel.ShowType);
+        if (bean == null)
+        {
+            return;
+        }
         List<string> nameList = bean.GetRankNameList();
         // If the count is unchanged, setting MaxIndex again is replaced by a forced redraw to show
         // new names.
