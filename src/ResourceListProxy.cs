@@ -59,6 +59,9 @@ public class ResourceListProxy : MonoBehaviour
         {
             // Throws if the loaded prefab is null or not a ResourceList, which leaves
             // _isAysncLoading stuck at true.
+            if (!_isAysncLoading)
+                return;
+
             _resourceList = prefab as ResourceList;
             _resourceList.Load();
             _isAysncLoading = false;
@@ -69,6 +72,8 @@ public class ResourceListProxy : MonoBehaviour
         {
             if (_resourcePrefab == string.Empty)
                 return;
+
+            _isAysncLoading = false;
 
             // Loads only to get a handle it can unload: an entry that was never loaded is loaded
             // and then unloaded at once.
