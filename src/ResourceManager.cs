@@ -135,7 +135,7 @@ public class AssetRequestList
     }
 }
 
-public class AssetRequestManager : Singleton<ResourceManager>
+public class AssetRequestManager : Singleton<AssetRequestManager>
 {
     private ResLoader _loader;
     private AssetRequestList[] _assetRequestList = new AssetRequestList[3];
