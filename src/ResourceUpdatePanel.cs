@@ -113,7 +113,7 @@ public class ResourceUpdatePanel : MonoBehaviour
 
     /// <summary>
     /// Destroy is a public method, not Unity's OnDestroy, so it runs only when some caller invokes
-    /// it. OnContinueGameEvent is subscribed in Start but not removed here.
+    /// it. Every event subscribed in Start is removed here.
     /// </summary>
     public void Destroy()
     {
@@ -130,6 +130,7 @@ public class ResourceUpdatePanel : MonoBehaviour
             gameSubPackMgr.OnStartUpdateEvent -= OnStartUpdate;
             gameSubPackMgr.OnReceiveRewardEvent -= OnReceiveReward;
             gameSubPackMgr.OnRewardStateEvent -= OnRewardState;
+            gameSubPackMgr.OnContinueGameEvent -= OnContinueGame;
         }
 
         // The remaining-time timer repeats each second, so it must be cancelled or it keeps firing
