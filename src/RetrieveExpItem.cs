@@ -24,6 +24,7 @@ public class RetrieveExpItem : MonoBehaviour
     private int _expensiveCost;
     private HealthData _healthData;
     private Color _colorPrice = Color.white;
+    private bool _colorPriceCaptured;
 
     void Awake()
     {
@@ -82,12 +83,11 @@ public class RetrieveExpItem : MonoBehaviour
             _expensiveCost = mgr.GetExpPriceByIndex(dataIndex, RetrieveMgr.RetrieveExpMode.Expensive);
             labelPrice2.text = string.Format(LanUtil.GetLanStr(5910), _expensiveCost);
 
-            // The label's designed colour is captured once, before it is ever set to red; a
-            // designed colour of exactly white is captured again each time, which gives the same
-            // result.
-            if (_colorPrice == Color.white)
+            // The label's designed colour is captured once, before it is ever set to red.
+            if (!_colorPriceCaptured)
             {
                 _colorPrice = labelPrice.color;
+                _colorPriceCaptured = true;
             }
 
             labelPrice.color = canRetrieveReuslt == RetrieveMgr.RetrieveResult.NotEnoughItemToRetrieveExp ? Color.red : _colorPrice;
