@@ -112,7 +112,7 @@ public class RoleController : MonoBehaviour
             targetPos = MeshTools.AdjustToMesh(targetPos, WalkableMask, m_Role.GetRaycastLayer());
             if ((targetPos - m_Transform.position).magnitude < 0.1f)
             {
-                SetAgentEnable(false);
+                StopMove();
                 OnEventMoveDone(m_Transform.position.x, m_Transform.position.z);
                 return;
             }
