@@ -384,7 +384,9 @@ public class RoleSchemaAttributesDetail:MonoBehaviour
             _selfOpenClose.OnCloseStartEvent -= OnPanelStartClose;
         }
 
-        // The reset event also comes off at destroy, in case the close callback never ran.
+        // The manager events also come off at destroy, in case the close callback never ran.
+        Singleton<GameManager>.Instance.RoleSchemaMgr.OnRefreshTimeUpdateEvent -= OnRefreshTimeUpdate;
+        Singleton<GameManager>.Instance.RoleSchemaMgr.OnRoleSchemaTrainReslutEvent -= OnRoleSchemaTrainReslut;
         Singleton<GameManager>.Instance.RoleSchemaMgr.OnResetDailyContactTimesEvent -= OnResetDailyContactTimes;
     }
 
