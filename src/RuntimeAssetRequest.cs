@@ -72,6 +72,6 @@ public class RuntimeAssetRequest : AssetRequest
     public override bool IsFinished()
     {
         //因为对assetbundle的加载也会涉及到资源的加载，所以状态通过查看ondone行为被push来统一判断，避免瑕疵
-        return _loader.AbLoaderState == ABLoaderState.Success || _loader.AbLoaderState == ABLoaderState.Failed;
+        return isLoaded || isLoadFailed;
     }
 }
