@@ -140,6 +140,8 @@ public class SelectCharacterListPanel : MonoBehaviour {
                 head.gameObject.SetActive(false);
             }
         }
+
+        headGrid.Reposition();
     }
 
     void OnDestroy() {
