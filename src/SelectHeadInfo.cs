@@ -120,7 +120,7 @@ public class SelectHeadInfo : MonoBehaviour {
             useState = CharacterUseState.Limit;
         }
         else {
-            useState = _info.Extra.isUsed ? CharacterUseState.None : CharacterUseState.Used;
+            useState = _info.Extra.isUsed ? CharacterUseState.Used : CharacterUseState.None;
         }
         unlockHead.UpdateUseState(useState, _info.Extra.state);
     }
