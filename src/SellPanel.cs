@@ -165,6 +165,7 @@ public class SellPanel : MonoBehaviour
 			return;
 		}
 		MessageError msgError = (MessageError)errorId;
+		IsSellingItem = false;
 		if (msgError == MessageError.ITEM_SELL_CD)
 		{
 			AlertMgr.Instance.OpenYesPanel(LanUtil.GetLanStr(3948));
