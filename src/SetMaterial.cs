@@ -191,6 +191,8 @@ public class SetMaterial : MonoBehaviour
         if (_textureList == null)
         {
             UpdateTextureList();
+            if (_textureList == null)
+            { return; }
         }
 
         // The swap keys on the texture name, so it runs once per change of sprite texture, not
