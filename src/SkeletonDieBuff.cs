@@ -110,7 +110,7 @@ public class SkeletonDieBuff : Buff
         float totalHp = _hurtRatio.hurtPct * caster.MaxHealth * (1 + (isSuddenDie ? _hurtRatio.hurtSuddenPct : 0));
         
         //伤害传递最高为陪葬者血量上限
-        float maxHurt = totalHp * _hurtRatio.maxHurtPct * (1 + (isSuddenDie ? _hurtRatio.maxHurtSuddenPct : 0));
+        float maxHurt = _target.Actor.MaxHealth * _hurtRatio.maxHurtPct * (1 + (isSuddenDie ? _hurtRatio.maxHurtSuddenPct : 0));
 
         // The pool is split across the live count. For example, a pool of 1000 over 5 actors gives
         // 200, then min(200, 300) = 200.
