@@ -114,6 +114,17 @@ public class SkeletonSkillBubble : MonoBehaviour
             _openClosePanel.OnOpenStartEvent -= OnOpenStart;
             _openClosePanel.OnCloseStartEvent -= OnCloseStart;
         }
+        LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        if (levelMgr != null)
+        {
+            levelMgr.SkeletonAppearEvent -= OnSkeletonAppear;
+        }
+        ClearTime();
+        if (_attacker != null)
+        {
+            _attacker.Actor.OnTriggerBuffEvent -= OnTriggerBuff;
+            _attacker = null;
+        }
     }
 
     #endregion
