@@ -125,6 +125,7 @@ public class SkillCoolDownPanel : MonoBehaviour
         _targetTransform = null;
 
         HideSkillBubbles();
+        HideSkillItem();
 
         if (_tickTimer != null)
         {
