@@ -58,7 +58,7 @@ public class SkillItem : MonoBehaviour
 
         skillName.text = _name;
 
-        OnReadyToUse();
+        OnSkillStateChanged(_skill.SkillState);
     }
 
     public void UnInit()
@@ -134,7 +134,7 @@ public class SkillItem : MonoBehaviour
         skillState.text = LanUtil.GetLanStr(49);
         skillState.gradientBottom = colorBlue;
 
-        // The cooling tween plays only when the skill becomes ready, including the first Init.
+        // The cooling tween plays only when the skill becomes ready, including an Init while ready.
         _coolingTween.Play(true);
     }
 
