@@ -63,7 +63,8 @@ public class SkillPrefabConfig : SceneSingleton<SkillPrefabConfig>, ISerializati
 
     public void OnBeforeSerialize()
     {
-
+        if (skillConfigs == null)
+            skillConfigs = new List<PrefabConfig>(skillConfigDict.Values);
     }
 
     public PrefabConfig FindPrefabConfig(int id)
