@@ -28,6 +28,8 @@ public class SmallGameItem : MonoBehaviour {
     private Vector3[] beforeleftButterfly;
     private Vector3[] beforerightButterfly;
     private List<ButterflyInfo> _butterflyInfo = new List<ButterflyInfo>();
+    private Dictionary<Transform, Coroutine> _flyAnimations = new Dictionary<Transform, Coroutine>();
+    private float _lastTickTime = 0f;
 
     private Vector3 _position = Vector3.zero;
     public enum FlyState {
@@ -77,6 +79,7 @@ public class SmallGameItem : MonoBehaviour {
         _butterflyInfo.Clear();
         // Tick lowers each butterfly's remaining time; movement to the next path point waits until
         // that time reaches zero.
+        _lastTickTime = Singleton<TimeManager>.Instance.SystemTime;
         _timerEvent = Singleton<TimerEventMgr>.Instance.Add(0, Tick, 0, 1, TimeType.Unscaled);
 
         for (int i = 0; i < leftButterfly.Length; i++) {
@@ -95,14 +98,21 @@ public class SmallGameItem : MonoBehaviour {
     }
 
     private void Tick() {
-        
+        float now = Singleton<TimeManager>.Instance.SystemTime;
+        float deltaTime = now - _lastTickTime;
+        _lastTickTime = now;
         if (!_openClose.IsOpened || !isOpened)
             return;
-        // The system time is subtracted as the step; the result is clamped at zero so time never
-        // goes negative.
-        float deltaTime = Singleton<TimeManager>.Instance.SystemTime;
+        // The system time elapsed since the last tick is subtracted as the step; the result is
+        // clamped at zero so time never goes negative. A butterfly whose wait ends here moves on,
+        // as a finished move would move it on.
+        bool isWaitOver = false;
         for (int i = 0; i < _butterflyInfo.Count; i++) {
+            isWaitOver |= _butterflyInfo[i].time > 0 && _butterflyInfo[i].time <= deltaTime;
             _butterflyInfo[i].time = Mathf.Max(0, _butterflyInfo[i].time - deltaTime);
+        }
+        if (isWaitOver) {
+            OnMoveKill();
         }
     }
 
@@ -110,6 +120,14 @@ public class SmallGameItem : MonoBehaviour {
         foreach (ButterflyInfo item in _butterflyInfo) {
             item.Clear();
         }
+    }
+
+    private void PlayAnimationFly(Transform trans, string spriteName) {
+        Coroutine running;
+        if (_flyAnimations.TryGetValue(trans, out running) && running != null) {
+            StopCoroutine(running);
+        }
+        _flyAnimations[trans] = StartCoroutine(AnimationFly(trans, spriteName));
     }
 
     /// <summary>
@@ -142,7 +160,7 @@ public class SmallGameItem : MonoBehaviour {
     void ButterflyFly(Transform trans) {
         if (!_openClose.IsOpened)
             return;
-        StartCoroutine(AnimationFly(trans, butterflySprite));
+        PlayAnimationFly(trans, butterflySprite);
         // Integer Random.Range excludes the upper bound, so this is always 3.
         int dalayTime = Random.Range(3, 4);
         Vector3[] path = GetPathPositon(5);
@@ -154,8 +172,8 @@ public class SmallGameItem : MonoBehaviour {
                 if (item.trans == trans) {
                     item.trans = trans;
                     item.state = FlyState.Flying;
-                    // Example: duration 2, delay 3, system time 10 gives time 15.
-                    item.time = item.duration + dalayTime + Singleton<TimeManager>.Instance.SystemTime;
+                    // Example: duration 2, delay 3 gives time 5.
+                    item.time = item.duration + dalayTime;
                     item.path = path;
                     item.no = 0;
                 }
@@ -171,7 +189,7 @@ public class SmallGameItem : MonoBehaviour {
                 butterflyInfo.duration = rateScore.Rate;
                 butterflyInfo.score = rateScore.Score;
             }
-            butterflyInfo.time = butterflyInfo.duration + dalayTime + Singleton<TimeManager>.Instance.SystemTime;
+            butterflyInfo.time = butterflyInfo.duration + dalayTime;
             butterflyInfo.path = path;
             butterflyInfo.no = 0;
             _butterflyInfo.Add(butterflyInfo);
@@ -248,7 +266,7 @@ public class SmallGameItem : MonoBehaviour {
             index = index - 3;
         }
 
-        if (rateScoreList.Count == 0 || index > rateScoreList.Count) {
+        if (rateScoreList.Count == 0 || index < 0 || index >= rateScoreList.Count) {
             return null;
         }
        
@@ -258,7 +276,7 @@ public class SmallGameItem : MonoBehaviour {
     public void OnClickButterfly(GameObject butterfly) {
         if (!_openClose.IsOpened)
             return;
-        StartCoroutine(AnimationFly(butterfly.transform, fadeOutSprite));
+        PlayAnimationFly(butterfly.transform, fadeOutSprite);
         for (int i = 0; i < _butterflyInfo.Count; i++) {
             if (butterfly.transform == _butterflyInfo[i].trans && _butterflyInfo[i].state != FlyState.Click) {
                 _butterflyInfo[i].state = FlyState.Click;
