@@ -88,6 +88,13 @@ public class SoulSkeletonPanel : MonoBehaviour
             mgr.SkillStateChangeEvent -= OnSkillStateChange;
         }
 
+        UIManager uiMgr = UIManager.Instance;
+        if (uiMgr != null)
+        {
+            uiMgr.OnPanelStartOpenEvent -= OnPanelOpen;
+            uiMgr.OnPanelStartCloseEvent -= OnPanelClose;
+        }
+
         for (int i = 0; i < skillItems.Length; i++)
         {
             skillItems[i].SelectEvent -= OnSelectSkill;
