@@ -110,8 +110,8 @@ public class StageItemInfo : MonoBehaviour
     /// </summary>
     private void PreviewSkill()
     {
-        // The check uses only _isStageSkillShow, so it does not apply the per-skill CanPreview
-        // flag or the MAX_BREACH_STAGE limit used in UpdateStageInfo.
+        // The stage check comes first; the per-skill CanPreview flag and the MAX_BREACH_STAGE
+        // limit used in UpdateStageInfo are checked once the skill is known.
         if (!_isStageSkillShow)
         {
             return;
@@ -128,6 +128,10 @@ public class StageItemInfo : MonoBehaviour
                 int id = CharacterRankupConfig.GetConfigId(_charId, _stage);
                 CharacterRankupConfig curConfig = configManager.CharacterStage.GetConfigById(id);
                 SkillConfig curSkill = configManager.Skill.GetConfigById(curConfig.SkillList[index]);
+                if (curSkill.CanPreview != 1 || _stage > MAX_BREACH_STAGE)
+                {
+                    break;
+                }
                 CharacterPreviewInfo param = new CharacterPreviewInfo() { charId = _charId, stage = _stage, skillId = new int[] { curSkill.SkillId } };
                 Singleton<UIManager>.Instance.OpenPanel(PanelType.SkillPreviewPanel, false, param);
                 break;
