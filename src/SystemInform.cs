@@ -1081,9 +1081,13 @@ public class SystemInform : MonoBehaviour
                 break;
             case SystemType.Camp:
                 // Values above HongBao go to the special-camp check, which relies on the declared
-                // order of CampEntranceType. The HongBao value itself falls into the else branch
-                // and is checked against CampMgr, not HongBaoMgr.
-                if (campEntranceType > CampEntranceType.HongBao)
+                // order of CampEntranceType. The HongBao value itself is checked against
+                // HongBaoMgr, and the remaining values against CampMgr.
+                if (campEntranceType == CampEntranceType.HongBao)
+                {
+                    OnHongBaoStateChage();
+                }
+                else if (campEntranceType > CampEntranceType.HongBao)
                 {
                     OnCampCanGetRewardStateChangedExtend(campEntranceType);
                 }
