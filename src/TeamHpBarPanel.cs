@@ -241,6 +241,11 @@ public class TeamHpBarPanel : MonoBehaviour
         else if (this.camp == Camp.Enemy) {
             this.SetEnemyHeadInfo();
         }
+        for (int i = 0; i < this._actorList.Count; i++) {
+            if (this._actorList[i].IsAlive == false) {
+                this.SetCharacterDesaturate(this._actorList[i].Id);
+            }
+        }
 
         this.UpdateBarInfo();
     }
@@ -350,8 +355,7 @@ public class TeamHpBarPanel : MonoBehaviour
                 actor.OnTriggerBuffEvent -= this.OnTriggerBuff;
                 actor.OnResetAttibuteEvent -= this.OnResetAttibute;
                 this.RemoveMiniHpBar(actor);
-                // Removal shifts later indices, so small bars bound by index in AddHpBar can then
-                // differ from list positions; the loop stops after one match.
+                // Removal shifts later indices; the loop stops after one match.
                 this._actorList.RemoveAt(i);
 
                 if (Global.LOG) {
@@ -363,8 +367,7 @@ public class TeamHpBarPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscriptions come before the list add, and the add comes before AddHpBar, which uses the
-    /// new count as its bar index.
+    /// Subscriptions come before the list add, and the add comes before AddHpBar.
     /// </summary>
     private void AddActor (ActorBasicState actor) {
         actor.OnHealthChangedEvent += this.OnHealthChanged;
@@ -399,14 +402,15 @@ public class TeamHpBarPanel : MonoBehaviour
             }
             return;
         }
-        // Bar slots are reused by list position; a new bar is made only when the list has grown
-        // past all existing bars.
-        int index = this._actorList.Count-1;
+        // Unbound bars are reused; a new bar is made only when every existing bar is bound.
         HpBar bar = null;
-        if (index < this._hpBarList.Count) {
-            bar = this._hpBarList[index];
+        for (int i = 0; i < this._hpBarList.Count; i++) {
+            if (this._hpBarList[i].Actor == null) {
+                bar = this._hpBarList[i];
+                break;
+            }
         }
-        else {
+        if (bar == null) {
             GameObject enemyChild = NGUITools.AddChild(HUDRoot.go, this.hpBarPrefab.gameObject);
             bar = enemyChild.GetComponent<HpBar>();
             this._hpBarList.Add(bar);
