@@ -6,6 +6,7 @@ public class TimeStopHandler : MonoBehaviour
     Animator _animator = null;
     Rigidbody2D _rigidbody2d = null;
     Vector2 _oldVelocity;
+    bool _isStopped = false;
 
     public event Callback<bool> OnTimeStopEvent;
 
@@ -30,10 +31,11 @@ public class TimeStopHandler : MonoBehaviour
 
     void OnGlobalTimeStop(bool isTimeStoped)
     {
-        // Inactive objects skip both stop and resume, so an object deactivated mid-stop keeps its
-        // frozen kinematic state and saved velocity.
-        if (!gameObject.activeInHierarchy)
+        // Inactive objects skip the stop; the resume only applies to objects that were stopped,
+        // including those deactivated mid-stop.
+        if (isTimeStoped ? !gameObject.activeInHierarchy : !_isStopped)
             return;
+        _isStopped = isTimeStoped;
 
         if (_rigidbody2d != null)
         {
