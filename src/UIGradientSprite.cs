@@ -790,6 +790,7 @@ public class UIGradientSprite : UIWidget
 		while (y < dims.w)
 		{
 			x = dims.x;
+			col = rightColor;
 			float y2 = y + tileSize.y;
 			float yMax = this.mInnerUV.yMax;
 			if (y2 > dims.w)
