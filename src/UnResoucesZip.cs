@@ -110,10 +110,11 @@ public class UnResoucesZip
         bool result = true;
 
         FileStream writestream = null;
+        ZipInputStream zipInputStream = null;
         try
         {
             int fileIndex = 0;
-            ZipInputStream zipInputStream = new ZipInputStream(File.OpenRead(sourceZipFilePath));
+            zipInputStream = new ZipInputStream(File.OpenRead(sourceZipFilePath));
             ZipEntry entry;
             entry = zipInputStream.GetNextEntry();
             System.IO.Directory.CreateDirectory(_floderPath);
@@ -124,9 +125,9 @@ public class UnResoucesZip
                 if (entry.IsFile && IsInsideFolder(_floderPath, entry.Name))
                 {
                     fileIndex = fileIndex + 1;
-                    // Splits on backslash only, so entry names that use forward slashes create no
-                    // intermediate folders here.
-                    string[] filefold = entry.Name.Split('\\');//分解压缩包里面的文件目录
+                    // Splits on both backslash and forward slash, so intermediate folders are
+                    // created for either separator style.
+                    string[] filefold = entry.Name.Split('\\', '/');//分解压缩包里面的文件目录
                     if (filefold.Length > 1)//判断是否有目录
                     {
                         for (int i = 0; i < filefold.Length - 1; i++)
@@ -140,9 +141,9 @@ public class UnResoucesZip
                             System.IO.Directory.CreateDirectory(fold);
                         }
                     }
-                    // Append mode adds to an existing file instead of replacing it, so the target
-                    // should not already hold older data.
-                    writestream = new FileStream(_floderPath + "\\" + entry.Name, FileMode.Append, FileAccess.Write);
+                    // Create mode truncates an existing file, so older data is replaced instead of
+                    // appended to.
+                    writestream = new FileStream(_floderPath + "\\" + entry.Name, FileMode.Create, FileAccess.Write);
 
 
                     while (true)
@@ -187,6 +188,13 @@ public class UnResoucesZip
             if (finishCallback != null)
             {
                 finishCallback();
+            }
+        }
+        finally
+        {
+            if (zipInputStream != null)
+            {
+                zipInputStream.Close();
             }
         }
         return result;
