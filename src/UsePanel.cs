@@ -176,7 +176,7 @@ public class UsePanel : MonoBehaviour
     /// </summary>
     private void OnItemInfoChanged(ItemInfo info, int oldCount)
     {
-        if (!_selfOpenClosePanel.IsOpened)
+        if (!_selfOpenClosePanel.IsOpened && !IsSellingItem)
         {
             return;
         }
@@ -192,7 +192,11 @@ public class UsePanel : MonoBehaviour
         if (itemUseType == ItemUseType.Sell)
         {
             Singleton<AlertMgr>.Instance.OpenYesPanel(string.Format(LanUtil.GetLanStr(3947), getGold));
-            _selfOpenClosePanel.ClosePanel();
+            IsSellingItem = false;
+            if (_selfOpenClosePanel.IsOpened)
+            {
+                _selfOpenClosePanel.ClosePanel();
+            }
         }
     }
 
@@ -298,8 +302,8 @@ public class UsePanel : MonoBehaviour
             IsSellingItem = true;
             if (itemUseType == ItemUseType.Sell)
             {
-                // In sell mode the dialog closes right away. The gold alert still depends on
-                // OnItemInfoChanged, which only acts while the panel is open.
+                // In sell mode the dialog closes right away. The gold alert still comes from
+                // OnItemInfoChanged, which also acts while a sale is pending.
                 CancelSell(); //关闭页面
             }
         }
