@@ -57,7 +57,7 @@ public abstract class BaseViewer
         {
             //请求返回失败
             _resultPlayer.PlayerId = 0;
-            GameManager.Instance.ViewPlayerMgr.FinishView(playerInfo);
+            GameManager.Instance.ViewPlayerMgr.FinishView(_resultPlayer);
         }
         else
         {
