@@ -76,6 +76,15 @@ public class WarriorsGiveUpPanel : MonoBehaviour
 
         bool isWin = changedScore > 0;
         itemGrid.gameObject.SetActive(true);
+        for (int k = 0; k < _rewardList.Count; k++)
+        {
+            if (_rewardList[k] != null && _rewardList[k] != templeItem)
+            {
+                _rewardList[k].gameObject.SetActive(false);
+                Object.Destroy(_rewardList[k].gameObject);
+            }
+        }
+        _rewardList.Clear();
         // The template stays hidden and is stored in _rewardList ahead of the clones.
         templeItem.gameObject.SetActive(false);
         _rewardList.Add(templeItem);
