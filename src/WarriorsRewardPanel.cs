@@ -92,8 +92,7 @@ public class WarriorsRewardPanel : MonoBehaviour
             rewardTips.text = LanUtil.GetLanStr(101276);
         }
 
-        // Each open instantiates a new icon per reward and appends it, so earlier icons stay in
-        // the list.
+        // Each open reuses the icon at index + 1 and only instantiates when the list is too short.
         int index = 0;
         for(; index < preViewList.Count; ++index)
         {
@@ -101,23 +100,30 @@ public class WarriorsRewardPanel : MonoBehaviour
             int itemCount = preViewList[index].ItemCount;
             int limitDays = preViewList[index].Validity;
 
-            Transform templeTf = templeItem.transform;
-            Transform root = itemGrid.transform;
-            ItemIconInfo item = Object.Instantiate(templeItem, templeTf.position, templeTf.rotation) as ItemIconInfo;
-            Transform tfItem = item.transform;
-            tfItem.parent = root;
-            tfItem.localScale = Vector3.one;
-            tfItem.localRotation = templeTf.localRotation;
-            _rewardList.Add(item);
+            ItemIconInfo item;
+            if (index + 1 < _rewardList.Count)
+            {
+                item = _rewardList[index + 1];
+            }
+            else
+            {
+                Transform templeTf = templeItem.transform;
+                Transform root = itemGrid.transform;
+                item = Object.Instantiate(templeItem, templeTf.position, templeTf.rotation) as ItemIconInfo;
+                Transform tfItem = item.transform;
+                tfItem.parent = root;
+                tfItem.localScale = Vector3.one;
+                tfItem.localRotation = templeTf.localRotation;
+                _rewardList.Add(item);
+            }
             item.gameObject.SetActive(true);
 
             item.SetItem(itemId, itemCount, 0, null, limitDays);
         }
-        // Hides entries from the reward count up to one before the end; the template at index 0 is
-        // included when index starts there.
+        // Hides the unused icons after the reward entries; the template at index 0 is skipped.
         for (; index < _rewardList.Count - 1; ++index)
         {
-            _rewardList[index].gameObject.SetActive(false);
+            _rewardList[index + 1].gameObject.SetActive(false);
         }
 
         itemGrid.Reposition();
