@@ -301,6 +301,10 @@ public class WarriorsSelectOpponentPanel : MonoBehaviour
 
             labelSettlementTime.gameObject.SetActive(isCountDown);
         }
+        else
+        {
+            labelSettlementTime.gameObject.SetActive(true);
+        }
 
         labelSettlementTime.text = string.Format(toCountDownWarriorslaase, StringBuilderExtension.TimeToString2(settlementLeftTime));        
     }
