@@ -280,7 +280,7 @@ public class WorldBossHpBar : MonoBehaviour {
 
         // After the actor is cleared the panel stays open until the delay bar has finished
         // draining.
-        if(_actor == null && hpBarDelay.value <= 0f && !isShowing)
+        if(_actor == null && hpBarDelay.value <= _hpPercent && !isShowing)
 		{
             IsShow = false;
         }
