@@ -72,7 +72,7 @@ public class WorldBossHpBarManager : MonoBehaviour {
     }
 
     private void Clear() {
-        if (_curBoss == null)
+        if (_curBoss == null && _hpBarList.Count == 0)
             return;
 
         if (bossBuffPanel != null) {
