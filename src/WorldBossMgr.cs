@@ -990,7 +990,6 @@ public class WorldBossMgr : GameSystem
     public BattleResult StartBattle(int charId)
     {
         BattleResult result = CheckCanStartBattle(charId);
-        result = BattleResult.Success;
         if (result == BattleResult.Success)
         {
             IsInBattle = true;
