@@ -41,13 +41,12 @@ public class WorldBossSelfEffectMgr : MonoBehaviour {
         int time = Mathf.CeilToInt(mgr.OpenLeftTime);
 
         // Each check plays or hides one effect for this frame only. The branches are evaluated in
-        // order, so a time below 35 always takes the first hide branch and never reaches the later
-        // ones.
+        // order, so a time below 35 takes the first hide branch only while it is at least 29.
         if (time <= 60)
         {
             if (time > 35 && time < 58)
                 PlayEffect(effList[0].effName);
-            else if (time < 35)
+            else if (time < 35 && time >= 29)
                 HideObjByName(effList[0].effName);
             else if (time < 29 && time > 8)
                 PlayEffect(effList[1].effName);
