@@ -559,7 +559,8 @@ public class WorldBossSyncManager : SceneSingleton<WorldBossSyncManager>
         // The effect draws one order above the actor's own renderers so that it shows in front of
         // them.
         UpdateSoulPressEffect(actor, ActorEffectUpdateMode.Add, syncInfo.player.SoulPressStage
-            , actorBasicState.SortingLayerName, actorBasicState.SortingOrder + 1);
+            , actorBasicState != null ? actorBasicState.SortingLayerName : "EffectFront"
+            , actorBasicState != null ? actorBasicState.SortingOrder + 1 : 0);
     }
 
     /// <summary>
