@@ -11,6 +11,7 @@ public class RetrieveHealthItem : MonoBehaviour
 
     private int _cost;
     private Color _colorPrice = Color.white;
+    private bool _colorPriceCaptured;
 
     void Awake()
     {
@@ -59,9 +60,10 @@ public class RetrieveHealthItem : MonoBehaviour
 
             // The designed price colour is captured once so red can be reverted on a later
             // refresh.
-            if (_colorPrice == Color.white)
+            if (!_colorPriceCaptured)
             {
                 _colorPrice = labelPrice.color;
+                _colorPriceCaptured = true;
             }
 
             labelPrice.color = canRetrieveReuslt == RetrieveMgr.RetrieveResult.NotEnoughItemToRetrieveHealth ? Color.red : _colorPrice;
