@@ -255,8 +255,8 @@ public class BossHpBar : MonoBehaviour
     {
         if (!IsShow) return;
 
-        // After the actor is cleared the panel closes only once the delayed bar has fully drained.
-        if (_actor == null && hpBarDelay.value <= 0 && !isShowing)
+        // After the actor is cleared the panel closes only once the delayed bar has drained.
+        if (_actor == null && hpBarDelay.value <= _hpPercent && !isShowing)
         {
             IsShow = false;
         }
