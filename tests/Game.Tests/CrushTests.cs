@@ -54,6 +54,20 @@ public class CrushTests
     }
 
     [Fact]
+    public void TheRankListOpensAfterTheRankingsResync()
+    {
+        // The server syncs the ranking again while the panel shows: the ranks it held are dropped until the panel asks again,
+        // and the rank list opens with no names.
+        Run("RankSync ResSyncRechargeRankMessage Recharge={\"Type\":1,\"StartTime\":\"2/10\",\"EndTime\":\"2/17\"} Consume={\"Type\":0}\n", (server, log) =>
+        {
+            Tap("RechargeRank", "label MyRank: Today you rank 4: 50 more to charge to climb.");
+            server.Push("RankSync");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.RechargeRankMgr.GetRankInfoByType(RechargeRankMgr.RankType.Recharge).DayRank == null, 300));
+            Tap("BtnRankList", "button BtnRankList\n  label Rank: \n  label Name: \n");
+        });
+    }
+
+    [Fact]
     public void SoulBingoDrawsTheVipsDrawsThenRefusesWithTheVipTip()
     {
         Run((server, log) =>
