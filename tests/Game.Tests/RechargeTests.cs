@@ -119,4 +119,18 @@ public class RechargeTests
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqDailyMissionRewardMessage"), 300));
         });
     }
+
+    [Fact]
+    public void APackageForThoseWhoBoughtAnotherShowsToItsBuyer()
+    {
+        // The server's catalogue anew (the player bought the 60 souls before): the 300 souls are for those who bought them.
+        Run("Catalogue ResCommodityInfosMessage NormalInfos=[{\"CommodityId\":101,\"BuyTime\":1}]\n"
+            + "Catalogue ResCommodityOnSellMessage OnsellList=[{\"CommodityId\":101,\"CommodityType\":4,\"CommodityDisplayType\":1,\"InfoType\":1,\"ItemID\":6101,\"Sort\":1,\"CommodityPrice\":{\"PriceType\":0,\"PriceCount\":600},\"BaseReward\":[{\"ItemId\":4,\"ItemCount\":60}],\"LabelDescription\":[330411]},"
+            + "{\"CommodityId\":102,\"CommodityType\":4,\"CommodityDisplayType\":1,\"InfoType\":1,\"ItemID\":6102,\"Sort\":2,\"Precondition\":{\"Type\":1,\"Condition\":101},\"CommodityPrice\":{\"PriceType\":0,\"PriceCount\":3000},\"BaseReward\":[{\"ItemId\":4,\"ItemCount\":300}],\"LabelDescription\":[330411]}]\n", (server, log) =>
+        {
+            server.Push("Catalogue");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.RechargeMgr.AllCommidityList.Count == 2, 3000));
+            Tap("Recharge", "label Name: 60 souls\n  label Price: 6\n  button Item(Clone)\n  label Name: 300 souls\n");
+        });
+    }
 }
