@@ -45,6 +45,27 @@ public class BossTests
     }
 
     [Fact]
+    public void WorldBossFightTappedAgainWhileItStartsEntersTheMapOnce()
+    {
+        Run((server, log) =>
+        {
+            ToLevel10();
+            Hands.Tap("WorldBoss");
+            Assert.True(Shows("label OpenDuration: Daily 12:00-12:30\n"));
+            Hands.Tap("BtnJoin");
+            Assert.True(Shows("panel SingleBattlePanel"));
+            // Fight tapped again once the enter request's lock lifts, before the fight comes up: the second tap is refused
+            // (already in battle), so one request enters the map and the fight comes up with the player's character.
+            Assert.True(Hands.Tap("Fight"));
+            Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("panel LockMsgPanel"), 300));
+            Assert.True(Hands.Tap("Fight"));
+            Assert.True(Shows("label Name: Aki\n  label Buff: 20%\n  label Damage: 52000\n  label Rank: 2\n  label Name: Hero\n"));
+            Assert.Contains("actor Ichiro001 ", Hands.Screen());
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "request ReqEnterWorldBossMapMessage\n"));
+        });
+    }
+
+    [Fact]
     public void BallTrialBuysAnAttemptExchangesPointsPlaysWithTheScoreAndEndsWithTheRewards()
     {
         Run((server, log) =>
