@@ -46,6 +46,8 @@ public class RedPacketTests
     {
         Run((server, log) =>
         {
+            // Grabs are left and Aki's packet is open: the city's entrance shows its red dot.
+            Assert.True(Shows("button HongBao\n  dot HongBao\n"));
             string screen = Tap("HongBao", "label Times: 3/5");
             Assert.Contains("label Sender: Aki\n  label Open: Open", screen);
             Assert.Contains("label Sender: Ren\n  label AllTaken: All taken", screen);
