@@ -48,6 +48,9 @@ public class BagTests
             Tap("BtnMinus", "label Price: 40");
             Tap("BtnConfirm", "label Have: 3");
             Assert.Contains("request ReqSellMessage", log.ToString());
+            // The dialog closed at once; the sale's gold shows in its tip.
+            Assert.True(Shows("label Tips: Sold for 40 gold.\n"));
+            Assert.True(Hands.Tap("YesButton"));
 
             // The trial outfit's time ran out before the start: the client gives it back (within a second) and it leaves the bag.
             Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqItemValidityOverMessage"), 3000));
