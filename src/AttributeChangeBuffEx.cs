@@ -77,7 +77,7 @@ public class AttributeChangeBuffEx : Buff
     /// </summary>
     public override void Encrypt() => Buff.Encrypt(this._values);
 
-    public override Buff DeepClone() => (Buff) new AttributeChangeBuffEx(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values, this._attributeType, this._changeType);
+    public override Buff DeepClone() => new AttributeChangeBuffEx(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values, this._attributeType, this._changeType);
 
     public override void DeepClone(Buff buff)
     {

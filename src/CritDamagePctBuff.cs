@@ -51,7 +51,7 @@ public class CritDamagePctBuff : Buff
     /// <summary>
     /// The clone shares the same _values array as this template rather than copying it.
     /// </summary>
-    public override Buff DeepClone() => (Buff) new CritDamagePctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
+    public override Buff DeepClone() => new CritDamagePctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
 
     public override void DeepClone(Buff buff)
     {

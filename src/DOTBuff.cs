@@ -77,7 +77,7 @@ public class DOTBuff : Buff
     /// </summary>
     public override void Encrypt() => this.Encrypt(this._value);
 
-    public override Buff DeepClone() => (Buff) new DOTBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType, this._interval);
+    public override Buff DeepClone() => new DOTBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType, this._interval);
 
     public override void DeepClone(Buff buff)
     {
@@ -117,7 +117,7 @@ public class DOTBuff : Buff
         num2 *= actor.MaxHealth;
       // The damage is capped at max before the damage modifiers are applied.
       float num3 = UnityEngine.Mathf.Min(num2, this._curValue.max);
-      float minDamageFactor = (float) Singleton<BattleConfigManager>.Instance.minDamageFactor;
+      float minDamageFactor = Singleton<BattleConfigManager>.Instance.minDamageFactor;
       // The modifier never drops below minDamageFactor. Example: 1 + 0.1 - 0.5 = 0.6, and if
       // minDamageFactor is 0.2 the result stays 0.6.
       float num4 = num3 * UnityEngine.Mathf.Max(1f + this._caster.FinalDamagePct - actor.FinalMitigationPct, minDamageFactor);

@@ -63,7 +63,7 @@ public class FinalMitigationHurtPctBuff : Buff
 
     public override Buff DeepClone()
     {
-      return (Buff) new FinalMitigationHurtPctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this.Values, this.BuffType);
+      return new FinalMitigationHurtPctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this.Values, this.BuffType);
     }
 
     public override void DeepClone(Buff buff)
@@ -99,11 +99,11 @@ public class FinalMitigationHurtPctBuff : Buff
       var actor = this._target.Actor;
       // Each flagged factor gets the same amount. Reset must test the same bits so that every
       // addition is undone.
-      if (((int) this._type & 1) != 0)
+      if ((this._type & 1) != 0)
         actor.AddFinalMitigationAttackHurtPct += this._curMitigationHurt;
-      if (((int) this._type & 2) != 0)
+      if ((this._type & 2) != 0)
         actor.AddFinalMitigationDotHurtPct += this._curMitigationHurt;
-      if (((int) this._type & 4) != 0)
+      if ((this._type & 4) != 0)
         actor.AddFinalMitigationSoulPressHurtPct += this._curMitigationHurt;
       this._addMitigationHurt = this._curMitigationHurt;
     }
@@ -117,11 +117,11 @@ public class FinalMitigationHurtPctBuff : Buff
     private void ResetAttribute()
     {
       var actor = this._target.Actor;
-      if (((int) this._type & 1) != 0)
+      if ((this._type & 1) != 0)
         actor.AddFinalMitigationAttackHurtPct -= this._addMitigationHurt;
-      if (((int) this._type & 2) != 0)
+      if ((this._type & 2) != 0)
         actor.AddFinalMitigationDotHurtPct -= this._addMitigationHurt;
-      if (((int) this._type & 4) != 0)
+      if ((this._type & 4) != 0)
         actor.AddFinalMitigationSoulPressHurtPct -= this._addMitigationHurt;
       this._addMitigationHurt = 0.0f;
     }

@@ -53,7 +53,7 @@ public class FinalMitigationPctBuff : Buff
     /// </summary>
     public override void Encrypt() => Buff.Encrypt(this._values);
 
-    public override Buff DeepClone() => (Buff) new FinalMitigationPctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
+    public override Buff DeepClone() => new FinalMitigationPctBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
 
     public override void DeepClone(Buff buff)
     {

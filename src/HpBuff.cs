@@ -74,7 +74,7 @@ public class HpBuff : Buff
 
     public override void Encrypt() => this.Encrypt(this._value);
 
-    public override Buff DeepClone() => (Buff) new HpBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._hpType, this._interval);
+    public override Buff DeepClone() => new HpBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._hpType, this._interval);
 
     public override void DeepClone(Buff buff)
     {

@@ -48,7 +48,7 @@ public class HpRecoverEnhancementBuff : Buff
       this._values = values;
     }
 
-    public override Buff DeepClone() => (Buff) new HpRecoverEnhancementBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
+    public override Buff DeepClone() => new HpRecoverEnhancementBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._values);
 
     public override void DeepClone(Buff buff)
     {

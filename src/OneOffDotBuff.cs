@@ -55,7 +55,7 @@ public class OneOffDotBuff : Buff
 
     public override void Encrypt() => Buff.Encrypt(this._value);
 
-    public override Buff DeepClone() => (Buff) new OneOffDotBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType);
+    public override Buff DeepClone() => new OneOffDotBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType);
 
     public override void DeepClone(Buff buff)
     {

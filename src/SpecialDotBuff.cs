@@ -78,7 +78,7 @@ public class SpecialDotBuff : Buff
 
     public override void Encrypt() => Buff.Encrypt(this._value);
 
-    public override Buff DeepClone() => (Buff) new SpecialDotBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType, this._interval);
+    public override Buff DeepClone() => new SpecialDotBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag, this._value, this._valueType, this._interval);
 
     public override void DeepClone(Buff buff)
     {

@@ -13,7 +13,7 @@ public class UnUseBuff : Buff
     {
     }
 
-    public override Buff DeepClone() => (Buff) new UnUseBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag);
+    public override Buff DeepClone() => new UnUseBuff(this.Id, this.Duration, this.DescId, this.FxId, this.Flag);
 
     public override void DeepClone(Buff buff)
     {
