@@ -552,7 +552,7 @@ public class GangBagMgr : GameSystem
         }
         GangBagConfig config = ConfigManager.Instance.GangBagConfig.GetConfigById( info.BagInfo.Type );
         // A packet is exhausted once the claimed copies reach the configured copy count.
-        if( info.BagInfo.ReceivedCopy >= (int)config.BagCopy )
+        if( info.BagInfo.ReceivedCopy >= config.BagCopy )
         {
             return GangBagGetBagResult.NoGangBagCopy;
         }
@@ -578,7 +578,7 @@ public class GangBagMgr : GameSystem
     public static bool CheckGangBagVipLv( int bagType )
     {
         GangBagConfig config = ConfigManager.Instance.GangBagConfig.GetConfigById( bagType );
-        if( GameManager.Instance.VipMgr.CurVipLv < (int)config.VipLevel )
+        if( GameManager.Instance.VipMgr.CurVipLv < config.VipLevel )
         {
             return false;
         }
@@ -588,7 +588,7 @@ public class GangBagMgr : GameSystem
     public static int GetGangBagVipLv( int bagType )
     {
         GangBagConfig config = ConfigManager.Instance.GangBagConfig.GetConfigById(bagType);
-        return (int)config.VipLevel;
+        return config.VipLevel;
     }
 
     public GangBagGiveBagResult RequestGiveGangBag( int bagType )
