@@ -259,7 +259,7 @@ public class GangAssistPanel : MonoBehaviour {
         {
             if (i < instanceCount)
             {
-                assistCharacter = _assistCharacterInfoList[i] as AssistCharacterInfo;
+                assistCharacter = _assistCharacterInfoList[i];
             }
             else
             {

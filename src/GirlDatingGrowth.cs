@@ -96,7 +96,7 @@ public class GirlDatingGrowth : MonoBehaviour
                 // shows 2.
                 dating = girlCfg.MaxDating - entity.Info.BuffLevel;
             }
-            nextAdditionLabel.text = string.Format(LanUtil.GetLanStr(2635), (int)dating);
+            nextAdditionLabel.text = string.Format(LanUtil.GetLanStr(2635), dating);
             //每日默认1次
             dating = 1;
         }

@@ -119,17 +119,17 @@ public class IncreaseApproachPanel : MonoBehaviour
         if (systemType == SystemType.Character)
         {
             tempType = SystemType.Character;
-            parameter = (int)curCharId * 1000;
+            parameter = curCharId * 1000;
         }
         else if (systemType == SystemType.Equip)
         {
             tempType = SystemType.Character;
-            parameter = (int)curCharId * 1000 + 1;
+            parameter = curCharId * 1000 + 1;
         }
         else if (systemType == SystemType.SoulAbility)
         {
             tempType = SystemType.Character;
-            parameter = (int)curCharId * 1000 + 2;
+            parameter = curCharId * 1000 + 2;
         }
         else if (systemType == SystemType.SpecialTraining)
         {

@@ -116,7 +116,7 @@ public class MeridiansPanel:MonoBehaviour {
             }
             ItemNeed need = needItems[i];
             int count = ItemUtil.GetItemCount(need.id);
-            info.SetItem(need.id, (int)count, need.count, null, 0);
+            info.SetItem(need.id, count, need.count, null, 0);
             info.SetActive(true);
         }
     }

@@ -324,7 +324,7 @@ public class MissionWinPanel : MonoBehaviour
             passStars[i].SetActive(isPassedStar);
         }
 
-        LevelDifficultyConfig difficultyConfig = Singleton<ConfigManager>.Instance.LevelDifficulty.GetLevelDifficutyConfig((int)missionMgr.PreLevel, (int)missionMgr.Difficulty);
+        LevelDifficultyConfig difficultyConfig = Singleton<ConfigManager>.Instance.LevelDifficulty.GetLevelDifficutyConfig(missionMgr.PreLevel, (int)missionMgr.Difficulty);
         EvaluateCondition[] allStars = difficultyConfig.EvaluateStar;
         int[] starDesIds = Singleton<ConfigManager>.Instance.LevelSetting.GetConfigById(1).StarString;
         int starDesId = 0;

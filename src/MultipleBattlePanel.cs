@@ -110,9 +110,9 @@ public class MultipleBattlePanel : MonoBehaviour
         {
             var task = new TargetSystem();
             task.systemType = 50;
-            task.param1 = (int)0;
-            task.param2 = (int)0;
-            task.param3 = (int)0;
+            task.param1 = 0;
+            task.param2 = 0;
+            task.param3 = 0;
 
             mainSceneUI.OpenTargetSystem(task);
         }

@@ -190,7 +190,7 @@ public class SkillPreviewPanel : MonoBehaviour
 		// _signList中所有的item以数组索引为UI顺序，更新所有的item
 		for (int j = 0; j < _signList.Count; ++j)
 		{
-			SkillPreviewSignItem item = _signList[j] as SkillPreviewSignItem;
+			SkillPreviewSignItem item = _signList[j];
 			if (j >= skillConfig.SkillSign.Length)
 			{
 				item.gameObject.SetActive(false);
