@@ -210,7 +210,7 @@ public class MainPlayer : GameSystem
             _characterList.Sort(SortCharacter);
             if (OnFightAbilityChangedEvent != null)
             {
-                OnFightAbilityChangedEvent((int)changeType);
+                OnFightAbilityChangedEvent(changeType);
             }
         }
     }

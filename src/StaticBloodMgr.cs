@@ -552,7 +552,7 @@ public class StaticBloodMgr : GameSystem
             // At the final index the tier is compared with itself, so when no later Key is larger,
             // the list ends with the last tier alone.
             int index = i == count - 1 ? i : i + 1;
-            StaticBloodEnergy info = energylist[(int)index];
+            StaticBloodEnergy info = energylist[index];
             if (currentCahrNum < info.Key)
             {
                 _actorList.Add(energylist[i]);
@@ -580,7 +580,7 @@ public class StaticBloodMgr : GameSystem
         for (int i = 0; i < count; i++)
         {
             int index = i == count - 1 ? i : i + 1;
-            StaticBloodEnergy info = totalStarEnergylist[(int)index];
+            StaticBloodEnergy info = totalStarEnergylist[index];
             if (currentstarlevel < info.Key)
             {
                 _starlist.Add(totalStarEnergylist[i]);
