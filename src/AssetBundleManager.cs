@@ -196,9 +196,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
             checkloop = new Dictionary<string, int>();
         }
 
-        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
-
-        foreach (string str in deps)
+        foreach (string str in _assetBundleManifest.GetDirectDependencies(assetName))
         {
             if (!checkloop.ContainsKey(str))
             {
@@ -316,9 +314,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
             checkloop = new Dictionary<string, int>();
         }
 
-        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
-
-        foreach (string str in deps)
+        foreach (string str in _assetBundleManifest.GetDirectDependencies(assetName))
         {
             if (!checkloop.ContainsKey(str))
             {
@@ -471,9 +467,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     void ReleaseAssetBundleTree(string assetName, Dictionary<string, int> checkloop)
     {
-        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
-
-        foreach (string str in deps)
+        foreach (string str in _assetBundleManifest.GetDirectDependencies(assetName))
         {
             if (!checkloop.ContainsKey(str))
             {
@@ -562,9 +556,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     void UnloadAssetBundleTree(string assetName, Dictionary<string, int> checkloop)
     {
-        string[] deps = _assetBundleManifest.GetDirectDependencies(assetName);
-
-        foreach (string str in deps)
+        foreach (string str in _assetBundleManifest.GetDirectDependencies(assetName))
         {
             if (!checkloop.ContainsKey(str))
             {

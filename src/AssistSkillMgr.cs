@@ -57,8 +57,7 @@ public sealed class AssistSkillMgr : GameSystem {
 
 	void InitAssistSkillIds() {
 		_assistSkillList = new List<AssistSkill>();
-		var configs = Singleton<ConfigManager>.Instance.AssistSkill.Configs.Keys;
-		foreach (var configId in configs) {
+		foreach (var configId in Singleton<ConfigManager>.Instance.AssistSkill.Configs.Keys) {
 			// Several config ids can map to one index, one per level, so only the first id seen
 			// for an index creates an entry; the list ends up with exactly one AssistSkill per
 			// index.

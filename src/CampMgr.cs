@@ -258,8 +258,7 @@ public class CampMgr : GameSystem
         for (int i = 0; i < _mainCampList.Count; i++)
         {
             MainCamp mainCamp = _mainCampList[i];
-            var campDic = mainCamp.campDic;
-            foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+            foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
             {
                 CheckTime(pair.Value, mainCamp.group, pair.Key);
             }
@@ -517,8 +516,7 @@ public class CampMgr : GameSystem
             return null;
         }
 
-        var campDic = mainCamp.campDic;
-        foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+        foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
         {
             List<CampVo> list = pair.Value;
             for (int i = 0; i < list.Count; i++)
@@ -561,8 +559,7 @@ public class CampMgr : GameSystem
 
     private CampVo GetCampVoInDic(Dictionary<int, List<CampVo>> campDic, int id)
     {
-        var campDicTmp = campDic;
-        foreach (KeyValuePair<int, List<CampVo>> pair in campDicTmp)
+        foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
         {
             List<CampVo> campList = pair.Value;
             int index = FindCampVoIndex(campList,id);
@@ -784,8 +781,7 @@ public class CampMgr : GameSystem
 
     private bool IsGetAllRewardByMainGroup(MainCamp mainCamp)
     {
-        var campDic = mainCamp.campDic;
-        foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+        foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
         {
             if (!IsGetAllRewardByMainGroupId(pair.Value))
             {
@@ -825,8 +821,7 @@ public class CampMgr : GameSystem
 
     private bool CanGetReward(MainCamp mainCamp)
     {
-        var campDic = mainCamp.campDic;
-        foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+        foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
         {
             if (CanGetReward(pair.Value))
             {
@@ -871,8 +866,7 @@ public class CampMgr : GameSystem
         for (int i = 0; i < _mainCampList.Count; i++)
         {
             MainCamp mainCamp = _mainCampList[i];
-            var campDic = mainCamp.campDic;
-            foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+            foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
             {
                 pair.Value.Sort(SortCampVoById);
             }
@@ -1132,8 +1126,7 @@ public class CampMgr : GameSystem
         for (int i = 0; i < _mainCampList.Count; i++)
         {
             MainCamp mainCamp = _mainCampList[i];
-            var campDic = mainCamp.campDic;
-            foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+            foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
             {
                 UpdateCampVoRewardState(pair.Value);
             }
@@ -1220,8 +1213,7 @@ public class CampMgr : GameSystem
             return -1;
         }
 
-        var campDic = mainCamp.campDic;
-        foreach (KeyValuePair<int, List<CampVo>> pair in campDic)
+        foreach (KeyValuePair<int, List<CampVo>> pair in mainCamp.campDic)
         {
             List<CampVo> list = pair.Value;
             int id = GetSystemCampParam(type, list, condition);

@@ -251,8 +251,7 @@ public class CampSpecialMgr : GameSystem
 		for (int i = 0; i < _mainCampList.Count; i++)
 		{
 			MainCampExtend mainCamp = _mainCampList[i];
-			Dictionary<int, List<CampVoExtend>> dic = mainCamp.campDic;
-			foreach (KeyValuePair<int, List<CampVoExtend>> item in dic)
+			foreach (KeyValuePair<int, List<CampVoExtend>> item in mainCamp.campDic)
 			{
 				CheckTime(item.Value, mainCamp.group, item.Key);
 			}
@@ -628,8 +627,7 @@ public class CampSpecialMgr : GameSystem
 
 	private bool IsGetAllRewardByMainGroup(MainCampExtend mainCamp)
 	{
-		Dictionary<int, List<CampVoExtend>> dic = mainCamp.campDic;
-		foreach (KeyValuePair<int, List<CampVoExtend>> item in dic)
+		foreach (KeyValuePair<int, List<CampVoExtend>> item in mainCamp.campDic)
 		{
 	        if (!IsGetAllRewardByMainGroupId(item.Value))
 	        {
@@ -654,8 +652,7 @@ public class CampSpecialMgr : GameSystem
 
 	private bool CanGetReward(MainCampExtend mainCamp)
 	{
-		Dictionary<int, List<CampVoExtend>> dic = mainCamp.campDic;
-		foreach (var item in dic)
+		foreach (var item in mainCamp.campDic)
 		{
 			if (CanGetReward(item.Value))
 			{
@@ -695,9 +692,7 @@ public class CampSpecialMgr : GameSystem
 		for (int i = 0; i < _mainCampList.Count; i++)
 		{
 			MainCampExtend moneyCampInfo = _mainCampList[i];
-			Dictionary<int, List<CampVoExtend>> dic = moneyCampInfo.campDic;
-	
-			foreach (var item in dic)
+			foreach (var item in moneyCampInfo.campDic)
 			{
 				item.Value.Sort(SortCampVoById);
 			}
@@ -962,9 +957,7 @@ public class CampSpecialMgr : GameSystem
 		for (int i = 0; i < _mainCampList.Count; i++)
 		{
 			MainCampExtend mainCamp = _mainCampList[i];
-			Dictionary<int, List<CampVoExtend>> dic = mainCamp.campDic;
-			
-			foreach (var item in dic)
+			foreach (var item in mainCamp.campDic)
 			{
 				UpdateCampVoRewardState(item.Value);
 			}
@@ -1061,8 +1054,7 @@ public class CampSpecialMgr : GameSystem
 		{//closed system
 			return -1;
 		}
-		Dictionary<int, List<CampVoExtend>> dic = mainCamp.campDic;
-		foreach (KeyValuePair<int, List<CampVoExtend>> item in dic)
+		foreach (KeyValuePair<int, List<CampVoExtend>> item in mainCamp.campDic)
 		{
 			List<CampVoExtend> list = item.Value;
 			int result = GetSystemCampParam(type, list, condition);

@@ -200,8 +200,7 @@ public class GirlFastDatingAttribute : MonoBehaviour
         }
 
         //更新属性列表
-        AttributeTypeValueEx[] attributes = buffCfg.Attributes;
-        foreach (AttributeTypeValueEx attributeInfo in attributes)
+        foreach (AttributeTypeValueEx attributeInfo in buffCfg.Attributes)
         {
             // Rounded up for each attribute: a growth of 0.5 at 3 tries adds 2.
             int addValue = Mathf.CeilToInt(attributeInfo.growth * dating);

@@ -1107,8 +1107,7 @@ public class LimitArenaMgr : GameSystem
         for (int i = GotWinTimesReward; i < CurMaxWinTimes; ++i)
         {
             int rewardId = i + 1;
-            var winsReward = GetLimitArenaRewardSetting(rewardId).WinsReward;
-            foreach (var reward in winsReward)
+            foreach (var reward in GetLimitArenaRewardSetting(rewardId).WinsReward)
             {
                 LimitArenaReward tempReward;
                 if (_winRewardsDic.TryGetValue(reward.id, out tempReward))

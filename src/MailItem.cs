@@ -79,8 +79,7 @@ public class MailItem : MonoBehaviour
     private int GetConfigId(int itemId)
     {
         IconConfig iconConfig = Singleton<ConfigManager>.Instance.IconConfig.GetConfigById(1);
-        IdPair[] pairs = iconConfig.IdList;
-        foreach (IdPair id in pairs)
+        foreach (IdPair id in iconConfig.IdList)
         {
             int configId = id.id;
             if (configId == itemId)

@@ -1602,8 +1602,7 @@ public class MainPlayer : GameSystem
         int total = 0;
         // Reads the roster through the singleton instead of this instance, and counts only
         // unlocked characters' growth levels.
-        List<Character> characters = Singleton<GameManager>.Instance.MainPlayer.CharacterList;
-        foreach (var c in characters) { 
+        foreach (var c in Singleton<GameManager>.Instance.MainPlayer.CharacterList) { 
             if(!c.IsUnlocked) continue;
             total += c.GrowthLevel;
         }

@@ -186,8 +186,7 @@ public class MainPlayerInfo2Test : MonoBehaviour
 					iconInfo.SetItem(item.ItemId, item.ItemCount, null, 0);
 				}
 				var config = ConfigManager.Instance.Item.GetConfigById(item.ItemId);
-				var lables = go.GetComponentsInChildren<UILabel>();
-				foreach (var propLabel in lables)
+				foreach (var propLabel in go.GetComponentsInChildren<UILabel>())
 				{
 					// Only the child label named ItemName1 gets the item name; an item without
 					// config shows a placeholder.

@@ -994,8 +994,7 @@ public class MemoryRoadMgr : GameSystem
     public static int GetExtraRewardItemCount(int itemId, int rewardConfigId)
     {
         MemoryRoadRewardConfig rewardConfig = GetMemoryRoadRewardConfig(rewardConfigId);
-        RewardItem[] rewardItemArray = rewardConfig.CycleReward;
-        foreach (var rewardItem in rewardItemArray)
+        foreach (var rewardItem in rewardConfig.CycleReward)
         {
             if (rewardItem.itemId == itemId)
             {

@@ -1717,8 +1717,7 @@ public sealed class MissionMgr : GameSystem
     {
         var rewardList = new List<SceneReward>();
 
-        var scenes = Singleton<ConfigManager>.Instance.Scene.Configs;
-        foreach (var kv in scenes)
+        foreach (var kv in Singleton<ConfigManager>.Instance.Scene.Configs)
         {
             var reward = new SceneReward();
             reward.SceneId = kv.Key;

@@ -396,10 +396,9 @@ public class RoleSchemaMgr : GameSystem
             CheckCanActiveSchema(info);
         }
 
-        Dictionary<int, RoleSchema> configDic = Singleton<ConfigManager>.Instance.RoleSchema.Configs;
         // Entries are built from the config table, not the reply, so characters the server did not
         // mention still appear as inactive placeholders with zero values.
-        foreach (var kv in configDic)
+        foreach (var kv in Singleton<ConfigManager>.Instance.RoleSchema.Configs)
         {
             var config = Singleton<ConfigManager>.Instance.Character.GetConfigById(kv.Value.Id);
             if (config.IsHide1) //不存在，是否隐藏模式角色

@@ -290,8 +290,7 @@ public class SoulSkeletonMgr : GameSystem
 		{
 			return SoulSkeletonResult.InvalidSoulSkeleton;
 		}
-		ItemNeed[] upGoldNum = skeletonRighteousnessConfig.UpGoldNum;
-		foreach (ItemNeed itemNeed in upGoldNum)
+		foreach (ItemNeed itemNeed in skeletonRighteousnessConfig.UpGoldNum)
 		{
 			if (ItemUtil.GetItemCount(itemNeed.id) < itemNeed.count)
 			{

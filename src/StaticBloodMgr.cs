@@ -445,9 +445,8 @@ public class StaticBloodMgr : GameSystem
         }
 
         // 缺少材料也不要再检测了
-        var need = cfg.NeedItem;
         // Stops at the first item the player holds too few of.
-        foreach (var item in need)
+        foreach (var item in cfg.NeedItem)
         {
             int count = ItemUtil.GetItemCount(item.id);
             if (count < item.count)

@@ -145,9 +145,7 @@ namespace GameUpdate
 					return;
 				}
 
-				string[] fileText = assetBundleTextAsset.text.Split('\n');
-
-				foreach(var line in fileText)
+				foreach(var line in assetBundleTextAsset.text.Split('\n'))
 				{
 					// Lines are name|size|crc and blank lines are skipped. With duplicate names
 					// the first line wins. Fewer than three fields, or a bad size, throws.
