@@ -568,17 +568,13 @@ public class DestinyMgr : GameSystem
     public static DestinyFightConfig GetDestinyFightConfig(int characterId, int difficult)
     {
         int id = GetDestinyId(characterId, difficult);
-        DestinyFightConfig cfg = Singleton<ConfigManager>.Instance.DestinyFightConfigs.GetConfigById(id);
-        
-        return cfg;
+        return Singleton<ConfigManager>.Instance.DestinyFightConfigs.GetConfigById(id);
     }
 
     public static DestinyFightConfig GetDestinyFightConfig(int id)
     {
         ConfigManager mgr = Singleton<ConfigManager>.Instance;
-        DestinyFightConfig cfg = mgr.DestinyFightConfigs.GetConfigById(id);
-
-        return cfg;
+        return mgr.DestinyFightConfigs.GetConfigById(id);
     }
 
     public static DestinyFightSetting GetDestinyFightSetting()

@@ -626,8 +626,7 @@ public class ExplorationMissionMgr : GameSystem {
                 break;
             }
         }
-        EarningsPlusRadio ratio = GetEarningsPlusRatioByScore(score);
-        return ratio;
+        return GetEarningsPlusRatioByScore(score);
     }
 
     public EarningsPlusRadio GetEarningsPlusRatioByScore(int score) {

@@ -590,8 +590,7 @@ public class GangManager : GameSystem
         Dictionary<string, long> gangOptResDic = JsonConvert.DeserializeObject<Dictionary<string, long>>(jsonStr);
         // The response must contain a "gangId" key with a value that fits a long, otherwise the
         // dictionary lookup throws.
-        long gangId = gangOptResDic["gangId"];
-        return gangId;
+        return gangOptResDic["gangId"];
     }
 
     // ~~~~~~~~~~~~~~~ 成员操作 ~~~~~~~~~~~~~

@@ -69,8 +69,7 @@ public class LevelConfigs
 	/// </summary>
 	public static int GetSceneIdByLevelId(int level)
 	{
-		int result = level == 0 ? 1 : level / 100;
-		return result;
+		return level == 0 ? 1 : level / 100;
 	}
 
 	/// <summary>

@@ -245,8 +245,7 @@ public class LevelPanel : MonoBehaviour
         }
 
         var difficulty = missionMgr.Difficulty;
-        var isPassed = missionMgr.IsScenePassed(difficulty, curBattleScene);
-        return isPassed;
+        return missionMgr.IsScenePassed(difficulty, curBattleScene);
     }
     private void UpdateDifficultyToggle()
     {

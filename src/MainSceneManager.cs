@@ -445,8 +445,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager>
     /// </summary>
     static int GetBattlePanningIndex(int charpterId)
     {
-        int index = (charpterId - 1) * 2;
-        return index;
+        return (charpterId - 1) * 2;
     }
     CameraPanning GetBattleScenePanning(int index)
     {

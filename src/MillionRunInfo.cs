@@ -156,7 +156,6 @@ public class MillionRunInfo : MonoBehaviour {
 
     private static float GetAngleSpeed(AnimationCurve curve, float curAngle, float endAngle, float distance) {
         float x = 1 - (endAngle - curAngle) / distance;
-        float y = curve.Evaluate(x);
-        return y;
+        return curve.Evaluate(x);
     }
 }

@@ -738,8 +738,7 @@ public sealed class MissionMgr : GameSystem
     {
         // The difficulty parameter is not used; the current Difficulty is.
         int levelId = GetNewestUnlockedLevel(Difficulty);
-        int sceneId = LevelConfigs.GetSceneIdByLevelId(levelId);
-        return sceneId;
+        return LevelConfigs.GetSceneIdByLevelId(levelId);
     }
 
     private int    GetNewestUnlockedLevel(LevelDifficulty difficultyType)

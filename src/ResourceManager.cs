@@ -1039,9 +1039,7 @@ public class ResourceManager : Singleton<ResourceManager>
 			return null;
 		}
 		SpawnPool pool = GetSpawnPool(poolName);
-		Transform t = pool.Spawn(prefabTransform, position, rotation, parent);
-
-		return t;
+		return pool.Spawn(prefabTransform, position, rotation, parent);
 	}
 
 	public void DespawnAllPersistPools()

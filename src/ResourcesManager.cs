@@ -292,8 +292,7 @@ public class ResourcesManager : Singleton<ResourcesManager>
         // An unknown name creates a pool on demand. Only names passed to RegistSpawnPool are
         // rebuilt after a level load.
         var pool = GetSpawnPool(poolName);
-        var instance = pool.Spawn(prefab, position, rotation, parent);
-        return instance;
+        return pool.Spawn(prefab, position, rotation, parent);
     }
 
     public void DespawnAll(string poolName, string assetName)

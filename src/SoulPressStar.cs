@@ -134,8 +134,6 @@ public class SoulPressStar : MonoBehaviour
     private float GetCurFightPower()
     {
         CharacterAttributesMin soulPressAttr = Singleton<GameManager>.Instance.SoulPressMgr.Attributes;
-        float fightPower = SoulPressMgr.GetSoulPressFightPower(soulPressAttr);
-
-        return fightPower;
+        return SoulPressMgr.GetSoulPressFightPower(soulPressAttr);
     }
 }

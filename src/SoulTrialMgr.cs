@@ -647,15 +647,13 @@ public class SoulTrialMgr : GameSystem
     public static SoulTrialConfig GetSoulTrialConfig(int id)
     {
         ConfigManager configMgr = ConfigManager.Instance;
-        SoulTrialConfig config = configMgr.SoulTrial.GetConfigById(id);
-        return config;
+        return configMgr.SoulTrial.GetConfigById(id);
     }
 
     public static SoulTrialSetting GetSoultrialSetting()
     {
         ConfigManager configMgr = ConfigManager.Instance;
-        SoulTrialSetting soulTrialSetting = configMgr.SoulTrialSetting.GetConfigById(1);
-        return soulTrialSetting;
+        return configMgr.SoulTrialSetting.GetConfigById(1);
     }
 
     public static int GetSoulTrialId(SoulTrialInfo info)

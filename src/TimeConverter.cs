@@ -32,7 +32,6 @@ public static class TimeConverter
 	{
 		// There are 10,000,000 ticks per second. Values above about 9.2e11 seconds overflow long.
 		long ticks = d * 10000000;
-		TimeSpan ts = new TimeSpan(ticks);
-		return ts;
+		return new TimeSpan(ticks);
 	}
 }

@@ -481,8 +481,7 @@ public class TrialMgr : GameSystem
             BallInfo info = _ballInfoList[i];
             if (ballId == info.ballId)
             {
-               int time = GetBallTime(info);
-                return time;
+                return GetBallTime(info);
             }
         }
         // An id not found in the sphere config logs a warning and gives a drop time of 0.

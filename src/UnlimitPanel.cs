@@ -280,8 +280,7 @@ public class UnlimitPanel : MonoBehaviour
             characterName = LanUtil.GetLanStr(hero.Name);
         }
 
-        string str = string.Format(LanUtil.GetLanStr(103701), new object[] { info.ServerName, info.PlayerName, characterName, strTime });
-        return str;
+        return string.Format(LanUtil.GetLanStr(103701), new object[] { info.ServerName, info.PlayerName, characterName, strTime });
     }
 
     // 特殊替代自动滚动
