@@ -470,8 +470,7 @@ public class AssistCharacterMgr : GameSystem
 
 		for (int i = 0; i < assistList.Count; i++)
 		{
-			var assistState = CheckAssistCharacterFightState(CurSystemType, assistList[i], isTemp);
-			assistList[i].AssistState = assistState;
+			assistList[i].AssistState = CheckAssistCharacterFightState(CurSystemType, assistList[i], isTemp);
 		}
 
 		assistList.Sort(SortAssistCharacter);

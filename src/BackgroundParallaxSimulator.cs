@@ -85,8 +85,7 @@ public class BackgroundParallaxSimulator : MonoBehaviour
         for (int i = 0; i < layers.Count; i++)
         {
             var layer = layers[i];
-            float parallax = cameraOffset * layer.parallaxScale;
-            float newPosX = parallax;
+            float newPosX = cameraOffset * layer.parallaxScale;
             Vector3 offset = new Vector3(newPosX, 0, 0);
             // Recomputed from the snapshot each frame, not accumulated. For example, offset 4 with
             // scale 0.25 puts x at its initial value plus 1.

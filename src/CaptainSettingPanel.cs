@@ -182,8 +182,7 @@ public class CaptainSettingPanel : MonoBehaviour {
     }
 
     void SetNoticeCharLimit() {
-        int maxCharCount = Singleton<ConfigManager>.Instance.GangSetting.MaxCharCount;
-        notice.characterLimit = maxCharCount;
+        notice.characterLimit = Singleton<ConfigManager>.Instance.GangSetting.MaxCharCount;
     }
 
 	/// <summary>

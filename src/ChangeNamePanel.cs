@@ -104,8 +104,7 @@ public class ChangeNamePanel : MonoBehaviour
             }
             return;
         }
-        string s = random.GetRandomName();
-        nameInput.value = s;
+        nameInput.value = random.GetRandomName();
     }
 
     /// <summary>

@@ -129,7 +129,6 @@ public class CreateCharacterPanel : MonoBehaviour
             return;
         }
 
-        string randomName = randomNamesCfg.GetRandomName();
-        nameInput.value = randomName;
+        nameInput.value = randomNamesCfg.GetRandomName();
     } 
 }

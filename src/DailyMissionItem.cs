@@ -66,8 +66,7 @@ public class DailyMissionItem : MonoBehaviour {
         dailyMissionDesc.text = LanUtil.GetLanStr(config.Desc);
         progresssLabel.text = string.Format(LanUtil.GetLanStr(5201), info.Value, config.Count);
         // A Count of 0 gives NaN or infinity here. With Value 3 and Count 4 the slider is 0.75.
-        float val = (float)info.Value / (float)config.Count;
-        slider.value = val;
+        slider.value = (float)info.Value / (float)config.Count;
 
         CondtionRewardMissionStatus status = (CondtionRewardMissionStatus)info.Status;
         // The go button is only shown for an unfinished mission that has a target system to jump

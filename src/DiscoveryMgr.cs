@@ -295,8 +295,7 @@ public sealed class DiscoveryMgr : GameSystem
     private void ResInitDiscoveryInfo(Message msg)
     {
         ResDiscoveryInfoMessage message = msg as ResDiscoveryInfoMessage;
-        DiscoveryInfo discoveryInfo = message.DiscoveryInfo;                          
-        this._curDiscoveryInfo = discoveryInfo;
+        this._curDiscoveryInfo = message.DiscoveryInfo;
 
         this.UpdateDiscoveryBasicInfo();
 

@@ -261,9 +261,8 @@ public class EscortShowTweenPanel : MonoBehaviour
             return;
         }
 
-        var selectList = gameMgr.SelectSoulResonanceMgr.SoulResonanceList;
         // The escort keeps the confirmed list, which then drives the icons.
-        gameMgr.EscortMgr.SoulResonanceIds = selectList;
+        gameMgr.EscortMgr.SoulResonanceIds = gameMgr.SelectSoulResonanceMgr.SoulResonanceList;
 
         UpdateSoulResonance();
     }

@@ -104,8 +104,7 @@ public class ExplorationMissionItem : MonoBehaviour
 		}
 		// The configured time is in minutes and is converted to seconds for display, e.g. 90 shows
 		// as 5400 seconds.
-		string timeText = StringBuilderExtension.TimeToString2(this._data.MissionConfig.Time * 60);
-		this._discoveryTimeLbl.text = timeText;
+		this._discoveryTimeLbl.text = StringBuilderExtension.TimeToString2(this._data.MissionConfig.Time * 60);
 		// Reuses icons in _itemIconInfoList across refreshes; the grid must be repositioned after
 		// icons are shown or hidden.
 		ExplorationMissionMainPanel.SetReward(this._data.RewardItems, this._itemIconInfoList, this._itemTemp, this._itemParent);

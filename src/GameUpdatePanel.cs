@@ -388,9 +388,7 @@ public class GameUpdatePanel : MonoBehaviour
     private void ShowSimpleNoticeConfirm(string notice, GameUpdateResult updateState = GameUpdateResult.Success, ResourceUpdateResult resourceState = ResourceUpdateResult.Success) {
         confirmObj.SetActive(true);
 
-        string result = notice;
-
-        confirmLab.text = result;
+        confirmLab.text = notice;
     }
 
     private void ShowWifiNotice(bool isGameUpdate)

@@ -75,11 +75,9 @@ public class GangLogPanel : MonoBehaviour
     /// <param name="param">传入参数</param>
     private void OnOpenPanelStart(System.Object param)
     {
-        int maxLog = Singleton<ConfigManager>.Instance.GangSetting.MaxLogCount;
-
         // The history limit is read from config on every open, so the list keeps at most
         // MaxLogCount paragraphs.
-        textList.paragraphHistory = maxLog;
+        textList.paragraphHistory = Singleton<ConfigManager>.Instance.GangSetting.MaxLogCount;
         // Scroll is reset to the start whenever the panel opens.
         textList.scrollValue = 0;
 

@@ -16,8 +16,7 @@ public class GoodCookLevel : MonoBehaviour
     public void InitCook()
     {
         // Resets to the grey icon and hidden text before each cook.
-        Material desaturateMaterial = Singleton<UIManager>.Instance.DesaturateMaterial;
-        goodIconSprite.CustomMaterial = desaturateMaterial;
+        goodIconSprite.CustomMaterial = Singleton<UIManager>.Instance.DesaturateMaterial;
         goodTextObj.SetActive(false);
     }
 

@@ -180,8 +180,7 @@ public class IchigoTrialHudManager : SceneSingleton<IchigoTrialHudManager>
         }
         TrialMgr trial = GameManager.Instance.TrialMgr;
         int score = trial.Score;
-        Color col = GetScoreColor(trial.ScoreColor);
-        scoreLabel.color = col;
+        scoreLabel.color = GetScoreColor(trial.ScoreColor);
         scoreLabel.text = score.ToString();
     }
 

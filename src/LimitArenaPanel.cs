@@ -505,8 +505,7 @@ public class LimitArenaPanel : MonoBehaviour
 		
 		float cdTime = limitArenaMgr.OpenLeftTime;
 		// OpenLeftTime is in seconds and is formatted for display.
-		string time = StringBuilderExtension.TimeToString2(cdTime);
-		labelOpenTimeLeft.text = time;
+		labelOpenTimeLeft.text = StringBuilderExtension.TimeToString2(cdTime);
 	}
 
 	private void OnInvalidOpponent()

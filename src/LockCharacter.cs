@@ -53,8 +53,7 @@ public class LockCharacter : MonoBehaviour
         if (param == null) return;
         // The open parameter is converted rather than cast, so any convertible value works; null
         // means nothing is refreshed.
-        int charId = System.Convert.ToInt32(param);
-        curCharId = charId;
+        curCharId = System.Convert.ToInt32(param);
         UpdateSkillInfo();
     }
 

@@ -296,8 +296,7 @@ public class LotteryPanel : MonoBehaviour
 		CharacterResourceConfig.CharacterResource resource = CharacterResourceConfig.GetResource(resourceId, stage, out resCfg);
 		if (resource != null)
 		{
-			UIAtlas atlas = resCfg.PortraitAtlas;
-			sprite.atlas = atlas;
+			sprite.atlas = resCfg.PortraitAtlas;
 			sprite.spriteName = resource.portrait;
 			sprite.MakePixelPerfect();
 		}

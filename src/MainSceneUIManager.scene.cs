@@ -373,8 +373,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
                 {
                     // Levels opened without a param record the current difficulty id so going back
                     // restores the same level.
-                    int Id = Singleton<GameManager>.Instance.Mission.DifficultyConfig.Id;
-                    param2 = Id;
+                    param2 = Singleton<GameManager>.Instance.Mission.DifficultyConfig.Id;
                 }
                 JumpInfo info = new JumpInfo()
                 {

@@ -25,8 +25,7 @@ public class ResourceList : MonoBehaviour
         {
             Material material = materialList[i];
             // Throws on a null entry in materialList.
-            Texture mainTex = materialList[i].mainTexture;
-            material.mainTexture = mainTex;
+            material.mainTexture = materialList[i].mainTexture;
 
             if (material.HasProperty(ALPHA_TEXTURE))
             {

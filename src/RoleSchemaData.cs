@@ -108,8 +108,7 @@ public class RoleSchemaData
 
         // Turns the remaining time into an absolute deadline on the TimeManager clock, so each
         // tick can work out the remaining time instead of counting down.
-        float ms = _info.trainCountDown + Singleton<TimeManager>.Instance.SystemTime;
-        _trainCountDown = ms;
+        _trainCountDown = _info.trainCountDown + Singleton<TimeManager>.Instance.SystemTime;
     }
 
     public void UpdateCountDown()

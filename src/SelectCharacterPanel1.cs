@@ -455,10 +455,9 @@ public class SelectCharacterPanel1 : MonoBehaviour {
         SelectCharacterShowType showType = gameMgr.SelectCharacterMgr.ShowType;
         if (showType == SelectCharacterShowType.ShowUnlockUsedHideLimit)
         {
-            int selectCharacter = gameMgr.SelectCharacterMgr.Selected;
             // Deploys whatever is selected when the player confirms, not the character shown when
             // the dialog opened.
-            gameMgr.Mission.FightingCharacter = selectCharacter;
+            gameMgr.Mission.FightingCharacter = gameMgr.SelectCharacterMgr.Selected;
         }
     }
     #endregion

@@ -450,8 +450,7 @@ public class SoulPressPanel : MonoBehaviour
         bool isMaxLevel = soulPressMgr.IsMaxLevel;
         this.canUpgradeRoot.SetActive(!isMaxLevel);
         this.notCanUpgradeRoot.SetActive(isMaxLevel);
-        Vector3 pos = isMaxLevel ? this.curAttrCenterPos : this.curAttrOriginlPos;
-        this.curAttr.transform.localPosition = pos;
+        this.curAttr.transform.localPosition = isMaxLevel ? this.curAttrCenterPos : this.curAttrOriginlPos;
 
         if (isMaxLevel)
         {

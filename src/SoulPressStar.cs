@@ -97,8 +97,7 @@ public class SoulPressStar : MonoBehaviour
         // Stage colours change every 3 stages: stages 1 to 3 use index 0 and 4 to 6 use index 1.
         // Stages past the list fall back to green.
         int colorIndex = (soulPressManager.CurStage - 1) / 3;
-        Color color = colorIndex < this.stageColor.Count ? this.stageColor[colorIndex] : Color.green;
-        this.labelStage.color = color;
+        this.labelStage.color = colorIndex < this.stageColor.Count ? this.stageColor[colorIndex] : Color.green;
 
         this.gridStar.Reposition();
     }

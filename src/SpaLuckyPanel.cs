@@ -495,8 +495,7 @@ public class SpaLuckyPanel : MonoBehaviour
 		int cost =  HotSpringMgr.GetSpringSetting().VipCost;
 		GameManager gameMgr = Singleton<GameManager>.Instance;
 		bool hasEnoughSoul = gameMgr.MainPlayer.PlayerInfo.Soul >= cost;
-		Color labColor = hasEnoughSoul? Color.white:Global.LOCKED_COLOR;
-		labTicketsCostNum.color = labColor;
+		labTicketsCostNum.color = hasEnoughSoul? Color.white:Global.LOCKED_COLOR;
 	}
 	
 	void SetRoleAndRewardsInfo()

@@ -1920,9 +1920,8 @@ public class SystemInform : MonoBehaviour
     void UpdateLimitTimeChallengeInform()
     {
         LimitTimeChallengeManager limitTimeChaMgr = GameManager.Instance.LimitTimeChallengeMgr;
-        bool isShowInform = limitTimeChaMgr.HasTimeOverChallenge 
+        IsShowInform = limitTimeChaMgr.HasTimeOverChallenge 
             || limitTimeChaMgr.HasFinishedChallenge || limitTimeChaMgr.HasNewChallenge;
-        IsShowInform = isShowInform;
     }
 
     void UpdateDevelopmentInform()
@@ -2113,8 +2112,7 @@ public class SystemInform : MonoBehaviour
         }
         // Shows when stamina can be collected or today's sign-in has not been done yet; either one
         // is enough.
-        bool isShowInform = GameManager.Instance.StaminaManager.IsCanReceiveStamina || !GameManager.Instance.Sign.IsSignedToday;
-        IsShowInform = isShowInform;
+        IsShowInform = GameManager.Instance.StaminaManager.IsCanReceiveStamina || !GameManager.Instance.Sign.IsSignedToday;
     }
 
     void OnStaminaChange()

@@ -6,8 +6,7 @@ public class TestRemoveColor : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Material mat = Singleton<UIManager>.Instance.DesaturateMaterial;
         // Renders the bound sprite with the UI manager's desaturate material.
-        sprite.CustomMaterial = mat;
+        sprite.CustomMaterial = Singleton<UIManager>.Instance.DesaturateMaterial;
     }
 }

@@ -540,8 +540,7 @@ public class WorldBossMgr : GameSystem
             SyncPlayer sync = new SyncPlayer();
             sync.player = player;
             int cardId = UnityEngine.Random.Range(0, ids.Count);
-            CharacterSyncInfo cardInfo = ids[cardId];
-            sync.character = cardInfo;
+            sync.character = ids[cardId];
             _syncPlayerInfo.Add(sync);
         }
 

@@ -115,8 +115,7 @@ public class WorldBossNerbyPanel : MonoBehaviour {
 
     private void SetFightLeftTime() {
         float leftTime = Singleton<GameManager>.Instance.WorlBossMgr.FightLeftTime;
-        string timeStr = StringBuilderExtension.TimeToString3(leftTime);
-        labelFightTime.text = timeStr;
+        labelFightTime.text = StringBuilderExtension.TimeToString3(leftTime);
     }
 
     private void SetOpenLeftTime() {
