@@ -201,8 +201,7 @@ public class FunAskMgr : GameSystem
         // The server's value is applied to whichever round is current locally. When the round is
         // None or Over, the state is dropped, but the event still fires.
         ChoseState state = (ChoseState)info.State;
-        AnswerRound round = _askInfo.round;
-        switch (round)
+        switch (_askInfo.round)
         {
             case AnswerRound.First:
                 _askInfo.choseState1 = state;

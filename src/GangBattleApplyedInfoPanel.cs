@@ -87,8 +87,7 @@ public class GangBattleApplyedInfoPanel : MonoBehaviour
         // Holds the localized text itself; a period outside these four cases leaves the label
         // empty.
         string descriptionKey = string.Empty;
-        var period = Singleton<GameManager>.Instance.GangBattleMgr.BattlePeriod;
-        switch (period)
+        switch (Singleton<GameManager>.Instance.GangBattleMgr.BattlePeriod)
         {
             case GangBattleMgr.Period.Apply:
                 descriptionKey = LanUtil.GetLanStr(4545);

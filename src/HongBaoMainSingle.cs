@@ -29,11 +29,10 @@ public class HongBaoMainSingle : MonoBehaviour {
     }
     public void UpdateRankInfo(MainRedPacketInfo mainInfo) {
         GameManager gameMgr = Singleton<GameManager>.Instance;
-        int state = mainInfo.State;
         // State 0 shows either the open button or the received mark depending on IsSelfInList;
         // state 1 shows the got mark. Any other state leaves whatever visibility the recycled cell
         // had before.
-        switch(state) {
+        switch(mainInfo.State) {
             case 0:
                 // A result of 0 from IsSelfInList is treated as already received.
                 if(gameMgr.HongBaoMgr.IsSelfInList(mainInfo)==0) {

@@ -402,8 +402,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
     public bool OpenTargetSystemEx(TargetSystem targetSystem)
     {
         bool ret = true;
-        SystemType type = (SystemType)targetSystem.systemType;
-        switch (type)
+        switch ((SystemType)targetSystem.systemType)
         {
             case SystemType.Recharge:
                 ret = Singleton<AlertMgr>.Instance.OpenRechargeSoul();

@@ -49,10 +49,9 @@ public class SelectHeadInfo : MonoBehaviour {
         emptyHead.SetActive(false);
         unlockHead.gameObject.SetActive(false);
 
-        SelectCharacterShowType showType = Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType;
         // Which heads show as empty depends on ShowType: used or locked fighters either get an
         // empty slot or keep their portrait with a used tint.
-        switch (showType) {
+        switch (Singleton<GameManager>.Instance.SelectCharacterMgr.ShowType) {
             case SelectCharacterShowType.ShowUnlockNoLimit:
                 if (_info.Extra.isUsed) {
                     emptyHead.SetActive(true);

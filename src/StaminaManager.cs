@@ -95,8 +95,7 @@ public class StaminaManager : GameSystem
         if (resStaminaInfo != null)
         {
             //1.验证客户端数据资源
-            StaminaState curState = (StaminaState)resStaminaInfo.State;
-            switch (curState)
+            switch ((StaminaState)resStaminaInfo.State)
             {
                 case StaminaState.CantReceive:
                     return ReceiveStanimaReslut.CantReceive;
