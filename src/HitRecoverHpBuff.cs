@@ -121,32 +121,32 @@ public class HitRecoverHpBuff : Buff
 		if (actorAttackState != null)
 		{
 			ActorBasicState actor = _target.Actor;
-			// A negative factor makes num negative, so ModifyHealth takes health away and the
+			// A negative factor makes heal negative, so ModifyHealth takes health away and the
 			// enhancement is not applied.
-			float num = actorAttackState.Actor.LastInjury * _curFactor;
-			if (num > 0f)
+			float heal = actorAttackState.Actor.LastInjury * _curFactor;
+			if (heal > 0f)
 			{
 				// Recover enhancement scales only positive healing: 100 heal with 0.2 enhancement
 				// gives 120.
-				num *= actor.HpRecoverEnhancement + 1f;
+				heal *= actor.HpRecoverEnhancement + 1f;
 			}
-			actor.ModifyHealth(num, false);
+			actor.ModifyHealth(heal, false);
 		}
 	}
 
 	public override string GetDesc(int level)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float baseValue = 0f;
+		float increment = 0f;
 		if (level <= _values.Length)
 		{
 			BuffValue buffValue = _values[level - 1];
 			// Descriptions show magnitudes, so negative table values read as positive numbers.
-			num = Mathf.Abs(buffValue.baseValue);
-			num2 = Mathf.Abs(buffValue.increment);
+			baseValue = Mathf.Abs(buffValue.baseValue);
+			increment = Mathf.Abs(buffValue.increment);
 		}
 		float duration = GetDuration(level);
-		return string.Format(LanUtil.GetLanStr(DescId), num, num2, duration, GetMaxOverlayCount(level));
+		return string.Format(LanUtil.GetLanStr(DescId), baseValue, increment, duration, GetMaxOverlayCount(level));
 	}
 
 	public override bool IsOverlapped

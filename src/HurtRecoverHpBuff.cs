@@ -103,30 +103,30 @@ public class HurtRecoverHpBuff : Buff
 		ActorBasicState actor = _target.Actor;
 		// Heal is the smaller of factor times max health and the recorded amount: 1000 max health,
 		// 0.05 factor, 30 recorded gives 30.
-		float num = Mathf.Min(actor.MaxHealth * _curFactor, actor.LastHurtRecoverHp);
+		float heal = Mathf.Min(actor.MaxHealth * _curFactor, actor.LastHurtRecoverHp);
 		// Zero or negative amounts are skipped, so this buff never takes health away.
-		if (num > 0f)
+		if (heal > 0f)
 		{
 			if (Global.LOG)
 			{
-				Debug.Log(string.Format("{0}受伤回生命:{1} 当前角色最大血量:{2} 伤害量:{3} buff系数:{4} buff等级:{5}", actor.ActorName, num, actor.MaxHealth, actor.LastHurtRecoverHp, _curFactor, base.Level));
+				Debug.Log(string.Format("{0}受伤回生命:{1} 当前角色最大血量:{2} 伤害量:{3} buff系数:{4} buff等级:{5}", actor.ActorName, heal, actor.MaxHealth, actor.LastHurtRecoverHp, _curFactor, base.Level));
 			}
-			actor.ModifyHealth(num, false);
+			actor.ModifyHealth(heal, false);
 		}
 	}
 
 	public override string GetDesc(int level)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float baseValue = 0f;
+		float increment = 0f;
 		if (level <= _values.Length)
 		{
 			BuffValue buffValue = _values[level - 1];
-			num = Mathf.Abs(buffValue.baseValue);
-			num2 = Mathf.Abs(buffValue.increment);
+			baseValue = Mathf.Abs(buffValue.baseValue);
+			increment = Mathf.Abs(buffValue.increment);
 		}
 		float duration = GetDuration(level);
-		return string.Format(LanUtil.GetLanStr(DescId), num, num2, duration, GetMaxOverlayCount(level));
+		return string.Format(LanUtil.GetLanStr(DescId), baseValue, increment, duration, GetMaxOverlayCount(level));
 	}
 
 	public override bool IsOverlapped
