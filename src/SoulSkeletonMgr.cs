@@ -191,7 +191,7 @@ public class SoulSkeletonMgr : GameSystem
 		// The old id and stage must be read before the response overwrites them. They are compared
 		// afterwards to tell a star upgrade from a stage breach.
 		int id = _skeletonInfo.id;
-		int stage = GetStage(id);
+		int oldStage = GetStage(id);
 		_skeletonInfo.id = resSoulSkeletonInfoMessage.SkeletonId;
 		_skeletonInfo.activeSkillList = resSoulSkeletonInfoMessage.GetActiveSkillList();
 		_skeletonInfo.enableSkillList = resSoulSkeletonInfoMessage.GetEnableSkillList();
@@ -213,7 +213,7 @@ public class SoulSkeletonMgr : GameSystem
 		// bonuses.
 		UpdateEffect();
 		UpdateCanUpgradeState();
-		int stage2 = GetStage(_skeletonInfo.id);
+		int newStage = GetStage(_skeletonInfo.id);
 		ChangeType type = ChangeType.None;
 		// An old id of 0 means this is the first info since login, which clears it, so the event
 		// reports None and not a change.
@@ -221,7 +221,7 @@ public class SoulSkeletonMgr : GameSystem
 		{
 			// A stage change counts as Breach, and a change within the same stage counts as
 			// Upgrade. An unchanged id also reports Upgrade.
-			type = ((stage != stage2) ? ChangeType.Breach : ChangeType.Upgrade);
+			type = ((oldStage != newStage) ? ChangeType.Breach : ChangeType.Upgrade);
 		}
 		if (this.InfoChangedEvent != null)
 		{
@@ -425,14 +425,14 @@ public class SoulSkeletonMgr : GameSystem
 		// A non-final id first tries the next star in the same stage. When that config is missing,
 		// the stage is full and the next id is star 0 of the following stage; 209 becomes 300 if
 		// 210 does not exist.
-		int num = (!IsMaxId(skeletonId)) ? (skeletonId + 1) : skeletonId;
-		SkeletonRighteousnessConfig skeletonRighteousnessConfig = FindSkeletonRighteousnessConfig(num);
+		int nextId = (!IsMaxId(skeletonId)) ? (skeletonId + 1) : skeletonId;
+		SkeletonRighteousnessConfig skeletonRighteousnessConfig = FindSkeletonRighteousnessConfig(nextId);
 		if (skeletonRighteousnessConfig == null)
 		{
-			int num2 = GetStage(skeletonId) + 1;
-			num = GetSkeletonId(num2, 0);
+			int nextStage = GetStage(skeletonId) + 1;
+			nextId = GetSkeletonId(nextStage, 0);
 		}
-		return num;
+		return nextId;
 	}
 
 	public static bool IsMaxId(int skeletonId)
@@ -525,13 +525,13 @@ public class SoulSkeletonMgr : GameSystem
 	{
 		// This uses the same stepping rule as GetNextSkeletonId but returns the config. The
 		// fallback uses the throwing lookup rather than Find.
-		int num = (!IsMaxId(skeletonId)) ? (skeletonId + 1) : skeletonId;
-		SkeletonRighteousnessConfig skeletonRighteousnessConfig = FindSkeletonRighteousnessConfig(num);
+		int nextId = (!IsMaxId(skeletonId)) ? (skeletonId + 1) : skeletonId;
+		SkeletonRighteousnessConfig skeletonRighteousnessConfig = FindSkeletonRighteousnessConfig(nextId);
 		if (skeletonRighteousnessConfig == null)
 		{
-			int num2 = GetStage(skeletonId) + 1;
-			num = GetSkeletonId(num2, 0);
-			skeletonRighteousnessConfig = GetSkeletonRighteousnessConfig(num);
+			int nextStage = GetStage(skeletonId) + 1;
+			nextId = GetSkeletonId(nextStage, 0);
+			skeletonRighteousnessConfig = GetSkeletonRighteousnessConfig(nextId);
 		}
 		return skeletonRighteousnessConfig;
 	}
