@@ -503,15 +503,15 @@ public class ActorAIState : MonoBehaviour {
         bool normalAttack = state == ActorBaseState.Attack;
         bool skillAttack = state == ActorBaseState.SkillAttack;
 
-        bool flag = false;
+        bool isAttacking = false;
         if (attackType == AttackType.Default)
-            flag = normalAttack || skillAttack;
+            isAttacking = normalAttack || skillAttack;
         else if (attackType == AttackType.Normal)
-            flag = normalAttack;
+            isAttacking = normalAttack;
         else
-            flag = skillAttack;
+            isAttacking = skillAttack;
 
-        return flag;
+        return isAttacking;
     }
 
     public bool IsTargetInNegativeState(NegativeState negativeState) {

@@ -368,18 +368,18 @@ public class AdvanceTrialMgr : GameSystem
 	private void UpdatePassedAdvanceTrialInfo(int id)
 	{
 		int bossIdByAdvanceTrialId = AdvanceTrialMgr.GetBossIdByAdvanceTrialId(id);
-		bool flag = true;
+		bool isNewBoss = true;
 		for (int i = 0; i < this._passedAdvanceTrialIdList.Count; i++)
 		{
 			int id2 = this._passedAdvanceTrialIdList[i];
 			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(id2) == bossIdByAdvanceTrialId)
 			{
 				this._passedAdvanceTrialIdList[i] = id;
-				flag = false;
+				isNewBoss = false;
 				break;
 			}
 		}
-		if (flag)
+		if (isNewBoss)
 		{
 			this._passedAdvanceTrialIdList.Add(id);
 		}
@@ -421,17 +421,17 @@ public class AdvanceTrialMgr : GameSystem
 	private void UpdateRankInfo(AdvanceTrialRankInfo info)
 	{
 		int bossIdByAdvanceTrialId = AdvanceTrialMgr.GetBossIdByAdvanceTrialId(info.AdvanceTrialId);
-		bool flag = true;
+		bool isNewBoss = true;
 		for (int i = 0; i < this._advanceTrialRankInfoList.Count; i++)
 		{
 			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(this._advanceTrialRankInfoList[i].AdvanceTrialId) == bossIdByAdvanceTrialId)
 			{
 				this._advanceTrialRankInfoList[i] = info;
-				flag = false;
+				isNewBoss = false;
 				break;
 			}
 		}
-		if (flag)
+		if (isNewBoss)
 		{
 			this._advanceTrialRankInfoList.Add(info);
 		}

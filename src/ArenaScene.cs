@@ -63,13 +63,13 @@ public class ArenaScene : MonoBehaviour {
     {
         // Only the panel belonging to this scene's type triggers a spawn. An ArenaPanel opened in
         // a Butterfly scene is ignored.
-        bool flag = (panelType == PanelType.ArenaPanel && sceneType == SceneType.Arena) 
+        bool isScenePanel = (panelType == PanelType.ArenaPanel && sceneType == SceneType.Arena) 
             || (panelType == PanelType.ButterflyPanel && sceneType == SceneType.Butterfly) 
             || (panelType == PanelType.GangBattleFightingPanel && sceneType == SceneType.GangBattle) 
             || (panelType == PanelType.TopArenaPanel && sceneType == SceneType.TopArena)
             || (panelType == PanelType.WarriorsPanel && sceneType == SceneType.Warriors);
 
-        if (!flag)
+        if (!isScenePanel)
             return;
 
         // The handlers are called directly with the values that pass their own filters, so opening

@@ -70,7 +70,7 @@ public class CampSpecialMainTab : MonoBehaviour
 
 	public void Init(int mainGroup, CampEntranceType entranceType, bool isNeedResetSubTab = false)
 	{
-		bool flag = mainGroup != _curMainGroup;
+		bool isGroupChanged = mainGroup != _curMainGroup;
 		// Clearing to 0 makes the selection fired by setting IsSelect below count as a change, so
 		// SelectEvent always fires even for the same group.
 		_curMainGroup = 0;
@@ -81,7 +81,7 @@ public class CampSpecialMainTab : MonoBehaviour
 		{
 			_tabList[campMainTabIndex].IsSelect = true;
 		}
-		if (flag)
+		if (isGroupChanged)
 		{
 			ResetTitleUIScrollView(mainGroup);
 		}

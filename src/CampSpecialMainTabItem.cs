@@ -112,9 +112,9 @@ public class CampSpecialMainTabItem : MonoBehaviour
 	{
 		CampSpecialMgr campSpecialMgr = Singleton<GameManager>.Instance.CampSpecialMgr;
 		// Group 0 as the second argument is passed to the manager as is.
-		bool flag = campSpecialMgr.CanGetReward(_mainGroup, 0);
-		_canGetReward = flag;
-		canGetReward.SetActive(flag);
+		bool canGet = campSpecialMgr.CanGetReward(_mainGroup, 0);
+		_canGetReward = canGet;
+		canGetReward.SetActive(canGet);
 		imgGetted.SetActive(campSpecialMgr.IsGetAllRewardByMainGroupId(_mainGroup));
 	}
 }

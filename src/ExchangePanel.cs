@@ -63,11 +63,11 @@ public class ExchangePanel : MonoBehaviour
 		}
 		ExchangeMgr exchange = Singleton<GameManager>.Instance.Exchange;
 		// Any type other than ExchangeGold is treated as the energy exchange.
-		bool flag = this._type == ExchangeType.ExchangeGold;
-		this.labTitle.text = ((!flag) ? LanUtil.GetLanStr(2303) : LanUtil.GetLanStr(2301));
-		this.labDesc.text = ((!flag) ? LanUtil.GetLanStr(2304) : LanUtil.GetLanStr(2302));
+		bool isGoldExchange = this._type == ExchangeType.ExchangeGold;
+		this.labTitle.text = ((!isGoldExchange) ? LanUtil.GetLanStr(2303) : LanUtil.GetLanStr(2301));
+		this.labDesc.text = ((!isGoldExchange) ? LanUtil.GetLanStr(2304) : LanUtil.GetLanStr(2302));
 		int exchangeNum = exchange.GetExchangeNum(this._type);
-		if (flag)
+		if (isGoldExchange)
 		{
 			this.moneyExchangeCount.text = string.Format(LanUtil.GetLanStr(2306), exchangeNum);
 		}
@@ -77,8 +77,8 @@ public class ExchangePanel : MonoBehaviour
 		}
 		// Only one of the two amount widgets is shown, so only the label of the visible one is
 		// updated above.
-		this.moneyObj.SetActive(flag);
-		this.energyObj.SetActive(!flag);
+		this.moneyObj.SetActive(isGoldExchange);
+		this.energyObj.SetActive(!isGoldExchange);
 		int exchangeNeedSoul = exchange.GetExchangeNeedSoul(this._type);
 		this.labSoulCost.text = string.Format(LanUtil.GetLanStr(2306), exchangeNeedSoul);
 		int leftExchangeTimes = exchange.GetLeftExchangeTimes(this._type);

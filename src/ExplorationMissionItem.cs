@@ -90,9 +90,9 @@ public class ExplorationMissionItem : MonoBehaviour
 		}
 		base.gameObject.SetActive(true);
 		// State 0 shows the accept button; every other state shows the accepted marker instead.
-		bool flag = this._data.Data.state == 0;
-		this._acceptedMisionSprite.SetActive(!flag);
-		this._acceptTaskBtn.gameObject.SetActive(flag);
+		bool canAccept = this._data.Data.state == 0;
+		this._acceptedMisionSprite.SetActive(!canAccept);
+		this._acceptTaskBtn.gameObject.SetActive(canAccept);
 		this._titleLbl.text = LanUtil.GetLanStr(this._data.MissionConfig.Name);
 		this._missionLevelLbl.text = this._data.MissionConfig.Level.ToString();
 		ResourceConfig resourceConfig;

@@ -311,9 +311,9 @@ public class FunAskMgr : GameSystem
     {
         // Only one answer is allowed per round. After a submit, the guard waits for the server to
         // report the round as chosen before blocking further submits.
-        bool flag = _askInfo.round == AnswerRound.First && _askInfo.choseState1 == ChoseState.No ||
+        bool canSelect = _askInfo.round == AnswerRound.First && _askInfo.choseState1 == ChoseState.No ||
         _askInfo.round == AnswerRound.Second && _askInfo.choseState2 == ChoseState.No;
-        if (false == flag)
+        if (false == canSelect)
             return;
 
         // The key is recorded before the send so the UI can show the pick while the server's
