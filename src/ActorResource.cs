@@ -886,8 +886,8 @@ public class ActorResource
 
         //预加载共享资源
         List<ActorSharedResource> sharedResList = _resourceConfig.SharedResourceList;
-        int cnt1 = sharedResList.Count;
-        if (cnt1 > 0)
+        int sharedResCount = sharedResList.Count;
+        if (sharedResCount > 0)
         {
             ActorResourceManager actorManager = ActorResourceManager.Instance;
             for (int i = 0; i < sharedResList.Count; i++)

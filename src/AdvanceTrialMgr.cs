@@ -371,8 +371,8 @@ public class AdvanceTrialMgr : GameSystem
 		bool isNewBoss = true;
 		for (int i = 0; i < this._passedAdvanceTrialIdList.Count; i++)
 		{
-			int id2 = this._passedAdvanceTrialIdList[i];
-			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(id2) == bossIdByAdvanceTrialId)
+			int passedId = this._passedAdvanceTrialIdList[i];
+			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(passedId) == bossIdByAdvanceTrialId)
 			{
 				this._passedAdvanceTrialIdList[i] = id;
 				isNewBoss = false;

@@ -77,12 +77,12 @@ public class CampLinkGroup : MonoBehaviour
 
         else
         {
-            Transform item1 = templateLink.transform;
+            Transform template = templateLink.transform;
             // Clones share the template's parent, position and scale so the grid lays them out
             // alike.
-            item = Instantiate(templateLink, item1.position, item1.rotation);
-            item.transform.parent = item1.parent;
-            item.transform.localScale = item1.localScale;
+            item = Instantiate(templateLink, template.position, template.rotation);
+            item.transform.parent = template.parent;
+            item.transform.localScale = template.localScale;
 
             _linkList.Add(item);
         }

@@ -165,10 +165,10 @@ public class CampMainTab : MonoBehaviour
         }
         else
         {
-            Transform item1 = _defaultTab.transform;
-            item = Instantiate(_defaultTab, item1.position, item1.rotation) as CampMainTabItem;
-            item.transform.parent = item1.parent;
-            item.transform.localScale = item1.localScale;
+            Transform template = _defaultTab.transform;
+            item = Instantiate(_defaultTab, template.position, template.rotation) as CampMainTabItem;
+            item.transform.parent = template.parent;
+            item.transform.localScale = template.localScale;
             // Clones must subscribe too; OnDestroy unsubscribes every tab in the list.
             item.SelectEvent += OnSelect;
 

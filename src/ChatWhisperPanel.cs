@@ -160,12 +160,12 @@ public class ChatWhisperPanel : MonoBehaviour
 
         string text = string.Empty;
 
-        var text1 = NGUIText.StripSymbols(worldMsgContentInput.value);
-        if(string.IsNullOrEmpty(text1))
+        var content = NGUIText.StripSymbols(worldMsgContentInput.value);
+        if(string.IsNullOrEmpty(content))
         {
             return;
         }
-        text = text1;
+        text = content;
 
         var targetPlayerName = playerInfo.PlayerName;
         // Sending to oneself or to a contact with no name is dropped silently.

@@ -341,8 +341,8 @@ public class ExplorationMissionMainPanel : MonoBehaviour
 	/// </summary>
 	public static void SetReward(List<RewardItem> rewardItems, List<ItemIconInfo> itemIconInfos, ItemIconInfo template, Transform parent)
 	{
-		int count = rewardItems.Count;
-		int count2 = itemIconInfos.Count;
+		int rewardCount = rewardItems.Count;
+		int iconCount = itemIconInfos.Count;
 		int i = 0;
 		int childCount = parent.childCount;
 		while (i < childCount)
@@ -350,10 +350,10 @@ public class ExplorationMissionMainPanel : MonoBehaviour
 			parent.GetChild(i).gameObject.SetActive(false);
 			i++;
 		}
-		for (int j = 0; j < count; j++)
+		for (int j = 0; j < rewardCount; j++)
 		{
 			ItemIconInfo itemIconInfo = null;
-			if (j < count2)
+			if (j < iconCount)
 			{
 				itemIconInfo = itemIconInfos[j];
 			}

@@ -296,9 +296,9 @@ public class GirlsLockInfoPanel : MonoBehaviour
             // as progress.
             value = canMeet ? 1 : 0;
             CharacterConfig character = Singleton<ConfigManager>.Instance.Character.GetConfigById(targetValue);
-            string str1 = LanUtil.GetLanStr(character.Name);
-            string str2 = canMeet ? value.ToString() : string.Format(RED_STRING, value);
-            meetFactor = string.Format(meetStatus.desc, str1, str2);
+            string characterName = LanUtil.GetLanStr(character.Name);
+            string valueText = canMeet ? value.ToString() : string.Format(RED_STRING, value);
+            meetFactor = string.Format(meetStatus.desc, characterName, valueText);
         }
         else if (meetType == GirlMgr.GirlMeetType.ArenaRank)
         {

@@ -153,8 +153,8 @@ public class LotteryRewardPanel : MonoBehaviour
         // i continues from the reward count, so only the slots beyond this result are hidden.
         for (; i < cacheCount; i++)
         {
-            CharacterPause item1 = _cacheItemList[i];
-            item1.gameObject.SetActive(false);
+            CharacterPause cacheItem = _cacheItemList[i];
+            cacheItem.gameObject.SetActive(false);
         }
 
         updateRewardPlayTween.PlayForward();

@@ -248,23 +248,23 @@ public class MissionWinPanel : MonoBehaviour
             // Each locked state shows its own tip and returns, so no level is started.
             if (sceneState == LevelSceneState.NotMeetPrecondition)
             {
-                string str1 = LanUtil.GetLanStr(3817);
-                alertMgr.OpenSimpleTips(str1);
+                string tip = LanUtil.GetLanStr(3817);
+                alertMgr.OpenSimpleTips(tip);
                 return;
             }
             else if (sceneState == LevelSceneState.PlayerLevelNotMeet)
             {
                 int reqLvl = MissionMgr.GetSceneRequiredLevel(nextSceneId);
-                string str1 = LanUtil.GetLanStr(3804);
-                string str2 = string.Format(str1, reqLvl);
-                alertMgr.OpenSimpleTips(str2);
+                string tipFormat = LanUtil.GetLanStr(3804);
+                string tip = string.Format(tipFormat, reqLvl);
+                alertMgr.OpenSimpleTips(tip);
                 return;
             }
             else if (sceneState == LevelSceneState.LowerDifficultySceneNotPass)
             {
-                string str1 = LanUtil.GetLanStr(3816);
-                string str2 = string.Format(str1, nextSceneId);
-                alertMgr.OpenSimpleTips(str2);
+                string tipFormat = LanUtil.GetLanStr(3816);
+                string tip = string.Format(tipFormat, nextSceneId);
+                alertMgr.OpenSimpleTips(tip);
                 return;
             }
             SceneConfig nextSceneCfg = sceneCfgs.GetConfigById(nextSceneId);

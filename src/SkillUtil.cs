@@ -24,10 +24,10 @@ public class SkillUtil
 		float skillCDPct = globalBattleAttribute.SkillCDPct;
 		// CD percent is in hundredths of a percent: 2000 gives 1.2, -2000 gives 0.8 times the
 		// cooldown.
-		float num2 = 1f + skillCDPct * 0.0001f;
+		float cdFactor = 1f + skillCDPct * 0.0001f;
 		// The instance comes from a pool and must be returned through ReleaseInstance.
 		SkillInstance instance = BattleObjectPool.Instance.SkillInstancePool.Get();
-		instance.Init(skill.id, configById.Slot, configById.Cost, configById.Cd * num2, damageFactor, configById.AdditionalTenacity);
+		instance.Init(skill.id, configById.Slot, configById.Cost, configById.Cd * cdFactor, damageFactor, configById.AdditionalTenacity);
 		return instance;
 	}
 

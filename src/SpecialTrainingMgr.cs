@@ -536,8 +536,8 @@ public class SpecialTrainingMgr : GameSystem
         List<SpecialTrainingBuffInfo> trainingBufList = character.SpecialTrainingList;
         for (int i = 0; i < trainingBufList.Count; i++)
         {
-            SpecialTrainingBuffInfo info2 = trainingBufList[i];
-            info.UpdateTrainingBuff(info2.BuffId, info2.Level);
+            SpecialTrainingBuffInfo buffInfo = trainingBufList[i];
+            info.UpdateTrainingBuff(buffInfo.BuffId, buffInfo.Level);
         }
         return info;
     }

@@ -61,16 +61,16 @@ namespace PathologicalGames {
 				return;
 			}
 			// DespawnAll may queue reparent tasks, and the count difference shows whether it did.
-			int count = _delayReparentTaskList.Count;
+			int taskCountBefore = _delayReparentTaskList.Count;
 			pool.DespawnAll();
-			int count2 = _delayReparentTaskList.Count;
-			if(count2 != count && Global.LOG)
+			int taskCountAfter = _delayReparentTaskList.Count;
+			if(taskCountAfter != taskCountBefore && Global.LOG)
 			{
 				Debug.Log("Detached child before destroy!");
 			}
 			// Any pending reparent, even one from another pool, defers destroying the pool object
 			// to LateUpdate. The pool still leaves Pools now.
-			if(count2 > 0)
+			if(taskCountAfter > 0)
 			{
 				if(Global.LOG)
 				{

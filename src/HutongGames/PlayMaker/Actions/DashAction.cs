@@ -47,18 +47,18 @@ namespace HutongGames.PlayMaker.Actions
         {
             // A nonzero oldPos is used once as the start x and then cleared; zero means use the
             // current transform x. A real start of exactly 0 cannot be passed this way.
-            float num = this.oldPos.Value;
-            if (num != 0f)
+            float fromX = this.oldPos.Value;
+            if (fromX != 0f)
             {
                 this.oldPos.Value = 0f;
             }
             else
             {
-                num = this._actorBasicState.CachedTransform.position.x;
+                fromX = this._actorBasicState.CachedTransform.position.x;
             }
-            float num2 = this.target.Value - num;
+            float deltaX = this.target.Value - fromX;
             // Equal x gives a difference of 0 and faces left.
-            bool isFacingRight = num2 > 0f;
+            bool isFacingRight = deltaX > 0f;
             this._actorBasicState.Orienter.IsFacingRight = isFacingRight;
         }
 
