@@ -181,10 +181,10 @@ public class RechargeActivityPanel : MonoBehaviour
             }
             else
             {
-                Transform tmp = _templateActivity.transform;
-                linkItem = (RechargeActivityLinkItem)Instantiate(_templateActivity, tmp.position, tmp.rotation);
-                linkItem.transform.parent = tmp.parent;
-                linkItem.transform.localScale = tmp.localScale;
+                Transform template = _templateActivity.transform;
+                linkItem = (RechargeActivityLinkItem)Instantiate(_templateActivity, template.position, template.rotation);
+                linkItem.transform.parent = template.parent;
+                linkItem.transform.localScale = template.localScale;
                 _rechargeActivityList.Add(linkItem);
             }
 
@@ -218,10 +218,10 @@ public class RechargeActivityPanel : MonoBehaviour
             }
             else
             {
-                Transform tmp = _templateToggle.transform;
-                toggle = (CustomToggle)Instantiate(_templateToggle, tmp.position, tmp.rotation);
-                toggle.transform.parent = tmp.parent;
-                toggle.transform.localScale = tmp.localScale;
+                Transform template = _templateToggle.transform;
+                toggle = (CustomToggle)Instantiate(_templateToggle, template.position, template.rotation);
+                toggle.transform.parent = template.parent;
+                toggle.transform.localScale = template.localScale;
                 // Only new clones subscribe here; items already in the grid subscribed in
                 // InitActivityToggleList, so no toggle gets two handlers.
                 toggle.OnSelectEvent += OnActivityToggleChange;
@@ -292,13 +292,13 @@ public class RechargeActivityPanel : MonoBehaviour
             return;
         }
 
-        Transform tmp = activityLinkGrid.transform;
-        Vector3 curPosition = tmp.localPosition;
+        Transform gridTransform = activityLinkGrid.transform;
+        Vector3 curPosition = gridTransform.localPosition;
         float moveDis = (float)(-activityMoveDistance) * ShowActivityIndex;
         var rollPosition = new Vector3(moveDis, curPosition.y, curPosition.z);
         if (isWrap)
         {
-            tmp.localPosition = rollPosition;
+            gridTransform.localPosition = rollPosition;
             OnActivityRollComplete();
         }
         else
@@ -307,7 +307,7 @@ public class RechargeActivityPanel : MonoBehaviour
             {
                 // One tween is created and kept alive (auto-kill off) so later moves can reuse it
                 // through ChangeValues instead of allocating a new one.
-                _activityTweener = tmp.DOLocalMove(rollPosition, activityRollDuration, false);
+                _activityTweener = gridTransform.DOLocalMove(rollPosition, activityRollDuration, false);
                 _activityTweener.SetEase(activityRollEase)
                                 .SetAutoKill(false)
                                 .OnComplete(OnActivityRollComplete);

@@ -189,10 +189,10 @@ public class RechargeConfirmPanel : MonoBehaviour
             }
             else
             {
-                Transform tmp = _rewardIcon.transform;
-                itemIcon = (ItemIconInfo)Instantiate(_rewardIcon, tmp.position, tmp.rotation);
-                itemIcon.transform.parent = tmp.parent;
-                itemIcon.transform.localScale = tmp.localScale;
+                Transform template = _rewardIcon.transform;
+                itemIcon = (ItemIconInfo)Instantiate(_rewardIcon, template.position, template.rotation);
+                itemIcon.transform.parent = template.parent;
+                itemIcon.transform.localScale = template.localScale;
                 _rewardList.Add(itemIcon);
             }
 

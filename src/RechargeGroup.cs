@@ -72,12 +72,12 @@ public class RechargeGroup : MonoBehaviour
             }
             else
             {
-                Transform tmp = templateItem.transform;
-                itemIcon = (RechargeItemIconInfo)Instantiate(templateItem, tmp.position, tmp.rotation);
+                Transform template = templateItem.transform;
+                itemIcon = (RechargeItemIconInfo)Instantiate(templateItem, template.position, template.rotation);
                 // Clones are parented to the grid rather than the template's parent so the grid
                 // lays them out.
                 itemIcon.transform.parent = rechargeGrid.transform;
-                itemIcon.transform.localScale = tmp.localScale;
+                itemIcon.transform.localScale = template.localScale;
                 // Only clones subscribe; the template is never added to the pool, so UnInit only
                 // unsubscribes clones.
                 itemIcon.OnPurchaseEvent += OnPurchased;

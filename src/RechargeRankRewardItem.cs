@@ -69,12 +69,12 @@ public class RechargeRankRewardItem : MonoBehaviour
 			}
 			else
 			{
-				Transform temp = _templateIcon.transform;
+				Transform template = _templateIcon.transform;
 				// Clones copy the template's position, rotation, parent and scale; Reposition
 				// below then lays them out.
-				iconInfo = (ItemIconInfo)GameObject.Instantiate(_templateIcon, temp.position, temp.rotation);
-				iconInfo.transform.parent = temp.parent;
-				iconInfo.transform.localScale = temp.localScale;
+				iconInfo = (ItemIconInfo)GameObject.Instantiate(_templateIcon, template.position, template.rotation);
+				iconInfo.transform.parent = template.parent;
+				iconInfo.transform.localScale = template.localScale;
 				_iconList.Add(iconInfo);
 			}
 			iconInfo.SetItem(itemInfo.ItemId, itemInfo.ItemCount);

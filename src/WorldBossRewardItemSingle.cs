@@ -64,19 +64,19 @@ public class WorldBossRewardItemSingle : MonoBehaviour {
 		// pool never shrinks and surplus icons are hidden.
 		for(int i = 0;i < _itemList.Count; i ++){
 
-			ItemRewardInfo temp = _itemList[i];
+			ItemRewardInfo reward = _itemList[i];
 			if( i < _iconList.Count)
 			{
 				icon = _iconList[i];
 			}else{
-				Transform temptrans = _templateIcon.transform;
-				icon = (ItemIconInfo)MonoBehaviour.Instantiate(_templateIcon, temptrans.position, temptrans.rotation);
-				icon.transform.parent = temptrans.parent;
-				icon.transform.localScale = temptrans.localScale;
+				Transform template = _templateIcon.transform;
+				icon = (ItemIconInfo)MonoBehaviour.Instantiate(_templateIcon, template.position, template.rotation);
+				icon.transform.parent = template.parent;
+				icon.transform.localScale = template.localScale;
 				_iconList.Add(icon);
 			}
 			
-			icon.SetItem(temp.ItemId, temp.ItemCount, null, 0);
+			icon.SetItem(reward.ItemId, reward.ItemCount, null, 0);
 			icon.gameObject.SetActive(true);
 		}
 
