@@ -54,25 +54,25 @@ public class ActivityInstanceBattlePanel : MonoBehaviour
         int[] rewardList = data.ActivityInstanceConfig.RewardPreview;
         recommendFightAbilityLbl.text = string.Format(LanUtil.GetLanStr(StaticLanguageID.Common_3838),
             data.ActivityInstanceConfig.RecommendFightAbility);
-        ItemIconInfo temp = null;
+        ItemIconInfo icon = null;
         // The pool grows by cloning the template when the preview lists more rewards than icons
         // exist; clones are kept for reuse. For 5 rewards and 3 icons, 2 are cloned.
         for (int i = 0; i < rewardList.Length; ++i)
         {
             if(i<_rewardList.Count)
             {
-                temp = _rewardList[i];
+                icon = _rewardList[i];
             }
             else
             {
                 Transform t = _rewardIcon.transform;
-                temp = GameObject.Instantiate<ItemIconInfo>(_rewardIcon, t.position, t.rotation) as ItemIconInfo;
-                temp.transform.parent = t.parent;
-                temp.transform.localScale = t.localScale;
-                _rewardList.Add(temp);
+                icon = GameObject.Instantiate<ItemIconInfo>(_rewardIcon, t.position, t.rotation) as ItemIconInfo;
+                icon.transform.parent = t.parent;
+                icon.transform.localScale = t.localScale;
+                _rewardList.Add(icon);
             }
-            temp.gameObject.SetActive(true);
-            temp.SetItem(rewardList[i], null);
+            icon.gameObject.SetActive(true);
+            icon.SetItem(rewardList[i], null);
         }
         // Surplus pooled icons are hidden rather than destroyed so later previews can reuse them.
         for (int i = rewardList.Length; i < _rewardList.Count; ++i)

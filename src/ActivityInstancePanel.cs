@@ -24,12 +24,12 @@ public class ActivityInstancePanel : MonoBehaviour
     {
         InitItemList();
 
-        List<ActivityInstanceData> temp = Singleton<GameManager>.Instance.ActivityInstanceMgr.GetAllactivityInstanceDatas();
+        List<ActivityInstanceData> instanceDatas = Singleton<GameManager>.Instance.ActivityInstanceMgr.GetAllactivityInstanceDatas();
         // Rows map to manager data by position, so there must be at least as many entry rows under
         // the parent as dungeons.
-        for (int i = 0, length = temp.Count; i < length; ++i)
+        for (int i = 0, length = instanceDatas.Count; i < length; ++i)
         {
-            _cacheList[i].RefreshUI(temp[i].Info.actId);
+            _cacheList[i].RefreshUI(instanceDatas[i].Info.actId);
             // Removing before adding keeps exactly one subscription per row, since RefreshUI runs
             // on every open and every list update.
             _cacheList[i].SelectEvent -= OpenPreparePanel;

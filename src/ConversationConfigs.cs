@@ -80,14 +80,14 @@ public class ConversationConfigs {
     public Conversation GetConfigById(int id)
     {
         if (_conversationDict == null) return null;
-        Conversation temp = null;
-        if (!_conversationDict.TryGetValue(id, out temp))
+        Conversation conversation = null;
+        if (!_conversationDict.TryGetValue(id, out conversation))
         {
             if (Global.DEBUG)
             {
                 Debug.LogWarning(string.Format("Failed to find conversation: {0}.", id));
             }
         }
-        return temp;
+        return conversation;
     }
 }

@@ -196,9 +196,9 @@ public class CrushRewardVoPanel : CampBasePanel
         int max = 0;
         for (int j = 0; j < list.Count; j++)
         {
-            int temp = list[j].Numerator;
-            if (temp > max)
-                max = temp;
+            int numerator = list[j].Numerator;
+            if (numerator > max)
+                max = numerator;
         }
 
         return max;

@@ -457,10 +457,10 @@ public sealed class DiscoveryMgr : GameSystem
         List<Character> characterList = Singleton<GameManager>.Instance.MainPlayer.CharacterList;
         for (int i = 0; i < characterList.Count; ++i)
         {           
-            Character temp = characterList[i];
-            if (temp.IsUnlocked && !todayUsedChars.Contains(temp.Info.CharId))
+            Character character = characterList[i];
+            if (character.IsUnlocked && !todayUsedChars.Contains(character.Info.CharId))
             {
-                this._unusedCharacters.Add(temp.Info.CharId);
+                this._unusedCharacters.Add(character.Info.CharId);
             }
         }
 
@@ -520,10 +520,10 @@ public sealed class DiscoveryMgr : GameSystem
         List<Character> characterList = Singleton<GameManager>.Instance.MainPlayer.CharacterList;
         for (int i = 0; i < characterList.Count; ++i)
         {
-            Character temp = characterList[i];
-            if (!temp.IsUnlocked) { continue; }
+            Character character = characterList[i];
+            if (!character.IsUnlocked) { continue; }
 
-            if (!todayUsed.Contains(temp.Info.CharId))
+            if (!todayUsed.Contains(character.Info.CharId))
             {
                 ++unUsedCharCount;
                 // The loop stops as soon as three are found, since more does not change the

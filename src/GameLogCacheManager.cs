@@ -99,29 +99,29 @@ public class GameLogCacheManager : Singleton<GameLogCacheManager>
 
     public void UpdateMaxLevelPlayer(string playerName, int playerLevel, int serverId)
     {
-        LoginSpecLogCache temp = _loginLogCacheList[(int)LoginSpecLogCache.LogType.MaxLevelPlayer];
+        LoginSpecLogCache logCache = _loginLogCacheList[(int)LoginSpecLogCache.LogType.MaxLevelPlayer];
         // The record changes only when the level is strictly higher, so a tie keeps the earlier
         // player.
-        if (temp.level < playerLevel)
+        if (logCache.level < playerLevel)
         {
-            temp.level = playerLevel;
-            temp.playerName = playerName;
-            temp.serverId = serverId;
+            logCache.level = playerLevel;
+            logCache.playerName = playerName;
+            logCache.serverId = serverId;
         }
     }
 
     public void UpdateLastLoginPlayer(string playerName, int playerLevel, int serverId)
     {
-        LoginSpecLogCache temp = _loginLogCacheList[(int)LoginSpecLogCache.LogType.LastLoginPlayer];
-        temp.playerName = playerName;
-        temp.level = playerLevel;
-        temp.serverId = serverId;
+        LoginSpecLogCache logCache = _loginLogCacheList[(int)LoginSpecLogCache.LogType.LastLoginPlayer];
+        logCache.playerName = playerName;
+        logCache.level = playerLevel;
+        logCache.serverId = serverId;
     }
 
     public void UpdateSelectedServer(int serverId)
     {
-        LoginSpecLogCache temp = _loginLogCacheList[(int)LoginSpecLogCache.LogType.LastSelectedServer];
-        temp.serverId = serverId;
+        LoginSpecLogCache logCache = _loginLogCacheList[(int)LoginSpecLogCache.LogType.LastSelectedServer];
+        logCache.serverId = serverId;
     }
 
     public int GetPlayerMaxLevel()

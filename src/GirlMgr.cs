@@ -360,10 +360,10 @@ public class GirlMgr : GameSystem
         {
             var meetType = GirlMeetType.CharacterStage;
             var meetList = GirlMeetStatusList;
-            var temp = meetList[(Int32) meetType];
+            var status = meetList[(Int32) meetType];
             // Each StageUp adds one to the stored total instead of summing again over all
             // characters.
-            UpdataMeetStatus(meetType, temp.value + 1);
+            UpdataMeetStatus(meetType, status.value + 1);
         }
         else if (type == CharacterChangedType.Unlock)
         {
@@ -487,10 +487,10 @@ public class GirlMgr : GameSystem
     {
         // The counter is always stored, even while the system is locked, so that conditions are
         // already current when it unlocks.
-        var tmp = GirlMeetStatusList[(int) meetType];
-        tmp.value = value;
-        // Write back the modified struct copy; changing tmp alone would leave the list untouched.
-        GirlMeetStatusList[(int) meetType] = tmp;
+        var status = GirlMeetStatusList[(int) meetType];
+        status.value = value;
+        // Write back the modified struct copy; changing status alone would leave the list untouched.
+        GirlMeetStatusList[(int) meetType] = status;
 
         // While the system is locked the value is only recorded; no recheck runs and no event
         // fires.

@@ -159,10 +159,10 @@ public class HongBaoDetailPanel : MonoBehaviour
   void OnInitItemList()
   {
     _rankItemList.Clear();
-    List<Transform> temp = rankContent.ItemList;
-    for (int i = 0; i < temp.Count; i++)
+    List<Transform> itemTransforms = rankContent.ItemList;
+    for (int i = 0; i < itemTransforms.Count; i++)
     {
-      Transform trans = temp[i];
+      Transform trans = itemTransforms[i];
       HongBaoDetailPlayerItem rankItem = trans.GetComponent<HongBaoDetailPlayerItem>();
       _rankItemList.Add(rankItem);
     }

@@ -45,12 +45,12 @@ public class HongBaoMainRowItem : MonoBehaviour
     HongBaoMgr hongBaoMgr = Singleton<GameManager>.Instance.HongBaoMgr;
     if (hongBaoMgr.CurClickTpe == HongBaoClickType.Main)
     {
-      HongBaoDetailParam temp;
-      temp = new HongBaoDetailParam();
+      HongBaoDetailParam detailParam;
+      detailParam = new HongBaoDetailParam();
       // hongBaoID is never assigned here, so it stays at its default of 0.
-      temp.hongbaoId = hongBaoID;
-      temp.hongbaoClick = hongBaoMgr.CurClickTpe;
-      mainTipsPanel.Open(false,temp);
+      detailParam.hongbaoId = hongBaoID;
+      detailParam.hongbaoClick = hongBaoMgr.CurClickTpe;
+      mainTipsPanel.Open(false,detailParam);
     }
     
     
@@ -65,20 +65,20 @@ public class HongBaoMainRowItem : MonoBehaviour
     for (int i = 0; i < itemListCount; i++)
     {
       int entireIndex = beginIndex + i;
-      HongBaoMainSingle temp = itemList[i];
+      HongBaoMainSingle item = itemList[i];
       if (entireIndex >= itemInfoList.Count)
       {
-        temp.gameObject.SetActive(false);
+        item.gameObject.SetActive(false);
         continue;
       }
       else
       {
-        temp.gameObject.SetActive(true);
+        item.gameObject.SetActive(true);
 
       }
       
       MainRedPacketInfo rankInfo = itemInfoList[entireIndex];
-       temp.UpdateRankInfo(rankInfo);
+       item.UpdateRankInfo(rankInfo);
       
     }
   }

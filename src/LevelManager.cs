@@ -226,11 +226,11 @@ public class LevelManager : Singleton<LevelManager>
         ActorBasicState actor = null;
         var list = GetActorList(camp);
         for (var i = 0; i < list.Count; i++) {
-            var tmp = list[i];
-            if (tmp.FormType == FormType.Skeleton) {
+            var member = list[i];
+            if (member.FormType == FormType.Skeleton) {
                 // Keeps scanning, so the last revenant in the list is returned, or null if there
                 // is none.
-                actor = tmp;
+                actor = member;
             }
         }
         return actor;

@@ -649,11 +649,11 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
     {
         for (int i = 0; i < systemInfoList.Count; i++)
         {
-            SystemItem temp = systemInfoList[i];
-            if (temp.panelType == panelType)
+            SystemItem systemItem = systemInfoList[i];
+            if (systemItem.panelType == panelType)
             {
                 isExist = true;
-                return temp;
+                return systemItem;
             }
         }
 
@@ -669,10 +669,10 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
     {
         for (int i = 0; i < systemInfoList.Count; i++)
         {
-            SystemItem temp = systemInfoList[i];
-            if (temp.panelType == panelType)
+            SystemItem systemItem = systemInfoList[i];
+            if (systemItem.panelType == panelType)
             {
-                return temp;
+                return systemItem;
             }
         }
 

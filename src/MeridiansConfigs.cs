@@ -71,15 +71,15 @@ public class MeridiansConfigs
             if (preAttri != null)
             {
                 // Works on a copy, so Sub leaves the stored bonus untouched.
-                CharacterAttributesMin tmp = new CharacterAttributesMin();
-                tmp.atk = pair.Value.Addattribute.atk;
-                tmp.def = pair.Value.Addattribute.def;
-                tmp.crit = pair.Value.Addattribute.crit;
-                tmp.hp = pair.Value.Addattribute.hp;
-                tmp.mp = pair.Value.Addattribute.mp;
-                tmp.sta = pair.Value.Addattribute.sta;
-                tmp.Sub(preAttri);
-                if (tmp.atk < 0f || tmp.crit < 0f || tmp.def < 0f || tmp.hp < 0f || tmp.mp < 0f || tmp.sta < 0f)
+                CharacterAttributesMin delta = new CharacterAttributesMin();
+                delta.atk = pair.Value.Addattribute.atk;
+                delta.def = pair.Value.Addattribute.def;
+                delta.crit = pair.Value.Addattribute.crit;
+                delta.hp = pair.Value.Addattribute.hp;
+                delta.mp = pair.Value.Addattribute.mp;
+                delta.sta = pair.Value.Addattribute.sta;
+                delta.Sub(preAttri);
+                if (delta.atk < 0f || delta.crit < 0f || delta.def < 0f || delta.hp < 0f || delta.mp < 0f || delta.sta < 0f)
                 {
                     Debug.LogErrorFormat("MeridiansConfigs attri less than 0 ID:{0}", pair.Key);
                     break;

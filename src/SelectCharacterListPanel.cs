@@ -282,11 +282,11 @@ public class SelectCharacterListPanel : MonoBehaviour {
         if (charIdList.Count > 0) {
             index = int.MaxValue;
 
-            int tmp = 0;
+            int infoIndex = 0;
             for (int i = 0; i < charIdList.Count; i++) {
-                tmp = GetSelectCharacterInfoIndex(charIdList[i]);
-                if (index > tmp) {
-                    index = tmp;
+                infoIndex = GetSelectCharacterInfoIndex(charIdList[i]);
+                if (index > infoIndex) {
+                    index = infoIndex;
                 }
             }
         }

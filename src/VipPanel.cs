@@ -348,10 +348,10 @@ public class VipPanel : MonoBehaviour
             // reward list is not shown.
             if (_rewardPanel == null)
             {
-                OpenClosePanel temp = UIManager.Instance.GetPanel(PanelType.RewardPanel);
-                if (temp != null)
+                OpenClosePanel panel = UIManager.Instance.GetPanel(PanelType.RewardPanel);
+                if (panel != null)
                 {
-                    _rewardPanel = temp.GetComponent<RewardPanel>();
+                    _rewardPanel = panel.GetComponent<RewardPanel>();
                 }
 
                 if (_rewardPanel == null)

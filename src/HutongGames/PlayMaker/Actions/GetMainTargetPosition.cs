@@ -40,11 +40,11 @@ namespace HutongGames.PlayMaker.Actions {
             var targetList = _attack.Camp == Camp.Enemy ? level.PlayerList : level.BossList;
             var count = targetList.Count;
             for (int i = 0; i < count; i++) {
-                var tmp = targetList[i];
+                var target = targetList[i];
                 // Takes the first alive, non-invincible entry in list order, not the nearest one.
                 // Null entries are skipped.
-                if (tmp != null && tmp.IsAlive && !tmp.IsInvincible) {
-                    mainTarget = tmp;
+                if (target != null && target.IsAlive && !target.IsInvincible) {
+                    mainTarget = target;
                     break;
                 }
             }
