@@ -179,10 +179,10 @@ public class IchigoTrialBallManager : SceneSingleton<IchigoTrialBallManager>
     void SpawnBall(int ballId, int roadId, Vector3 posion, string uId, bool isRight = false)
     {
         ActorSpecialConfig.Config conf = ActorSpecialConfig.GetResource(ActorSpecialConfig.ResourceType.IchigoTrialBall, ballId);
-        Transform obj = Singleton<ActorResourceManager>.Instance.Spawn(conf.actorPrefab, posion, true);
-        if (obj != null)
+        Transform ballTransform = Singleton<ActorResourceManager>.Instance.Spawn(conf.actorPrefab, posion, true);
+        if (ballTransform != null)
         {
-            IchigoTrialBall ball = obj.GetComponent<IchigoTrialBall>();
+            IchigoTrialBall ball = ballTransform.GetComponent<IchigoTrialBall>();
             ball.SetInfo(ballId, roadId, uId, isRight);
             ball.onCollisionEnter += BallCollision;
             _ballInfoList.Add(ball);

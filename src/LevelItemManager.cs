@@ -88,19 +88,19 @@ public class LevelItemManager : SceneSingleton<LevelItemManager>
             ++_bossLevelIndex ;
         }
         
-        LevelItemController obj = null ;
+        LevelItemController item = null ;
         if(index < list.Count)
         {
-            obj = list[index] ;
+            item = list[index] ;
         }
         else
         {
             // The new instance is appended at index list.Count, which equals the cursor value
             // here, so list order and handout order stay in step.
-            obj = CreateLevelItemInstance(type) ;
+            item = CreateLevelItemInstance(type) ;
         }
         
-        return obj ;
+        return item ;
     }
 
     /// <summary>

@@ -114,8 +114,8 @@ public class MissionCleanPanel : MonoBehaviour
         int total = _rewardList.Count;
         for (int i = 0; i < total; i++)
         {
-            var obj = _rewardList[i];
-            obj.gameObject.SetActive(false);
+            var reward = _rewardList[i];
+            reward.gameObject.SetActive(false);
         }
         if (_systemType == SystemType.HotSpring)
         {
