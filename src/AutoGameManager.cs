@@ -34,9 +34,9 @@ public class AutoGameManager : Singleton<AutoGameManager>
                     {
                         // Each try uses a new account name from cw10000 to cw199999, since the int
                         // Range upper bound is exclusive.
-                        string u = "cw" + Random.Range(10000, 200000);
-                        string p = "qwer";
-                        lm.NormalLogin(u, p);
+                        string account = "cw" + Random.Range(10000, 200000);
+                        string password = "qwer";
+                        lm.NormalLogin(account, password);
                     }
                     break;
 

@@ -208,7 +208,7 @@ public class CampSpecialMgr : GameSystem
 
 	private void ResCampInfos(Message message)
 	{
-		float t = Time.realtimeSinceStartup;
+		float startTime = Time.realtimeSinceStartup;
 		// A full snapshot replaces all state. Any buffered incremental batch in _infoList is left
 		// untouched.
 		_mainCampList.Clear();
@@ -219,10 +219,10 @@ public class CampSpecialMgr : GameSystem
 
 		AddCampVo(infoList);
 
-		float l = Time.realtimeSinceStartup - t;
+		float costTime = Time.realtimeSinceStartup - startTime;
 		if (Global.LOG)
 		{
-			Debug.Log(string.Format("Init Camp Cost Time:{0}",l));
+			Debug.Log(string.Format("Init Camp Cost Time:{0}",costTime));
 		}
 	}
 

@@ -195,10 +195,10 @@ public class DestinyMgr : GameSystem
         // pick. If none is valid, 1 is returned.
         for (int i = newDifficulty; i > 0; i--)
         {
-            var d = i;
-            if (IsValidDifficult(destinyInfo.Character, d))
+            var difficulty = i;
+            if (IsValidDifficult(destinyInfo.Character, difficulty))
             {
-                firstDifficulty = d;
+                firstDifficulty = difficulty;
                 break;
             }
         }

@@ -495,24 +495,24 @@ public class ExplorationMissionMgr : GameSystem {
             // Each entry is "id,low,high,percent"; entries with another field count or any
             // non-integer field are skipped and only logged in debug builds.
             if (arr.Length == ExplorationMissionMgr.ONCE_CHARACTER_COUNT + 1) {
-                bool b = true;
+                bool isValid = true;
                 int id = 0;
                 if (!Int32.TryParse(arr[0], out id)) {
-                    b = false;
+                    isValid = false;
                 }
                 int scoreRangeLeft = 0;
                 if (!Int32.TryParse(arr[1], out scoreRangeLeft)) {
-                    b = false;
+                    isValid = false;
                 }
                 int scoreRangeRight = 0;
                 if (!Int32.TryParse(arr[2], out scoreRangeRight)) {
-                    b = false;
+                    isValid = false;
                 }
                 int radio = 0;
                 if (!Int32.TryParse(arr[3], out radio)) {
-                    b = false;
+                    isValid = false;
                 }
-                if (b) {
+                if (isValid) {
                     // Percent 250 is stored as 2, since the divide is integer division.
                     _earningsPlusRatio.Add(new EarningsPlusRadio(id, scoreRangeLeft, scoreRangeRight, radio / ExplorationMissionMgr.HUNDRED));
                 } else {

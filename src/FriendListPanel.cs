@@ -140,8 +140,8 @@ public class FriendListPanel : FriendshipWapContentComponent
 
     private void OnOneKeyReceiveClick()
     {
-        bool b = GameManager.Instance.FriendShipMgr.ReceiveAllGift();
-        if (!b)
+        bool isReceived = GameManager.Instance.FriendShipMgr.ReceiveAllGift();
+        if (!isReceived)
         {
             AlertMgr.Instance.OpenSimpleTips(LanUtil.GetLanStr(159955), null);
         }
@@ -149,8 +149,8 @@ public class FriendListPanel : FriendshipWapContentComponent
 
     private void OnOneKeyGiveClick()
     {
-        bool b = GameManager.Instance.FriendShipMgr.SendGiftToAllFriends();
-        if (!b)
+        bool isSent = GameManager.Instance.FriendShipMgr.SendGiftToAllFriends();
+        if (!isSent)
         {
             AlertMgr.Instance.OpenSimpleTips(LanUtil.GetLanStr(159964));
         }

@@ -42,13 +42,13 @@ public class GirlLive2DController : MonoBehaviour
         }
 
         girlName.text = LanUtil.GetLanStr(config.Name);
-        var m = GameManager.Instance.GirlMgr;
+        var girlMgr = GameManager.Instance.GirlMgr;
         // Met girls load their current outfit; unmet girls load the first configured outfit, so
         // Fashion must not be empty.
         int curFashion = 0;
-        if (m.IsMetGirl(girlId))
+        if (girlMgr.IsMetGirl(girlId))
         {
-            curFashion = m.GetGirlInfoById(girlId).CurFashion;
+            curFashion = girlMgr.GetGirlInfoById(girlId).CurFashion;
         }
         else
         {

@@ -326,13 +326,13 @@ public class GirlMgr : GameSystem
         var mgr = Singleton<ConfigManager>.Instance;
         for (var i = 0; i < characterList.Count; i++)
         {
-            var c = characterList[i];
-            if (c.IsUnlocked)
+            var character = characterList[i];
+            if (character.IsUnlocked)
             {
-                var cfg = mgr.Character.GetConfigById(c.Info.CharId);
+                var cfg = mgr.Character.GetConfigById(character.Info.CharId);
                 // Counts only the ranks gained above each character's starting rank. Example:
                 // start rank 2, stage 5 adds 3.
-                unlockRank += c.Info.StageLevel - cfg.StartRank;
+                unlockRank += character.Info.StageLevel - cfg.StartRank;
             }
         }
         UpdataMeetStatus(GirlMeetType.CharacterStage, unlockRank);
@@ -465,10 +465,10 @@ public class GirlMgr : GameSystem
         GirlEntity result = null;
         for (var i = 0; i < _metGirlList.Count; i++)
         {
-            var e = _metGirlList[i];
-            if (e.Info.GirlId == girlId)
+            var girl = _metGirlList[i];
+            if (girl.Info.GirlId == girlId)
             {
-                result = e;
+                result = girl;
                 break;
             }
         }

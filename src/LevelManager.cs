@@ -931,27 +931,27 @@ public class LevelManager : Singleton<LevelManager>
         return state;
     }
     public bool IsPlayerAlive(int charId) {
-        bool r = false;
+        bool isAlive = false;
         for (int i = 0; i < _livedPlayerList.Count; i++)
         {
             var player = _livedPlayerList[i];
             if (player.Id == charId && player.IsAlive) {
-                r = true;
+                isAlive = true;
                 break;
             }
         }
-        return r;
+        return isAlive;
     }
     public bool IsAllPlayerDead() {
-        bool r = true;
+        bool isAllDead = true;
         for (int i = 0; i < _livedPlayerList.Count; i++) {
             var player = _livedPlayerList[i];
             if (player.IsAlive) {
-                r = false;
+                isAllDead = false;
                 break;
             }
         }
-        return r;
+        return isAllDead;
     }
     public void FinishLevel(bool isWin)
     {

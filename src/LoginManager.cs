@@ -335,10 +335,10 @@ public class LoginManager : Singleton<LoginManager>
     protected override void Awake()
     {
         base.Awake();
-        var o = JsonUtility.Load<DebugMode>("Cache/DebugMode");
-        if (o != null)
+        var debugMode = JsonUtility.Load<DebugMode>("Cache/DebugMode");
+        if (debugMode != null)
         {
-            _debugMode = o;
+            _debugMode = debugMode;
         }
         GetDeviceInfo();
         SubscribeEvent();

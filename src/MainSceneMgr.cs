@@ -13,8 +13,8 @@ public class MainSceneMgr : GameSystem
 
     public MainSceneMgr()
     {
-        var p = Singleton<UnityNetWork>.Instance.Protocol;
-        p.OnResPlayerSyncMessage += ResPlayerSync;
+        var protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResPlayerSyncMessage += ResPlayerSync;
     }
 
     public override void Destroy()
@@ -55,10 +55,10 @@ public class MainSceneMgr : GameSystem
     // 获取范围内的玩家
     public bool GetOtherPlayerInfos()
     {
-        int t = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).RefreshPlayerInterval;
+        int refreshInterval = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).RefreshPlayerInterval;
         float now = Time.unscaledTime;
         // An empty list always triggers a request, even inside the interval.
-        if (now - _lastSyncPlayerTime < t && _otherPlayerList.Count > 0) { return true; }
+        if (now - _lastSyncPlayerTime < refreshInterval && _otherPlayerList.Count > 0) { return true; }
         ReqPlayerSync();
         return false;
     }

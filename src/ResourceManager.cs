@@ -677,8 +677,8 @@ public class ResourceManager : Singleton<ResourceManager>
 		}
 		else
 		{
-			string p = path + prefabName;
-			t = Resources.Load<T>(p);
+			string resourcePath = path + prefabName;
+			t = Resources.Load<T>(resourcePath);
 		}
 
 		return t;

@@ -229,8 +229,8 @@ public class SkillCoolDownPanel : MonoBehaviour
 
         // Picks a free bubble at random; with none free, Range(0,0) returns 0 and bubble 0 is
         // reused.
-        int n = UnityEngine.Random.Range(0, _useableSkillBubble.Count);
-        int index = _useableSkillBubble.Count == 0 ? 0 : _useableSkillBubble[n];
+        int randomIndex = UnityEngine.Random.Range(0, _useableSkillBubble.Count);
+        int index = _useableSkillBubble.Count == 0 ? 0 : _useableSkillBubble[randomIndex];
 
         skillBubbles[index].Show(skillName, uiPosition);
     }

@@ -186,16 +186,16 @@ public class SpawnerGroup : MonoBehaviour {
             return;
         }
         if (_isSpawning) {
-            bool b = false;
+            bool isAnySpawning = false;
             for (int i = 0; i < _spawners.Length; ++i) {
                 if (_spawners[i].IsSpawning) {
-                    b = true;
+                    isAnySpawning = true;
                     break;
                 }
             }
             // Completion is judged only on dispatch. A spawner that refused to start counts as
             // finished right away.
-            if (!b) {
+            if (!isAnySpawning) {
                 _isSpawning = false;
                 _isSpawned = true;
                 EventDelegate.Execute(OnSpawnedEvent);
