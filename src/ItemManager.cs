@@ -26,7 +26,7 @@ public sealed class ItemManager : GameSystem
     private List<ItemInfo> _strengthItemList = new List<ItemInfo>();
     private List<ItemInfo> _foodMaterialList = new List<ItemInfo>();
     private List<ItemInfo> _fashionItemList = new List<ItemInfo>();
-    private Dictionary<int, ItemInfo> _timeItemList = new Dictionary<int, ItemInfo>();
+    private Dictionary<int, ItemInfo> _timeItemDic = new Dictionary<int, ItemInfo>();
 
     public List<ItemInfo> ItemList
     {
@@ -153,7 +153,7 @@ public sealed class ItemManager : GameSystem
     private void Tick()
     {
         // Returns early without reading the clock when nothing can expire.
-        if (_timeItemList.Count == 0)
+        if (_timeItemDic.Count == 0)
         {
             return;
         }
@@ -163,7 +163,7 @@ public sealed class ItemManager : GameSystem
         System.DateTime endTime = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
         int now = (int)(startTime - endTime).TotalSeconds;
 
-        foreach (KeyValuePair<int, ItemInfo> kv in _timeItemList)
+        foreach (KeyValuePair<int, ItemInfo> kv in _timeItemDic)
         {
             ItemInfo item = kv.Value;
             // Nothing is removed from the dict here, so the request is sent again every second
@@ -450,7 +450,7 @@ public sealed class ItemManager : GameSystem
         // later updates.
         _itemList = res.GetItemInfos();
         _itemDict.Clear();
-        _timeItemList.Clear();
+        _timeItemDic.Clear();
 
         for (int i = 0; i < _itemList.Count; ++i)
         {
@@ -467,7 +467,7 @@ public sealed class ItemManager : GameSystem
                 _itemDict.Add(info.ItemId, info);
                 if (info.Validity > 0)
                 {
-                    _timeItemList.Add(info.ItemId, info);
+                    _timeItemDic.Add(info.ItemId, info);
                 }
             }
         }
@@ -518,18 +518,18 @@ public sealed class ItemManager : GameSystem
         ItemInfo timeItem;
         // An entry already tracked leaves only when its count reaches 0; a tracked item is never
         // re-added or refreshed here.
-        if (_timeItemList.TryGetValue(itemId, out timeItem))
+        if (_timeItemDic.TryGetValue(itemId, out timeItem))
         {
             if (item.ItemCount == 0)
             {
-                _timeItemList.Remove(itemId);
+                _timeItemDic.Remove(itemId);
             }
         }
         else
         {
             if (item.Validity > 0)
             {
-                _timeItemList.Add(itemId, item);
+                _timeItemDic.Add(itemId, item);
             }
         }
     }

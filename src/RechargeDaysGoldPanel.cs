@@ -107,32 +107,32 @@ public class RechargeDaysGoldPanel : CampBasePanel
     public override void Init(CampEntranceType entranceType)
     {
         _entranceType = entranceType;
-        Dictionary<int, List<CampVoExtend>> campVoList = Singleton<GameManager>.Instance.CampSpecialMgr.GetInfoDicByEntranceType(_entranceType);
+        Dictionary<int, List<CampVoExtend>> campVoDic = Singleton<GameManager>.Instance.CampSpecialMgr.GetInfoDicByEntranceType(_entranceType);
         // Setting MaxIndex to its current value would not rebuild the rows, so a forced update is
         // needed.
-        if (wrapCamp.MaxIndex == campVoList.Count - 1)
+        if (wrapCamp.MaxIndex == campVoDic.Count - 1)
         {
             wrapCamp.ForceUpdateItemList();
         }
         else
         {
-            wrapCamp.MaxIndex = campVoList.Count - 1;
+            wrapCamp.MaxIndex = campVoDic.Count - 1;
         }
         scrollView.ResetPosition();
         // The price strip is built from the first sub-group; First throws on an empty dictionary
         // before the Count check below.
-        SetPriceGrid(campVoList,campVoList.First().Key);
+        SetPriceGrid(campVoDic,campVoDic.First().Key);
 
-        if (campVoList.Count > 0)
+        if (campVoDic.Count > 0)
         {
-            List<CampVoExtend> infoList = campVoList.First().Value;
+            List<CampVoExtend> infoList = campVoDic.First().Value;
             CampVoExtend campVo = infoList[0];
             nowtype = campVo.Type;
             beginTimeLab.text = campVo.StartTime.GetTimeFormat1();
             overTimeLab.text = campVo.OverTime.GetTimeFormat1();
             // The topped-up amount shown is the highest Numerator across all tiers.
             int num = 0;
-            foreach (List<CampVoExtend> item in campVoList.Values)
+            foreach (List<CampVoExtend> item in campVoDic.Values)
             {
                 for (int i = 0; i < item.Count; i++)
                 {
@@ -178,11 +178,11 @@ public class RechargeDaysGoldPanel : CampBasePanel
     /// Reuses existing labels, creates any that are missing, then hides the leftover ones, so the
     /// label count only grows.
     /// </summary>
-    private void SetPriceGrid(Dictionary<int,List<CampVoExtend>> campVoList,int subGroup)
+    private void SetPriceGrid(Dictionary<int,List<CampVoExtend>> campVoDic,int subGroup)
     {
         int index = 0;
         _priceList.Clear();
-        List<CampVoExtend> infoList = campVoList[subGroup];
+        List<CampVoExtend> infoList = campVoDic[subGroup];
         for(int i = 0; i < infoList.Count; i++)
         {
             _priceList.Add(infoList[i].Describe);

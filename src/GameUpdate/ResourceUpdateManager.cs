@@ -576,7 +576,7 @@ public class ResourceUpdateManager : Singleton<ResourceUpdateManager>
 
 	private void CopyAssetsResourceToExternal(){
 		//要从Assets复制的文件<服务端信息,assets信息>
-		Dictionary<IResource,IResource> copyFileList = new Dictionary<IResource, IResource> ();
+		Dictionary<IResource,IResource> copyFileDic = new Dictionary<IResource, IResource> ();
 		//需要复制的文件大小 单位MB
 		long needToCopyFilesize = 0;
 
@@ -585,7 +585,7 @@ public class ResourceUpdateManager : Singleton<ResourceUpdateManager>
 			IResource assetsResource = _resourceMgr.GetAssetsResource(_gameUpdateConfig.AssetsDirectory, serverResource);
 			if (assetsResource != null)
 			{
-				copyFileList.Add(serverResource, assetsResource);
+				copyFileDic.Add(serverResource, assetsResource);
 				needToCopyFilesize += assetsResource.Size;
 			}
 		}
@@ -619,9 +619,9 @@ public class ResourceUpdateManager : Singleton<ResourceUpdateManager>
 			}
 		}
 
-		foreach (IResource serverResource in copyFileList.Keys)
+		foreach (IResource serverResource in copyFileDic.Keys)
 		{
-			IResource assetsResource = copyFileList[serverResource];
+			IResource assetsResource = copyFileDic[serverResource];
 			_resourceMgr.CopyAssetsResourceToExternal(_gameUpdateConfig.AssetsDirectory, assetsResource, 
 				_gameUpdateConfig.ExternalDirectory, serverResource, _copyQueue);
 		}
