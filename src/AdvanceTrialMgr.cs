@@ -668,10 +668,10 @@ public class AdvanceTrialMgr : GameSystem
 	{
 		for (int i = 0; i < this._passedAdvanceTrialIdList.Count; i++)
 		{
-			int num = this._passedAdvanceTrialIdList[i];
-			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(num) == bossId)
+			int passedId = this._passedAdvanceTrialIdList[i];
+			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(passedId) == bossId)
 			{
-				return num;
+				return passedId;
 			}
 		}
 		return 0;
@@ -724,10 +724,10 @@ public class AdvanceTrialMgr : GameSystem
 		int bossIdByAdvanceTrialId = AdvanceTrialMgr.GetBossIdByAdvanceTrialId(advanceTrialId);
 		for (int i = 0; i < this._passedAdvanceTrialIdList.Count; i++)
 		{
-			int num = this._passedAdvanceTrialIdList[i];
+			int passedId = this._passedAdvanceTrialIdList[i];
 			// Because only the highest cleared stage per boss is stored, any stored id of the same
 			// boss that is greater than or equal to the asked one counts as cleared.
-			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(num) == bossIdByAdvanceTrialId && num >= advanceTrialId)
+			if (AdvanceTrialMgr.GetBossIdByAdvanceTrialId(passedId) == bossIdByAdvanceTrialId && passedId >= advanceTrialId)
 			{
 				return true;
 			}

@@ -78,12 +78,12 @@ public class LevelConfigs
 	/// </summary>
 	public static LevelDifficulty GetDifficultByDifficultId(int difficultId)
 	{
-		int num = difficultId % 10 - 1;
-		if (num < 0)
+		int difficultyIndex = difficultId % 10 - 1;
+		if (difficultyIndex < 0)
 		{
 			return LevelDifficulty.Normal;
 		}
-		return (LevelDifficulty)num;
+		return (LevelDifficulty)difficultyIndex;
 	}
 
 	/// <summary>

@@ -85,7 +85,7 @@ public class SkeletonSkill : MonoBehaviour
             activeCondition.gameObject.SetActive(true);
             SpiritSkeletonSkillsConfig config = SoulSkeletonMgr.GetSpiritSkeletonSkillsConfig(_skillId);
             int star = SoulSkeletonMgr.GetSkeletonStarNum(config.Condition);
-            int num = SoulSkeletonMgr.GetStage(config.Condition);
+            int stage = SoulSkeletonMgr.GetStage(config.Condition);
             // Type 1 skills unlock by reaching the stage or owning the normal month card; the text
             // depends on which is still missing.
             if (config.Type == 1)
@@ -98,20 +98,20 @@ public class SkeletonSkill : MonoBehaviour
 
                 if (!isReachSkeletonCond && !isPlayMonthCard)
                 {
-                    activeCondition.text = string.Format(LanUtil.GetLanStr(101567), num, star);
+                    activeCondition.text = string.Format(LanUtil.GetLanStr(101567), stage, star);
                 }
                 else if (isReachSkeletonCond && !isPlayMonthCard)
                 {
-                    activeCondition.text = string.Format(LanUtil.GetLanStr(101566), num, star);
+                    activeCondition.text = string.Format(LanUtil.GetLanStr(101566), stage, star);
                 }
                 else if (!isReachSkeletonCond && isPlayMonthCard)
                 {
-                    activeCondition.text = string.Format(LanUtil.GetLanStr(101565), num, star);
+                    activeCondition.text = string.Format(LanUtil.GetLanStr(101565), stage, star);
                 }
             }
             else
             {
-                activeCondition.text = string.Format(LanUtil.GetLanStr(101510), num, star);
+                activeCondition.text = string.Format(LanUtil.GetLanStr(101510), stage, star);
             }
         }
     }

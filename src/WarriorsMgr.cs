@@ -1289,10 +1289,10 @@ public class WarriorsMgr : GameSystem
 		// received; _opponentInfo is null after login until then.
 		int opponentScore = OpponentInfo.Score;
 		int diffScore = curScore - opponentScore;
-		float num = 400f;
+		float ratingScale = 400f;
 		// Integer diffScore is negated before the float division, so the exponent keeps its sign
 		// and fraction (200 gives -0.5).
-		float denominator = Mathf.Pow(10f, -diffScore / num);
+		float denominator = Mathf.Pow(10f, -diffScore / ratingScale);
 		float opponentScoreRatio = 1f / (1f + denominator);
 		int myselfScoreOpponentWin = 1;
 		int myscore = Granding;

@@ -66,16 +66,16 @@ namespace HutongGames.PlayMaker.Actions
         {
             this._dashTime = 0f;
             // Degrees to radians; 0 dashes straight ahead, 90 straight up.
-            float num = 0.017453292f * this.dashDirection.Value;
-            float x = Mathf.Cos(num);
-            float y = Mathf.Sin(num);
-            Vector2 a = new Vector2(x, y);
+            float radians = 0.017453292f * this.dashDirection.Value;
+            float x = Mathf.Cos(radians);
+            float y = Mathf.Sin(radians);
+            Vector2 direction = new Vector2(x, y);
             // Mirrors the horizontal part so the angle is measured from the facing side.
-            a.x *= ((!this._actorBasicState.Orienter.IsFacingRight) ? -1f : 1f);
-            Vector2 a2 = a * this.dashForce.Value;
+            direction.x *= ((!this._actorBasicState.Orienter.IsFacingRight) ? -1f : 1f);
+            Vector2 force = direction * this.dashForce.Value;
             // Impulse-like change: dashForce 500, mass 1 and a step of 0.02 add 10 units per
             // second of velocity.
-            this.rigidbody2d.velocity += a2 / this.rigidbody2d.mass * TimeManager.RealFixedDeltaTime;
+            this.rigidbody2d.velocity += force / this.rigidbody2d.mass * TimeManager.RealFixedDeltaTime;
         }
 
         public override void OnFixedUpdate()
