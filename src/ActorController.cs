@@ -152,8 +152,8 @@ public class ActorController : MonoBehaviour
             return;
         }
         Vector3 start = _cachedTransform.position;
-        Vector3 target1 = start;
-        target1.x = target;
+        Vector3 targetPosition = start;
+        targetPosition.x = target;
 
         _moveDirection = target > start.x ? MoveDirection.Right : MoveDirection.Left;
 
@@ -164,7 +164,7 @@ public class ActorController : MonoBehaviour
 
         if (OnRunEvent != null)
         {
-            OnRunEvent(start, target1);
+            OnRunEvent(start, targetPosition);
         }
     }
 

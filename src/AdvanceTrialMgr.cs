@@ -163,12 +163,12 @@ public class AdvanceTrialMgr : GameSystem
 		protocol.OnResStartAdvanceTrialBattleMessage += new MessageEvent.MessageDelegate(this.ResStartAdvanceTrialBattle);
 		protocol.OnResEndAdvanceTrialBattleMessage += new MessageEvent.MessageDelegate(this.ResEndAdvanceTrialBattle);
 		instance.OnLockMsgTimeOutEvent += new Callback<LockMsgInfo>(this.OnLockMsgTimeOut);
-		GameManager instance2 = Singleton<GameManager>.Instance;
-		BattleMgr battle = instance2.Battle;
+		GameManager gameManager = Singleton<GameManager>.Instance;
+		BattleMgr battle = gameManager.Battle;
 		battle.OnBattleStartEvent += new Callback<bool>(this.OnBattleStart);
 		battle.OnBattleFinishedEvent += new Callback<bool>(this.OnBattleFinished);
 		battle.OnBattleEndEvent += new Callback(this.OnBattleEnd);
-		MainPlayer mainPlayer = instance2.MainPlayer;
+		MainPlayer mainPlayer = gameManager.MainPlayer;
 		mainPlayer.OnPlayerAttributeChangedEvent += new Callback<PlayerAttributeType, int>(this.OnPlayerAttributeChanged);
 		mainPlayer.OnCharacterListReceivedEvent += new Callback(this.OnCharacterListReceived);
 	}
@@ -190,10 +190,10 @@ public class AdvanceTrialMgr : GameSystem
 			mainPlayer.OnPlayerAttributeChangedEvent -= new Callback<PlayerAttributeType, int>(this.OnPlayerAttributeChanged);
 			mainPlayer.OnCharacterListReceivedEvent -= new Callback(this.OnCharacterListReceived);
 		}
-		UnityNetWork instance2 = Singleton<UnityNetWork>.Instance;
-		if (instance2 != null)
+		UnityNetWork netWork = Singleton<UnityNetWork>.Instance;
+		if (netWork != null)
 		{
-			Protocol protocol = instance2.Protocol;
+			Protocol protocol = netWork.Protocol;
 			protocol.OnResAdvanceTrialInfoMessage -= new MessageEvent.MessageDelegate(this.ResAdvanceTrialInfo);
 			protocol.OnResAdvanceTrialTimesMessage -= new MessageEvent.MessageDelegate(this.ResAdvanceTrialTimes);
 			protocol.OnResAdvanceTrialRankInfosMessage -= new MessageEvent.MessageDelegate(this.ResAdvanceTrialRankInfos);
@@ -201,7 +201,7 @@ public class AdvanceTrialMgr : GameSystem
 			protocol.OnResOneAdvanceTrialInfoMessage -= new MessageEvent.MessageDelegate(this.ResOneAdvanceTrialInfo);
 			protocol.OnResStartAdvanceTrialBattleMessage -= new MessageEvent.MessageDelegate(this.ResStartAdvanceTrialBattle);
 			protocol.OnResEndAdvanceTrialBattleMessage -= new MessageEvent.MessageDelegate(this.ResEndAdvanceTrialBattle);
-			instance2.OnLockMsgTimeOutEvent -= new Callback<LockMsgInfo>(this.OnLockMsgTimeOut);
+			netWork.OnLockMsgTimeOutEvent -= new Callback<LockMsgInfo>(this.OnLockMsgTimeOut);
 		}
 	}
 

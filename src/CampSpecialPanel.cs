@@ -257,11 +257,11 @@ public class CampSpecialPanel : MonoBehaviour
 		CampBasePanel campBasePanel = null;
 		for (int i = 0; i < campSubPanelList.Length; i++)
 		{
-			CampBasePanel campBasePanel2 = campSubPanelList[i];
+			CampBasePanel subPanel = campSubPanelList[i];
 			// The last panel of a matching type wins if several share it.
-			if (campBasePanel2.SubPanelType == panelType)
+			if (subPanel.SubPanelType == panelType)
 			{
-				campBasePanel = campBasePanel2;
+				campBasePanel = subPanel;
 			}
 		}
 		if (campBasePanel != null)

@@ -149,9 +149,9 @@ public class DiscoverySelectCharacter : MonoBehaviour {
         // Clears any leftover battle preparation so it does not leak into this selection session.
         GameManager.Instance.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.None, 0, 0, null);
 
-        SelectCharacterMgr mgr2 = GameManager.Instance.SelectCharacterMgr;
+        SelectCharacterMgr selectCharacterMgr = GameManager.Instance.SelectCharacterMgr;
         // Three is the pick limit and matches the three head slots.
-        mgr2.Init(SelectCharacterShowType.ShowUnlockUsedLimit,
+        selectCharacterMgr.Init(SelectCharacterShowType.ShowUnlockUsedLimit,
             _discoveryCharacters, _usedCharactes, false, false, 3);
 
         UIManager um = UIManager.Instance;

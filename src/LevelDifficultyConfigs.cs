@@ -75,18 +75,18 @@ public class LevelDifficultyConfigs
 	/// </summary>
 	public static LevelDifficulty GetLevelDifficulty(int levelDifficultyId)
 	{
-		LevelDifficulty levelDifficulty = LevelDifficulty.Bleach;
-		LevelDifficulty levelDifficulty2 = LevelDifficulty.Normal;
-		LevelDifficulty levelDifficulty3 = (LevelDifficulty)(levelDifficultyId % 10 - 1);
-		if (levelDifficulty3 < levelDifficulty2 || levelDifficulty3 > levelDifficulty)
+		LevelDifficulty maxDifficulty = LevelDifficulty.Bleach;
+		LevelDifficulty minDifficulty = LevelDifficulty.Normal;
+		LevelDifficulty difficulty = (LevelDifficulty)(levelDifficultyId % 10 - 1);
+		if (difficulty < minDifficulty || difficulty > maxDifficulty)
 		{
 			if (Global.DEBUG)
 			{
 				UnityEngine.Debug.LogWarning(string.Format("invalid levelDifficultyId:{0}", levelDifficultyId));
 			}
-			levelDifficulty3 = LevelDifficulty.Normal;
+			difficulty = LevelDifficulty.Normal;
 		}
-		return levelDifficulty3;
+		return difficulty;
 	}
 
 	public static int GetLevelId(int levelDifficultyId)

@@ -85,16 +85,16 @@ public class RechargeRankMgr : GameSystem
     {
         get
         {
-            bool _isOpen = false;
+            bool isOpen = false;
             for (int i = 0; i < infoArr.Length; i++)
             {
                 if (infoArr[i] != null && infoArr[i].IsOpen)
                 {
-                    _isOpen = true;
+                    isOpen = true;
                     break;
                 }
             }
-            return _isOpen;
+            return isOpen;
         }
     }
 

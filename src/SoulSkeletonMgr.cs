@@ -116,10 +116,10 @@ public class SoulSkeletonMgr : GameSystem
 			instance.MonthCardMgr.OnMonthCardValidityChangedEvent -= OnMonthCardValidityChanged;
 			instance.ItemMgr.OnItemInfoChangedEvent -= OnItemInfoChanged;
 		}
-		UnityNetWork instance2 = Singleton<UnityNetWork>.Instance;
-		if (instance2 != null)
+		UnityNetWork netWork = Singleton<UnityNetWork>.Instance;
+		if (netWork != null)
 		{
-			Protocol protocol = instance2.Protocol;
+			Protocol protocol = netWork.Protocol;
 			protocol.OnResSoulSkeletonInfoMessage -= ResSoulSkeletonInfo;
 			protocol.OnResSoulSkeletonLevelUpMessage -= ResSoulSkeletonLevelUp;
 		}

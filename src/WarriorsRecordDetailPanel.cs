@@ -64,10 +64,10 @@ public class WarriorsRecordDetailPanel : MonoBehaviour
         if (characterInfos.Count > 0)
         {
             var characterInfo = characterInfos[characterInfos.Count - 1];
-            ArenaFightCharacterInfo characterInfo1 = characterInfo.GetOppoCharacters()[0];
-            moonerId = characterInfo1.CharacterId;
-            moonerStage = characterInfo1.CharacterStageLevel;
-            moonerGrowth = characterInfo1.GrowthLevel;
+            ArenaFightCharacterInfo firstCharacter = characterInfo.GetOppoCharacters()[0];
+            moonerId = firstCharacter.CharacterId;
+            moonerStage = firstCharacter.CharacterStageLevel;
+            moonerGrowth = firstCharacter.GrowthLevel;
         }
         else
         {
