@@ -578,7 +578,7 @@ public class CampMgr : GameSystem
         ResRewardResultMessage msg = message as ResRewardResultMessage;
         // Reward results are shared across systems, and only messages with SystemType 26 belong to
         // this manager.
-        if (msg.SystemType != 26)
+        if (msg.SystemType != (int)SystemType.Camp)
         {
             return;
         }

@@ -518,7 +518,7 @@ public class CampSpecialMgr : GameSystem
 		ResRewardResultMessage msg = message as ResRewardResultMessage;
 		// Reward results are shared across systems, and only system type 26 belongs to this
 		// manager.
-		if (msg.SystemType != 26)
+		if (msg.SystemType != (int)SystemType.Camp)
 			return;
 		
 		List<ItemInfo> rewardInfo = msg.GetRewardInfo();

@@ -401,7 +401,7 @@ public class MemoryRoadMgr : GameSystem
         ResRewardResultMessage message = msg as ResRewardResultMessage;
         // The reward-result message is shared by other systems; only this system type is handled
         // here.
-        if (message.SystemType != 37)
+        if (message.SystemType != (int)SystemType.MemoryRoad)
         {
             return;
         }

@@ -699,7 +699,7 @@ public class SoulTrialMgr : GameSystem
     {
         ResRewardResultMessage message = msg as ResRewardResultMessage;
         // Only reward results whose system type is 2 are handled here.
-        if (message.SystemType != 2)
+        if (message.SystemType != (int)SystemType.Soultrial)
         {
             return;
         }

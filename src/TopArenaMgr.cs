@@ -670,7 +670,7 @@ public class TopArenaMgr : GameSystem
         ResRewardResultMessage info = (ResRewardResultMessage)msg;
         // Reward results are shared by many systems. Only SystemType 44 is handled here, and it
         // marks today's win reward as claimed.
-        if (info.SystemType != 44)
+        if (info.SystemType != (int)SystemType.TopArena)
         {
             return;
         }
