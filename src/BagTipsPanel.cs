@@ -296,7 +296,7 @@ public class BagTipsPanel : MonoBehaviour
 		{
 			Singleton<UIManager>.Instance.OpenPanel(PanelType.CharacterPanel, false, config.UseTargetSystem.param1);
 		}
-		else if (config.UseTargetSystem.systemType == 0)
+		else if (config.UseTargetSystem.systemType == (int)SystemType.None)
 		{
 			UIManager _mgr = UIManager.Instance;
 			UsePanelParam param = new UsePanelParam(itemId, ItemUseType.Use);

@@ -766,8 +766,8 @@ public class ButterflyPanel : MonoBehaviour
         {
             TargetSystem system = new TargetSystem();
             // Shop jump target: system 209 with first param 2.
-            system.systemType = 209;
-            system.param1 = 2;
+            system.systemType = (int)SystemType.Shop;
+            system.param1 = (int)ShopType.ArenaShop;
             system.param2 = 0;
             system.param3 = 0;
             manager.OpenTargetSystem(system);

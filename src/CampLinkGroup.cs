@@ -53,7 +53,7 @@ public class CampLinkGroup : MonoBehaviour
     {
         // For system type 4, param1 is replaced with the player's last normal-difficulty level;
         // the other params are kept.
-        if (target.systemType == 4)
+        if (target.systemType == (int)SystemType.Levels)
         {
             // A new object is returned so the shared config entry is left unchanged.
             return new TextTargetSystem() {

@@ -278,7 +278,7 @@ public class DeathPowerPanel : MonoBehaviour
             {
                 // The level found in Upgrade is passed as param1 so the target system opens on
                 // that level.
-                TargetSystem targetSystem = new TargetSystem() { systemType = 4, param1 = _firstNotReachThreeStarLevel, param2 = 0, param3 = 0 };
+                TargetSystem targetSystem = new TargetSystem() { systemType = (int)SystemType.Levels, param1 = _firstNotReachThreeStarLevel, param2 = 0, param3 = 0 };
                 ui.OpenTargetSystem(targetSystem);
             }
         }

@@ -421,7 +421,7 @@ public class DestinyDifficultyPanel : MonoBehaviour
             {
                 TargetSystem targetSystem = new TargetSystem
                 {
-                    systemType = 8
+                    systemType = (int)SystemType.HotSpring
                 };
                 mainSceneUIMgr.OpenTargetSystem(targetSystem);
             }

@@ -212,7 +212,7 @@ public class GangBattlePanel : MonoBehaviour {
 		{
 			TargetSystem targetSystem = new TargetSystem();
 			// System type 42 is passed to OpenTargetSystemEx during the fight phase.
-			targetSystem.systemType = 42;
+			targetSystem.systemType = (int)SystemType.GangBattle;
 			SceneSingleton<MainSceneUIManager>.Instance.OpenTargetSystemEx(targetSystem);
 		}else
     	{

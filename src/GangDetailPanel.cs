@@ -371,8 +371,8 @@ public class GangDetailPanel : MonoBehaviour
 			TargetSystem ts = new TargetSystem();
 			// Opens the guild shop through the target-system router; systemType and param1 select
 			// the destination.
-			ts.systemType = 209;
-			ts.param1 = 3;
+			ts.systemType = (int)SystemType.Shop;
+			ts.param1 = (int)ShopType.GangShop;
 			ts.param2 = 0;
 			ts.param3 = 0;
 			mainUI.OpenTargetSystem(ts);

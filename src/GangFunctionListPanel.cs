@@ -55,7 +55,7 @@ public class GangFunctionListPanel : MonoBehaviour
 			TargetSystem ts = new TargetSystem();
 			// Guild storage opens through the target-system router instead of opening a panel
 			// directly; nothing happens outside the main scene UI.
-			ts.systemType = 154;
+			ts.systemType = (int)SystemType.GangBag;
 			ts.param1 = 0;
 			ts.param2 = 0;
 			ts.param3 = 0;

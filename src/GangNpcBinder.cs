@@ -138,8 +138,8 @@ public class GangNpcBinder : MonoBehaviour
         {
             TargetSystem targetSys;
             targetSys = new TargetSystem();
-            targetSys.systemType = 209;
-            targetSys.param1 = 3;
+            targetSys.systemType = (int)SystemType.Shop;
+            targetSys.param1 = (int)ShopType.GangShop;
             targetSys.param2 = 0;
             targetSys.param3 = 0;
             mainSceneUIMgr.OpenTargetSystem(targetSys);
@@ -168,7 +168,7 @@ public class GangNpcBinder : MonoBehaviour
         {
             TargetSystem targetSys;
             targetSys = new TargetSystem();
-            targetSys.systemType = 154;
+            targetSys.systemType = (int)SystemType.GangBag;
             targetSys.param1 = 0;
             targetSys.param2 = 0;
             targetSys.param3 = 0;

@@ -474,7 +474,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
             int difficultId = targetSystem.param1;
             MoveToLevel(difficultId, sceneType);
         }
-        else if (systemType == 0)
+        else if (systemType == SystemType.None)
         {
             MoveToPlayerScene();
         }
@@ -575,7 +575,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
         {
             isUnlock = unlockMgr.IsSystemUnlock(systemType, param1 & 0xFFFF);
         }
-        else if (systemType == 0)
+        else if (systemType == SystemType.None)
         {
             isUnlock = true;
         }

@@ -109,7 +109,7 @@ public class MultipleBattlePanel : MonoBehaviour
         if (mainSceneUI != null)
         {
             var task = new TargetSystem();
-            task.systemType = 50;
+            task.systemType = (int)SystemType.Escort;
             task.param1 = 0;
             task.param2 = 0;
             task.param3 = 0;
@@ -266,7 +266,7 @@ public class MultipleBattlePanel : MonoBehaviour
             if (mainSceneUI != null)
             {
                 var task = new TargetSystem();
-                task.systemType = 8;
+                task.systemType = (int)SystemType.HotSpring;
 
                 mainSceneUI.OpenTargetSystem(task);
             }

@@ -116,8 +116,7 @@ public class RankingPanel : MonoBehaviour
         {
             TargetSystem target = new TargetSystem();
             target.systemType = (int)SystemType.JumpToHonorShop;
-            // The shop jump takes a bare number rather than the shop enum.
-            target.param1 = 5; //ShopType.RankShop
+            target.param1 = (int)ShopType.RankingShop;
             target.param2 = 0;
             target.param3 = 0;
             ui.OpenTargetSystem(target);

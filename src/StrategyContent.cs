@@ -118,7 +118,7 @@ public class StrategyContent : MonoBehaviour {
     {
         // For system type 4, param1 is replaced with the last Normal-difficulty level id. A new
         // object is returned, so the config entry is left unchanged.
-        if (target.systemType == 4)
+        if (target.systemType == (int)SystemType.Levels)
         {
             return new TextTargetSystem
             {

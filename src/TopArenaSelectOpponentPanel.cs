@@ -279,7 +279,7 @@ public class TopArenaSelectOpponentPanel : MonoBehaviour
             TargetSystem target = new TargetSystem();
             // Target system id 44 is opened once the give-up panel finishes closing, only while
             // this panel is still open.
-            target.systemType = 44;
+            target.systemType = (int)SystemType.TopArena;
             sceneUIMgr.OpenTargetSystemEx(target);
         }
     }

@@ -374,8 +374,8 @@ public class TrialRoadPanel : MonoBehaviour
 		if (msUIMgr != null)
 		{
 			TargetSystem targetSystem = new TargetSystem();
-			targetSystem.systemType = 209;
-			targetSystem.param1 = 4;
+			targetSystem.systemType = (int)SystemType.Shop;
+			targetSystem.param1 = (int)ShopType.SoulTrialShop;
 			targetSystem.param2 = 0;
 			targetSystem.param3 = 0;
 			msUIMgr.OpenTargetSystem(targetSystem);

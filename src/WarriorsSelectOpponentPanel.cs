@@ -350,7 +350,7 @@ public class WarriorsSelectOpponentPanel : MonoBehaviour
         if (uiMgr != null)
         {
             // 63 is the target system id that is opened once the give-up panel closes.
-            var targetSystem = new TargetSystem() { systemType = 63 };
+            var targetSystem = new TargetSystem() { systemType = (int)SystemType.Warriors };
             uiMgr.OpenTargetSystemEx(targetSystem);
         }
     }
