@@ -653,12 +653,12 @@ public class AdvanceTrialMgr : GameSystem
 
 	public static int GetBossIdByAdvanceTrialId(int id)
 	{
-		return id / 1000;
+		return id / BOSS_ID_FACTOR;
 	}
 
 	public static int GetLevelIndexByAdvanceTrialId(int id)
 	{
-		return id % 1000;
+		return id % BOSS_ID_FACTOR;
 	}
 
 	/// <summary>
@@ -701,13 +701,13 @@ public class AdvanceTrialMgr : GameSystem
 
 	public static int GetFirstAdvanceTrialId(int bossId)
 	{
-		return bossId * 1000 + 1;
+		return bossId * BOSS_ID_FACTOR + 1;
 	}
 
 	public static int GetLastAdvanceTrialId(int bossId)
 	{
 		AdvanceTrialBossConfig advanceTrialBossConfig = AdvanceTrialMgr.GetAdvanceTrialBossConfig(bossId);
-		return bossId * 1000 + advanceTrialBossConfig.MaxLevel;
+		return bossId * BOSS_ID_FACTOR + advanceTrialBossConfig.MaxLevel;
 	}
 
 	public bool IsBossUnLocked(int bossId)

@@ -1701,7 +1701,7 @@ public class EscortMgr : GameSystem
     private bool IsValidCharacterList(List<int> list)
     {
         // The fight team must have exactly 3 members, the same size as MAX_CHARACTER_COUNT.
-        if (list == null || list.Count != 3)
+        if (list == null || list.Count != MAX_CHARACTER_COUNT)
         {
             return false;
         }
@@ -1817,13 +1817,13 @@ public class EscortMgr : GameSystem
         int unlockCharacterCount = GameManager.Instance.MainPlayer.GetUnlockCharacterCount();
         // The player can escort if stamina meets the configured Health with at least 3 characters
         // unlocked, or if 3 unlocked characters have not been used yet and escort runs are left.
-        if (_escortVitRestNum >= GetThroughBoundedSetting().Health && unlockCharacterCount >= 3)
+        if (_escortVitRestNum >= GetThroughBoundedSetting().Health && unlockCharacterCount >= MAX_CHARACTER_COUNT)
         {
             return true;
         }
         //  总次数，减 < 在护送的 + 已经护送的 > 剩下的数量
         List<int> usedCharacter = _escortMainDetailInfo.GetUsedCharactes();
-        if (unlockCharacterCount - usedCharacter.Count >= 3 && _escortMainDetailInfo.EscortOverNum > 0)
+        if (unlockCharacterCount - usedCharacter.Count >= MAX_CHARACTER_COUNT && _escortMainDetailInfo.EscortOverNum > 0)
         {
             return true;
         }

@@ -1122,7 +1122,7 @@ public sealed class MissionMgr : GameSystem
         // Only an exact count of 100 results rebuilds the merged hundred-sweep list. Any other
         // sweep leaves the previous merged list untouched, while OnLevelCleanedEvent still fires
         // with the count.
-        if (length == 100)
+        if (length == HUNDRED_RAIDS)
         {
             _hundredSweepRewardList.Clear();
 
@@ -1333,7 +1333,7 @@ public sealed class MissionMgr : GameSystem
         var sweepRet = SweepResult.Success;
 
         // Hundred sweeps need the VIP privilege; other counts skip this check.
-        if (times == 100 && !IsMopEnabledHundred)
+        if (times == HUNDRED_RAIDS && !IsMopEnabledHundred)
         {
             return SweepResult.VipLvLess;
         }

@@ -612,7 +612,7 @@ public class SelectCharacterMgr : GameSystem
     }
 
     public void Init(SelectCharacterShowType type, int selectedId, List<CharacterExtra> extraList = null, bool isEnableCloseBtn = true,
-        bool isSingleSelect = true, int maxSupperCaptainCount = 3)
+        bool isSingleSelect = true, int maxSupperCaptainCount = MAX_MULTISELECT)
     {
         ShowType = type;
         _isSingleSelect = isSingleSelect;

@@ -635,7 +635,7 @@ public class WarriorsMgr : GameSystem
 			TopArenaOpponentCharacterInfo info = characterList[i];
 			List<ArenaFightCharacterInfo> oppoCharacters = info.GetOppoCharacters();
 			int characterCount = oppoCharacters.Count;
-			if (characterCount != 3 && Global.DEBUG)
+			if (characterCount != MAX_CHARACTER_COUNT && Global.DEBUG)
 				Debug.LogWarning(string.Format("Team:{0} character count:{1} is invalid!", info.Type, characterCount));
 		}
 	}

@@ -93,7 +93,7 @@ namespace HutongGames.PlayMaker.Actions
             this._dashTime += Time.deltaTime;
             // Ends after dashDelay at most, or earlier once speed squared drops under EPSILON, but
             // only after minDashDelay so the first frames are not cut short.
-            if (this._dashTime > this.dashDelay.Value || (this.rigidbody2d.velocity.sqrMagnitude < 0.001f && this._dashTime > this.minDashDelay.Value))
+            if (this._dashTime > this.dashDelay.Value || (this.rigidbody2d.velocity.sqrMagnitude < EPSILON && this._dashTime > this.minDashDelay.Value))
             {
                 this.result.Value = true;
                 base.Finish();
