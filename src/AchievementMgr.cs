@@ -115,7 +115,7 @@ public class AchievementMgr : GameSystem {
             // The value is only compared when the status is unchanged. A status change to anything
             // other than 1 raises no change event.
             if (info.Status != resInfo.Status) {
-                if (resInfo.Status == 1) {
+                if (resInfo.Status == (int)AchievementStatus.Finished) {
                     isNewFinished = true;
                 }
             } else {
@@ -131,7 +131,7 @@ public class AchievementMgr : GameSystem {
             _achievementdDic.Add(resInfo.AchieveId, resInfo);
             _achievementList.Add(resInfo);
             isNewCreate = true;
-            if (resInfo.Status == 1) {
+            if (resInfo.Status == (int)AchievementStatus.Finished) {
                 isNewFinished = true;
             }
         }

@@ -107,7 +107,7 @@ public class LimitTimeChallengeItem : MonoBehaviour {
         LimitTimeChallengeInfoIns challengeInfo = mgr.GetChallengeInfo(_challengeId);
         // A status of 1 is treated as claimable and sends the claim request. Any other status
         // falls through to navigation or a tip.
-        if (challengeInfo.Status == 1)
+        if ((CondtionRewardMissionStatus)challengeInfo.Status == CondtionRewardMissionStatus.Finished)
         {
             mgr.ReqGetReward(_challengeId);
             return;

@@ -182,7 +182,7 @@ public class LimitTimeChallengeManager : GameSystem
             LimitTimeChallengeInfoIns challengeInfo = _challengeList[i];
             // Only status 0 gets a countdown. In SortChallenge, entries without a countdown read
             // as 0 seconds left.
-            if (challengeInfo.Status == 0)   // 未完成
+            if (challengeInfo.Status == (int)CondtionRewardMissionStatus.NotFinish)   // 未完成
             {
                 LimitTimeChallengeTime info = new LimitTimeChallengeTime();
                 info.id = challengeInfo.LimitTimeChallengeId;
@@ -224,7 +224,7 @@ public class LimitTimeChallengeManager : GameSystem
             UpdateChallengeTimeInfo(challengeInfo);
             _challengeList.Sort(SortChallenge);
 
-            if (challengeInfo.Status == 1)       // 新增的挑战因为有外部事件累积进度而导致状态可以直接变为可领取奖励
+            if (challengeInfo.Status == (int)CondtionRewardMissionStatus.Finished)       // 新增的挑战因为有外部事件累积进度而导致状态可以直接变为可领取奖励
             {
                 isNewFinish = true;
             }
@@ -233,7 +233,7 @@ public class LimitTimeChallengeManager : GameSystem
         {
             // Order matters. A fresh switch to status 1 takes precedence over a progress change.
             // An update with no progress or status change is treated as a time-only update.
-            if (originalInfo.Status != challengeInfo.Status && challengeInfo.Status == 1)    // 挑战任务有状态转变，并且是新增的可领取状态，不管时间状态改变与否
+            if (originalInfo.Status != challengeInfo.Status && challengeInfo.Status == (int)CondtionRewardMissionStatus.Finished)    // 挑战任务有状态转变，并且是新增的可领取状态，不管时间状态改变与否
             {
                 isNewFinish = true;
             }
@@ -317,7 +317,7 @@ public class LimitTimeChallengeManager : GameSystem
         LimitTimeChallengeInfoIns challengeInfo = GetChallengeInfo(mes.LimitTimeChallengeId);
         // Status 2 is set before removal, so listeners of Rewarded receive the object with its
         // final status. It is no longer in ChallengeList.
-        challengeInfo.Status = 2;
+        challengeInfo.Status = (int)CondtionRewardMissionStatus.Rewarded;
         RemoveChallengeInfo(challengeInfo.LimitTimeChallengeId);
         UpdateHasFinishedChallenge();
         UpdateOpenState();
@@ -354,7 +354,7 @@ public class LimitTimeChallengeManager : GameSystem
             UpdateMinLeftTimeChallenge();
             UpdateTimer();
 
-            if (exitChallengeInfo.Status == 1)
+            if (exitChallengeInfo.Status == (int)CondtionRewardMissionStatus.Finished)
             {
                 HasFinishedChallenge = true;
             }
@@ -392,7 +392,7 @@ public class LimitTimeChallengeManager : GameSystem
     private void UpdateChallengeTimeInfo(LimitTimeChallengeInfoIns challengeInfo)
     {
         LimitTimeChallengeTime tInfo = GetChallengeTimeInfo(challengeInfo.LimitTimeChallengeId);
-        if (challengeInfo.Status == 1)
+        if (challengeInfo.Status == (int)CondtionRewardMissionStatus.Finished)
         {
             if (tInfo != null)
             {
@@ -569,7 +569,7 @@ public class LimitTimeChallengeManager : GameSystem
         for (int i = 0; i < _challengeList.Count; i++)
         {
             LimitTimeChallengeInfoIns chanlengeInfo = _challengeList[i];
-            if (chanlengeInfo.Status == 1)
+            if (chanlengeInfo.Status == (int)CondtionRewardMissionStatus.Finished)
             {
                 hasFinished = true;
                 break;
@@ -637,15 +637,15 @@ public class LimitTimeChallengeManager : GameSystem
     {
         // Status-1 challenges come first, in id order. Everything else is ordered by left time,
         // with 0 for no countdown, and ties are broken by id.
-        if (a.Status == 1 && b.Status == 1)
+        if (a.Status == (int)CondtionRewardMissionStatus.Finished && b.Status == (int)CondtionRewardMissionStatus.Finished)
         {
             return a.LimitTimeChallengeId.CompareTo(b.LimitTimeChallengeId);
         }
-        else if (a.Status == 1 && b.Status != 1)
+        else if (a.Status == (int)CondtionRewardMissionStatus.Finished && b.Status != (int)CondtionRewardMissionStatus.Finished)
         {
             return -1;
         }
-        else if (a.Status != 1 && b.Status == 1)
+        else if (a.Status != (int)CondtionRewardMissionStatus.Finished && b.Status == (int)CondtionRewardMissionStatus.Finished)
         {
             return 1;
         }
