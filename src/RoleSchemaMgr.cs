@@ -805,17 +805,17 @@ public class RoleSchemaMgr : GameSystem
             // This uses raw grade ints 1, 2 and 3; other grades keep a multiplier of 1.
             switch (data_.CharacterConfig.RoleGrade)
             {
-                case 1:  //R
+                case (int)CharacterGradeType.C:  //R
                     {
                         curAddtion = addtionR;
                         break;
                     }
-                case 2:  //SR
+                case (int)CharacterGradeType.B:  //SR
                     {
                         curAddtion = addtionSR;
                         break;
                     }
-                case 3:  //SSR
+                case (int)CharacterGradeType.A:  //SSR
                     {
                         curAddtion = addtionSSR;
                         break;

@@ -271,13 +271,13 @@ public class VipPanel : MonoBehaviour
             string grade = "R";
             switch (config.RoleGrade)
             {
-                case 1:
+                case (int)CharacterGradeType.C:
                     grade = "R";
                     break;
-                case 2:
+                case (int)CharacterGradeType.B:
                     grade = "SR";
                     break;
-                case 3:
+                case (int)CharacterGradeType.A:
                     grade = "SSR";
                     break;
             }
