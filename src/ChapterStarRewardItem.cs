@@ -69,15 +69,15 @@ public class ChapterStarRewardItem : MonoBehaviour
 		_boxSpecialSp.gameObject.SetActive(isLastOne);
 		
 		// State 1 means claimable and shows in full colour; all other states are greyed.
-		_boxNormalSp.CustomMaterial = sceneStarReward.State == 1 ? null : Singleton<UIManager>.Instance.DesaturateMaterial;
-		_boxSpecialSp.CustomMaterial = sceneStarReward.State == 1 ? null : Singleton<UIManager>.Instance.DesaturateMaterial;
+		_boxNormalSp.CustomMaterial = sceneStarReward.State == ChapterRewardState.CanGet ? null : Singleton<UIManager>.Instance.DesaturateMaterial;
+		_boxSpecialSp.CustomMaterial = sceneStarReward.State == ChapterRewardState.CanGet ? null : Singleton<UIManager>.Instance.DesaturateMaterial;
 	}
 
     private void OnBoxClick(GameObject go)
     {
         List<SceneStarReward> rewardLists = Singleton<GameManager>.Instance.Mission.GetCurrentSceneStarRewards();
         SceneStarReward sceneStarReward = rewardLists[_index];
-        if (sceneStarReward.State == 1) //可领取
+        if (sceneStarReward.State == ChapterRewardState.CanGet) //可领取
         {
             Singleton<GameManager>.Instance.Mission.ReqReceiveLevelStarRewardMessage(sceneStarReward.RewardId);
         }

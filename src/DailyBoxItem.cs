@@ -40,7 +40,7 @@ public class DailyBoxItem : MonoBehaviour {
         }
 
         // State 1 means claimable and starts the pulse. Any other state stops it.
-        if (activeData.Info.State == 1)
+        if (activeData.Info.State == (int)ActiveState.Finished)
         {
             scaleTween.enabled = true;
             scaleTween.PlayForward();
@@ -58,7 +58,7 @@ public class DailyBoxItem : MonoBehaviour {
         // This uses the index set by the last RefreshUI, which starts at 0 before any refresh.
         DailyActiveData activeData = Singleton<GameManager>.Instance.DailyMgr.GetDailyActiveDataById(_index);
          //可以领取
-        if( activeData.Info.State == 1)
+        if( activeData.Info.State == (int)ActiveState.Finished)
          {
             ActiveState state =  Singleton<GameManager>.Instance.DailyMgr.ReqDailyMissionActiveReward(_index);
              // Other ActiveState results show no message.
@@ -73,8 +73,8 @@ public class DailyBoxItem : MonoBehaviour {
              }
         }
         //查看领取奖励
-        else if (activeData.Info.State == 0
-                 || activeData.Info.State == 2)
+        else if (activeData.Info.State == (int)ActiveState.NotFinish
+                 || activeData.Info.State == (int)ActiveState.Received)
         {
              System.Collections.Generic.List<RewardItem> rewardItems =new System.Collections.Generic.List<RewardItem>();
             rewardItems.AddRange(activeData.Config.Reward);      

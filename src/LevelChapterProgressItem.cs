@@ -81,7 +81,7 @@ public class LevelChapterProgressItem : MonoBehaviour
 
         
 		// Reward state 1 means claimable; any other state shows the already-received sprite.
-		_stateSp.spriteName = _isGiftLevel ? (sceneReward.State == 1 ? _canReceiveSpName : _receiveName) : _smallSpName;
+		_stateSp.spriteName = _isGiftLevel ? (sceneReward.State == ChapterRewardState.CanGet ? _canReceiveSpName : _receiveName) : _smallSpName;
 		// Width is read after MakePixelPerfect, since the sprite's size follows the chosen sprite
 		// and the panel lays out items by it.
 		_stateSp.MakePixelPerfect();
@@ -100,7 +100,7 @@ public class LevelChapterProgressItem : MonoBehaviour
 
 		MissionMgr missMgr = Singleton<GameManager>.Instance.Mission;
 		SceneReward sceneReward = missMgr.GetSceneRewardById(_chapterId);
-		if(sceneReward.State == 1) //可领取
+		if(sceneReward.State == ChapterRewardState.CanGet) //可领取
 		{
 			missMgr.ReqReceiveLevelRewardMessage(_chapterId);
 		}
