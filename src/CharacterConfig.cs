@@ -409,7 +409,7 @@ public class CharacterConfigs
         }
         int result = 0;
         var itemConfig = Singleton<ConfigManager>.Instance.Item.GetConfigById(soulPieceId);
-        if (itemConfig != null && itemConfig.ItemType == 1)
+        if (itemConfig != null && itemConfig.ItemType == (int)ItemType.SoulPiece)
         {
             _soulPieceDict.TryGetValue(soulPieceId, out result);
         }

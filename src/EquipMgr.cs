@@ -225,7 +225,7 @@ public sealed class EquipMgr : GameSystem
     {
         var itemSetting = Singleton<ConfigManager>.Instance.Item.GetConfigById(item.ItemId);
         // Only item type 2 affects the breach and upgrade states; other item changes are ignored.
-        if (itemSetting.ItemType != 2)
+        if (itemSetting.ItemType != (int)ItemType.StageUp)
         {
             return;
         }

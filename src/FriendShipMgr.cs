@@ -703,9 +703,9 @@ public class FriendShipMgr : GameSystem
         // A notice with RelationType 0 and control type 1 is an incoming friend request. Control
         // type 0 removes the player from the friend list only; recent contacts are refreshed but
         // keep the entry.
-        if (msg.RelationType == 0)
+        if (msg.RelationType == (int)RelationshipType.FriendsList)
         {
-            if (msg.RelationControlType == 1)
+            if (msg.RelationControlType == (int)RelationControlType.Add)
             {
                 this.AddRelationshipPlayerImpl(RelationshipType.ApplyFriend, msg.Relationship);
                 if (OnRefreshRelationshipEvent != null)
@@ -717,7 +717,7 @@ public class FriendShipMgr : GameSystem
                     OnFriendshipChange();
                 }
             }
-            else if (msg.RelationControlType == 0)
+            else if (msg.RelationControlType == (int)RelationControlType.Del)
             {
                 this.RemoveRelationshipPlayerImpl(RelationshipType.FriendsList, msg.Relationship.PlayerId);
                 if (OnRefreshRelationshipEvent != null)

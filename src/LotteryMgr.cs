@@ -305,7 +305,7 @@ public class LotteryMgr : GameSystem
 	{
 		ConfigManager config = Singleton<ConfigManager>.Instance;
 		ItemConfig item = config.Item.GetConfigById(itemId);
-		if (item.ItemType != 1) //物资
+		if (item.ItemType != (int)ItemType.SoulPiece) //物资
 		{
 			return false;
 		}

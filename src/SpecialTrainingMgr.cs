@@ -369,7 +369,7 @@ public class SpecialTrainingMgr : GameSystem
             BoxInfo box = boxes[i];
             // Bombs (type 1) whose positions are listed as last opened are left out of the boxes
             // that get added.
-            if (box.Type == 1 && openedPositions.IndexOf(box.Index) >= 0)
+            if (box.Type == (int)TrainingBoxType.Bomb && openedPositions.IndexOf(box.Index) >= 0)
             {
                 continue;
             }
