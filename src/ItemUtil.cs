@@ -9,7 +9,7 @@ public static class ItemUtil
         GameManager gm = Singleton<GameManager>.Instance;
         int itemCount = 0;
         // Ids 11, 12, 16, 18 and 19 match no branch and report 0.
-        if (itemId < 1000)
+        if (itemId < Global.ITEM_MIN_ID)
         {
             if (itemId <= 13)
             {

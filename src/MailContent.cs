@@ -131,7 +131,7 @@ public class MailContent : MonoBehaviour
             List<ItemInfo> attachList = mailInfo.GetAttachInfo();
             for (int i = 0; i < attachList.Count; i++)
             {
-                if (attachList[i].ItemId >= 1000)
+                if (attachList[i].ItemId >= Global.ITEM_MIN_ID)
                 {
 						// 附加物品id不小于1000:说明是道具        
                     _itemList.Add(attachList[i]);

@@ -232,7 +232,7 @@ public class MailMgr : GameSystem
     /// </summary>
     private static bool HasFullItem(List<ItemInfo> attachList, out ItemInfo item)
     {
-        List<ItemInfo> items = attachList.FindAll(info => info.ItemId >= 1000);
+        List<ItemInfo> items = attachList.FindAll(info => info.ItemId >= Global.ITEM_MIN_ID);
         return Singleton<GameManager>.Instance.ItemMgr.HasFullItem(items, out item);
     }
 
