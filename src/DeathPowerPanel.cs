@@ -399,7 +399,7 @@ public class DeathPowerPanel : MonoBehaviour
 
             // Attribute type 5 is formatted with its own localized template; other types show the
             // raw value.
-            if (nextIncreasAttributeCfg.type == 5)
+            if (nextIncreasAttributeCfg.type == (int)AttributeType.Crit)
             {
                 attributeIncraseLabel.text = string.Format(LanUtil.GetLanStr(5809), nextIncreasAttributeCfg.value);
             }
