@@ -20,11 +20,11 @@ public static class ItemUtil
                 {
                     itemCount = player.GetPlayerAttribute((PlayerAttributeType)itemId);
                 }
-                else if (itemId == 10)
+                else if (itemId == ItemManager.CHARGE_SOUL)
                 {
                     itemCount = player.GetPlayerAttribute(PlayerAttributeType.ChargeSoul);
                 }
-                else if (itemId == 13)
+                else if (itemId == ItemManager.MILLION_SCORE)
                 {
                     itemCount = player.GetPlayerAttribute(PlayerAttributeType.MillionScore);
                 }
@@ -35,14 +35,14 @@ public static class ItemUtil
                 // Gang exp and build points read 0 when the player has no gang.
                 if (gang.HasGang)
                 {
-                    if (itemId == 14) itemCount = gang.GangDetail.GangExp;
-                    else if (itemId == 15) itemCount = gang.GangDetail.GangBuildPoint;
+                    if (itemId == ItemManager.GANG_EXP) itemCount = gang.GangDetail.GangExp;
+                    else if (itemId == ItemManager.GANG_BUILD_POINT) itemCount = gang.GangDetail.GangBuildPoint;
                 }
-                if (itemId == 17)
+                if (itemId == ItemManager.ESCORT_HEALTH)
                 {
                     itemCount = gm.EscortMgr.EscortVitRestNum;
                 }
-                if (itemId == 20)
+                if (itemId == ItemManager.ICHIGO_TRIAL_CURRENCY)
                 {
                     itemCount = gm.MainPlayer.PlayerInfo.IchigoCurrency;
                 }
