@@ -1865,7 +1865,7 @@ public sealed class MissionMgr : GameSystem
         if (msg.State == 0)
         {
             // Difficulty 0 is Normal; any other value updates the hard list.
-            var rewardList = msg.Difficulty == 0 ? this._normalRewardsList : _hardRewardsList;
+            var rewardList = msg.Difficulty == (int)LevelDifficulty.Normal ? this._normalRewardsList : _hardRewardsList;
             for (int i = 0, count = rewardList.Count; i < count; i++)
             {
                 var chapter = rewardList[i];
