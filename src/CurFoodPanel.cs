@@ -419,7 +419,7 @@ public class CurFoodPanel : MonoBehaviour
     {
         // FoodProfit is in basis points with 10000 meaning no bonus; e.g. 12500 gives 2500, shown
         // as 25 and multiplying rewards by 1.25.
-        int profitValue = GameManager.Instance.CookMgr.FoodProfit - 10000;
+        int profitValue = GameManager.Instance.CookMgr.FoodProfit - CookMgr.BASE_PROFIT;
         if (profitValue == 0)
         {
             // The bonus label is hidden when there is no bonus.

@@ -85,7 +85,7 @@ public class GiveBagDetailPanel : MonoBehaviour
         }
         // ActivityDiscountNum is in hundredths of a percent: 8000 leaves 2000, shown as 20; at
         // 10000 or above no discount label appears.
-        int discount = 10000 - gangBagMgr.ActivityDiscountNum;
+        int discount = GangBagMgr.BASE_DISCOUNT - gangBagMgr.ActivityDiscountNum;
         if (discount > 0 )
         {
             discountLab.gameObject.SetActive(true);

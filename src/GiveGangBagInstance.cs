@@ -78,7 +78,7 @@ public class GiveGangBagInstance : MonoBehaviour
        
         int discount = 0;
         //显示打折信息
-        int realDiscount = 10000 - gangBagMgr.ActivityDiscountNum;
+        int realDiscount = GangBagMgr.BASE_DISCOUNT - gangBagMgr.ActivityDiscountNum;
         if (realDiscount  > 0)
         {
             discountSp.gameObject.SetActive(true);

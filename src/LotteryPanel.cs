@@ -337,7 +337,7 @@ public class LotteryPanel : MonoBehaviour
 		firstSoulOneSpr.SetActive(lotteryMgr.LotteryInfo.BFirstTime == 1);
 		otherSoulOneSpr.SetActive(lotteryMgr.LotteryInfo.BFirstTime == 0);
 
-        if (lotteryMgr.GoldTenDiscountNum == 10000)
+        if (lotteryMgr.GoldTenDiscountNum == LotteryMgr.BASE_DISOUNT)
         {
             goldTenDiscountObj.gameObject.SetActive(false);
             goldTenPreferentialObj.gameObject.SetActive(true);
@@ -353,7 +353,7 @@ public class LotteryPanel : MonoBehaviour
             labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.GoldTenDiscountNum * 0.0001f * 10).ToString("G7"));
         }
 
-        if (lotteryMgr.SoulTenDiscountNum == 10000)
+        if (lotteryMgr.SoulTenDiscountNum == LotteryMgr.BASE_DISOUNT)
         {
             soulTenDiscountObj.gameObject.SetActive(false);
             soulTenPreferentialObj.gameObject.SetActive(true);
@@ -710,7 +710,7 @@ public class LotteryPanel : MonoBehaviour
 
         int curGold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
         labGoldCostTen.color = (curGold >= oneTimes) ? SceneSingleton<ColorConfig>.Instance.GetEnabledColor() : SceneSingleton<ColorConfig>.Instance.GetDisabledColor();
-        if (lotteryMgr.GoldTenDiscountNum == 10000)
+        if (lotteryMgr.GoldTenDiscountNum == LotteryMgr.BASE_DISOUNT)
         {
             goldTenDiscountObj.gameObject.SetActive(false);
             goldTenPreferentialObj.gameObject.SetActive(true);
@@ -733,7 +733,7 @@ public class LotteryPanel : MonoBehaviour
 
         int curSoul = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul;
         labSoulCostTen.color = (curSoul >= oneTimes) ? SceneSingleton<ColorConfig>.Instance.GetEnabledColor() : SceneSingleton<ColorConfig>.Instance.GetDisabledColor();
-        if (lotteryMgr.SoulTenDiscountNum == 10000)
+        if (lotteryMgr.SoulTenDiscountNum == LotteryMgr.BASE_DISOUNT)
         {
             soulTenDiscountObj.gameObject.SetActive(false);
             soulTenPreferentialObj.gameObject.SetActive(true);
