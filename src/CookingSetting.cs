@@ -319,6 +319,6 @@ public class CookingSetting
             return 0.0f;
         }
 
-        return _rewardRatio[starLevel - 1] * 0.0001f;
+        return _rewardRatio[starLevel - 1] * Global.INT_TO_FLOAT_FACTOR;
     }
 }

@@ -65,7 +65,7 @@ public class EquipmentRankupConfig
             if (AttributeUtil.IsPercent((AttributeType) attributes[i].type))
             {
                 // Percent values are stored times 10000, e.g. 1500 becomes 0.15.
-                attributes[i].value *= 0.0001f;
+                attributes[i].value *= Global.INT_TO_FLOAT_FACTOR;
             }
             _attributes.Add(attributes[i]);
         }

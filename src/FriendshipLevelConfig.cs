@@ -41,7 +41,7 @@ public class FriendshipLevelConfig{
 		for (int i = 0; i < values.Length; i++) {
 			if (AttributeUtil.IsPercent ((AttributeType)values[i].type)) {
 				// Scales the parsed copy before it is added, so the bonus holds the fraction.
-				values[i].value *= 0.0001f;
+				values[i].value *= Global.INT_TO_FLOAT_FACTOR;
 			}
 			_attributeAdditive.Add (values[i]);
 		}

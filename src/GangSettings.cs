@@ -117,7 +117,7 @@ public class GangSetting
     	// than keeping an earlier one.
     	if (float.TryParse (text, out _supportRatioS)) {
             // Scaling happens only on success; a zero from a failed parse stays zero either way.
-            _supportRatioS *= 0.0001f;
+            _supportRatioS *= Global.INT_TO_FLOAT_FACTOR;
         } else {
             if (Global.DEBUG) {
                 Debug.LogWarning(string.Format ("Failed to parse string {0} in GangSetting's SupportRatioS", text));
@@ -142,7 +142,7 @@ public class GangSetting
     {
     	// A failed parse leaves the field at 0 and only warns in debug builds.
     	if (float.TryParse (text, out _supportRatioT)) {
-            _supportRatioT *= 0.0001f;
+            _supportRatioT *= Global.INT_TO_FLOAT_FACTOR;
         } else {
             if (Global.DEBUG) {
                 Debug.LogWarning(string.Format ("Failed to parse string {0} in GangSetting's SupportRatioT", text));

@@ -205,7 +205,7 @@ public class GlobalSetting
 	    {
 	        // The scale is applied only after a successful parse, so the 0 from a failure is left
 	        // unscaled.
-	        _supportScale *= 0.0001f; // 万分比
+	        _supportScale *= Global.INT_TO_FLOAT_FACTOR; // 万分比
 	    }
 	    else if ( Global.DEBUG )
 	    {

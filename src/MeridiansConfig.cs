@@ -41,7 +41,7 @@ public class MeridiansConfig
             // Percent types are stored in ten-thousandths, so 500 becomes 0.05.
             if (AttributeUtil.IsPercent((AttributeType)list[i].type))
             {
-                list[i].value = list[i].value * 0.0001f;
+                list[i].value = list[i].value * Global.INT_TO_FLOAT_FACTOR;
             }
             _addattribute.Add(list[i]);
         }

@@ -107,7 +107,7 @@ public class SkillConfig
     public void ParsePowerFactor(string text)
 	{
 		int num = ConfigLoader.ParseInt(text);
-		_powerFactor = num*0.0001f;
+		_powerFactor = num*Global.INT_TO_FLOAT_FACTOR;
 	}
 
 
