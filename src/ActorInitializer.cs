@@ -350,7 +350,7 @@ public class ActorInitializer : MonoBehaviour
         basic.maxStamina = attr.sta;
         // Tough is in basis points of stamina, so 200 stamina with a Tough of 5000 gives 100
         // tenacity.
-        basic.maxTenacity = basic.maxStamina * config.Tough * 0.0001f;
+        basic.maxTenacity = basic.maxStamina * config.Tough * Global.INT_TO_FLOAT_FACTOR;
 
         var globalBuffValues = buffManager.TemporaryGlobalAttributesExtras;
         var buffValues = character.FinalAttributesExtras;
@@ -407,29 +407,29 @@ public class ActorInitializer : MonoBehaviour
         basic.mpHurtRecover = attributeInfo.MpHurtRecover;
         basic.mpHitRecover = attributeInfo.MpHitRecover;
         // Ratios arrive as basis points, so 10000 becomes 1.0.
-        basic.mpCostRatio = attributeInfo.MpCostRatio * 0.0001f;
-        basic.spRecoverSpeedPct = attributeInfo.SpRecoverSpeedPct * 0.0001f;
+        basic.mpCostRatio = attributeInfo.MpCostRatio * Global.INT_TO_FLOAT_FACTOR;
+        basic.spRecoverSpeedPct = attributeInfo.SpRecoverSpeedPct * Global.INT_TO_FLOAT_FACTOR;
         basic.spRecoverInterval = attributeInfo.SpRecoverInterval;
-        basic.spDashCostPct = attributeInfo.SpDashCostPct * 0.0001f;
-        basic.spDefenceCostPct = attributeInfo.SpDefenceCostPct * 0.0001f;
-        basic.spCostRatio = attributeInfo.SpCostRatio * 0.0001f;
+        basic.spDashCostPct = attributeInfo.SpDashCostPct * Global.INT_TO_FLOAT_FACTOR;
+        basic.spDefenceCostPct = attributeInfo.SpDefenceCostPct * Global.INT_TO_FLOAT_FACTOR;
+        basic.spCostRatio = attributeInfo.SpCostRatio * Global.INT_TO_FLOAT_FACTOR;
 
         // This repeats the tenacity and floating values assigned above.
         basic.maxTenacity = attributeInfo.MaxTenacity;
         basic.maxFloatingValue = attributeInfo.MaxFloatingValue;
 
-        basic.finalMitigationPct = globalAttributes.FinalMitigationPct * 0.0001f;
+        basic.finalMitigationPct = globalAttributes.FinalMitigationPct * Global.INT_TO_FLOAT_FACTOR;
 
         basic.soulPressStage = attributeInfo.SoulPressStage;
         // 天克压制
-        basic.restrainInjuredRatio = attributeInfo.RestrainInjuredRatio * 0.0001f;
+        basic.restrainInjuredRatio = attributeInfo.RestrainInjuredRatio * Global.INT_TO_FLOAT_FACTOR;
         // 灵骸承接的阶数
         basic.skeletonStage = attributeInfo.SkeletonStage;
 
         attack.Atk = attributeInfo.Atk;
         attack.AbilityCrit = attributeInfo.Crit;
         // 各种被动技能增加的最终伤害比例加算
-        attack.FinalDamagePct = globalAttributes.FinalDamagePct * 0.0001f;
+        attack.FinalDamagePct = globalAttributes.FinalDamagePct * Global.INT_TO_FLOAT_FACTOR;
 
         // 主动技能
         attack.skills.Clear();
@@ -442,7 +442,7 @@ public class ActorInitializer : MonoBehaviour
             {
                 var sinfo = activeSkills[i];
                 sk.id = sinfo.SkillId;
-                sk.enhanceFactor = sinfo.Enhance * 0.0001f;
+                sk.enhanceFactor = sinfo.Enhance * Global.INT_TO_FLOAT_FACTOR;
                 attack.skills.Add(sk);
             }
         }
@@ -540,15 +540,15 @@ public class ActorInitializer : MonoBehaviour
         // Mana and crit are not scaled by the enemy enhance factor.
         basic.MaxMana = ObscuredInt.Encrypt(config.Mp);
         basic.maxStamina = config.Sta * attributeEnhance;
-        basic.maxTenacity = basic.maxStamina * config.Tough * 0.0001f;
+        basic.maxTenacity = basic.maxStamina * config.Tough * Global.INT_TO_FLOAT_FACTOR;
 
         basic.mpRecoverSpeed = config.MpRecoverSpeed;
         basic.mpHurtRecover = config.HurtMpRecover;
         basic.mpHitRecover = 0;
         basic.mpCostRatio = 1.0f;
-        basic.spRecoverSpeedPct = config.SpRecoverSpeedPct * 0.0001f;
+        basic.spRecoverSpeedPct = config.SpRecoverSpeedPct * Global.INT_TO_FLOAT_FACTOR;
         basic.spRecoverInterval = config.SpRecoverInterval;
-        basic.spDashCostPct = config.DashSpCostPct * 0.0001f;
+        basic.spDashCostPct = config.DashSpCostPct * Global.INT_TO_FLOAT_FACTOR;
         basic.spDefenceCostPct = 1.0f;
         basic.spCostRatio = 1.0f;
 

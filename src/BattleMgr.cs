@@ -1055,7 +1055,7 @@ public class BattleMgr : GameSystem
         var resMsg = msg as ResStartBattleMessage;
         // The server sends the factor in units of 1/10000, so 12000 becomes 1.2. A value below 1,
         // such as 9000 (0.9), is rejected by the setter, and the previous factor stays in use.
-        EnemyEnhanceFactor = resMsg.Factor * 0.0001f;
+        EnemyEnhanceFactor = resMsg.Factor * Global.INT_TO_FLOAT_FACTOR;
         _battleKey = resMsg.BattleKey;
         var success = resMsg.Result == 0;
 

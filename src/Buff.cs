@@ -215,11 +215,11 @@ public abstract class Buff : IDeepCloneable<Buff>
 				// Stored percentages are in units of 0.01%, so 0.0001f turns 2500 into 0.25.
 				// Beneficial is checked first, so a flag carrying both bits uses only the
 				// beneficial bonus.
-				casterAffectBuffPct = casterGba.CasterAffectBuffDurationPct * 0.0001f;
+				casterAffectBuffPct = casterGba.CasterAffectBuffDurationPct * Global.INT_TO_FLOAT_FACTOR;
 			}
 			else if ((_flag & (int)BuffFlag.Negative) != 0)
 			{
-				casterAffectBuffPct = casterGba.CasterAffectDebuffDurationPct * 0.0001f;
+				casterAffectBuffPct = casterGba.CasterAffectDebuffDurationPct * Global.INT_TO_FLOAT_FACTOR;
 			}
 
 			float targetAffectBuffPct = 0f;
@@ -228,11 +228,11 @@ public abstract class Buff : IDeepCloneable<Buff>
 			GlobalBattleAttributeInfo targetGba = battleMgr.GetGlobalAttribute(_target.Camp);
 			if ((_flag & (int)BuffFlag.Positive) != 0)
 			{
-				targetAffectBuffPct = targetGba.AcceptorAffectBuffDurationPct * 0.0001f;
+				targetAffectBuffPct = targetGba.AcceptorAffectBuffDurationPct * Global.INT_TO_FLOAT_FACTOR;
 			}
 			else if ((_flag & (int)BuffFlag.Negative) != 0)
 			{
-				targetAffectBuffPct = targetGba.AcceptorAffectDebuffDurationPct * 0.0001f;
+				targetAffectBuffPct = targetGba.AcceptorAffectDebuffDurationPct * Global.INT_TO_FLOAT_FACTOR;
 			}
 
 			// Duration = table value × (1 + caster share + target share). The caster's side bonus

@@ -592,9 +592,9 @@ public class Character : IDestroy
         _finalAttributesExtras.mpHitRecover = 0.0f;
         _finalAttributesExtras.mpHurtRecover = config.HurtMpRecover;
         // Config stores percentages in units of 1/10000, e.g. 2500 becomes 0.25.
-        _finalAttributesExtras.spDashCostPct = config.DashSpCostPct * 0.0001f;
+        _finalAttributesExtras.spDashCostPct = config.DashSpCostPct * Global.INT_TO_FLOAT_FACTOR;
         _finalAttributesExtras.spDefenceCostPct = 1.0f;
-        _finalAttributesExtras.spRecoverSpeedPct = config.SpRecoverSpeedPct * 0.0001f;
+        _finalAttributesExtras.spRecoverSpeedPct = config.SpRecoverSpeedPct * Global.INT_TO_FLOAT_FACTOR;
 
         _finalAttributesExtras.Add(GameManager.Instance.BuffMgr.GlobalAttributesExtras);
     }
@@ -627,7 +627,7 @@ public class Character : IDestroy
         }
         // Skill factors are summed in 1/10000 units and turned into a multiplier, e.g. a sum of
         // 1500 gives 1.15.
-        _skillFightFactor = _skillFightFactor * 0.0001f + 1;
+        _skillFightFactor = _skillFightFactor * Global.INT_TO_FLOAT_FACTOR + 1;
 
         // Static blood is added after the skill multiplier, so skills do not scale it.
         _fightAbility = (_baseFightAbility + _soulFightAblity) * _skillFightFactor + _staticHpFightAbility;
@@ -647,7 +647,7 @@ public class Character : IDestroy
         float ratio = GetGrowthRatio(playerLevel, _info.StageLevel, _info.GrowthLevel);
         _baseAttributes.atk = config.Atk * ratio;
         _baseAttributes.def = config.Def * ratio;
-        _baseAttributes.crit = config.Crit * 0.0001f;
+        _baseAttributes.crit = config.Crit * Global.INT_TO_FLOAT_FACTOR;
         _baseAttributes.sta = config.Sta * ratio;
         _baseAttributes.hp = config.Hp * ratio;
 
@@ -802,7 +802,7 @@ public class Character : IDestroy
             BuffInfo buff = _buffList[i];
             int level = buff.Level;
             // Enhance is in 1/10000 units, e.g. 500 gives a 1.05 multiplier.
-            float enhanceRatio = 1.0f + buff.Enhance * 0.0001f;
+            float enhanceRatio = 1.0f + buff.Enhance * Global.INT_TO_FLOAT_FACTOR;
             SystemBuffConfig config = buffConfigs.GetConfigById(buff.Id);
             AttributeTypeValueEx[] attributes = config.Attributes;
             for (int j = 0; j < attributes.Length; ++j)
@@ -894,7 +894,7 @@ public class Character : IDestroy
                 Skill skill;
                 skill.id = info.SkillId;
                 // Enhance is stored as a fraction, e.g. 2000 becomes 0.2.
-                skill.enhanceFactor = info.Enhance * 0.0001f;
+                skill.enhanceFactor = info.Enhance * Global.INT_TO_FLOAT_FACTOR;
                 _skillList.Add(skill);
             }
             CurAttributeChangeType |= (int)AttributeChangeType.Skill;
@@ -942,6 +942,6 @@ public class Character : IDestroy
         ExceedGrowthSetting setting = ConfigManager.Instance.ExceedGrowthSetting.GetConfigById(1);
 
         // Both config values are in 1/10000 units, e.g. 5000 and 200 give 0.5 * 0.02 = 0.01.
-        return config.BaseGrowthRate * 0.0001f * setting.GetBaseGrowth(stage) * 0.0001f ;
+        return config.BaseGrowthRate * Global.INT_TO_FLOAT_FACTOR * setting.GetBaseGrowth(stage) * Global.INT_TO_FLOAT_FACTOR ;
     }
 }

@@ -103,7 +103,7 @@ public class Equipment
         ExceedGrowthConfig config = configMgr.ExceedGrowthConfig.GetConfigById(growthLevel);
         ExceedGrowthSetting setting = configMgr.ExceedGrowthSetting.GetConfigById(1);
         // Stage compounds the ratio, e.g. 11000 at stage 2 gives 1.1 squared, 1.21.
-        float baseRate = Mathf.Pow(setting.EquipmentGrowthRatio * 0.0001f, stage);
-        return config.EquipmentGrowthRate * baseRate * 0.0001f;
+        float baseRate = Mathf.Pow(setting.EquipmentGrowthRatio * Global.INT_TO_FLOAT_FACTOR, stage);
+        return config.EquipmentGrowthRate * baseRate * Global.INT_TO_FLOAT_FACTOR;
     }
 }

@@ -120,8 +120,8 @@ public class GirlEntity
         }
         // Config Effect and AssistEffect are stored scaled by 10000, so summed values 1500 and 500
         // give 0.15 and 0.05.
-        _assistSkillEnhence = _assistSkillEnhence * 0.0001f;
-        _enhence = _enhence * 0.0001f;
+        _assistSkillEnhence = _assistSkillEnhence * Global.INT_TO_FLOAT_FACTOR;
+        _enhence = _enhence * Global.INT_TO_FLOAT_FACTOR;
         // Taken before the set bonus is added, so BasicEnhence is the outfit sum alone while
         // Enhence includes the set bonus.
         _basicEnhence = _enhence;
@@ -143,7 +143,7 @@ public class GirlEntity
                 break;
             }
         }
-        _extraFashionEnhence = _extraFashionEnhence * 0.0001f;
+        _extraFashionEnhence = _extraFashionEnhence * Global.INT_TO_FLOAT_FACTOR;
         _enhence += _extraFashionEnhence;
         _isExceedMaxDatingLevel = _girlInfo.BuffLevel >= girlConfig.MaxDating;
         GirlSetting girlSetting = configManager.GirlSetting.GetConfigById(1);

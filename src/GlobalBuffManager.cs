@@ -265,7 +265,7 @@ public class GlobalBuffManager : GameSystem {
             int level = tempBuff.Level;
             // Converts the enhance back into a multiplier. For example, 2500 becomes 1.25, and 0
             // becomes 1, which means no enhancement.
-            float enhance = 1 + tempBuff.Enhance * 0.0001f;
+            float enhance = 1 + tempBuff.Enhance * Global.INT_TO_FLOAT_FACTOR;
             SystemBuffConfig config = sysBuffCfgs.GetConfigById(tempBuff.Id);
             AttributeTypeValueEx[] attributes = config.Attributes;
             for (int j = 0; j < attributes.Length; ++j) {
@@ -474,7 +474,7 @@ public class GlobalBuffManager : GameSystem {
             for (int i = 0; i < tempBufflist.Count; ++i) {
                 BuffInfo tempBuff = tempBufflist[i];
                 int level = tempBuff.Level;
-                float enhance = 1 + tempBuff.Enhance * 0.0001f;
+                float enhance = 1 + tempBuff.Enhance * Global.INT_TO_FLOAT_FACTOR;
                 SystemBuffConfig config = sysBuffCfgs.GetConfigById(tempBuff.Id);
                 AttributeTypeValueEx[] attributes = config.Attributes;
                 tempAttributes.Clear();

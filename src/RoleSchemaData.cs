@@ -187,7 +187,7 @@ public class RoleSchemaData
             RoleSchemaSetting spcialSchemaSetting = Singleton<ConfigManager>.Instance.RoleSchemaSetting.GetConfigById(1);
             // Addition is indexed by portrait tier, so it needs at least as many entries as
             // RoleSpecialPortait.
-            _spcialPortraitAddtion = spcialSchemaSetting.Addition[curIndex] * 0.0001f;
+            _spcialPortraitAddtion = spcialSchemaSetting.Addition[curIndex] * Global.INT_TO_FLOAT_FACTOR;
         }
     }
 
@@ -199,7 +199,7 @@ public class RoleSchemaData
         RoleSchemaSetting spcialSchemaSetting = Singleton<ConfigManager>.Instance.RoleSchemaSetting.GetConfigById(1);
         // Uses the highest tier's addition; an empty RoleSpecialPortait gives index -1 and fails.
         int curIndex = SchemaConfig.RoleSpecialPortait.Length;
-        _spcialPortraitMaxAddtion = spcialSchemaSetting.Addition[curIndex - 1] * 0.0001f;
+        _spcialPortraitMaxAddtion = spcialSchemaSetting.Addition[curIndex - 1] * Global.INT_TO_FLOAT_FACTOR;
     }
 
     /// <summary>

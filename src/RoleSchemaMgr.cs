@@ -903,7 +903,7 @@ public class RoleSchemaMgr : GameSystem
         }
 
         // Additions are stored in ten-thousandths: 12000 becomes 1.2.
-        return (dic[index].Addition) * 0.0001f;
+        return (dic[index].Addition) * Global.INT_TO_FLOAT_FACTOR;
     }
 
     public int GetGradeLevelByGradeType(CharacterGradeType grade)

@@ -24,7 +24,7 @@ public class SkillUtil
 		float skillCDPct = globalBattleAttribute.SkillCDPct;
 		// CD percent is in hundredths of a percent: 2000 gives 1.2, -2000 gives 0.8 times the
 		// cooldown.
-		float cdFactor = 1f + skillCDPct * 0.0001f;
+		float cdFactor = 1f + skillCDPct * Global.INT_TO_FLOAT_FACTOR;
 		// The instance comes from a pool and must be returned through ReleaseInstance.
 		SkillInstance instance = BattleObjectPool.Instance.SkillInstancePool.Get();
 		instance.Init(skill.id, configById.Slot, configById.Cost, configById.Cd * cdFactor, damageFactor, configById.AdditionalTenacity);
@@ -55,7 +55,7 @@ public class SkillUtil
 			break;
 		}
 		// Stored in hundredths of a percent: 1500 gives 0.15.
-		return factor * 0.0001f;
+		return factor * Global.INT_TO_FLOAT_FACTOR;
 	}
 
 	public static PassiveSkillConfig[] GetSkillPassiveSkillList(int skillId)

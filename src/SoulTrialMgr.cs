@@ -202,7 +202,7 @@ public class SoulTrialMgr : GameSystem
             // AddGoldRatio is in units of one ten-thousandth. For example, GoldBase 100, player
             // level 30 (above GoldLevelBase), PlayerLevelRatio 2 and AddGoldRatio 5000 give 100 +
             // 30 * 2 * 0.5 = 130.
-            goldReward = soulTrialSetting.GoldBase + baseLevel * soulTrialSetting.PlayerLevelRatio * (config.AddGoldRatio * 0.0001f);
+            goldReward = soulTrialSetting.GoldBase + baseLevel * soulTrialSetting.PlayerLevelRatio * (config.AddGoldRatio * Global.INT_TO_FLOAT_FACTOR);
         }
 
         return goldReward;
@@ -501,7 +501,7 @@ public class SoulTrialMgr : GameSystem
                 // A character counts as used only at exactly 0 HP. The HP is scaled from the
                 // 0–10000 range to 0–1 for display.
                 extra.isUsed = hp.CharacterHp == 0;
-                extra.hp = hp.CharacterHp * 0.0001f;
+                extra.hp = hp.CharacterHp * Global.INT_TO_FLOAT_FACTOR;
                 extra.state = CharacterExtraState.None;
 
                 _soulTrialCharacters.Add(extra);

@@ -649,7 +649,7 @@ public class StaticBloodMgr : GameSystem
     {
         // Table values are in hundredths of a percent: a value of 2500 adds 25% of the base
         // energy, truncated to an int.
-        float percent = GetPercentByStarCount(TotalStarCount) * 0.0001f;
+        float percent = GetPercentByStarCount(TotalStarCount) * Global.INT_TO_FLOAT_FACTOR;
         int starEnergy = GetBaseEnergy(staticBloodId);
 
         return (int)(starEnergy * percent);
@@ -769,7 +769,7 @@ public class StaticBloodMgr : GameSystem
 
     public static float GetFightPower(int id)
     {
-        float k = GameManager._instance.StaticBloodMgr.GetStaticBloodSetting().FightPowerRatio * 0.0001f;
+        float k = GameManager._instance.StaticBloodMgr.GetStaticBloodSetting().FightPowerRatio * Global.INT_TO_FLOAT_FACTOR;
         // The FightPowerRatio is also in hundredths of a percent, then scaled by the global HP
         // fight factor and 0.02.
         return GetHp(id) * ConfigManager._instance.GlobalSetting.GetConfigById(1).FightAbilityFactor.hp * k * 0.02f;

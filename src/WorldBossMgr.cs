@@ -584,7 +584,7 @@ public class WorldBossMgr : GameSystem
             // A stored HP of 0 marks the character as used for this event.
             extra.isUsed = hp.CharacterHp == 0 ? true : false;
             // Server HP is on a 0..10000 scale, so 10000 becomes 1.0 and 2500 becomes 0.25.
-            extra.hp = hp.CharacterHp * 0.0001f;
+            extra.hp = hp.CharacterHp * Global.INT_TO_FLOAT_FACTOR;
             extra.state = CharacterExtraState.None;
             _characterExtraInfo.Add(extra);
         }
