@@ -62,7 +62,7 @@ public class ActivityInstanceMgr : GameSystem {
         // level / 10 is integer division, so the level part steps every ten levels. For example,
         // level 25 with BaseRatio 100 and LevelRatio 50 gives 1 + 25 * (0.01 + 2 * 0.005) = 1.5,
         // and a recommended 1000 becomes 1500.
-        float ratio = 1 + level * (data.ActivityInstanceConfig.BaseRatio * 0.0001f + level / 10 * data.ActivityInstanceConfig.LevelRatio * 0.0001f);
+        float ratio = 1 + level * (data.ActivityInstanceConfig.BaseRatio * Global.INT_TO_FLOAT_FACTOR + level / 10 * data.ActivityInstanceConfig.LevelRatio * Global.INT_TO_FLOAT_FACTOR);
         float newRecommendFightAbility = data.ActivityInstanceConfig.RecommendFightAbility * ratio;
 
         Singleton<GameManager>.Instance.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.ActivityInstance, _fightingCharacter, data.ActivityInstanceConfig.BossId[0], 0, 0, Mathf.CeilToInt(newRecommendFightAbility), 0);

@@ -117,7 +117,7 @@ public class AssistCharacterDetail : MonoBehaviour
         defenceLabel.text = string.Format(LanUtil.GetLanStr(252), ai.Def);
         spLabel.text = string.Format(LanUtil.GetLanStr(260), ai.Sta);
         // Crit is stored in units of 1/10000, e.g. 2500 formats as 0.25.
-        criticalLabel.text = string.Format(LanUtil.GetLanStr(254), ai.Crit * 0.0001f);
+        criticalLabel.text = string.Format(LanUtil.GetLanStr(254), ai.Crit * Global.INT_TO_FLOAT_FACTOR);
         #endregion
 
         // 角色名称和等级

@@ -55,11 +55,11 @@ public class CharacterWinRankItem : MonoBehaviour
             sb.Clear();
 
             // Ratios come in ten-thousandths, so 1234 turns into 0.1234 before formatting.
-            float ratio = ((float)rank.FightTimeRatio * 0.0001f);
+            float ratio = ((float)rank.FightTimeRatio * Global.INT_TO_FLOAT_FACTOR);
             fightRatioLab.text = sb.AppendFormat(LanUtil.GetLanStr(6904), ratio).ToString();
             sb.Clear();
 
-            ratio = ((float)rank.WinRatio * 0.0001f);
+            ratio = ((float)rank.WinRatio * Global.INT_TO_FLOAT_FACTOR);
             winRatioLab.text = sb.AppendFormat(LanUtil.GetLanStr(6902), ratio).ToString();
      
             // The arrow shows the direction and the label shows the size, for example -3 shows "3"

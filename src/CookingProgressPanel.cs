@@ -174,7 +174,7 @@ public class CookingProgressPanel : MonoBehaviour {
 		addGold = addGold + addGold * partialReward;
 		addExp = addExp + addExp * partialReward;
 
-		float food = Singleton<GameManager>.Instance.CookMgr.FoodProfit * 0.0001f;
+		float food = Singleton<GameManager>.Instance.CookMgr.FoodProfit * Global.INT_TO_FLOAT_FACTOR;
 		addHealth *= food;
 		addGold *= food;
 		addExp *= food;

@@ -434,11 +434,11 @@ public class CurFoodPanel : MonoBehaviour
         CookingConfig foodConfig = GameManager.Instance.CookMgr.CurSelectFoodConfig;
         // Gold, energy and cook exp each scale by the same factor and are rounded; e.g. 80 gold at
         // 1.25 shows 100.
-        int goldAdd = MathUtil.RoundToInt(foodConfig.AddGold * (1 + profitValue*0.0001f));
+        int goldAdd = MathUtil.RoundToInt(foodConfig.AddGold * (1 + profitValue*Global.INT_TO_FLOAT_FACTOR));
         goldAddLabel.text = string.Format(LanUtil.GetLanStr(LanConfig.Code_3406), goldAdd);
-        int healthAdd = MathUtil.RoundToInt(foodConfig.AddEnergy * (1 + profitValue*0.0001f));
+        int healthAdd = MathUtil.RoundToInt(foodConfig.AddEnergy * (1 + profitValue*Global.INT_TO_FLOAT_FACTOR));
         healthAddLabel.text = string.Format(LanUtil.GetLanStr(LanConfig.Code_3406), healthAdd);
-        int cookLvAdd = MathUtil.RoundToInt(foodConfig.AddCookExp * (1 + profitValue*0.0001f));
+        int cookLvAdd = MathUtil.RoundToInt(foodConfig.AddCookExp * (1 + profitValue*Global.INT_TO_FLOAT_FACTOR));
         cookAddExpLabel.text = string.Format(LanUtil.GetLanStr(LanConfig.Code_3428), cookLvAdd);
     }
 

@@ -335,15 +335,15 @@ public class DamageStatisticsPanel : MonoBehaviour
         // thresholds.
         float percent = actorStatistics.Actor.Health / actorStatistics.Actor.MaxHealth;
         int descriptionId = 0;
-        if (percent >= configInjuries[0].value * 0.0001f)
+        if (percent >= configInjuries[0].value * Global.INT_TO_FLOAT_FACTOR)
         {
             descriptionId = configInjuries[0].descriptionId;
         }
-        else if (percent < configInjuries[0].value * 0.0001f && percent >= configInjuries[1].value * 0.0001f)
+        else if (percent < configInjuries[0].value * Global.INT_TO_FLOAT_FACTOR && percent >= configInjuries[1].value * Global.INT_TO_FLOAT_FACTOR)
         {
             descriptionId = configInjuries[1].descriptionId;
         }
-        else if (percent < configInjuries[2].value * 0.0001f && percent > configInjuries[3].value * 0.0001f)
+        else if (percent < configInjuries[2].value * Global.INT_TO_FLOAT_FACTOR && percent > configInjuries[3].value * Global.INT_TO_FLOAT_FACTOR)
         {
             descriptionId = configInjuries[2].descriptionId;
         }

@@ -471,7 +471,7 @@ public class EscortShowTweenPanel : MonoBehaviour
 
         // RewardRatio is in ten-thousandths, with 10000 meaning no bonus. The bonus part is
         // rounded up: base 100 with ratio 12500 gives 100 + ceil(100 × 2500 × 0.0001) = 125.
-        var reward = baseReward.RewardNum + Mathf.CeilToInt(baseReward.RewardNum * (escortMainInfo.RewardRatio - Global.TEN_THOUSAND) * 0.0001f);
+        var reward = baseReward.RewardNum + Mathf.CeilToInt(baseReward.RewardNum * (escortMainInfo.RewardRatio - Global.TEN_THOUSAND) * Global.INT_TO_FLOAT_FACTOR);
         if (Global.LOG)
         {
             Debug.Log(string.Format("baseReward.RewardNum :{0} RewardRatio:{1}", baseReward.RewardNum, escortMainInfo.RewardRatio));

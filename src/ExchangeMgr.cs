@@ -173,7 +173,7 @@ public sealed class ExchangeMgr : GameSystem
             int playerLevel = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerLevel;
             // The ratio is stored in ten-thousandths. Example: MoneyBase 1000, AddMoneyRatio
             // 15000, level 20, PlayerLevelRatio 10 gives 1000 + 1.5*20*10 = 1300.
-            num = Mathf.RoundToInt(setting.MoneyBase + config.AddMoneyRatio * 0.0001f * playerLevel * setting.PlayerLevelRatio);
+            num = Mathf.RoundToInt(setting.MoneyBase + config.AddMoneyRatio * Global.INT_TO_FLOAT_FACTOR * playerLevel * setting.PlayerLevelRatio);
         }
         else
         {

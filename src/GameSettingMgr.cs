@@ -150,8 +150,8 @@ public class GameSettingMgr : GameSystem
     {
         ResPlayerSettingMessage message = msg as ResPlayerSettingMessage;
         // Reverses the request scaling, e.g. 7500 becomes 0.75.
-        _gameSetting.BackgroundVolume = message.BackgroundVolume * 0.0001f;
-        _gameSetting.EffectVolume = message.EffectVolume * 0.0001f;
+        _gameSetting.BackgroundVolume = message.BackgroundVolume * Global.INT_TO_FLOAT_FACTOR;
+        _gameSetting.EffectVolume = message.EffectVolume * Global.INT_TO_FLOAT_FACTOR;
 
         ControllMode mode = (ControllMode)(message.ControllMode == 0 ? 0 : 1);
         // The server's value is applied without syncing it back.

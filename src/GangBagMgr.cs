@@ -94,7 +94,7 @@ public class GangBagMgr : GameSystem
             // build 8000 and activity 9000 give 0.8 * 0.9 = 0.72, and 10000 for both gives 1.0.
             // Assigning through DiscountNum raises the discount event only when the product
             // changes.
-            DiscountNum = _buildDiscountNum * 0.0001f * ActivityDiscountNum * 0.0001f;
+            DiscountNum = _buildDiscountNum * Global.INT_TO_FLOAT_FACTOR * ActivityDiscountNum * Global.INT_TO_FLOAT_FACTOR;
         }
     }
     /// <summary>
@@ -117,7 +117,7 @@ public class GangBagMgr : GameSystem
             _buildDiscountNum = value;
             // Recomputes the same product as the activity setter, so either rate changing alone
             // updates DiscountNum. Build 9500 with activity 10000 gives 0.95.
-            DiscountNum = _buildDiscountNum * 0.0001f * ActivityDiscountNum * 0.0001f;
+            DiscountNum = _buildDiscountNum * Global.INT_TO_FLOAT_FACTOR * ActivityDiscountNum * Global.INT_TO_FLOAT_FACTOR;
         }
     }
 

@@ -103,7 +103,7 @@ public class GangWorshipRewardPanel : MonoBehaviour
 
         // The factor is in units of 1/10000: with MaxHealth 1000 and factor 5000, the total is
         // 500. The value shown is how much of that has already been received.
-        int totalCanGet = MathUtil.RoundToInt(Singleton<ConfigManager>.Instance.GangSetting.MaxHealth * gm.WorshipRewardFactor * 0.0001f);
+        int totalCanGet = MathUtil.RoundToInt(Singleton<ConfigManager>.Instance.GangSetting.MaxHealth * gm.WorshipRewardFactor * Global.INT_TO_FLOAT_FACTOR);
 
         bottomDescriptionLabel.text = string.Format(LanUtil.GetLanStr(4814), totalCanGet - reward.healthCanGet, totalCanGet);
         bottomDescriptionLabel.gameObject.SetActive(true);
@@ -125,7 +125,7 @@ public class GangWorshipRewardPanel : MonoBehaviour
         topDescriptionLabel.gameObject.SetActive(true);
 
         int rewardFactor = Singleton<GameManager>.Instance.GangMgr.WorshipRewardFactor;
-        int totalCanGet = MathUtil.RoundToInt((float)Singleton<ConfigManager>.Instance.GangSetting.MaxHealth * (float)rewardFactor * 0.0001f);
+        int totalCanGet = MathUtil.RoundToInt((float)Singleton<ConfigManager>.Instance.GangSetting.MaxHealth * (float)rewardFactor * Global.INT_TO_FLOAT_FACTOR);
 
         bottomDescriptionLabel.text = string.Format(LanUtil.GetLanStr(4814), totalCanGet - reward.healthCanGet, totalCanGet);
         bottomDescriptionLabel.gameObject.SetActive(true);

@@ -267,7 +267,7 @@ public class GirlFashionControl : MonoBehaviour
             FashionBenefit nextFashionBenefit = girlConfig.FashionBenefit[entity.NextExtraFashionIndex];
             extraEffectLabel.text = sb.AppendFormat(LanUtil.GetLanStr(2633),
                                                     nextFashionBenefit.count,
-                                                    nextFashionBenefit.value * 0.0001f).ToString();
+                                                    nextFashionBenefit.value * Global.INT_TO_FLOAT_FACTOR).ToString();
         }
 
         // Deferred reposition, so the grid lays out after the icons activated this frame.

@@ -519,7 +519,7 @@ public class LotteryMgr : GameSystem
 				// Discount is in ten-thousandths, so the factor is discount / 10000. Example:
 				// originalCost 300 at discount 8000 gives 300 * 0.8 = 240. The price is always
 				// recomputed from originalCost, so repeated discount changes never compound.
-				costInfo.cost = MathUtil.RoundToInt(costInfo.originalCost * discount * 0.0001f);
+				costInfo.cost = MathUtil.RoundToInt(costInfo.originalCost * discount * Global.INT_TO_FLOAT_FACTOR);
 				_costInfo[i] = costInfo;
 				if (OnLotteryDiscountChangeEvent != null)
 				{

@@ -350,7 +350,7 @@ public class LotteryPanel : MonoBehaviour
             // 8000 becomes 8000 * 0.0001 * 10 = 8. Exactly 10000 means no discount, so the plain
             // badge is shown instead. This path formats the float to 7 digits, unlike
             // UpdateTenGoldCost, which rounds it.
-            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.GoldTenDiscountNum * 0.0001f * 10).ToString("G7"));
+            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.GoldTenDiscountNum * Global.INT_TO_FLOAT_FACTOR * 10).ToString("G7"));
         }
 
         if (lotteryMgr.SoulTenDiscountNum == LotteryMgr.BASE_DISOUNT)
@@ -362,7 +362,7 @@ public class LotteryPanel : MonoBehaviour
         {
             soulTenDiscountObj.gameObject.SetActive(true);
             soulTenPreferentialObj.gameObject.SetActive(false);
-            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.SoulTenDiscountNum * 0.0001f * 10).ToString("G7"));
+            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), (lotteryMgr.SoulTenDiscountNum * Global.INT_TO_FLOAT_FACTOR * 10).ToString("G7"));
         }
     }
     
@@ -721,7 +721,7 @@ public class LotteryPanel : MonoBehaviour
             goldTenPreferentialObj.gameObject.SetActive(false);
             // Same scaling as in UpdatePanel, but rounded to an integer, so 8500 shows as 9 here
             // (via RoundToInt) while UpdatePanel would show 8.5.
-            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), MathUtil.RoundToInt(lotteryMgr.GoldTenDiscountNum * 0.0001f * 10));
+            labGoldTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), MathUtil.RoundToInt(lotteryMgr.GoldTenDiscountNum * Global.INT_TO_FLOAT_FACTOR * 10));
         }
     }
 
@@ -744,7 +744,7 @@ public class LotteryPanel : MonoBehaviour
             soulTenPreferentialObj.gameObject.SetActive(false);
             // Rounded like the gold case: 7500 becomes 7.5 and then rounds to an integer before
             // formatting.
-            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), MathUtil.RoundToInt(lotteryMgr.SoulTenDiscountNum * 0.0001f * 10));
+            labSoulTenDiscount.text = string.Format(LanUtil.GetLanStr(101005), MathUtil.RoundToInt(lotteryMgr.SoulTenDiscountNum * Global.INT_TO_FLOAT_FACTOR * 10));
         }
     }
 }

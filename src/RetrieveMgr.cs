@@ -518,7 +518,7 @@ public class RetrieveMgr : GameSystem
     public float GetExpPercentByIndex(RetrieveExpMode mode)
     {
         // The configured percent is in units of 0.01%, so 5000 becomes 0.5.
-        return GetResourcesBackSetting().GetPercentExchange()[(int)mode] * 0.0001f;
+        return GetResourcesBackSetting().GetPercentExchange()[(int)mode] * Global.INT_TO_FLOAT_FACTOR;
     }
 
     public RetrieveSetting GetResourcesBackSetting()

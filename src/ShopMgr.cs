@@ -639,7 +639,7 @@ public class ShopMgr : GameSystem
 
         // DiscountNum is in units of 1/10000, so BASE_DISCOUNT (10000) gives a ratio of 1.0.
         // Example: Price 200, DiscountNum 8000, premium 1.5 gives 200 * 0.8 * 1.5 = 240.
-        float discountRatio = shopInfo.DiscountNum * 0.0001f;
+        float discountRatio = shopInfo.DiscountNum * Global.INT_TO_FLOAT_FACTOR;
 
         // The rounding follows MathUtil.RoundToInt, and the multiplication happens in float, so
         // large prices can lose precision before rounding.

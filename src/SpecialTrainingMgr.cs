@@ -919,7 +919,7 @@ public class SpecialTrainingMgr : GameSystem
         SpecialTrainingSetting setting = Singleton<ConfigManager>.Instance.SpecialTrainingSetting.GetConfigById(1);
         // The discount is held in units of 1/10000, so 10000 means full price; e.g. a base cost of
         // 50 with discount 8000 gives 50 × 8000 × 0.0001 = 40.
-        return MathUtil.RoundToInt(setting.GetCrossBombSoul(bombNum) * _removeBombDiscount * 0.0001f);
+        return MathUtil.RoundToInt(setting.GetCrossBombSoul(bombNum) * _removeBombDiscount * Global.INT_TO_FLOAT_FACTOR);
     }
     
     public StartOneKeyTraningResult StartOneKeyTrainingCheck(bool isCheckNotStartTraining = true)

@@ -53,16 +53,16 @@ public class StaticBloodEnergyItem : MonoBehaviour {
                 {
                     // The value is scaled by 0.0001 and then by 100, so 2500 is shown as 25 (a
                     // percent from ten-thousandths).
-                    labEnergy.text = string.Format(LanUtil.GetLanStr(101589), staticBloodMgr.TotalStarCount, data.Value * 0.0001f * 100f);
+                    labEnergy.text = string.Format(LanUtil.GetLanStr(101589), staticBloodMgr.TotalStarCount, data.Value * Global.INT_TO_FLOAT_FACTOR * 100f);
                 }
                 else
                 {
-                    labEnergy.text = string.Format(LanUtil.GetLanStr(101561), staticBloodMgr.TotalStarCount, data.Key, data.Value * 0.0001f * 100f);
+                    labEnergy.text = string.Format(LanUtil.GetLanStr(101561), staticBloodMgr.TotalStarCount, data.Key, data.Value * Global.INT_TO_FLOAT_FACTOR * 100f);
                 }
             }
             else
             {
-                labEnergy.text = string.Format(LanUtil.GetLanStr(101556), staticBloodMgr.TotalStarCount, data.Key, data.Value * 0.0001f * 100f);
+                labEnergy.text = string.Format(LanUtil.GetLanStr(101556), staticBloodMgr.TotalStarCount, data.Key, data.Value * Global.INT_TO_FLOAT_FACTOR * 100f);
             }
             reach.SetActive(staticBloodMgr.TotalStarCount >= data.Key);
         }

@@ -305,7 +305,7 @@ public class UnlimitBattle : MonoBehaviour
 		labelName.text = name;
 
 		//update progress
-		progress.fillAmount = UnlimitMgr.GetLuckyValue(curInfo.Id, curInfo.FightTimes) * 0.0001f;
+		progress.fillAmount = UnlimitMgr.GetLuckyValue(curInfo.Id, curInfo.FightTimes) * Global.INT_TO_FLOAT_FACTOR;
 		
 		//Update luck_description
 		string sLuckDescription = string.Empty;

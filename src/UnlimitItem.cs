@@ -77,7 +77,7 @@ public class UnlimitItem : MonoBehaviour {
         bossImg.SetPortraitByCharacterId(characterInfo.charId, characterInfo.stage);
         progressRoot.SetActive(true);
         // Luck is on a 0–10000 scale, scaled to the 0–1 fill, e.g. 2500 fills a quarter.
-        progress.fillAmount = UnlimitMgr.GetLuckyValue(baseInfo.Id, baseInfo.FightTimes) * 0.0001f;
+        progress.fillAmount = UnlimitMgr.GetLuckyValue(baseInfo.Id, baseInfo.FightTimes) * Global.INT_TO_FLOAT_FACTOR;
     }
 
     void UpdateDeactiveState()

@@ -1127,7 +1127,7 @@ public class UnlimitMgr : GameSystem
         int level = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerLevel;
         // level / 10 is integer division, so the level term only steps every ten levels. Example:
         // BaseRatio 100, LevelRatio 50, level 25 gives 1 + 25 * (0.01 + 2 * 0.005) = 1.5.
-        return 1 + level * (config.BaseRatio * 0.0001f + level / 10 * config.LevelRatio * 0.0001f);
+        return 1 + level * (config.BaseRatio * Global.INT_TO_FLOAT_FACTOR + level / 10 * config.LevelRatio * Global.INT_TO_FLOAT_FACTOR);
     }
 
     #region Fields

@@ -65,7 +65,7 @@ public class WarningPanel : MonoBehaviour
 	{
 		var configData = ConfigManager.Instance.GlobalSetting.GetConfigById(1);
 		// LowHp is in ten-thousandths: 3000 gives 0.3, so the warning shows below 30% health.
-		_lowHpTrigger = configData.LowHp * 0.0001f; // 10000
+		_lowHpTrigger = configData.LowHp * Global.INT_TO_FLOAT_FACTOR; // 10000
 		// A near-zero alpha of 0.004 is the hidden state throughout this class; keep every place
 		// that uses it in step.
 		hpLowRoot.alpha = 0.004f;
