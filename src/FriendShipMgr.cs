@@ -1111,9 +1111,12 @@ public class FriendShipMgr : GameSystem
     void OnResRelationshipPlayerListMessage(Message message)
     {
         ResRelationshipPlayerListMessage msg = message as ResRelationshipPlayerListMessage;        
-        // The old lists are cleared first, then the friend, blacklist, apply and search entries
-        // are replaced by new list objects from the message. Any caller still holding a list
-        // returned earlier keeps the cleared one and does not see the new data.
+        // The recent list may be the cache entry itself, so it is swapped for a new list before the
+        // clearing below and the cached recent contacts are kept. The old lists are cleared, then
+        // the friend, blacklist, apply and search entries are replaced by new list objects from
+        // the message. Any caller still holding a list returned earlier keeps the cleared one and
+        // does not see the new data.
+        this._relationshipPlayersDic[RelationshipType.RecentContact] = new List<RelationshipPlayer>();
         foreach (List<RelationshipPlayer> playerList in this._relationshipPlayersDic.Values)
         {
             playerList.Clear();
@@ -1123,7 +1126,7 @@ public class FriendShipMgr : GameSystem
         this._relationshipPlayersDic[RelationshipType.ApplyFriend] = msg.GetApplyList();
         this._relationshipPlayersDic[RelationshipType.SearchList] = msg.GetNewFriendList();
         // The recent-contact list has no server copy. It is restored from the local cache for the
-        // current main player id; if there is no entry for that id, the cleared list stays in
+        // current main player id; if there is no entry for that id, the new empty list stays in
         // place.
         GetCachedRecentList();
         GameManager.Instance.ChatMgr.GetWhipserCachedRecentChatList();

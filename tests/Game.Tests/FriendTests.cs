@@ -48,6 +48,38 @@ public class FriendTests
         });
     }
 
+    // The recent contacts live in the device's cache: a chat with Alice keeps her there through a reconnect, whose
+    // login brings the friend lists again.
+    [Fact]
+    public void ARecentContactOutlastsAReconnect()
+    {
+        EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "FriendTests-" + System.Guid.NewGuid().ToString("N"));
+        try
+        {
+            Run((server, log) =>
+            {
+                Hands.Tap("Friendship");
+                Assert.True(Shows("button Home\n"));
+                Hands.Tap("Friends");
+                Assert.True(Shows("label Name: Alice\n"));
+                Hands.Tap("Row/Gift/Chat");
+                Assert.True(Shows("label Name: Alice\n"));
+                Hands.Tap("Home");
+                server.Push("Drop");
+                Assert.True(Shows("scene: ReconnectPanel\n"));
+                Assert.True(Program.RunUntil(() => !Hands.Screen().Contains("ReconnectPanel") && Program.CityShown, 3000));
+                Hands.Tap("Friendship");
+                Assert.True(Shows("button Home\n"));
+                Assert.Contains("label Name: Alice\n", Hands.Screen());
+            });
+        }
+        finally
+        {
+            if (Directory.Exists(EngineHost.PersistentDataPath)) Directory.Delete(EngineHost.PersistentDataPath, true);
+            EngineHost.PersistentDataPath = null;
+        }
+    }
+
     [Fact]
     public void RankingsListTheRanksTheGuildsAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
