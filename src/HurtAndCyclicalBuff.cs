@@ -267,10 +267,8 @@ public class HurtAndCyclicalBuff : Buff
 			BuffManager instance = Singleton<BuffManager>.Instance;
 			// CurBuffId marks this buff as the source during OnDOT and is cleared right after.
 			instance.CurBuffId = Id;
-			// This multiplies the stored value, so mitigation compounds tick after tick rather
-			// than applying once.
-			_curSusedHurt *= actor.FinalMitigationSoulPressHurtPct;
-			actor.OnDOT(_caster, _curSusedHurt, false,ActorBasicState.HpChangeMiscType.Default);
+			// Mitigation scales each tick's damage; the stored value stays as set.
+			actor.OnDOT(_caster, _curSusedHurt * actor.FinalMitigationSoulPressHurtPct, false,ActorBasicState.HpChangeMiscType.Default);
 			instance.CurBuffId = 0;
 		}
 	}
