@@ -68,8 +68,7 @@ public class LevelPreload : MonoBehaviour
     private void PreloadPrefabAsync()
     {
         var levelMgr = Singleton<LevelManager>.Instance;
-        // Level start stays paused until the async prefab is instantiated; on a null asset the
-        // resume below is never reached.
+        // Level start stays paused until the async load answers, with the prefab or a null asset.
         levelMgr.LevelStartPause();
 
         var resMgr = Singleton<ResourcesManager>.Instance;
@@ -90,9 +89,9 @@ public class LevelPreload : MonoBehaviour
                     // what was loaded here.
                     _loadedGameNameList.Add(name);
                 }
-
-                levelMgr.LevelStartResume();
             }
+
+            levelMgr.LevelStartResume();
         }, null);
     }
 
