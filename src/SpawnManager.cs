@@ -160,16 +160,16 @@ public class SpawnManager : Singleton<SpawnManager>
             {
                 Spawner.Spawn spawn = spawnList[j];
 
-                // Every spawn entry counts as one enemy, bosses included, so TotalBossCount is
-                // always a subset of TotalEnermyCount.
-                _totalEnermyCount++;
+                // Every spawn entry counts once per wave of its spawner, bosses included, so
+                // TotalBossCount is always a subset of TotalEnermyCount.
+                _totalEnermyCount += spawner.SpawnWave;
 
                 ActorMiscType miscType = spawn.miscType;
                 // All three boss kinds count toward the boss total, including bosses whose HP bar
                 // is hidden.
                 if (miscType == ActorMiscType.Boss || miscType == ActorMiscType.BossDisableHpBar || miscType == ActorMiscType.FinalBoss)
                 {
-                    _totalBossCount++;
+                    _totalBossCount += spawner.SpawnWave;
                 }
 
                 string prefab = spawn.Prefab;
