@@ -37,8 +37,8 @@ public class TimerTrigger : MonoBehaviour
             _timer = null;
         }
 
-        // timeScale true selects the unscaled clock, so the flag reads opposite to its name.
-        _timer = mgr.Add(duration, OnTimeOut, timeScale ? TimeType.Unscaled : TimeType.Scaled);
+        // timeScale true follows the game's time scale; false counts on the unscaled clock.
+        _timer = mgr.Add(duration, OnTimeOut, timeScale ? TimeType.Scaled : TimeType.Unscaled);
     }
 
     public void StopTiming(bool isForceStop = false)
