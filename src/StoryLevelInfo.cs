@@ -119,10 +119,6 @@ public class StoryLevelInfo : MonoBehaviour
         rewardGrid.Reposition();
 
         CharacterConfig chara = configMgr.Character.GetConfigById(levelConfig.AssistCharacter);
-        // Without an assist character config, the method stops here. The star texts, lit stars and
-        // multiply marker are then left as they were.
-        if (chara == null)
-            return;
 
         EvaluateCondition[] literalVal = lvDifficultyConfig.EvaluateStar;
         int[] starDescLanId = configMgr.LevelSetting.GetConfigById(1).StarString;
