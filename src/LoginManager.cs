@@ -1296,10 +1296,10 @@ public class LoginManager : Singleton<LoginManager>
                 Character character = mainPlayer.GetCharacterById(formationIndex);
                 _lastAccountServerInfo.UpdateLastPlayerInfo(mainPlayer.PlayerInfo.ServerId, mainPlayer.PlayerInfo.PlayerId, mainPlayer.PlayerInfo.PlayerName,
                     mainPlayer.PlayerInfo.PlayerLevel, formationIndex, character.Stage, character.GrowthLevel);
-            }
 
-            Singleton<GameLogCacheManager>.Instance.UpdateLastLoginPlayer(mainPlayer.PlayerInfo.PlayerName, mainPlayer.PlayerInfo.PlayerLevel, mainPlayer.PlayerInfo.ServerId);
-            Singleton<GameLogCacheManager>.Instance.UpdateMaxLevelPlayer(mainPlayer.PlayerInfo.PlayerName, mainPlayer.PlayerInfo.PlayerLevel, mainPlayer.PlayerInfo.ServerId);
+                Singleton<GameLogCacheManager>.Instance.UpdateLastLoginPlayer(mainPlayer.PlayerInfo.PlayerName, mainPlayer.PlayerInfo.PlayerLevel, mainPlayer.PlayerInfo.ServerId);
+                Singleton<GameLogCacheManager>.Instance.UpdateMaxLevelPlayer(mainPlayer.PlayerInfo.PlayerName, mainPlayer.PlayerInfo.PlayerLevel, mainPlayer.PlayerInfo.ServerId);
+            }
         }
         
         string accountInfo = JsonMapper.ToJson(_lastAccountServerInfo);
