@@ -395,7 +395,7 @@ public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 
         Dictionary<string, string> params2 = new Dictionary<string, string>();
         params2.Add("soulnum", playerInfo.Soul.ToString());
-        params2.Add("servername", serverInfo.name);
+        params2.Add("servername", serverInfo != null ? serverInfo.name : "default");
         params2.Add("playername", playerInfo.PlayerName);
         params2.Add("playerlevel", playerInfo.PlayerLevel.ToString());
         params2.Add("viplevel", playerInfo.VipLevel.ToString());
