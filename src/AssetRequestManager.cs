@@ -81,6 +81,14 @@ public class AssetRequest : System.ICloneable
         this.param = param;
     }
 
+    public void InvokeFinishedAction(Object asset)
+    {
+        if (finishedAction != null)
+        {
+            finishedAction(assetName, asset, param);
+        }
+    }
+
     //4. 获取资源方法，供具体平台继承
     public virtual Object GetAsset()
     {
@@ -311,6 +319,7 @@ public class AssetRequestManager : Singleton<AssetRequestManager>
         }
         RecoverAsset(request);
         requestList.List.RemoveAt(index);
+        request.InvokeFinishedAction(asset);
     }
 
     private AssetRequest CreateAsset()
