@@ -116,6 +116,8 @@ public class ResourcesManager : Singleton<ResourcesManager>
         }
         else
         {
+            // Outside a release build no bundle is set up, so each asset comes from Resources.
+            resLoader = new RuntimeResLoader();
         }
         resLoader.Init();
     }

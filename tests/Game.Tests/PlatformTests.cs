@@ -42,6 +42,23 @@ public class PlatformTests
     }
 
     [Fact]
+    public void ANonReleaseBuildLoadsItsAssetsToo()
+    {
+        GameServer server = StartServer(TextWriter.Null);
+        AppConst.IsReleaseVer = false;
+        try
+        {
+            Boot(server);
+            Assert.True(Singleton<ResourcesManager>.Instance.HaveAsset("UIManager"));
+        }
+        finally
+        {
+            AppConst.IsReleaseVer = true;
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void LogIsWrittenAndUploadedOnPauseAndASpeedHackIsReported()
     {
         StringWriter requests = new ServerLog();
