@@ -834,9 +834,8 @@ public class ResourceManager : Singleton<ResourceManager>
 		List<PrefabRequest> loadingList = pList.List;
 		PrefabRequest pr = loadingList[index];
 		pr.callback1 = callback;
-		// Both values go through SetParam, one after the other.
 		pr.SetParam(param);
-		pr.SetParam(param1);
+		pr.SetParam1(param1);
 	}
 
 	public bool IsInFinishedList(string prefabName)
