@@ -3,14 +3,13 @@ using UnityEngine;
 public class DevelopTeam : MonoBehaviour
 {
     /// <summary>
-    /// The first SetActive is overridden by the next call, so the entry always starts hidden here.
+    /// The entry starts shown while any of the three systems is unlocked.
     /// </summary>
     void Start()
     {
         SystemUnlockMgr sysUnLockMgr = GameManager.Instance.SystemUnLockMgr;
         bool show = sysUnLockMgr.IsSystemUnlock(SystemType.Reactor, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.DeathPower, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.SoulResonance, 0);
         gameObject.SetActive(show);
-        gameObject.SetActive(false);
     }
     void OnDestroy()
     {
