@@ -10,9 +10,15 @@ public class DevelopTeam : MonoBehaviour
         SystemUnlockMgr sysUnLockMgr = GameManager.Instance.SystemUnLockMgr;
         bool show = sysUnLockMgr.IsSystemUnlock(SystemType.Reactor, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.DeathPower, 0) || sysUnLockMgr.IsSystemUnlock(SystemType.SoulResonance, 0);
         gameObject.SetActive(show);
+        sysUnLockMgr.OnSystemUnlockStateChangedEvent += OnSystemUnlockStateChanged;
     }
     void OnDestroy()
     {
+        GameManager gameMgr = GameManager.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.SystemUnLockMgr.OnSystemUnlockStateChangedEvent -= OnSystemUnlockStateChanged;
+        }
     }
     /// <summary>
     /// Unlocking any of the three systems shows the entry; a lock re-checks all three so it stays
