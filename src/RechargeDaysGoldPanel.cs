@@ -119,12 +119,11 @@ public class RechargeDaysGoldPanel : CampBasePanel
             wrapCamp.MaxIndex = campVoDic.Count - 1;
         }
         scrollView.ResetPosition();
-        // The price strip is built from the first sub-group; First throws on an empty dictionary
-        // before the Count check below.
-        SetPriceGrid(campVoDic,campVoDic.First().Key);
 
         if (campVoDic.Count > 0)
         {
+            // The price strip is built from the first sub-group.
+            SetPriceGrid(campVoDic,campVoDic.First().Key);
             List<CampVoExtend> infoList = campVoDic.First().Value;
             CampVoExtend campVo = infoList[0];
             nowtype = campVo.Type;
