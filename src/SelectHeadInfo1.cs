@@ -70,7 +70,7 @@ public class SelectHeadInfo1 : MonoBehaviour
         gameObject.SetActive(false);
 
         SelectCharacterShowType showType = GameManager.Instance.SelectCharacterMgr.ShowType;
-        if (showType == SelectCharacterShowType.ShowUnlockUsedHideLimit)
+        if (showType == SelectCharacterShowType.ShowAllHideUsedLimit)
         {//只显示未解锁和未出战的角色
             if (!_info.Extra.isUsed)
             {
