@@ -34,7 +34,7 @@ public class EnergyTipPanel : MonoBehaviour
     {
         GameManager gameMgr = GameManager.Instance;
         ConfigManager configMgr = ConfigManager.Instance;
-        DateTime serverTime = DateTime.Now;
+        DateTime serverTime = TimeConverter.ConvertUnixTimeToDateTime((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds);
         labServerTime.text = string.Format(LanUtil.GetLanStr(2308), string.Format("{0:HH:mm:ss}", serverTime));
 
         ExchangeInfo exchange = gameMgr.Exchange.ExchangeInfo;

@@ -149,4 +149,18 @@ public class CityJobsTests
             Assert.Contains("label Name: Hero2\n", Hands.Screen());
         });
     }
+
+    [Fact]
+    public void B04_TheStaminaTipShowsTheTimeOfTheServersZone()
+    {
+        // The server's sign-in info puts it 8 hours ahead of UTC: the tip's server time is that zone's, not the device's.
+        InCity("GameStart ResSigninInfoMessage SignInfo={\"TodaySigned\":0,\"MonthSignedNum\":6,\"SystemTime\":1739160000000} TimezoneOffset=8\n", log =>
+        {
+            UICamera.Notify(GameObject.Find("Stamina"), "OnPress", true);
+            Assert.True(Program.RunUntil(() => Opened(PanelType.EnergyTipsPanel), 100));
+            string shown = System.Text.RegularExpressions.Regex.Match(Hands.Screen(), @"label ServerTime: Server time (\d\d:\d\d:\d\d)\n").Groups[1].Value;
+            double minutes = Math.Abs((TimeSpan.Parse(shown) - DateTime.UtcNow.AddHours(8).TimeOfDay).TotalMinutes);
+            Assert.True(minutes < 1 || minutes > 1439, shown);
+        });
+    }
 }
