@@ -679,8 +679,8 @@ public class CharacterRankMgr : GameSystem
     }
 
     /// <summary>
-    /// Characters with power data and characters without it are both added, and then the whole list
-    /// is sorted by id. In the end this holds every configured character id in ascending order.
+    /// Characters with power data come first and characters without it after them, each group in
+    /// the configured character order.
     /// </summary>
     private void SortCharaterByPower()
     {
@@ -702,7 +702,6 @@ public class CharacterRankMgr : GameSystem
             }
         }
         _characterListSortByPower.AddRange(_notExistCharacterList);
-        _characterListSortByPower.Sort();
     }
 
     public List<CharacterRankingBean> CharacterWinList

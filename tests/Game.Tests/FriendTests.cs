@@ -83,11 +83,16 @@ public class FriendTests
     [Fact]
     public void RankingsListTheRanksTheGuildsAndTheOwnRowShowAPlayerAndClaimThePointsOnce()
     {
-        Run((server, log) =>
+        Run("RinRanked ResCharacterFightingRankDataMessage CharacterFightingRankBean=[{\"CharacterId\":2,\"StageLevel\":1,\"GrowthLevel\":1,\"Fighting\":2900,\"PlayerId\":20001,\"PlayerName\":\"Hero\",\"VipLevel\":0}]\n", (server, log) =>
         {
             Hands.Tap("Ranking");
             Assert.True(Shows("label Points: x150\n"));
             Assert.Contains("label Rank: 4\n  label Name: Hero\n  label Vip: VIP 0\n  label Guild: -\n  label Power: 1000\n  label Reward: x60\n", Hands.Screen());
+            // The characters' power ranks: the ranked characters first, then the unranked, each in the configured order.
+            Hands.Tap("CharacterPowerTab");
+            server.Push("RinRanked");
+            Assert.True(Shows("label Character: Rin\n  label Name: Hero\n  label Vip: VIP 0\n  label Guild: -\n  label Power: 2900\n  label Reward: x10\n"
+                + "  label Character: Ichiro\n  label Name: -\n"));
             Hands.Tap("WinTab");
             Assert.True(Shows("label Rank: No. 1\n  label Character: Rin\n  label Fights: 120 fights\n"));
             // The guild battle's ranks (pushed): a row a guild with its rank's rewards; the player's guild unranked.
