@@ -298,10 +298,12 @@ public class UnlimitMgr : GameSystem
         // List.Sort may behave inconsistently with them.
         _unlimitInfos.Sort(SortUnlimitInfo);
 
-        // With no current challenge yet this takes the first entry, so an empty list from the
-        // server throws here; the debug warning above does not stop it.
-        int unlimitId = _curUnlimitInfo == null ? _unlimitInfos[0].Id : _curUnlimitInfo.Id;
-        UpdateCurUnlimitInfo(unlimitId);
+        // With no current challenge yet this takes the first entry; an empty list leaves none.
+        if (_curUnlimitInfo != null || _unlimitInfos.Count > 0)
+        {
+            int unlimitId = _curUnlimitInfo == null ? _unlimitInfos[0].Id : _curUnlimitInfo.Id;
+            UpdateCurUnlimitInfo(unlimitId);
+        }
 
         InitStartFightNeedItemList();
 

@@ -437,7 +437,11 @@ public class UnlimitPanel : MonoBehaviour
 
         // 获取对应的节点
         UnlimitItem item = GetUnlimitItem(id);
-        item.SetUnlimitInfo(id);
+        // A challenge with no card yet (the first list arriving while open) gets one from OnInitialize.
+        if (item != null)
+        {
+            item.SetUnlimitInfo(id);
+        }
     }
 
     UnlimitItem GetUnlimitItem(int id)

@@ -92,6 +92,22 @@ public class ChallengeTests
     }
 
     [Fact]
+    public void UnlimitWithNoBossPushedAtTheStartShowsEmptyCardsThenTheBossesPushedLater()
+    {
+        string replies = System.IO.File.ReadAllText(System.IO.Path.Combine(Root(), "stubs/GameServer/replies.txt"));
+        string bosses = System.Text.RegularExpressions.Regex.Match(replies, "GameStart (ResUnlimitFightInfosMessage .*)\n").Groups[1].Value;
+        replies = replies.Replace("GameStart " + bosses, "GameStart ResUnlimitFightInfosMessage UnlimitFightBaseInfos=[]") + "Bosses " + bosses + "\n";
+        RunWithReplies(replies, (server, log) =>
+        {
+            Hands.Tap("Unlimit");
+            Assert.True(Shows("panel UnlimitPanel"));
+            Assert.DoesNotContain("label Free: Free", Hands.Screen());
+            server.Push("Bosses");
+            Assert.True(Shows("label Free: Free 2/3\n  dot Boss(Clone)\n  label Free: Free 1/3\n"));
+        });
+    }
+
+    [Fact]
     public void AdvanceTrialShowsTheTrialsAndTheirRankingBuysAnAttemptWinsAStageAndLosesTheNext()
     {
         Sample.Run((server, log) =>
