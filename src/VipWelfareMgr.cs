@@ -38,10 +38,8 @@ public class VipWelfareMgr : GameSystem
 		return;
 
 	    _lastGotRewardVip = value;
-	    // The list is rebuilt here only when the value changes to 0; other values keep the current
-	    // list until the next level change.
-	    if ( _lastGotRewardVip == 0 )
-		UpdateRewardList();
+	    // The list starts above the last claimed level, so it is rebuilt on every change.
+	    UpdateRewardList();
 	}
     }
 

@@ -93,6 +93,20 @@ public class RechargeTests
     }
 
     [Fact]
+    public void TheWelfareGivesTheLevelsAboveTheLastClaimed()
+    {
+        // At VIP 5, last claimed at VIP 3 (the server's info): levels 4 and 5's welfare.
+        Run("ClaimedAtVip3 ResVipWelfareInfoMessage Received=0 ReceivedVip=3\n", (server, log) =>
+        {
+            server.Push("VipMax");
+            Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.VipMgr.CurVipLv == 5, 3000));
+            server.Push("ClaimedAtVip3");
+            Assert.True(Program.RunUntil(() => GameManager.Instance.VipWelfareMgr.LastGotRewardVip == 3, 3000));
+            Tap("VipWelfare", "label Title: Today's welfare\n  label Count: x9000\n  label Count: x9\n  button BtnClaim\n");
+        });
+    }
+
+    [Fact]
     public void TheRechargeActivitysLinkOpensTheEvents()
     {
         Run((server, log) =>
