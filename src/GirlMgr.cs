@@ -428,15 +428,14 @@ public class GirlMgr : GameSystem
             return;
         }
 
-        // Fashion items trigger the dating recheck and material items the fashion recheck, the
-        // reverse of what the flag names suggest.
+        // Fashion items trigger the fashion recheck and material items the dating recheck.
         if (isFashion)
         {
-            CheckDatingStatus();
+            CheckFashionStatus();
         }
         else if (isDating)
         {
-            CheckFashionStatus();
+            CheckDatingStatus();
         }
 
         if (OnDatingConditonChangeEvent != null)
