@@ -603,8 +603,8 @@ public class GirlMgr : GameSystem
             {
                 // Arena rank counts downward (1 is best), so the condition is met when the best
                 // rank is at or below the configured number. Example: count 100 is met by rank 57
-                // and not by rank 120.
-                result = meet.value <= condCount;
+                // and not by rank 120. A best rank of 0 is no rank yet and meets nothing.
+                result = meet.value > 0 && meet.value <= condCount;
             }
             else
             {

@@ -303,7 +303,7 @@ public class GirlsLockInfoPanel : MonoBehaviour
         else if (meetType == GirlMgr.GirlMeetType.ArenaRank)
         {
             // Arena rank is better when lower: rank 50 meets a target of 100, rank 150 does not.
-            canMeet = targetValue < value ? false : true;
+            canMeet = targetValue < value || value <= 0 ? false : true;
             string str = canMeet ? targetValue.ToString() : string.Format(RED_STRING, targetValue);
             meetFactor = string.Format(meetStatus.desc, str);
         }
