@@ -322,7 +322,15 @@ public class MobilePhoneMgr : GameSystem {
     if (Global.LOG) {
       Debug.Log(string.Format("OnCheck isSuccess:{0} responseContent:{1}", isSuccess, responseContent));
     }
-    VerifyResponseInfo responseInfo = JsonMapper.ToObject<VerifyResponseInfo>(responseContent);
+    VerifyResponseInfo responseInfo = new VerifyResponseInfo();
+    try {
+      responseInfo = JsonMapper.ToObject<VerifyResponseInfo>(responseContent);
+    } catch (Exception) {
+    }
+    // A failed request or a reply without a code sent no code: the state stays, so the user can ask again.
+    if (!isSuccess || responseInfo.code == null) {
+      return;
+    }
     int resultCode = int.Parse(responseInfo.code.Replace("\"", string.Empty));
     VerifyResult result = (VerifyResult)resultCode;
     this.ClearTimer();

@@ -67,9 +67,36 @@ public class ShareTests
             });
     }
 
+    [Fact]
+    public void A08_ACodeRequestThePlatformFailsLeavesTheBindingToTheUsersNextTryWhichBinds()
+    {
+        // The platform's first answer to the code request is a server error; its other answers are as above.
+        int codeRequests = 0;
+        using (HttpListener platform = PlatformService(path => path.EndsWith("isReg") ? "{\"code\":0}" : path.EndsWith("reg") ? "{\"code\":1}"
+            : path.EndsWith("SentSms.page") && Interlocked.Increment(ref codeRequests) == 1 ? null
+            : "{\"status\":\"1\",\"code\":\"1\",\"info\":\"\",\"uId\":\"u1\"}"))
+            Run((server, log) =>
+            {
+                Assert.True(Program.RunUntil(() => Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.MobilePhone) && s_platformAnswers > 0, 3000));
+                Tap("MobilePhone", "panel MobilePhonePanel");
+                Hands.Type("Phone", "13812345678");
+                Hands.Tap("BtnVerify");
+                Assert.True(Program.RunUntil(() => codeRequests == 1, 300));
+                Program.RunUntil(() => false, 100);
+                // No code was sent: the code can be asked for again, and this time it comes and the phone is bound.
+                Assert.Contains("  button BtnVerify\n  label Label: Send code\n  input Code: \n  button BtnCommit (off)\n", Hands.Screen());
+                Hands.Tap("BtnVerify");
+                Assert.True(Program.RunUntil(() => Hands.Screen().Contains("button BtnCommit\n"), 300));
+                Hands.Type("Code", "123456");
+                Hands.Tap("BtnCommit");
+                Assert.True(Program.RunUntil(() => log.ToString().Contains("request ReqPhoneRegSuccessMessage"), 300));
+                Assert.True(Shows("label Tips: Your phone is bound. The reward is on its way.\n"));
+            });
+    }
+
     static int s_platformAnswers, s_platformPort;
 
-    /// <summary>Answers the platform's requests (its hosts, sent here) with the answer to each path.</summary>
+    /// <summary>Answers the platform's requests (its hosts, sent here) with the answer to each path (null: a server error).</summary>
     static HttpListener PlatformService(System.Func<string, string> answer)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -86,7 +113,9 @@ public class ShareTests
                 while (true)
                 {
                     HttpListenerContext context = listener.GetContext();
-                    byte[] body = Encoding.UTF8.GetBytes(answer(context.Request.Url.AbsolutePath));
+                    string text = answer(context.Request.Url.AbsolutePath);
+                    if (text == null) context.Response.StatusCode = 500;
+                    byte[] body = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                     Interlocked.Increment(ref s_platformAnswers);
