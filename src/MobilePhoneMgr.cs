@@ -271,7 +271,15 @@ public class MobilePhoneMgr : GameSystem {
     if (Global.LOG) {
       Debug.Log(string.Format("OnReg isSuccess:{0} responseContent:{1}", isSuccess, responseContent));
     }
-    RegResponseInfo responseInfo = JsonMapper.ToObject<RegResponseInfo>(responseContent);
+    RegResponseInfo responseInfo = new RegResponseInfo();
+    try {
+      responseInfo = JsonMapper.ToObject<RegResponseInfo>(responseContent);
+    } catch (Exception) {
+    }
+    // A failed request or a reply without a code registered nothing: the code can be committed again.
+    if (!isSuccess || responseInfo.code == null) {
+      return;
+    }
     int resultCode = int.Parse(responseInfo.code.Replace("\"", string.Empty));
     VerifyResult result = (VerifyResult)resultCode;
     if (result == VerifyResult.Success) {
