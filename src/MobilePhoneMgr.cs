@@ -306,8 +306,13 @@ public class MobilePhoneMgr : GameSystem {
   }
   private void OnGameReg(bool isSuccess, string responseContent) {
     Debug.Log(string.Format("OnGameReg responseContent:{0}", responseContent));
-    GameResponseInfo responseInfo = JsonMapper.ToObject<GameResponseInfo>(responseContent);
-    if (responseInfo.code == 1) {
+    GameResponseInfo responseInfo = new GameResponseInfo();
+    try {
+      responseInfo = JsonMapper.ToObject<GameResponseInfo>(responseContent);
+    } catch (Exception) {
+    }
+    // A failed request does not bind: the code can be committed again.
+    if (isSuccess && responseInfo.code == 1) {
       ReqPhoneRegSuccessMessage reqPhoneRegSucMsg = new ReqPhoneRegSuccessMessage();
       reqPhoneRegSucMsg.PhoneNum = this._telephoneNum;
       reqPhoneRegSucMsg.NewUid = this._newuid;
