@@ -229,9 +229,8 @@ public class HotSpringMgr : GameSystem
                     hasSpecialSpaBuff = true;
                 }
             }
-            // This is true only when both a normal and a special spa buff are active. Having only
-            // one of the two returns false.
-            return hasNormalSpaBuff && hasSpecialSpaBuff;
+            // This is true when a normal or a special spa buff is active.
+            return hasNormalSpaBuff || hasSpecialSpaBuff;
         }
     }
     /// <summary>

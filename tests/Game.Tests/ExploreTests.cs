@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 using static Sample;
 
@@ -135,6 +136,34 @@ public class ExploreTests
             Tap("BtnPlayAgain", "label Tips: Play again for 20 souls?");
             Tap("YesButton", "label Count: x50\n");
             Assert.Contains("request ReqRefreshSpringMessage", log.ToString());
+        });
+    }
+
+    [Fact]
+    public void ABathTakenWhenTheFightAsksGivesTheNormalSpaBuffAndTheNextFightNoLongerAsks()
+    {
+        // The sample's hot spring, but no spa buff runs at the start.
+        string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"))
+            .Replace("GameStart ResBuffInfoMessage BuffInfo=[{\"Id\":801,\"Level\":1,\"TimeLeft\":1800},{\"Id\":802,\"Level\":1,\"TimeLeft\":3600}]\n", "");
+        RunWithReplies(replies, (server, log) =>
+        {
+            Tap("LevelChapter", "label Name: The Outskirts\n");
+            Tap("Chapter1", "label Name: Level 1-2\n");
+            Tap("Level2/LevelItem(Clone)", "label LevelName: Level 1-2\n");
+            Tap("Fight", "label Tips: Soak in the hot spring first for its buff?\n");
+            Tap("YesButton", "panel HotSpringPrePanel");
+            Tap("Spa1/BtnChose", "button BtnEnterSpa");
+            Tap("BtnEnterSpa", "button BtnNext");
+            Tap("BtnNext", "button BtnDone");
+            Tap("BtnDone", "button BtnOk");
+            Hands.Tap("BtnOk");
+            Hands.Tap("BtnHome");
+            Assert.True(Program.RunUntil(() => Program.CityShown, 300));
+            // Only the normal spa buff runs now: the fight goes on to its assists.
+            Tap("LevelChapter", "label Name: The Outskirts\n");
+            Tap("Chapter1", "label Name: Level 1-2\n");
+            Tap("Level2/LevelItem(Clone)", "label LevelName: Level 1-2\n");
+            Tap("Fight", "label Tips: Assist slots are free. Choose assist characters?\n");
         });
     }
 }
