@@ -178,6 +178,12 @@ public class RoleSchemaMgr : GameSystem
     public override void Destroy()
     {
         UnsubscribeEvent();
+
+        if (_timerEvent != null)
+        {
+            _timerEvent.Cancel();
+            _timerEvent = null;
+        }
     }
     #endregion
 
@@ -703,8 +709,7 @@ public class RoleSchemaMgr : GameSystem
             proc.OnResRewardResultMessage -= OnResRewardResultMessage;
             proc.OnResRoleSchemaPortraitSwitchMessage -= OnResRoleSchemaPortraitSwitchMessage;
 
-            // Only this handler is removed inside the network check; the character-info handler
-            // added in SubscribeEvent is never removed.
+            // Only this handler is removed inside the network check.
             Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChanged;
         }
 
@@ -712,6 +717,7 @@ public class RoleSchemaMgr : GameSystem
 
         if (gameMgr != null)
         {
+            gameMgr.MainPlayer.OnCharacterInfoChangedEvent -= OnCharacterInfoChanged;
             gameMgr.ItemMgr.OnItemInfoChangedEvent -= OnItemInfoChanged;
             gameMgr.Mission.OnLevelRecordChangedEvent -= CheckSystemOpen;
         }
