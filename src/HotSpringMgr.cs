@@ -362,14 +362,14 @@ public class HotSpringMgr : GameSystem
             return;
         }
         // The system starts closed. It opens only through CheckSystemOpen, which runs here and
-        // again on VIP level changes.
+        // again on player level changes.
         _isHotSpringOpen = false;
         CheckSystemOpen();
     }
 
     private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
     {
-        if (type == PlayerAttributeType.VipLevel)
+        if (type == PlayerAttributeType.Level)
         {
             CheckSystemOpen();
         }

@@ -166,4 +166,18 @@ public class ExploreTests
             Tap("Fight", "label Tips: Assist slots are free. Choose assist characters?\n");
         });
     }
+
+    [Fact]
+    public void TheHotSpringOpensOnceThePlayerReachesItsLevel()
+    {
+        // The sample's player, but at level 4, below the hot spring's level 5.
+        string replies = File.ReadAllText(Path.Combine(Root(), "stubs/GameServer/replies.txt"))
+            .Replace("\"PlayerLevel\":5,\"VipLevel\":1,", "\"PlayerLevel\":4,\"VipLevel\":1,");
+        RunWithReplies(replies, (server, log) =>
+        {
+            Assert.DoesNotContain("button HotSpring\n", Hands.Screen());
+            ToLevel10();
+            Tap("HotSpring", "label NormalNum: 1\n");
+        });
+    }
 }
