@@ -1380,6 +1380,7 @@ public class LoginManager : Singleton<LoginManager>
 
             List<ServerPlayerShortInfo> serverPlayerInfos = JsonMapper.ToObject<List<ServerPlayerShortInfo>>(jsonPlayers);
             _lastAccountServerInfo.lastServerList.Clear();
+            _isInitedCurrentServer = false;
             for(int i = 0; i < serverPlayerInfos.Count; ++i)
             {
                 if(GetServerInfo(serverPlayerInfos[i].serverId) != null)
