@@ -50,7 +50,7 @@ public class CharacterPortraitConfigs : MonoBehaviour, ISerializationCallbackRec
 
 	private static List<CharacterPortraitConfigs> _configsList  = new List<CharacterPortraitConfigs>();
 	private List<PortraitConfig> _portraitConfigs;
-	private string prefabName;
+	private string prefabName { get { return name; } }
 
     private void OnDestroy()
     {
